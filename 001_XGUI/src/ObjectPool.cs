@@ -48,3 +48,74 @@ public static class Pool<T> where T : new()
 
     public static void Release(T element) { s_ObjectPool.Release(element); }
 }
+
+/// <summary>
+/// A stack of released objects handed out again by Get; it lists itself in ObjectPoolStatic.s_AllObjectPool for the
+/// profiler.
+/// </summary>
+public class ObjectPool<T> : PoolInterface where T : new()
+{
+    private readonly Stack<T> m_Stack = new Stack<T>();
+    private readonly System.Action<T> m_ActionOnGet;
+    private readonly System.Action<T> m_ActionOnRelease;
+
+    public int countAll { get; private set; }
+
+    public int countActive { get { return countAll - countInactive; } }
+
+    public int countInactive { get { return m_Stack.Count; } }
+
+    public System.Type objectType { get { return typeof(T); } }
+
+    public System.Collections.ICollection collection { get { return m_Stack; } }
+
+    public ObjectPool() : this(null, null)
+    {
+    }
+
+    public ObjectPool(System.Action<T> actionOnGet, System.Action<T> actionOnRelease)
+    {
+        m_ActionOnGet = actionOnGet;
+        m_ActionOnRelease = actionOnRelease;
+        ObjectPoolStatic.s_AllObjectPool.Add(this);
+    }
+
+    public T Get()
+    {
+        T element;
+        if (m_Stack.Count == 0)
+        {
+            element = new T();
+            countAll++;
+        }
+        else
+        {
+            element = m_Stack.Pop();
+        }
+        if (m_ActionOnGet != null)
+        {
+            m_ActionOnGet(element);
+        }
+        return element;
+    }
+
+    public void Release(T element)
+    {
+        if (m_Stack.Count > 0 && ReferenceEquals(m_Stack.Peek(), element))
+        {
+            UnityEngine.Debug.LogError("Internal error. Trying to destroy object that is already released to pool.");
+            return;
+        }
+        if (m_ActionOnRelease != null)
+        {
+            m_ActionOnRelease(element);
+        }
+        m_Stack.Push(element);
+    }
+
+    public void ClearAll()
+    {
+        countAll -= m_Stack.Count;
+        m_Stack.Clear();
+    }
+}

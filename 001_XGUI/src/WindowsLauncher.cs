@@ -93,7 +93,7 @@ public class WindowsLauncher : MonoBehaviour
 
         var remoteUrl = AssetManagement.AssetDefine.RemoteDownloadUrl;
         var tempPath = remoteUrl.ToLower().Replace("android", "").Replace("http://", "file://");
-        m_Projecturl = System.IO.Path.GetDirectoryName(System.IO.Path.GetDirectoryName(tempPath)).Replace("file:\\", "http://").Replace("\\", "/");
+        m_Projecturl = System.IO.Path.GetDirectoryName(System.IO.Path.GetDirectoryName(tempPath)).Replace("\\", "/").Replace("file:/", "http://");
         m_rootUrl = remoteUrl.Substring(0, remoteUrl.Replace("http://", "").IndexOf("/") + 7);
         var videoUrl = System.IO.Path.Combine(m_rootUrl, "welcome.mp4");
         m_VideoPlayer.url = videoUrl;

@@ -4,7 +4,6 @@ using XGUI;
 using SDK;
 using LuaInterface;
 using UWA;
-using UnityEngine.Experimental.Rendering;
 using UnityEngine.Profiling;
 using Profiling;
 using System.Collections;

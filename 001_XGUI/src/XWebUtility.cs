@@ -7,8 +7,8 @@ using System.IO;
 using System.Security.Cryptography;
 #if UNITY_EDITOR
 using Test;
-#endif
 using game.main;
+#endif
 using XLua;
 using UnityEngine;
 using ICSharpCode.SharpZipLib.Zip.Compression.Streams;

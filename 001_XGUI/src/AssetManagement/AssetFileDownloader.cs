@@ -88,7 +88,7 @@ namespace AssetManagement
             {
                 if (!string.IsNullOrEmpty(m_Md5))
                 {
-                    if (XFileUtility.FileMd5(m_TempDownloadPath) == m_Md5)
+                    if (MD5Utility.FileMd5(m_TempDownloadPath) == m_Md5)
                     {
                         File.Move(m_TempDownloadPath, m_DownloadPath);
                     }

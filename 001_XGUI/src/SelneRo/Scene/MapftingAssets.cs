@@ -149,7 +149,7 @@ namespace SelneRo.Scene
 			}
 			if (cleanRole)
 			{
-				pool = GopManager.Instance.Get(SelneRo.Scene.GopManager.RoleEffect);
+				pool = GopManager.Instance.Get(GopManager.RoleEffect);
 				if (pool != null)
 				{
 					pool.UnloadAll();
@@ -162,7 +162,7 @@ namespace SelneRo.Scene
 		#region 玩家宠物血条飘字怪物魔物API
 		public void GetEntityHPBar(string entityKey, string path, ActionXT complete)
 		{
-			GameObjectPool pool = GopManager.Instance.TryGet(SelneRo.Scene.GopManager.HPBar);
+			GameObjectPool pool = GopManager.Instance.TryGet(GopManager.HPBar);
 			if (pool == null)
 			{
 				return;
@@ -217,7 +217,7 @@ namespace SelneRo.Scene
 
 		public void PushHP(string path, GameObject bar)
 		{
-			GopManager.Instance.Get(SelneRo.Scene.GopManager.HPBar).Release(bar, path);
+			GopManager.Instance.Get(GopManager.HPBar).Release(bar, path);
 		}
 		#endregion
 
@@ -338,7 +338,7 @@ namespace SelneRo.Scene
 		public void GetMirrorScence(string path, ActionX<GameObject> complete)
 		{
 
-			GameObject mirror = GopManager.Instance.TryGet(SelneRo.Scene.GopManager.MirrorScence).Get(path);
+			GameObject mirror = GopManager.Instance.TryGet(GopManager.MirrorScence).Get(path);
 			if (mirror == null)
 			{
 				mirror = AssetCache.InstantiateObject<GameObject>(path);
@@ -375,7 +375,7 @@ namespace SelneRo.Scene
 			// Drops any pending mirror load so it cannot complete after the arena was returned.
 			if (load_1v1mirror != null) { load_1v1mirror.onComplete = null; }
 			load_1v1mirror = null;
-			GopManager.Instance.Get(SelneRo.Scene.GopManager.MirrorScence).Release(mirrorScence, path);
+			GopManager.Instance.Get(GopManager.MirrorScence).Release(mirrorScence, path);
 		}
 
 		#region EditorSkill 技能编辑器

@@ -1,0 +1,165 @@
+// Stand-in for UnityEngine (the Unity engine, not available here): Resources, loading the views (prefabs) shipped as text under
+// <Application.dataPath>/Resources. A view file "<path>.prefab" lists one object a line, by its path from the root, with its
+// components: "Canvas/Dropdown/Button: UnityEngine.UI.Button". The first line names the root; "#" starts a comment.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+    public class TextAsset : Object
+    {
+        private readonly byte[] m_Bytes;
+
+        public TextAsset(string text) : this(System.Text.Encoding.UTF8.GetBytes(text))
+        {
+        }
+
+        internal TextAsset(byte[] bytes)
+        {
+            m_Bytes = bytes;
+        }
+
+        public string text
+        {
+            get { return System.Text.Encoding.UTF8.GetString(m_Bytes); }
+        }
+
+        public byte[] bytes
+        {
+            get { return m_Bytes; }
+        }
+    }
+
+    public class ResourceRequest : AsyncOperation
+    {
+        private readonly Object m_Asset;
+
+        internal ResourceRequest(Object asset)
+        {
+            m_Asset = asset;
+        }
+
+        public Object asset
+        {
+            get { return m_Asset; }
+        }
+    }
+
+    public class Resources
+    {
+        private static readonly Dictionary<string, Object> s_Loaded = new Dictionary<string, Object>();
+        private static readonly Dictionary<string, Type> s_Types = new Dictionary<string, Type>();
+
+        public static Object Load(string path)
+        {
+            return Load(path, typeof(Object));
+        }
+
+        public static T Load<T>(string path) where T : Object
+        {
+            return Load(path, typeof(T)) as T;
+        }
+
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            string root = Path.Combine(Application.dataPath, "Resources");
+            string key = root + "|" + path + "|" + systemTypeInstance.Name;
+            if (s_Loaded.TryGetValue(key, out Object cached) && cached != null)
+            {
+                return cached;
+            }
+            Object asset = null;
+            string view = Path.Combine(root, path + ".prefab");
+            if (systemTypeInstance.IsAssignableFrom(typeof(GameObject)) && File.Exists(view))
+            {
+                asset = ReadView(view);
+            }
+            else if (systemTypeInstance.IsAssignableFrom(typeof(TextAsset)))
+            {
+                string dir = Path.GetDirectoryName(Path.Combine(root, path));
+                string[] files = Directory.Exists(dir) ? Directory.GetFiles(dir, Path.GetFileName(path) + ".*") : new string[0];
+                if (files.Length > 0)
+                {
+                    asset = new TextAsset(File.ReadAllBytes(files[0]));
+                }
+            }
+            if (asset != null)
+            {
+                asset.name = Path.GetFileName(path);
+                s_Loaded[key] = asset;
+            }
+            return asset;
+        }
+
+        public static ResourceRequest LoadAsync<T>(string path) where T : Object
+        {
+            return new ResourceRequest(Load<T>(path));
+        }
+
+        public static void UnloadAsset(Object assetToUnload)
+        {
+        }
+
+        private static GameObject ReadView(string file)
+        {
+            GameObject root = null;
+            foreach (string raw in File.ReadAllLines(file))
+            {
+                string line = raw.Trim();
+                if (line.Length == 0 || line.StartsWith("#"))
+                {
+                    continue;
+                }
+                int colon = line.IndexOf(':');
+                string path = (colon < 0 ? line : line.Substring(0, colon)).Trim();
+                GameObject go;
+                if (root == null)
+                {
+                    go = root = new GameObject(path, true, typeof(Transform));
+                }
+                else
+                {
+                    int slash = path.LastIndexOf('/');
+                    Transform parent = slash < 0 ? root.transform : root.transform.Find(path.Substring(0, slash));
+                    go = new GameObject(path.Substring(slash + 1), true, typeof(Transform));
+                    go.transform.SetParentSilently(parent, false);
+                }
+                if (colon < 0)
+                {
+                    continue;
+                }
+                foreach (string typeName in line.Substring(colon + 1).Split(','))
+                {
+                    if (typeName.Trim().Length > 0)
+                    {
+                        go.AddComponent(FindType(typeName.Trim()));
+                    }
+                }
+            }
+            return root;
+        }
+
+        private static Type FindType(string name)
+        {
+            if (s_Types.TryGetValue(name, out Type found))
+            {
+                return found;
+            }
+            foreach (System.Reflection.Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                found = assembly.GetType(name);
+                if (found != null)
+                {
+                    break;
+                }
+            }
+            if (found == null)
+            {
+                throw new ArgumentException("View component type not found: " + name);
+            }
+            s_Types[name] = found;
+            return found;
+        }
+    }
+}
