@@ -1,7 +1,9 @@
 using AssetManagement;
+using System.IO;
 using UnityEngine;
 
-// The game's boot, which every platform launcher hands over to on its own GameObject.
+// The game's boot, which every platform launcher hands over to on its own GameObject: it starts the Lua environment
+// and the game's Lua main.
 public class Launcher : MonoBehaviour
 {
     // Lua code and assets come from bundles when true, from the Lua folder and files when false.
@@ -10,5 +12,10 @@ public class Launcher : MonoBehaviour
     void Start()
     {
         XLogger.INFO("Launcher::Start. RemoteDownloadUrl = " + AssetDefine.RemoteDownloadUrl);
+        if (!string.IsNullOrEmpty(XConfig.defaultConfig.luaPath))
+        {
+            LuaLoader.LuaPath = Path.Combine(Application.dataPath, XConfig.defaultConfig.luaPath) + "/";
+        }
+        gameObject.AddComponent<LuaEnvironment>().LuaMain();
     }
 }

@@ -78,6 +78,11 @@ public class TimerManager : MonoBehaviour
         return ignoreTimeScale ? Time.unscaledTime : Time.time;
     }
 
+    void OnDestroy()
+    {
+        m_Timers.Clear();
+    }
+
     void Update()
     {
         foreach (Timer timer in m_Timers.ToArray())

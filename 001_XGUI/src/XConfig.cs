@@ -24,6 +24,8 @@ public class XConfig
     public bool isSDKPattern;
     public bool NewSDKVerify;
     public string[] buglyAppIDs = new string[0];
+    // The folder of the game's Lua scripts, relative to Application.dataPath, for the non-bundle mode.
+    public string luaPath;
 
     public static void ReadConfigAtFile()
     {

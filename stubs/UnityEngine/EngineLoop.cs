@@ -109,14 +109,15 @@ namespace UnityEngine
             s_Posted.Enqueue(action);
         }
 
-        // Destroys every object and clears the loop and Time, for a fresh run in the same process.
+        // Destroys every object, the newest first, and clears the loop and Time, for a fresh run in the same process.
         public static void Reset()
         {
-            foreach (GameObject go in s_GameObjects.ToArray())
+            GameObject[] all = s_GameObjects.ToArray();
+            for (int i = all.Length - 1; i >= 0; i--)
             {
-                if (Object.IsAlive(go) && go.transform.parent == null)
+                if (Object.IsAlive(all[i]) && all[i].transform.parent == null)
                 {
-                    DestroyNow(go);
+                    DestroyNow(all[i]);
                 }
             }
             s_GameObjects.Clear();

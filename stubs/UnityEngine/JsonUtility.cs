@@ -40,6 +40,14 @@ namespace UnityEngine
             }
         }
 
+        public static void FromJsonOverwrite(string json, object objectToOverwrite)
+        {
+            using (JsonDocument doc = JsonDocument.Parse(json))
+            {
+                ReadFields(doc.RootElement, objectToOverwrite);
+            }
+        }
+
         private static IEnumerable<FieldInfo> Fields(Type type)
         {
             List<Type> chain = new List<Type>();
@@ -153,17 +161,23 @@ namespace UnityEngine
                 return array;
             }
             object obj = Activator.CreateInstance(type, true);
-            if (e.ValueKind == JsonValueKind.Object)
+            ReadFields(e, obj);
+            return obj;
+        }
+
+        private static void ReadFields(JsonElement e, object obj)
+        {
+            if (e.ValueKind != JsonValueKind.Object)
             {
-                foreach (FieldInfo f in Fields(type))
+                return;
+            }
+            foreach (FieldInfo f in Fields(obj.GetType()))
+            {
+                if (e.TryGetProperty(f.Name, out JsonElement child))
                 {
-                    if (e.TryGetProperty(f.Name, out JsonElement child))
-                    {
-                        f.SetValue(obj, ReadValue(child, f.FieldType));
-                    }
+                    f.SetValue(obj, ReadValue(child, f.FieldType));
                 }
             }
-            return obj;
         }
     }
 }

@@ -73,7 +73,7 @@ namespace UnityEngine
             string view = Path.Combine(root, path + ".prefab");
             if (systemTypeInstance.IsAssignableFrom(typeof(GameObject)) && File.Exists(view))
             {
-                asset = ReadView(view);
+                asset = ReadView(File.ReadAllLines(view));
             }
             else if (systemTypeInstance.IsAssignableFrom(typeof(TextAsset)))
             {
@@ -101,10 +101,10 @@ namespace UnityEngine
         {
         }
 
-        private static GameObject ReadView(string file)
+        internal static GameObject ReadView(string[] lines)
         {
             GameObject root = null;
-            foreach (string raw in File.ReadAllLines(file))
+            foreach (string raw in lines)
             {
                 string line = raw.Trim();
                 if (line.Length == 0 || line.StartsWith("#"))

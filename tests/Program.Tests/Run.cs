@@ -36,6 +36,31 @@ public static class Run
         return data;
     }
 
+    // Boots the start with the given Lua scripts (path -> source) in the data folder's Lua folder, as the settings name it,
+    // and steps the loop until Lua main has run.
+    public static GameObject Lua(params string[] pathsAndSources)
+    {
+        string data = DataFolder("{\"noPcStrup\":true,\"testDownloadUrls\":[\"http://127.0.0.1:1/a/Android/\"],\"luaPath\":\"Lua\"}");
+        string[] files = { "game/config/zh_cn.lua", "return {}", "game/require.lua",
+            "local M = {progress = 0, progressText = ''} function M.start() M.progress = 1 M.progressText = 'ready' end return M" };
+        for (int i = 0; i < files.Length + pathsAndSources.Length; i += 2)
+        {
+            string[] list = i < files.Length ? files : pathsAndSources;
+            int j = i < files.Length ? i : i - files.Length;
+            string path = Path.Combine(data, "Lua", list[j]);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllText(path, list[j + 1]);
+        }
+        GameObject boot = Program.Boot(data, Application.persistentDataPath);
+        Assert.True(EngineLoop.RunUntil(() => LuaEnvironment.Instance != null && LuaEnvironment.Instance.initProgress >= 10f));
+        return boot;
+    }
+
+    public static T Global<T>(string name)
+    {
+        return LuaEnvironment.Instance.LuaEnv.Global.Get<T>(name);
+    }
+
     private static void CopyFolder(string from, string to)
     {
         foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))

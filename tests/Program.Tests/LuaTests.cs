@@ -1,0 +1,126 @@
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Text;
+using AssetManagement;
+using UnityEngine;
+using Xunit;
+
+// L1-L5: Lua as the start joins it, Launcher -> LuaEnvironment -> LuaMain, with the tests' own game scripts.
+public class LuaTests
+{
+    private static List<string> CaptureLog()
+    {
+        List<string> log = new List<string>();
+        Application.logMessageReceived += (condition, stackTrace, type) => log.Add(condition);
+        return log;
+    }
+
+    [Fact]
+    public void L1_TheVmBootsWithTheClassHelperAndShutsDownWithItsGameObject()
+    {
+        List<string> log = CaptureLog();
+        GameObject boot = Run.Lua("game/main.lua", @"
+            local A = class('A')
+            function A:ctor(x) self.x = x end
+            local B = class(A, 'B')
+            return { main = function()
+                RESULT = B(3).x .. ' ' .. B.__className .. ' ' .. tostring(B.base == A)
+                print_info('info from Lua')
+            end }");
+
+        Assert.Equal("3 B true", Run.Global<string>("RESULT"));
+        Assert.Contains("[Lua]: info from Lua", log);
+
+        Object.Destroy(boot);
+        EngineLoop.Step();
+        Assert.Null(LuaEnvironment.Instance.LuaEnv);
+    }
+
+    [Fact]
+    public void L2_RequireReadsTheLuaFolderAndABundleWithoutModifyRecord()
+    {
+        Run.Lua("game/main.lua", "local m = require 'game.util.mod' return { main = function() FROM_FOLDER = m.v end }",
+            "game/util/mod.lua", "return { v = 7 }");
+        Assert.Equal(7, Run.Global<int>("FROM_FOLDER"));
+
+        // The code bundle in the built-in assets, "UnityFS" then a zip of the scripts.
+        Launcher.assetBundleMode = true;
+        try
+        {
+            string data = Run.DataFolder("{\"noPcStrup\":true,\"testDownloadUrls\":[\"http://127.0.0.1:1/a/Android/\"]}");
+            string bundle = Path.Combine(data, "StreamingAssets", AssetDefine.RuntimePlatformPath, LuaLoader.s_LuaAssetBundleName);
+            Directory.CreateDirectory(Path.GetDirectoryName(bundle));
+            MemoryStream zipped = new MemoryStream();
+            using (ZipArchive zip = new ZipArchive(zipped, ZipArchiveMode.Create))
+            {
+                foreach (string[] script in new[] {
+                    new[] { "game.config.zh_cn", "return {}" },
+                    new[] { "game.require", "local M = {progress = 1, progressText = ''} function M.start() end return M" },
+                    new[] { "game.main", "return { main = function() FROM_BUNDLE = require('game.bundled').v end }" },
+                    new[] { "game.bundled", "return { v = 'bundled' }" } })
+                {
+                    using (Stream entry = zip.CreateEntry(script[0] + ".bytes").Open())
+                    {
+                        entry.Write(Encoding.UTF8.GetBytes(script[1]));
+                    }
+                }
+            }
+            File.WriteAllBytes(bundle, Encoding.ASCII.GetBytes("UnityFS").Concat(zipped.ToArray()).ToArray());
+            Program.Boot(data, Application.persistentDataPath);
+            Assert.True(EngineLoop.RunUntil(() => LuaEnvironment.Instance != null && LuaEnvironment.Instance.initProgress >= 10f));
+            Assert.Equal("bundled", Run.Global<string>("FROM_BUNDLE"));
+        }
+        finally
+        {
+            Launcher.assetBundleMode = false;
+        }
+    }
+
+    [Fact]
+    public void L3_LuaMainRunsTheGameMainAfterTheRequireModuleIsReady()
+    {
+        Run.Lua("game/main.lua", "return { main = function() MAIN_RAN = 'main' end, main_editor = function() MAIN_RAN = 'editor' end }");
+
+        Assert.Equal("main", Run.Global<string>("MAIN_RAN"));
+        Assert.Equal(10f, LuaEnvironment.Instance.initProgress);
+        Assert.Equal("ready", LuaEnvironment.Instance.initProgressText);
+    }
+
+    [Fact]
+    public void L4_LuaCallsWrappedAndReflectedTypesAndHandsOverFunctionsAsDelegates()
+    {
+        List<string> log = CaptureLog();
+        Run.Lua("game/main.lua", @"return { main = function()
+            local motion = CS.SelneRo.Fight.BaseMotion(CS.UnityEngine.GameObject('motion').transform)
+            motion.mEnable = true
+            motion:Stop()
+            STOPPED = motion.mEnable
+            BYTES = CS.XUtility.FormatBytes(1536)
+            CS.TimerManager.AddTimer(function() FIRED = CS.UnityEngine.Time.time end, 0.5, 1)
+            CS.TimerManager.AddTimer(function() error('boom in a timer') end, 0.2, 1)
+        end }");
+
+        Assert.False(Run.Global<bool>("STOPPED"));
+        Assert.Equal("1.50 KB", Run.Global<string>("BYTES"));
+        EngineLoop.RunFrames(40);
+        Assert.InRange(Run.Global<float>("FIRED"), 0.5f, 0.6f);
+        Assert.Contains(log, line => line.Contains("boom in a timer"));
+    }
+
+    [Fact]
+    public void L5_LocalisedTextComesFromLuaAndLuaCoroutineCallsBackAfterTheWait()
+    {
+        Run.Lua("game/config/zh_cn.lua", "function get_lan(id) return 'L' .. id end return {}",
+            "game/main.lua", @"return { main = function()
+                local runner = CS.UnityEngine.GameObject('runner'):AddComponent(typeof(CS.LuaCoroutine))
+                runner:YieldAndCallback(CS.UnityEngine.WaitForSeconds(1), function() WAITED = CS.UnityEngine.Time.time end)
+            end }");
+
+        Assert.Equal("L5", CSharpLuaInterface.GetLanguage(5));
+        Assert.Null(Run.Global<object>("WAITED"));
+        EngineLoop.RunFrames(70);
+        Assert.InRange(Run.Global<float>("WAITED"), 1f, 1.2f);
+    }
+}
