@@ -552,7 +552,7 @@ public class GameSdkProxy : MonoBehaviour
 
     public void ACLoginFailed()
     {
-        DefaultAlertGUI.Open(UpdateConst.GetLanguage(11301), "二验失败，即将跳转指定页面！", "跳转", "", DefaultAlertGUI.ButtonOpt.Sure).onClick += (int btnResult) =>
+        DefaultAlertGUI.Open(CSharpLuaInterface.GetLanguage(11301), "二验失败，即将跳转指定页面！", "跳转", "", DefaultAlertGUI.ButtonOpt.Sure).onClick += (int btnResult) =>
         {
             instance.CurrentPageOpenUrl("https://www.baidu.com");
         };
@@ -1132,7 +1132,7 @@ public class GameSdkProxy : MonoBehaviour
         // back; the login request is only built after that.
         if (XUtility.IsNetworkValid() == false)
         {
-            DefaultAlertGUI.Open(UpdateConst.GetLanguage(11301), UpdateConst.GetLanguage(11302), "", "", DefaultAlertGUI.ButtonOpt.None);
+            DefaultAlertGUI.Open(CSharpLuaInterface.GetLanguage(11301), CSharpLuaInterface.GetLanguage(11302), "", "", DefaultAlertGUI.ButtonOpt.None);
             while (XUtility.IsNetworkValid() == false)
             {
                 yield return 0;
@@ -1351,7 +1351,7 @@ public class GameSdkProxy : MonoBehaviour
                     Debug.Log("登录请求PHP返回: 结果失败！" + retCode);
                     if (GameSdkData.IsPfState(PfGameState.CJ360))
                     {
-                        DefaultAlertGUI.Open(UpdateConst.GetLanguage(11301), "二验失败，即将退出游戏！", "退出游戏", "", DefaultAlertGUI.ButtonOpt.Sure).onClick += (int btnResult) =>
+                        DefaultAlertGUI.Open(CSharpLuaInterface.GetLanguage(11301), "二验失败，即将退出游戏！", "退出游戏", "", DefaultAlertGUI.ButtonOpt.Sure).onClick += (int btnResult) =>
                         {
                             Application.Quit();
                         };
@@ -1420,7 +1420,7 @@ public class GameSdkProxy : MonoBehaviour
 
         if (XUtility.IsNetworkValid() == false)
         {
-            DefaultAlertGUI.Open(UpdateConst.GetLanguage(11301), UpdateConst.GetLanguage(11302), "", "", DefaultAlertGUI.ButtonOpt.None);
+            DefaultAlertGUI.Open(CSharpLuaInterface.GetLanguage(11301), CSharpLuaInterface.GetLanguage(11302), "", "", DefaultAlertGUI.ButtonOpt.None);
             while (XUtility.IsNetworkValid() == false)
             {
                 yield return 0;

@@ -52,7 +52,7 @@ public class IosLauncher : MonoBehaviour
     {
         if (!XUtility.IsNetworkValid())
         {
-            DefaultAlertGUI.Open(UpdateConst.GetLanguage(11301), UpdateConst.GetLanguage(11302), "", "", DefaultAlertGUI.ButtonOpt.None);
+            DefaultAlertGUI.Open(CSharpLuaInterface.GetLanguage(11301), CSharpLuaInterface.GetLanguage(11302), "", "", DefaultAlertGUI.ButtonOpt.None);
             // Polls once per frame while the alert stays open; the request starts only after the
             // network returns.
             while (!XUtility.IsNetworkValid())
@@ -134,7 +134,7 @@ public class IosLauncher : MonoBehaviour
 
     IEnumerator ShowAlert()
     {
-        DefaultAlertGUI alert = DefaultAlertGUI.Open(UpdateConst.GetLanguage(11301), UpdateConst.GetLanguage(11307), UpdateConst.GetLanguage(11305), "", DefaultAlertGUI.ButtonOpt.Sure);
+        DefaultAlertGUI alert = DefaultAlertGUI.Open(CSharpLuaInterface.GetLanguage(11301), CSharpLuaInterface.GetLanguage(11307), CSharpLuaInterface.GetLanguage(11305), "", DefaultAlertGUI.ButtonOpt.Sure);
         yield return alert.Wait();
         GetUrlByPHP();
     }

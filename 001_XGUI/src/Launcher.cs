@@ -2,8 +2,8 @@ using AssetManagement;
 using System.IO;
 using UnityEngine;
 
-// The game's boot, which every platform launcher hands over to on its own GameObject: it starts the Lua environment
-// and the game's Lua main.
+// The game's boot, which every platform launcher hands over to on its own GameObject: it readies the shared shaders,
+// then starts the Lua environment and the game's Lua main.
 public class Launcher : MonoBehaviour
 {
     // Lua code and assets come from bundles when true, from the Lua folder and files when false.
@@ -12,6 +12,7 @@ public class Launcher : MonoBehaviour
     void Start()
     {
         XLogger.INFO("Launcher::Start. RemoteDownloadUrl = " + AssetDefine.RemoteDownloadUrl);
+        XShader.Init();
         if (!string.IsNullOrEmpty(XConfig.defaultConfig.luaPath))
         {
             LuaLoader.LuaPath = Path.Combine(Application.dataPath, XConfig.defaultConfig.luaPath) + "/";

@@ -83,6 +83,16 @@ public static class Run
     // Serves every GET with the body the function returns for its path (null: 404) until disposed.
     public static IDisposable Serve(int port, Func<string, string> body)
     {
+        return Serve(port, (Func<string, byte[]>)(pathAndQuery =>
+        {
+            string text = body(pathAndQuery.Split('?')[0]);
+            return text == null ? null : Encoding.UTF8.GetBytes(text);
+        }));
+    }
+
+    // Serves every request with the bytes the function returns for its path and query (null: 404) until disposed.
+    public static IDisposable Serve(int port, Func<string, byte[]> body)
+    {
         HttpListener listener = new HttpListener();
         listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
         listener.Start();
@@ -99,10 +109,9 @@ public static class Run
                 {
                     return;
                 }
-                string text = body(context.Request.Url.AbsolutePath);
-                context.Response.StatusCode = text == null ? 404 : 200;
-                byte[] bytes = Encoding.UTF8.GetBytes(text ?? "");
-                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                byte[] bytes = body(context.Request.Url.PathAndQuery);
+                context.Response.StatusCode = bytes == null ? 404 : 200;
+                context.Response.OutputStream.Write(bytes ?? new byte[0], 0, bytes == null ? 0 : bytes.Length);
                 context.Response.Close();
             }
         });

@@ -94,6 +94,11 @@ namespace UnityEngine
             s_Globals.m_Vectors[nameID] = value;
         }
 
+        public static void SetGlobalTexture(string name, Texture value)
+        {
+            s_Globals.m_Textures[PropertyToID(name)] = value;
+        }
+
         public static Vector4 GetGlobalVector(string name)
         {
             return s_Globals.GetVector(PropertyToID(name));
