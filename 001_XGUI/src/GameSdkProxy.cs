@@ -4,7 +4,6 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.Events;
 using Steamworks;
-using XEvent.Update;
 using SelneRo;
 using UnityWebSocket;
 using System.Text;

@@ -1,14 +1,11 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using SelneRo.UI.Widget;
 using SelneRo;
 using SelneRo.Mapfting;
-using SelneRo.Job;
 using SelneRo.Fight;
 using UnityEngine.Events;
 using SelneRo.Fight.Util;
-using SelneRo.Fight.DataType;
 using AssetManagement;
 
 /// <summary>

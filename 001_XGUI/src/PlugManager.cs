@@ -1,6 +1,4 @@
-using XEngineActor;
 using SelneRo;
-using SelneRo.Asset;
 
 public class PlugManager : UnityEngine.MonoBehaviour
 {

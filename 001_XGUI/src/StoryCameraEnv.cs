@@ -1,5 +1,4 @@
 using UnityEngine;
-using BigDipper;
 
 public class StoryCameraEnv : MonoBehaviour
 {

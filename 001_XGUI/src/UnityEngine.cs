@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.Events;
 using AssetManagement;
-using ScrollGridInternal;
 
 /// <summary>
 /// 音效组管理器

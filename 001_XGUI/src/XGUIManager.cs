@@ -1,11 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
 using XGUI;
-using SDK;
-using LuaInterface;
 using UWA;
 using UnityEngine.Profiling;
-using Profiling;
 using System.Collections;
 using System;
 using UnityEngine.EventSystems;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using XLib.XAssist;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityEngine.Rendering;

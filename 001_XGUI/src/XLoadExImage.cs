@@ -1,5 +1,4 @@
 using System.Collections;
-using XLib.XAssist;
 using UnityEngine;
 using UnityEngine.UI;
 

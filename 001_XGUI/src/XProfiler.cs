@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using SelneRo;
 using XGUI;
-using XNet;
 
 public class XProfiler : MonoBehaviour
 {

@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using MikuLuaProfiler;
 using UnityEngine.Networking;
 using XLua;
 

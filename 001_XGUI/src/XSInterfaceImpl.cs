@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Collections;
 using XGUI;
 using XLua;
-using ProtoBuf;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using System;

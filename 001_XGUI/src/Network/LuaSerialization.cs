@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using AssetManagement;
-using Framework;
 
 
 namespace Network

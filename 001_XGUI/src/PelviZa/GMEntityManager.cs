@@ -4,11 +4,6 @@ using System;
 using UnityEngine.Events;
 using System.Collections.Generic;
 using Cinemachine;
-using CinemachineExtension;
-using ArtPatches;
-using SG.AI;
-using XLayout;
-using UWA.Runtime;
 namespace PelviZa
 {
     public partial class GMEntityManager : MonoBehaviour

@@ -1,5 +1,4 @@
 using System;
-using ScriptData;
 using UnityEngine;
 
 namespace PelviZa

@@ -1,8 +1,6 @@
 using System;
-using SPath;
 using UnityEngine;
 using UnityEngine.AI;
-using ScriptData;
 using DG.Tweening;
 
 namespace PelviZa

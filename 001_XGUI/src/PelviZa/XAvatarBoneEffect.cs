@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using GameClient;
 using UnityEngine.Events;
 
 namespace PelviZa

@@ -1,5 +1,4 @@
 using UnityEngine;
-using XUI;
 
 namespace XGUI
 {

@@ -5,7 +5,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using SelneRo;
-using SelneRo.UI.Widget;
 
 namespace XGUI
 {

@@ -1,15 +1,12 @@
 using System.Collections.Generic;
 using AssetManagement;
 using UWA;
-using UWA.Tools;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.Profiling;
 using SelneRo.Scene;
 using SelneRo.Mapfting;
 using SelneRo;
-using SelneRo.Asset;
-using SelneRo.Res;
 using System;
 using SelneRo.Fight.Util;
 namespace SelneRo.Fight {

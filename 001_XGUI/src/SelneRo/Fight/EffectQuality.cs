@@ -5,7 +5,6 @@ using UWA;
 using SelneRo;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using SelneRo.Asset;
 using SelneRo.Fight.Util;
 
 namespace SelneRo.Fight

@@ -1,15 +1,11 @@
 using XLua;
 using SelneRo.Scene;
 using UnityEngine;
-using SelneRo.AssetPipeline;
 using SelneRo;
 using UWA;
-using UWA.Tools;
-using SelneRo.Scene.EntityView;
 using System.Security.Cryptography;
 using SelneRo.Fight.Util;
 using SelneRo.Mapfting;
-using SelneRo.UI.UAgentAsset;
 
 namespace SelneRo.Fight
 {

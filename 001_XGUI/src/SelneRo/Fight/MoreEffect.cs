@@ -5,8 +5,6 @@ using System;
 using UnityEngine.Profiling;
 using SelneRo;
 using UWA;
-using UWA.Tools;
-using SelneRo.Asset;
 using UnityEngine;
 
 namespace SelneRo.Fight

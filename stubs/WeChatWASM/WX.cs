@@ -1,0 +1,87 @@
+// Stand-in for WeChatWASM (the WeChat mini-game SDK, not available here): WX and WXBase; plain, outside WeChat no call is answered, so the callbacks given are never called.
+using System;
+
+namespace WeChatWASM
+{
+    public class WXBase
+    {
+        private static readonly WXFileSystemManager s_FileSystemManager = new WXFileSystemManager();
+
+        public static WXEnv env { get; } = new WXEnv();
+
+        public static WXFileSystemManager GetFileSystemManager()
+        {
+            return s_FileSystemManager;
+        }
+    }
+
+    public class WX : WXBase
+    {
+        // Outside WeChat there is no answer: none of the option's callbacks is called.
+        public static void GetSystemInfo(GetSystemInfoOption option)
+        {
+        }
+    }
+
+    public class WXEnv
+    {
+        // The root of the mini-game's user files.
+        public string USER_DATA_PATH = "wxfile://usr";
+    }
+
+    public class WXFileSystemManager
+    {
+        public void UnlinkSync(string filePath)
+        {
+        }
+
+        public void WriteFile(WriteFileStringParam param)
+        {
+        }
+    }
+
+    public class GeneralCallbackResult
+    {
+        public string errMsg;
+    }
+
+    public class SafeArea
+    {
+        public double left;
+        public double right;
+        public double top;
+        public double width;
+        public double height;
+    }
+
+    public class SystemInfo
+    {
+        public double statusBarHeight;
+        public SafeArea safeArea;
+    }
+
+    public class GetSystemInfoOption
+    {
+        public Action<SystemInfo> success;
+        public Action<GeneralCallbackResult> fail;
+        public Action<GeneralCallbackResult> complete;
+    }
+
+    public class FileError
+    {
+        public int errCode;
+    }
+
+    public class AccessParam
+    {
+        public string path;
+        public Action<FileError> complete;
+    }
+
+    public class WriteFileStringParam
+    {
+        public string filePath;
+        public Action<GeneralCallbackResult> success;
+        public Action<FileError> fail;
+    }
+}
