@@ -1,7 +1,9 @@
-// Stand-in for DOTween (the DG.Tweening library, not available here): the shortcut tweens on Transform and RectTransform, and DOKill on components.
+// Stand-in for DOTween (the DG.Tweening library, not available here): the shortcut tweens on Transform, RectTransform and the
+// UI (CanvasGroup alpha, Image colour), and DOKill on components.
 using DG.Tweening.Core;
 using DG.Tweening.Plugins.Options;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace DG.Tweening
 {
@@ -81,6 +83,16 @@ namespace DG.Tweening
             TweenerCore<Vector2, Vector2, VectorOptions> t = DOTween.To(() => target.sizeDelta, x => target.sizeDelta = x, endValue, duration);
             t.m_Options.m_Snapping = snapping;
             return t.SetTarget(target);
+        }
+
+        public static Tweener DOFade(this CanvasGroup target, float endValue, float duration)
+        {
+            return DOTween.To(() => target.alpha, x => target.alpha = x, endValue, duration).SetTarget(target);
+        }
+
+        public static Tweener DOColor(this Image target, Color endValue, float duration)
+        {
+            return DOTween.To(() => target.color, x => target.color = x, endValue, duration).SetTarget(target);
         }
     }
 }

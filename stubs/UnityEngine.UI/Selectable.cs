@@ -1,4 +1,6 @@
-// Stand-in for UnityEngine.UI (Unity's UI package, not available here): Selectable, Button and Dropdown, holding their values and firing their events.
+// Stand-in for UnityEngine.UI (Unity's UI package, not available here): Selectable, Button and Dropdown, holding their values
+// and firing their events. A selectable is interactable when it and the canvas groups above it are; pressing one selects it
+// in the EventSystem. There are no transitions (colours, sprites) and Dropdown does not open a list.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -6,7 +8,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Selectable : UIBehaviour
+    public class Selectable : UIBehaviour, IPointerDownHandler, ISelectHandler, IDeselectHandler
     {
         [SerializeField]
         private bool m_Interactable = true;
@@ -15,6 +17,55 @@ namespace UnityEngine.UI
         {
             get { return m_Interactable; }
             set { m_Interactable = value; }
+        }
+
+        // False when the selectable or a canvas group above it (up to one that ignores parent groups) is not interactable.
+        public virtual bool IsInteractable()
+        {
+            if (!m_Interactable)
+            {
+                return false;
+            }
+            for (Transform t = transform; t != null; t = t.parent)
+            {
+                foreach (CanvasGroup group in t.GetComponents<CanvasGroup>())
+                {
+                    if (!group.enabled)
+                    {
+                        continue;
+                    }
+                    if (!group.interactable)
+                    {
+                        return false;
+                    }
+                    if (group.ignoreParentGroups)
+                    {
+                        return true;
+                    }
+                }
+            }
+            return true;
+        }
+
+        public virtual void OnPointerDown(PointerEventData eventData)
+        {
+            if (eventData.button != PointerEventData.InputButton.Left)
+            {
+                return;
+            }
+            EventSystem system = EventSystem.current;
+            if (IsInteractable() && system != null)
+            {
+                system.SetSelectedGameObject(gameObject, eventData);
+            }
+        }
+
+        public virtual void OnSelect(BaseEventData eventData)
+        {
+        }
+
+        public virtual void OnDeselect(BaseEventData eventData)
+        {
         }
     }
 
@@ -34,9 +85,10 @@ namespace UnityEngine.UI
             set { m_OnClick = value; }
         }
 
+        // A left click on an active, interactable button invokes onClick.
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (eventData.button == PointerEventData.InputButton.Left && IsActive() && interactable)
+            if (eventData.button == PointerEventData.InputButton.Left && IsActive() && IsInteractable())
             {
                 m_OnClick.Invoke();
             }
@@ -89,6 +141,7 @@ namespace UnityEngine.UI
             set { m_OnValueChanged = value; }
         }
 
+        // Clamped to the options; a change invokes onValueChanged.
         public int value
         {
             get { return m_Value; }

@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine (the Unity engine, not available here): AssetBundle, plain. A bundle file is the 7 bytes
-// "UnityFS" followed by a zip of named assets: a ".prefab" entry is a view in the Resources format, a ScriptableObject
-// is its JsonUtility text, any entry reads as a TextAsset, and other asset types load as blank placeholders.
+// "UnityFS" followed by a zip of named assets, read as AssetFiles says.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -96,32 +95,7 @@ namespace UnityEngine
             {
                 return null;
             }
-            byte[] data = m_Entries[key];
-            Object asset;
-            if (key.EndsWith(".prefab", StringComparison.OrdinalIgnoreCase) && type.IsAssignableFrom(typeof(GameObject)))
-            {
-                asset = Resources.ReadView(Encoding.UTF8.GetString(data).Split('\n'));
-            }
-            else if (typeof(ScriptableObject).IsAssignableFrom(type) && type != typeof(ScriptableObject))
-            {
-                ScriptableObject so = ScriptableObject.CreateInstance(type);
-                JsonUtility.FromJsonOverwrite(Encoding.UTF8.GetString(data), so);
-                asset = so;
-            }
-            else if (type.IsAssignableFrom(typeof(TextAsset)))
-            {
-                asset = new TextAsset(data);
-            }
-            else if (!type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null)
-            {
-                asset = (Object)Activator.CreateInstance(type);
-            }
-            else
-            {
-                return null;
-            }
-            asset.name = Path.GetFileNameWithoutExtension(key);
-            return asset;
+            return AssetFiles.ToAsset(key, m_Entries[key], type);
         }
 
         public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object

@@ -74,6 +74,7 @@ namespace UnityEngine
             RunCoroutines(Phase.Update);
             RunInvokes();
             SendAll("LateUpdate");
+            Canvas.SendWillRenderCanvases();
             Camera.RenderAll();
             RunCoroutines(Phase.EndOfFrame);
             ProcessDestroys();
@@ -133,6 +134,7 @@ namespace UnityEngine
             s_FixedAccumulator = 0f;
             quitRequested = false;
             Time.Reset();
+            Input.Reset();
         }
 
         internal static void Quit()

@@ -23,6 +23,8 @@ namespace UnityEngine
         private Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
         private Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
         private Vector2 m_SizeDelta = new Vector2(100f, 100f);
+        private Vector2 m_AnchoredPosition;
+        private float m_LocalZ;
 
         internal RectTransform()
         {
@@ -49,42 +51,43 @@ namespace UnityEngine
 
         public Vector2 anchoredPosition
         {
-            get
-            {
-                Vector3 local = localPosition;
-                return new Vector2(local.x, local.y) - AnchorReference;
-            }
-            set
-            {
-                Vector2 p = value + AnchorReference;
-                localPosition = new Vector3(p.x, p.y, localPosition.z);
-            }
+            get { return m_AnchoredPosition; }
+            set { m_AnchoredPosition = value; hasChanged = true; }
         }
 
         public Vector3 anchoredPosition3D
         {
-            get
-            {
-                Vector2 p = anchoredPosition;
-                return new Vector3(p.x, p.y, localPosition.z);
-            }
+            get { return new Vector3(m_AnchoredPosition.x, m_AnchoredPosition.y, m_LocalZ); }
             set
             {
-                Vector2 p = new Vector2(value.x, value.y) + AnchorReference;
-                localPosition = new Vector3(p.x, p.y, value.z);
+                m_AnchoredPosition = new Vector2(value.x, value.y);
+                m_LocalZ = value.z;
+                hasChanged = true;
             }
+        }
+
+        internal override Vector3 GetLocalPosition()
+        {
+            Vector2 p = m_AnchoredPosition + AnchorReference;
+            return new Vector3(p.x, p.y, m_LocalZ);
+        }
+
+        internal override void SetLocalPosition(Vector3 value)
+        {
+            m_AnchoredPosition = new Vector2(value.x, value.y) - AnchorReference;
+            m_LocalZ = value.z;
         }
 
         public Vector2 anchorMin
         {
             get { return m_AnchorMin; }
-            set { KeepPosition(() => m_AnchorMin = value); }
+            set { m_AnchorMin = value; }
         }
 
         public Vector2 anchorMax
         {
             get { return m_AnchorMax; }
-            set { KeepPosition(() => m_AnchorMax = value); }
+            set { m_AnchorMax = value; }
         }
 
         public Vector2 pivot
@@ -131,14 +134,6 @@ namespace UnityEngine
             }
         }
 
-        // Anchors are data: changing them keeps the anchored position.
-        private void KeepPosition(Action change)
-        {
-            Vector2 anchored = anchoredPosition;
-            change();
-            anchoredPosition = anchored;
-        }
-
         public void SetSizeWithCurrentAnchors(Axis axis, float size)
         {
             Rect p = ParentRect;
@@ -172,10 +167,18 @@ namespace UnityEngine
             base.CopyLocal(source);
             if (source is RectTransform rt)
             {
+                m_AnchoredPosition = rt.m_AnchoredPosition;
+                m_LocalZ = rt.m_LocalZ;
                 m_AnchorMin = rt.m_AnchorMin;
                 m_AnchorMax = rt.m_AnchorMax;
                 m_Pivot = rt.m_Pivot;
                 m_SizeDelta = rt.m_SizeDelta;
+            }
+            else
+            {
+                Vector3 local = source.localPosition;
+                m_AnchoredPosition = new Vector2(local.x, local.y);
+                m_LocalZ = local.z;
             }
         }
     }

@@ -37,8 +37,8 @@ namespace UnityEngine
 
         public Vector3 localPosition
         {
-            get { return m_LocalPosition; }
-            set { m_LocalPosition = value; hasChanged = true; }
+            get { return GetLocalPosition(); }
+            set { SetLocalPosition(value); hasChanged = true; }
         }
 
         public Quaternion localRotation
@@ -61,7 +61,7 @@ namespace UnityEngine
 
         public Vector3 position
         {
-            get { return m_Parent == null ? m_LocalPosition : m_Parent.TransformPoint(m_LocalPosition); }
+            get { return m_Parent == null ? localPosition : m_Parent.TransformPoint(localPosition); }
             set { localPosition = m_Parent == null ? value : m_Parent.InverseTransformPoint(value); }
         }
 
@@ -104,7 +104,7 @@ namespace UnityEngine
         {
             get
             {
-                Matrix4x4 local = Matrix4x4.TRS(m_LocalPosition, m_LocalRotation, m_LocalScale);
+                Matrix4x4 local = Matrix4x4.TRS(localPosition, m_LocalRotation, m_LocalScale);
                 return m_Parent == null ? local : m_Parent.localToWorldMatrix * local;
             }
         }
@@ -375,6 +375,17 @@ namespace UnityEngine
         private static float SafeDivide(float a, float b)
         {
             return b == 0f ? a : a / b;
+        }
+
+        // A RectTransform keeps its anchored position instead, and works out its local position from the parent's rect.
+        internal virtual Vector3 GetLocalPosition()
+        {
+            return m_LocalPosition;
+        }
+
+        internal virtual void SetLocalPosition(Vector3 value)
+        {
+            m_LocalPosition = value;
         }
 
         internal virtual void CopyLocal(Transform source)

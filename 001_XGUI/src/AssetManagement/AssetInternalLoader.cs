@@ -1,0 +1,94 @@
+using System;
+using UnityEngine;
+
+namespace AssetManagement
+{
+    /// <summary>
+    /// One asset being loaded. A coroutine can yield it; onComplete runs once, on a later frame than the LoadAsset call
+    /// (or inside Update, which pumps the load at once). Error is empty when the asset was found.
+    /// </summary>
+    public class AssetInternalLoader : CustomYieldInstruction
+    {
+        public Action<AssetInternalLoader> onComplete;
+
+        private UnityEngine.Object m_RawObject;
+        private bool m_Done;
+
+        internal AssetInternalLoader(string name, Type type)
+        {
+            assetName = name;
+            assetType = type;
+        }
+
+        public string assetName { get; private set; }
+
+        public Type assetType { get; private set; }
+
+        public string Error { get; private set; }
+
+        // The bundle load in flight, if any; the profiler shows its progress.
+        public AsyncOperation asyncOperation { get; internal set; }
+
+        public override bool keepWaiting
+        {
+            get { return !m_Done; }
+        }
+
+        public bool IsDone()
+        {
+            return m_Done;
+        }
+
+        public float GetProgress()
+        {
+            if (m_Done)
+            {
+                return 1f;
+            }
+            return asyncOperation != null ? asyncOperation.progress : 0f;
+        }
+
+        public void Update()
+        {
+            if (!m_Done)
+            {
+                AssetManager.Instance.Pump(this);
+            }
+        }
+
+        public T GetRawObject<T>() where T : UnityEngine.Object
+        {
+            return m_RawObject as T;
+        }
+
+        public T Instantiate<T>() where T : UnityEngine.Object
+        {
+            return Instantiate<T>(null);
+        }
+
+        public T Instantiate<T>(Transform parent) where T : UnityEngine.Object
+        {
+            return m_RawObject == null ? null : AssetCache.InstantiateObject<T>(assetName, parent);
+        }
+
+        internal void Complete(UnityEngine.Object rawObject, string error)
+        {
+            m_RawObject = rawObject;
+            Error = error;
+            m_Done = true;
+            Action<AssetInternalLoader> handler = onComplete;
+            if (handler == null)
+            {
+                return;
+            }
+            try
+            {
+                handler(this);
+            }
+            catch (Exception e)
+            {
+                XLogger.ERROR(e);
+            }
+        }
+    }
+}
