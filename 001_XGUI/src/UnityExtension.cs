@@ -144,6 +144,16 @@ public static class UnityExtension
         return Convert.ToInt32(e);
     }
 
+    // A world point, as the camera sees it, in the rect's local space on its canvas.
+    public static Vector3 GetWorldPointToLocalPoint(this RectTransform rect, Vector3 worldPoint, Camera camera)
+    {
+        Canvas canvas = rect.GetComponentInParent<Canvas>();
+        Camera uiCamera = canvas == null || canvas.renderMode == RenderMode.ScreenSpaceOverlay ? null : canvas.worldCamera;
+        Vector2 local;
+        RectTransformUtility.ScreenPointToLocalPointInRectangle(rect, camera.WorldToScreenPoint(worldPoint), uiCamera, out local);
+        return local;
+    }
+
     // Shows only the named layers.
     public static void SetMask(this Camera camera, params string[] layerNames)
     {

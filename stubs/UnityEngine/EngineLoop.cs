@@ -137,6 +137,18 @@ namespace UnityEngine
             Input.Reset();
         }
 
+        // Destroys every root object that is not kept with DontDestroyOnLoad.
+        internal static void UnloadScene()
+        {
+            foreach (GameObject go in SceneObjects())
+            {
+                if (go.transform.parent == null && !go.m_DontDestroyOnLoad)
+                {
+                    DestroyNow(go);
+                }
+            }
+        }
+
         internal static void Quit()
         {
             if (quitRequested)

@@ -46,6 +46,16 @@ namespace UnityEngine
             get { return m_Request.isDone ? m_Request.downloadHandler.text : ""; }
         }
 
+        public Texture2D texture
+        {
+            get
+            {
+                Texture2D texture = new Texture2D(2, 2);
+                texture.LoadImage(bytes);
+                return texture;
+            }
+        }
+
         public void Dispose()
         {
             m_Request.Dispose();

@@ -1,4 +1,4 @@
-// Stand-in for XLua (xLua's runtime, not available here): the typed pushers the wraps call for UnityEngine value types.
+// Stand-in for XLua (xLua's runtime, not available here): the typed pushers the wraps call for UnityEngine and DOTween value types.
 using System;
 using UnityEngine;
 
@@ -12,6 +12,16 @@ namespace XLua
         }
 
         public void PushUnityEngineVector2(IntPtr L, Vector2 val)
+        {
+            Push(L, val);
+        }
+
+        public void PushUnityEngineRenderingBlendMode(IntPtr L, UnityEngine.Rendering.BlendMode val)
+        {
+            Push(L, val);
+        }
+
+        public void PushDGTweeningLoopType(IntPtr L, DG.Tweening.LoopType val)
         {
             Push(L, val);
         }

@@ -63,6 +63,8 @@ namespace UnityEngine.Networking
 
         public bool disposeDownloadHandlerOnDispose { get; set; } = true;
 
+        public bool chunkedTransfer { get; set; }
+
         public long responseCode
         {
             get { return m_ResponseCode; }
