@@ -4,7 +4,6 @@ using AssetManagement;
 using UnityEngine.Events;
 using System.Linq;
 using PelviZa;
-using UnityEngine.Serialization;
 using XLua;
 
 /// <summary>

@@ -11,7 +11,7 @@ public class IPAddessUtility : MonoBehaviour
     public static string GetIpAssress(XLua.LuaTable param)
     {
         int platform = GetPlatform();
-        Dictionary<String, String> dic = XWebUtility.GenUrlParam(param);
+        string dic = XWebUtility.GenUrlParam(param);
         string ip = "";
         return ip;
     }

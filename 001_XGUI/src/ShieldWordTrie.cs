@@ -145,14 +145,14 @@ public class ShieldWordTrie
                 if (now.isRoot != true)  //当匹配到子节点才起作用
                 {
                     // Only runs once at least two characters have matched. It retries along the
-                    // path root, then the parent node's character, then c. Otherwise matching
+                    // path root, then the last matched character, then c. Otherwise matching
                     // restarts at the root with c alone.
-                    if (now.parent != null && now.parent.isRoot != true && root.son.ContainsKey(now.parent.value) && root.son[now.parent.value].son.ContainsKey(c))
+                    if (now.parent != null && now.parent.isRoot != true && root.son.ContainsKey(now.value) && root.son[now.value].son.ContainsKey(c))
                     {
                         word.Length = 0;
-                        word.Append(now.parent.value);
+                        word.Append(now.value);
                         word.Append(c);    //当子节点匹配失败，但符合其根节点拥有的子节点时
-                        now = root.son[now.parent.value].son[c];
+                        now = root.son[now.value].son[c];
                     }
                     else
                     {
@@ -239,19 +239,19 @@ public class ShieldWordTrie
                     continue;
                 }
                 //判断该节点的父节点是否为根节点并且父节点在根节点中存在
-                if (now.parent != null && now.parent.isRoot != true && root.son.ContainsKey(now.parent.value) && root.son[now.parent.value].son.ContainsKey(c))
+                if (now.parent != null && now.parent.isRoot != true && root.son.ContainsKey(now.value) && root.son[now.value].son.ContainsKey(c))
                 {
                     //匹配到敏感词根，敏感词串联
                     var substr = temp.ToString();
-                    // Text before the last occurrence of the parent's character is emitted
+                    // Text before the last occurrence of the last matched character is emitted
                     // unmasked. The rest stays pending along the new path.
-                    var index = substr.LastIndexOf(now.parent.value);
+                    var index = substr.LastIndexOf(now.value);
                     sb.Append(substr.Remove(index));
                     //收集最后的敏感词
                     temp.Length = 0;
                     temp.Append(substr.Substring(index));
                     temp.Append(c);
-                    now = root.son[now.parent.value].son[c];
+                    now = root.son[now.value].son[c];
                 }
                 else
                 {

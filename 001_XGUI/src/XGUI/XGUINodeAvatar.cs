@@ -5,7 +5,6 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using PelviZa;
-using UnityEngine.Serialization;
 using USpringBone;
 namespace XGUI
 {

@@ -1,0 +1,4 @@
+// Marks a component whose model the UI stencil masks (PrefabLoader).
+public interface IModelStencilable
+{
+}
