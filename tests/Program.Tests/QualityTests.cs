@@ -1,0 +1,53 @@
+using UnityEngine;
+using Xunit;
+
+// C2: the quality tiers that Lua sets and reads, and the effect nodes shown by tier.
+public class QualityTests
+{
+    [Fact]
+    public void C2_LuaSetsTheTierWhichIsSavedAnnouncedOnceAndPicksTheTierValue()
+    {
+        Run.Lua("game/main.lua", @"return { main = function()
+            local QualityManager = CS.QualityManager
+            QualityManager.SetQuality(3)
+            CHANGES = ''
+            QualityManager.onChangeEx = function(last, current) CHANGES = CHANGES .. last .. '>' .. current .. ';' end
+            QualityManager.SetQuality(4)
+            QualityManager.SetQuality(4)
+            CS.GlobalQualitySetting.AddQuality(7, 10, 20, 30, 40, 50)
+            VALUE = CS.GlobalQualitySetting.GetQuality(7)
+            MISSING = CS.GlobalQualitySetting.GetQuality(8, 4)
+            QualityManager.onChangeEx = nil
+        end }");
+
+        Assert.Equal("3>4;", Run.Global<string>("CHANGES"));
+        Assert.Equal(40, Run.Global<int>("VALUE"));
+        Assert.Equal(-1, Run.Global<int>("MISSING"));
+        Assert.Equal(4, LocalCacheUtility.GetInt(QualityManager.CACHEKEY));
+    }
+
+    [Fact]
+    public void C2_EffectNodesAboveTheTierWaitHiddenAndComeBackInPlace()
+    {
+        EngineLoop.Reset();
+        GameObject effect = new GameObject("effect");
+        GameObject a = new GameObject("A");
+        a.transform.SetParent(effect.transform, false);
+        a.transform.localPosition = new Vector3(1, 2, 3);
+        GameObject b = new GameObject("B");
+        b.transform.SetParent(effect.transform, false);
+        XEffectVisible visible = effect.AddComponent<XEffectVisible>();
+        visible.entityType = 0;
+        visible.Shigh_nodes = new[] { new VSTransform { transform = a.transform } };
+        visible.Middle_nodes = new[] { new VSTransform { transform = b.transform } };
+
+        visible.UpdateQaulity(3);
+        Assert.False(a.activeInHierarchy);
+        Assert.True(b.activeInHierarchy);
+
+        visible.UpdateQaulity(5);
+        Assert.True(a.activeInHierarchy);
+        Assert.Same(effect.transform, a.transform.parent);
+        Assert.Equal(new Vector3(1, 2, 3), a.transform.localPosition);
+    }
+}
