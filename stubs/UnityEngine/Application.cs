@@ -38,7 +38,18 @@ namespace UnityEngine
 
         public static string dataPath { get; set; } = Directory.GetCurrentDirectory();
 
-        public static string persistentDataPath { get; set; } = Path.Combine(Directory.GetCurrentDirectory(), "persistent");
+        private static string s_PersistentDataPath;
+
+        // Unity makes the folder; so does the stand-in when the path is set.
+        public static string persistentDataPath
+        {
+            get { return s_PersistentDataPath ?? (persistentDataPath = Path.Combine(Directory.GetCurrentDirectory(), "persistent")); }
+            set
+            {
+                s_PersistentDataPath = value;
+                Directory.CreateDirectory(value);
+            }
+        }
 
         public static string streamingAssetsPath { get; set; } = Path.Combine(Directory.GetCurrentDirectory(), "StreamingAssets");
 

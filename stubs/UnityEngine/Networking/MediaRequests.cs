@@ -54,14 +54,14 @@ namespace UnityEngine.Networking
         {
             get
             {
-                if (m_Clip == null && isDone)
+                if (m_Clip == null && isDone && data.Length > 0)
                 {
                     byte[] wav = data;
                     bool isWav = wav.Length >= 44 && wav[0] == 'R' && wav[1] == 'I' && wav[8] == 'W';
                     int channels = isWav ? BitConverter.ToInt16(wav, 22) : 1;
                     int frequency = isWav ? BitConverter.ToInt32(wav, 24) : 44100;
                     int bits = isWav ? BitConverter.ToInt16(wav, 34) : 16;
-                    int samples = isWav && channels > 0 && bits > 0 ? (wav.Length - 44) / (channels * bits / 8) : 0;
+                    int samples = isWav && channels > 0 && bits > 0 ? (wav.Length - 44) / (channels * bits / 8) : 1;
                     m_Clip = AudioClip.Create(m_Name, samples, Math.Max(1, channels), frequency, false);
                 }
                 return m_Clip;

@@ -173,15 +173,20 @@ namespace UnityEngine.Networking
         {
             try
             {
-                Uri uri = new Uri(url);
-                if (uri.IsFile)
+                if (url.StartsWith("file:", StringComparison.OrdinalIgnoreCase))
                 {
-                    byte[] bytes = File.ReadAllBytes(uri.LocalPath);
+                    // "file://" + an absolute path, with any number of slashes, as Unity reads it.
+                    string path = Uri.UnescapeDataString(url.Substring(5));
+                    while (path.StartsWith("//"))
+                    {
+                        path = path.Substring(1);
+                    }
+                    byte[] bytes = File.ReadAllBytes(path);
                     m_ContentLength = bytes.Length;
                     m_Chunks.Enqueue(bytes);
                     return;
                 }
-                using (HttpRequestMessage message = new HttpRequestMessage(new HttpMethod(method), uri))
+                using (HttpRequestMessage message = new HttpRequestMessage(new HttpMethod(method), new Uri(url)))
                 {
                     if (body != null)
                     {
