@@ -67,6 +67,7 @@ namespace UnityEngine
                 s_FixedAccumulator -= Time.fixedDeltaTime;
                 Time.BeginFixedStep();
                 SendAll("FixedUpdate");
+                Physics2DWorld.Simulate(Time.fixedDeltaTime);
                 Time.EndFixedStep();
             }
             RunStarts();

@@ -5,7 +5,6 @@ using TinyGame;
 using UnityEditor;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.Serialization;
 
 namespace TinyGame
 {

@@ -463,9 +463,8 @@ namespace TinyGame
             {
                 animeValue = 0;
             }
-            // Can go negative after the counter runs out; that part of the dash force then points
-            // backward.
-            dashCounterNormalize = dashCounter / dashDuration;
+            // Clamped at 0, as the counter can end a step below 0 and would leave a backward dash force.
+            dashCounterNormalize = Mathf.Max(0f, dashCounter) / dashDuration;
             Animator_SetInt(TEntityDefine.ANIME_HASH_DASH_STATE, animeValue);
 
             if (m_isSpaceClick)
@@ -775,8 +774,8 @@ namespace TinyGame
 
         public void UpdateVelocity(float deltaTime)
         {
-            this.UpdateExtraAction(Time.fixedDeltaTime);
-            Vector2 expectVelocity = GetExpectVelocity(Time.fixedDeltaTime);
+            this.UpdateExtraAction(deltaTime);
+            Vector2 expectVelocity = GetExpectVelocity(deltaTime);
             Vector2 multilpleVelocity = Vector2.one;
             // A zero offset is taken as unset and seeded from the current position before it is
             // advanced.
@@ -786,7 +785,7 @@ namespace TinyGame
             }
             // Only the x part of the expected velocity advances the camera offset; its y is set
             // later from the floor in UpdateCameraSpot.
-            Vector3 moveOffset = Vector3.right * expectVelocity.x * Time.fixedDeltaTime;
+            Vector3 moveOffset = Vector3.right * expectVelocity.x * deltaTime;
             if (!simulatedX)
             {
                 // Multiplying by Vector2.up zeroes x, so the camera offset stops advancing while x

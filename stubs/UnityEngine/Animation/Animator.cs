@@ -32,6 +32,7 @@ namespace UnityEngine
         }
 
         private static uint[] s_CrcTable;
+        private static readonly Dictionary<int, string> s_HashNames = new Dictionary<int, string>();
 
         private readonly Dictionary<int, float> m_Floats = new Dictionary<int, float>();
         private readonly Dictionary<int, int> m_Ints = new Dictionary<int, int>();
@@ -106,7 +107,12 @@ namespace UnityEngine
             {
                 crc = s_CrcTable[(crc ^ b) & 0xFF] ^ (crc >> 8);
             }
-            return unchecked((int)(crc ^ 0xFFFFFFFFu));
+            int hash = unchecked((int)(crc ^ 0xFFFFFFFFu));
+            lock (s_HashNames)
+            {
+                s_HashNames[hash] = name ?? string.Empty;
+            }
+            return hash;
         }
 
         public void SetFloat(string name, float value)
@@ -221,6 +227,17 @@ namespace UnityEngine
                 state.time = normalizedTime * StateLength(shortName);
             }
             state.name = shortName;
+        }
+
+        // The state is named by a hash that StringToHash made.
+        public void Play(int stateNameHash, int layer, float normalizedTime)
+        {
+            string stateName;
+            lock (s_HashNames)
+            {
+                s_HashNames.TryGetValue(stateNameHash, out stateName);
+            }
+            Play(stateName ?? stateNameHash.ToString(), layer, normalizedTime);
         }
 
         public void Update(float deltaTime)

@@ -1,17 +1,28 @@
 // Stand-in for UnityEngine (the Unity engine, not available here): 2D physics: Rigidbody2D, Collider2D (box, capsule, edge),
-// the joints that Lua registers, Collision2D, Physics2D.Raycast and RaycastHit2D.
-// Plain: bodies are not integrated and no contacts are sent; the velocity is stored. Raycast tests the enabled 2D
-// colliders of the active scene objects with real geometry in the XY plane; a ray that starts inside a collider hits it
-// at its origin, and triggers are hit, as with Unity's default settings.
+// PlatformEffector2D, the joints that Lua registers, Collision2D, Physics2D.Raycast and RaycastHit2D.
+// Bodies are stepped by Physics2DWorld (Physics2DSimulation.cs) after each FixedUpdate, which also sends the contact
+// messages. Raycast tests the enabled 2D colliders of the active scene objects with real geometry in the XY plane; a ray
+// that starts inside a collider hits it at its origin, and triggers are hit, as with Unity's default settings.
 using System;
 
 namespace UnityEngine
 {
+    public enum RigidbodyType2D
+    {
+        Dynamic = 0,
+        Kinematic = 1,
+        Static = 2
+    }
+
     public class Rigidbody2D : Component
     {
         public Vector2 velocity { get; set; }
 
         public bool simulated { get; set; } = true;
+
+        public RigidbodyType2D bodyType { get; set; } = RigidbodyType2D.Dynamic;
+
+        public float gravityScale { get; set; } = 1f;
     }
 
     public class Collider2D : Behaviour
@@ -19,6 +30,13 @@ namespace UnityEngine
         public bool isTrigger { get; set; }
 
         public Vector2 offset { get; set; }
+
+        public bool usedByEffector { get; set; }
+
+        public Rigidbody2D attachedRigidbody
+        {
+            get { return GetComponentInParent<Rigidbody2D>(); }
+        }
 
         internal virtual bool Cast(Vector2 origin, Vector2 direction, out float distance, out Vector2 normal, out bool inside)
         {
@@ -103,6 +121,19 @@ namespace UnityEngine
         }
     }
 
+    public class Effector2D : Behaviour
+    {
+        public bool useColliderMask { get; set; } = true;
+
+        public int colliderMask { get; set; } = -1;
+    }
+
+    // With useColliderMask, the colliders of its object that are usedByEffector meet only the layers in colliderMask.
+    public class PlatformEffector2D : Effector2D
+    {
+        public bool useOneWay { get; set; } = true;
+    }
+
     public class Joint2D : Behaviour
     {
     }
@@ -115,10 +146,12 @@ namespace UnityEngine
     {
     }
 
-    // Contacts are not simulated, so the engine never sends one; the type is there for the handlers that take it.
     public class Collision2D
     {
+        // The other object's collider, and the receiving object's own.
         public Collider2D collider { get; internal set; }
+
+        public Collider2D otherCollider { get; internal set; }
 
         public GameObject gameObject
         {
@@ -147,6 +180,8 @@ namespace UnityEngine
     public class Physics2D
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
+
+        public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
 
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
         {

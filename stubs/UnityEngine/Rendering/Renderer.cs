@@ -193,6 +193,8 @@ namespace UnityEngine
 
         public bool flipY { get; set; }
 
+        public Color color { get; set; } = Color.white;
+
         internal override bool GetLocalBounds(out Bounds local, out Matrix4x4 toWorld)
         {
             local = sprite != null ? sprite.bounds : default(Bounds);

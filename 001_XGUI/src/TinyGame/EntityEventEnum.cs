@@ -1,0 +1,10 @@
+namespace TinyGame
+{
+    /// <summary>
+    /// The event a trap sends when it hurts the player: a hurt, as an event block's GetHurt.
+    /// </summary>
+    public enum EntityEventEnum
+    {
+        OnHit = (int)TEntityPhase.OnAnyBlockGetHurt
+    }
+}
