@@ -12,9 +12,9 @@ namespace TinyGame
     [Serializable]
     public class TActionEvent
     {
-        public BlockEventType blockRootEventType = BlockEventType.SendLuaEvent;
-        public BlockWrapMode blockWrapMode = BlockWrapMode.Normal;
-        public BlockGenerateMode blockGenerateMode = BlockGenerateMode.DefaultPrefabs;
+        public BlockEventType blockRootEventType;
+        public BlockWrapMode blockWrapMode;
+        public BlockGenerateMode blockGenerateMode;
         public int luaEventType;
         public string luaEventParam = string.Empty;
         public bool cameraFollow = true;
