@@ -77,6 +77,12 @@ namespace Network
                         m_MsgLen = m_ByteStream.ReadInt32();
 
                         m_ByteStream.Clear();
+                        if (m_MsgLen == 0)
+                        {
+                            // An empty frame: read the next header.
+                            m_ExpectSize = PACKAGE_LEN;
+                            continue;
+                        }
                         if (!ReserveBodySpace(m_MsgLen))
                         {
                             m_MsgLen = 0;

@@ -1,0 +1,206 @@
+using System;
+using System.Linq;
+using System.Threading;
+using GameServer;
+using Network;
+using UnityEngine;
+using Xunit;
+
+// N1 and N2: the TCP client as Lua drives it, against the stand-in login and gate servers.
+public class NetworkTests
+{
+    private static string Log()
+    {
+        return Run.Global<string>("LOG") ?? "";
+    }
+
+    // Boots Lua with a main that defines log(s) (appending "s;" to LOG) and then runs the given body.
+    private static void LuaMain(string body)
+    {
+        Run.Lua("game/main.lua", "LOG = '' function log(s) LOG = LOG .. s .. ';' end\n"
+            + "nm = CS.Network.NetworkManager.Instance ls = CS.Network.LuaSerialization\n"
+            + "return { main = function()\n" + body + "\nend }");
+    }
+
+    [Fact]
+    public void N1_LuaLogsInThenMovesToTheGateAndGetsRepliesAndPushesUntilTheServerDrops()
+    {
+        using (StandInServer login = new StandInServer())
+        using (StandInServer gate = new StandInServer())
+        {
+            login.Answer("ILogin", "login", 0, StandInServer.Concat(BitConverter.GetBytes(9), StandInServer.Size(4), "gate"u8.ToArray()));
+            LuaMain(@"
+                nm.onConnectEvent = function(t, e)
+                    if t == CS.Network.NetworkManager.InterfaceType.LOGIN then
+                        log('login connected' .. (e.error or ''))
+                        ls.WriteInt(7) ls.WriteString('me')
+                        nm:NetworkInvoke('ILogin', 'login', function()
+                            log('login ok ' .. ls.ReadInt() .. ' ' .. ls.ReadString())
+                            nm:ConnectGate('127.0.0.1', " + gate.Port + @")
+                        end)
+                    else
+                        log('gate connected')
+                        ls.WriteString('hello')
+                        ls.Send('IPlayer', 'echo')
+                    end
+                end
+                nm.onMessageInvoke = function(state, id) log('reply ' .. state .. ' ' .. ls.ReadString()) end
+                nm.onMessage = function() log('push ' .. ls.ReadString()) end
+                nm.onDisconnectedEvent = function(t, e) log('gate dropped ' .. tostring(t == CS.Network.NetworkManager.InterfaceType.GATE)) end
+                nm:ConnectLogin('127.0.0.1', " + login.Port + ")");
+
+            Assert.True(EngineLoop.RunUntil(() => Log().Contains("reply")));
+            Assert.Equal("login connected;login ok 9 gate;gate connected;reply 0 hello;", Log());
+            Assert.True(NetworkManager.Instance.IsConnecting());
+            Assert.Null(NetworkManager.Instance.loginNetworkInterface);
+
+            StandInRequest request = login.Requests.Single();
+            Assert.Equal(new byte[] { 7, 0, 0, 0, 2, (byte)'m', (byte)'e' }, request.args);
+            StandInRequest echo = gate.Requests.Single();
+            Assert.Equal(("IPlayer", "echo", request.sendId + 1), (echo.identity, echo.operation, echo.sendId));
+            // Moving to the gate closed the login connection.
+            Assert.True(EngineLoop.RunUntil(() => login.ClientCount == 0));
+
+            gate.Push(StandInServer.Concat(StandInServer.Size(3), "evt"u8.ToArray()));
+            Assert.True(EngineLoop.RunUntil(() => Log().EndsWith("push evt;")));
+
+            gate.DropClients();
+            Assert.True(EngineLoop.RunUntil(() => Log().EndsWith("gate dropped true;")));
+            Assert.False(NetworkManager.Instance.IsConnecting());
+        }
+    }
+
+    [Fact]
+    public void N1_AFailedConnectReportsTheSocketErrorAndResetDropsAConnectionSilently()
+    {
+        EngineLoop.Reset();
+        string connectError = null;
+        NetworkManager.Instance.onConnectEvent = (type, e) => connectError = e.error;
+        NetworkManager.Instance.ConnectLogin("127.0.0.1", Run.FreePort());
+        Assert.True(EngineLoop.RunUntil(() => connectError != null));
+        Assert.Contains("SocketException", connectError);
+        Assert.False(NetworkManager.Instance.IsConnecting());
+
+        using (StandInServer server = new StandInServer())
+        {
+            int disconnects = 0;
+            bool connected = false;
+            NetworkManager.Instance.onConnectEvent = (type, e) => connected = e.error == null;
+            NetworkManager.Instance.onDisconnectedEvent = (type, e) => disconnects++;
+            NetworkManager.Instance.ConnectLogin("127.0.0.1", server.Port);
+            Assert.True(EngineLoop.RunUntil(() => connected));
+            NetworkManager.Instance.Reset();
+            Assert.True(EngineLoop.RunUntil(() => server.ClientCount == 0));
+            EngineLoop.RunFrames(5);
+            Assert.Equal(0, disconnects);
+            Assert.Null(NetworkManager.Instance.activeNetworkInterface);
+        }
+    }
+
+    [Fact]
+    public void N1_TheHeartbeatIsAnsweredAndASilentServerTimesOut()
+    {
+        EngineLoop.Reset();
+        using (StandInServer server = new StandInServer())
+        {
+            string disconnected = null;
+            bool connected = false;
+            NetworkManager.Instance.onConnectEvent = (type, e) => connected = true;
+            NetworkManager.Instance.onDisconnectedEvent = (type, e) => disconnected = e.error;
+            NetworkHeartbeat heartbeat = NetworkManager.Instance.GetComponent<NetworkHeartbeat>();
+            heartbeat.m_Timeout = 2;
+            NetworkManager.Instance.ConnectLogin("127.0.0.1", server.Port);
+            Assert.True(EngineLoop.RunUntil(() => connected));
+
+            EngineLoop.Step(5.1f);
+            Assert.True(EngineLoop.RunUntil(() => server.Requests.Length == 1));
+            Assert.Equal(("IKeepActive", "keepActive"), (server.Requests[0].identity, server.Requests[0].operation));
+            server.answerHeartbeat = false;
+            EngineLoop.RunFrames(10);
+            Thread.Sleep(1500);
+            // The answered heartbeat refreshed the clock, so 1.5 s later the next one still goes out.
+            EngineLoop.Step(5f);
+            Assert.True(EngineLoop.RunUntil(() => server.Requests.Length == 2));
+            Assert.Null(disconnected);
+
+            Thread.Sleep(2100);
+            EngineLoop.Step(5f);
+            Assert.Equal("HeartbeatTimeOut", disconnected);
+            Assert.Equal(2, server.Requests.Length);
+        }
+    }
+
+    [Fact]
+    public void N1_TheReaderJoinsSplitFramesSkipsEmptyOnesAndDropsTheConnectionOnAnUnknownType()
+    {
+        EngineLoop.Reset();
+        using (StandInServer server = new StandInServer())
+        {
+            string log = "";
+            string disconnected = null;
+            NetworkManager.Instance.onConnectEvent = (type, e) => log += "connect;";
+            NetworkManager.Instance.onMessageInvoke = (state, id) => log += "reply " + state + " " + LuaSerialization.ReadInt() + ";";
+            NetworkManager.Instance.onMessage = () => log += "push " + LuaSerialization.ReadString() + ";";
+            NetworkManager.Instance.onDisconnectedEvent = (type, e) => disconnected = e.error;
+            NetworkManager.Instance.ConnectLogin("127.0.0.1", server.Port);
+            Assert.True(EngineLoop.RunUntil(() => log == "connect;"));
+
+            // An error reply with a stored error callback goes to it, and one without goes to onMessageInvoke.
+            server.Answer("IBag", "use", 2, new byte[0]);
+            int failing = LuaSerialization.messageSendId;
+            NetworkManager.Instance.NetworkInvoke("IBag", "use", () => log += "ok;", () => log += "error callback;");
+            Assert.True(EngineLoop.RunUntil(() => log == "connect;error callback;"));
+            log = "";
+            byte[] body = StandInServer.Concat(
+                StandInServer.SubMessage(StandInServer.Reply(failing, 2, BitConverter.GetBytes(5))),
+                StandInServer.SubMessage(StandInServer.Concat(new byte[] { 4 }, StandInServer.Size(2), "hi"u8.ToArray())));
+            byte[] stream = StandInServer.Concat(StandInServer.Frame(new byte[0]), StandInServer.Frame(body));
+            foreach (byte[] piece in new[] { stream.Take(3), stream.Skip(3).Take(7), stream.Skip(10).Take(2), stream.Skip(12) }.Select(p => p.ToArray()))
+            {
+                server.SendRaw(piece);
+                Thread.Sleep(30);
+                EngineLoop.Step();
+            }
+            Assert.True(EngineLoop.RunUntil(() => log.Contains("push")));
+            Assert.Equal("reply 2 5;push hi;", log);
+
+            server.SendRaw(StandInServer.Frame(StandInServer.SubMessage(new byte[] { 9, 0, 0 })));
+            Assert.True(EngineLoop.RunUntil(() => disconnected != null));
+            Assert.Equal("MessageReader::OnMessages() 序列化处理消息类型不存在 msgType=9 ", disconnected);
+            Assert.True(EngineLoop.RunUntil(() => server.ClientCount == 0));
+        }
+    }
+
+    [Fact]
+    public void N2_LuaWritesEveryTypeTheServerReadsTheMaskedFrameAndLuaReadsTheEchoBack()
+    {
+        using (StandInServer server = new StandInServer())
+        {
+            LuaMain(@"
+                nm.onConnectEvent = function(t, e)
+                    ls.WriteByte(200) ls.WriteSize(300) ls.WriteBool(true) ls.WriteShort(-2) ls.WriteUShort(65535)
+                    ls.WriteInt(1001) ls.WriteLong(-3) ls.WriteDouble(0.25) ls.WriteFloat(1.5) ls.WriteString('abc')
+                    ls.Send('IPlayer', 'login')
+                end
+                nm.onMessageInvoke = function(state, id)
+                    log(ls.ReadByte() .. ' ' .. ls.ReadSize() .. ' ' .. tostring(ls.ReadBool()) .. ' ' .. ls.ReadShort() .. ' ' .. ls.ReadUShort())
+                    log(ls.ReadInt() .. ' ' .. ls.ReadLong() .. ' ' .. ls.ReadDouble() .. ' ' .. ls.ReadFloat() .. ' ' .. ls.ReadString())
+                end
+                nm:ConnectLogin('127.0.0.1', " + server.Port + ")");
+
+            Assert.True(EngineLoop.RunUntil(() => Log().Length > 0));
+            Assert.Equal("200 300 true -2 65535;1001 -3 0.25 1.5 abc;", Log());
+
+            StandInRequest request = server.Requests.Single();
+            byte[] args = { 200, 0xFF, 0x2C, 0x01, 0, 0, 1, 0xFE, 0xFF, 0xFF, 0xFF, 0xE9, 0x03, 0, 0,
+                0xFD, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0, 0, 0, 0, 0, 0, 0xD0, 0x3F, 0, 0, 0xC0, 0x3F, 3, 0x61, 0x62, 0x63 };
+            Assert.Equal(args, request.args);
+            byte[] body = StandInServer.Concat(new byte[] { 0 }, BitConverter.GetBytes(request.sendId), new byte[] { 1, 7 }, "IPlayer"u8.ToArray(),
+                new byte[] { 5 }, "login"u8.ToArray(), new byte[5], args);
+            Assert.Equal(StandInServer.Concat(StandInServer.Size(body.Length), body), request.plain);
+            Assert.Equal(18, request.frame[0]);
+            Assert.Equal(request.frame.Length - 5, BitConverter.ToInt32(request.frame, 1));
+            Assert.Equal(request.plain.Length + 3, request.frame.Length - 5);
+        }
+    }
+}
