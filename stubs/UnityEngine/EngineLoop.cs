@@ -113,12 +113,16 @@ namespace UnityEngine
         // Destroys every object, the newest first, and clears the loop and Time, for a fresh run in the same process.
         public static void Reset()
         {
-            GameObject[] all = s_GameObjects.ToArray();
-            for (int i = all.Length - 1; i >= 0; i--)
+            // Again for the objects that OnDestroy calls create (a lazily made singleton, say).
+            for (int created = s_GameObjects.Count, done = 0; done < created; done = created, created = s_GameObjects.Count)
             {
-                if (Object.IsAlive(all[i]) && all[i].transform.parent == null)
+                GameObject[] all = s_GameObjects.ToArray();
+                for (int i = all.Length - 1; i >= done; i--)
                 {
-                    DestroyNow(all[i]);
+                    if (Object.IsAlive(all[i]) && all[i].transform.parent == null)
+                    {
+                        DestroyNow(all[i]);
+                    }
                 }
             }
             s_GameObjects.Clear();

@@ -1,8 +1,12 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading;
+using AssetManagement;
 using GameServer;
 using Network;
+using XAssetsFiles;
 using UnityEngine;
 using Xunit;
 
@@ -201,6 +205,108 @@ public class NetworkTests
             Assert.Equal(18, request.frame[0]);
             Assert.Equal(request.frame.Length - 5, BitConverter.ToInt32(request.frame, 1));
             Assert.Equal(request.plain.Length + 3, request.frame.Length - 5);
+        }
+    }
+}
+
+// A1: file downloads with the md5 check, and the multi-file queues, against a local HTTP server.
+public class DownloadTests
+{
+    private static readonly string HelloMd5 = MD5Utility.StringMd5("hello");
+
+    private static IDisposable Files(out string persistent)
+    {
+        Run.DataFolder("{}");
+        persistent = AssetDefine.ExternalSDCardsPath;
+        int port = Run.FreePort();
+        AssetDefine.RemoteDownloadUrl = "http://127.0.0.1:" + port + "/res/";
+        // The second download URL of a bundle.
+        XConfig.defaultConfig.testDownloadUrls = new[] { "http://127.0.0.1:" + port + "/mirror/" };
+        return Run.Serve(port, path => path == "/res/a.txt" ? "hello" : path == "/res/b.txt" ? "bye" : path == "/res/c/d.txt" ? "deep"
+            : path == "/mirror/e.txt" ? "mirrored" : null);
+    }
+
+    [Fact]
+    public void A1_AFileIsSavedWhenItsMd5MatchesAndOtherwiseReportsTheError()
+    {
+        using (Files(out string persistent))
+        {
+            AssetFileDownloader good = AssetFileDownloader.Get("a.txt", null, HelloMd5, "3");
+            AssetFileDownloader bad = AssetFileDownloader.Get("b.txt", persistent + "bad.txt", "00");
+            AssetFileDownloader missing = AssetFileDownloader.Get("nothing.txt");
+            Assert.True(EngineLoop.RunUntil(() => good.IsDone() && bad.IsDone() && missing.IsDone()));
+
+            Assert.Equal(AssetDownloader.State.Done, good.state);
+            Assert.Equal("http://127.0.0.1:" + new Uri(good.WebUrl).Port + "/res/a.txt", good.WebUrl);
+            Assert.Equal("hello", File.ReadAllText(persistent + "a.txt"));
+            Assert.False(File.Exists(persistent + "a.txt.temp"));
+            Assert.Equal((AssetDownloader.State.ErrorMd5, "md5 error"), (bad.state, bad.Error));
+            Assert.False(File.Exists(persistent + "bad.txt") || File.Exists(persistent + "bad.txt.temp"));
+            Assert.Equal((AssetDownloader.State.Error, "404"), (missing.state, missing.Error));
+            Assert.Equal("md5 error", AssetDownloadManager.Instance.AllError["b.txt"]);
+            Assert.Contains("a.txt", AssetDownloadManager.Instance.alreadyDownlaod);
+            Assert.Empty(AssetDownloadManager.Instance.DownloadingKeys);
+        }
+    }
+
+    [Fact]
+    public void A1_TheMultiQueueStartsHigherPrioritiesFirstAndCountsFailedFilesAsHandled()
+    {
+        using (Files(out string persistent))
+        {
+            AssetFileDownloadMultiQueue queue = new GameObject("queue").AddComponent<AssetFileDownloadMultiQueue>();
+            string log = "";
+            queue.onBeginStep = d => log += "begin " + d.AssetBundleName + ";";
+            queue.onEndStep = d => log += "end " + d.AssetBundleName + ";";
+            queue.onComplete = () => log += "complete;";
+            queue.SetFiles(new List<FileStruct> {
+                new FileStruct { path = "a.txt", md5 = HelloMd5, size = 5, priority = 1 },
+                new FileStruct { path = "c/d.txt", md5 = MD5Utility.StringMd5("deep"), size = 4, priority = 5 },
+                new FileStruct { path = "none.txt", size = 3, priority = 3 },
+                new FileStruct { path = "e.txt", size = 8, priority = 2 } });
+            Assert.Equal(new[] { "c/d.txt", "none.txt", "e.txt", "a.txt" }, queue.currentFiles.Select(f => f.path));
+            Assert.Equal(20, queue.bytesTotal);
+
+            queue.StartDownload();
+            Assert.True(EngineLoop.RunUntil(() => queue.isDone));
+
+            Assert.StartsWith("begin c/d.txt;begin none.txt;begin e.txt;begin a.txt;", log);
+            Assert.EndsWith("complete;", log);
+            Assert.Equal(1f, queue.progress);
+            Assert.Equal("404", queue.errors["none.txt"]);
+            Assert.Equal("deep", File.ReadAllText(persistent + "c/d.txt"));
+            Assert.Equal("hello", File.ReadAllText(persistent + "a.txt"));
+            // Missing on the asset server, e.txt came from the second URL.
+            Assert.Equal("mirrored", File.ReadAllText(persistent + "e.txt"));
+        }
+    }
+
+    [Fact]
+    public void A1_FilesAddedToARunningBackgroundQueueJoinItWithoutRepeatingTheFinishedOnes()
+    {
+        using (Files(out string persistent))
+        {
+            BackgroundDownloadQueue queue = BackgroundDownloadQueue.Instance;
+            string log = "";
+            queue.onBeginStep = d => log += d.AssetBundleName + ";";
+            queue.onEndStep = d =>
+            {
+                if (d.AssetBundleName == "b.txt")
+                {
+                    queue.AddFiles(new List<FileStruct> { new FileStruct { path = "c/d.txt", size = 4, priority = 3, tag = 1 } });
+                }
+            };
+            queue.AddFiles(new List<FileStruct> {
+                new FileStruct { path = "a.txt", size = 5, priority = 1, tag = 1 },
+                new FileStruct { path = "b.txt", size = 3, priority = 5, tag = 2 } });
+            queue.StartDownload();
+            Assert.True(EngineLoop.RunUntil(() => queue.isDone));
+            Assert.Equal("b.txt;c/d.txt;a.txt;", log);
+            Assert.Equal(1f, queue.progress);
+            Assert.Null(queue.currentFS);
+            BackgroundDownloadQueue.DownloadGroup group = queue.GetGroup(1);
+            Assert.Equal((2, 2, 9L, 9L), (group.donwloadedFileCount, group.totalFileCount, group.donwloadedBtyes, group.totalBytes));
+            Assert.Equal("deep", File.ReadAllText(persistent + "c/d.txt"));
         }
     }
 }

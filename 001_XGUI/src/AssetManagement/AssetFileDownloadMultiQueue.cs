@@ -187,7 +187,7 @@ namespace AssetManagement
         }
         
         /// <summary>
-        /// Removes the first currentFileIdx entries, appends and re-sorts. It then puts the
+        /// Removes the entries up to currentFileIdx (handed out already), appends and re-sorts. It then puts the
         /// in-flight files at the front and points the index at the last of them so they are not
         /// started again. For example, 3 in flight occupy 0..2 and the index becomes 2.
         /// </summary>
@@ -201,7 +201,7 @@ namespace AssetManagement
 
             if (currentFileIdx != -1)
             {
-                currentFiles.RemoveRange(0, currentFileIdx);//已下载的文件可以移除列表
+                currentFiles.RemoveRange(0, currentFileIdx + 1);//已下载的文件可以移除列表
             }
 
             currentFileIdx = -1;

@@ -47,6 +47,12 @@ namespace AssetManagement
             return Contains(low) ? low : assetName;
         }
 
+        // The entry of the bundle in Unity's bundle cache: its name, versioned by its md5.
+        public static CachedAssetBundle CreateCachedAssetBundle(string assetName, string md5)
+        {
+            return new CachedAssetBundle(assetName, Hash128.Parse(md5));
+        }
+
         public static void DestroyAsset(UnityEngine.Object obj, float delay = 0f)
         {
             AssetCache.DestroyAsset(obj, delay);

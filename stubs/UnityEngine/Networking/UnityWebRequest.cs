@@ -341,6 +341,17 @@ namespace UnityEngine.Networking
 
         protected virtual void ReceiveContentLengthHeader(ulong contentLength)
         {
+            ReceiveContentLength((int)contentLength);
+        }
+
+        // The older form of ReceiveContentLengthHeader, which that calls by default.
+        protected virtual void ReceiveContentLength(int contentLength)
+        {
+        }
+
+        protected virtual float GetProgress()
+        {
+            return isDone ? 1f : 0f;
         }
 
         protected virtual void CompleteContent()
