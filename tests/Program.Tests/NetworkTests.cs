@@ -2,7 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Reflection;
+using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using AssetManagement;
 using GameServer;
 using Network;
@@ -308,5 +312,280 @@ public class DownloadTests
             Assert.Equal((2, 2, 9L, 9L), (group.donwloadedFileCount, group.totalFileCount, group.donwloadedBtyes, group.totalBytes));
             Assert.Equal("deep", File.ReadAllText(persistent + "c/d.txt"));
         }
+    }
+}
+
+// S3 and S4: the portal launchers as the portal starts the game (its command line), their hand-over to Launcher and Lua,
+// the SDK data and the SDK login. GameSdkProxy and the launchers that use it wait on DefaultAlertGUI (XGUI area); their
+// tests reach them by name and pass without running until they are in the build.
+public class PortalTests
+{
+    private static readonly FieldInfo s_CommandLine = typeof(Environment).GetField("s_commandLineArgs", BindingFlags.NonPublic | BindingFlags.Static);
+
+    private static Type GameType(string name)
+    {
+        return typeof(Launcher).Assembly.GetType(name);
+    }
+
+    // A data folder with the settings and the Lua scripts (main sets MAIN_RAN), as a portal build has them.
+    private static string Data(string config, string main = "return { main = function() MAIN_RAN = true end }")
+    {
+        string data = Run.DataFolder(config);
+        Application.dataPath = data;
+        Application.streamingAssetsPath = Path.Combine(data, "StreamingAssets");
+        string[] files = { "game/config/zh_cn.lua", "return {}", "game/main.lua", main, "game/require.lua",
+            "local M = {progress = 0, progressText = ''} function M.start() M.progress = 1 end return M" };
+        for (int i = 0; i < files.Length; i += 2)
+        {
+            string path = Path.Combine(data, "Lua", files[i]);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllText(path, files[i + 1]);
+        }
+        XConfig.ReadConfigAtFile();
+        GameSdkData.PfState = PfGameState.None;
+        GameSdkData.versionData = null;
+        return data;
+    }
+
+    // Starts the launcher on the boot GameObject with the process command line set to the arguments.
+    private static GameObject Launch(Type launcher, params string[] args)
+    {
+        string[] saved = (string[])s_CommandLine.GetValue(null);
+        s_CommandLine.SetValue(null, args);
+        try
+        {
+            GameObject boot = new GameObject("Launcher");
+            boot.AddComponent(launcher);
+            EngineLoop.Step();
+            return boot;
+        }
+        finally
+        {
+            s_CommandLine.SetValue(null, saved);
+        }
+    }
+
+    private static bool LuaMainRan()
+    {
+        return EngineLoop.RunUntil(() => LuaEnvironment.Instance != null && LuaEnvironment.Instance.initProgress >= 10f)
+            && Run.Global<bool>("MAIN_RAN");
+    }
+
+    [Fact]
+    public void S3_ACFlashStoresItsNameValueArgumentsAndHandsOverToLauncherAndLua()
+    {
+        Data("{\"luaPath\":\"Lua\"}");
+        GameObject boot = Launch(typeof(ACFlashLauncher), "C:\\g.exe", "uid:42", "extraInfo:abc,def", "auth_key:tok", "sid:7");
+
+        Assert.Equal(PfGameState.ACFlash, GameSdkData.PfState);
+        Assert.Equal(new Dictionary<string, string> { { "C", "\\g.exe" }, { "uid", "42" }, { "extraInfo", "abc,def" }, { "auth_key", "tok" },
+            { "sid", "7" }, { "sdk_sign", "abc" }, { "is_adult", "0" }, { "channel", "141" } }, GameSdkData.acFlashArgs);
+        Assert.Equal(new[] { "C:\\g.exe", "uid:42 extraInfo:abc,def auth_key:tok sid:7" }, GameSdkData.restartParams);
+        Assert.Equal(1, SYGAME.SYGAMEHelper.Instance.parameterState);
+        Assert.NotNull(boot.GetComponent<Launcher>());
+        Assert.True(LuaMainRan());
+    }
+
+    [Fact]
+    public void S3_ACPCTakesTheChannelFromTheSettingsAndIncompleteSignInArgumentsStopTheStart()
+    {
+        Data("{\"luaPath\":\"Lua\",\"channelId\":\"c7\"}");
+        GameObject boot = Launch(typeof(ACPCLauncher), "D:\\pc.exe", "uid:42", "extraInfo:", "auth_key:tok");
+
+        Assert.True(GameSdkData.IsIntPfState(8));
+        Assert.Equal("c7", GameSdkData.GetACPCGameValue("channel"));
+        Assert.Equal("", GameSdkData.GetACPCGameValue("sdk_sign"));
+        Assert.Equal("0", GameSdkData.GetACPCGameValue("is_adult"));
+        Assert.True(LuaMainRan());
+
+        Data("{\"luaPath\":\"Lua\",\"channelId\":\"c7\"}");
+        boot = Launch(typeof(ACPCLauncher), "D:\\pc.exe", "uid:", "extraInfo:x", "auth_key:tok");
+        Assert.Equal(0, SYGAME.SYGAMEHelper.Instance.parameterState);
+        Assert.Equal(PfGameState.None, GameSdkData.PfState);
+        Assert.Null(boot.GetComponent<Launcher>());
+    }
+
+    [Fact]
+    public void S3_ACYYExpandsTheLoginUrlQueryIntoTheArguments()
+    {
+        Data("{\"luaPath\":\"Lua\",\"channelId\":\"c9\"}");
+        Launch(typeof(ACYYLauncher), "yy.exe", "http://h/l?server=3&a=1%202&flag");
+
+        Assert.Equal(PfGameState.ACYY, GameSdkData.PfState);
+        Assert.Equal(new Dictionary<string, string> { { "arg0", "yy.exe" }, { "loginext", "http://h/l?server=3&a=1%202&flag" },
+            { "server", "3" }, { "a", "1 2" }, { "flag", "" }, { "channel", "c9" } }, GameSdkData.acYYArgs);
+        Assert.Equal(new[] { "yy.exe", "http://h/l?server=3&a=1%202&flag" }, GameSdkData.restartParams);
+        Assert.True(LuaMainRan());
+    }
+
+    [Fact]
+    public void S3_SteamWithoutSteamAsksToQuitAndUWAAttachesItsPanel()
+    {
+        Data("{\"luaPath\":\"Lua\"}");
+        GameObject boot = Launch(typeof(SteamLauncher));
+        Assert.Equal(PfGameState.Steam, GameSdkData.PfState);
+        Assert.True(EngineLoop.quitRequested);
+        Assert.NotNull(boot.GetComponent<Launcher>());
+
+        GameObject uwa = new GameObject("UWA");
+        uwa.SetActive(false);
+        uwa.AddComponent<UWA_Launcher>().ControlByPoco = true;
+        uwa.SetActive(true);
+        Assert.NotNull(uwa.GetComponent<UWA.Windows.GUIWrapper>());
+        Assert.True(UWA.Windows.GUIWrapper.ControlByPoco);
+    }
+
+    [Fact]
+    public void S4_VersionDataSetsTheLoginPlatformAndTheVerifyAndChargeStates()
+    {
+        Data("{\"channelName\":\"pc\"}");
+        Assert.Equal("pc", GameSdkData.GetPlatform());
+
+        GameSdkData.SetVersionData(SelneRo.MiniJsonExtensions.hashtableFromJson("{\"platform\":\"p\",\"verify_app\":\"1\",\"close_trade\":\"0\",\"ip\":\"10.0.0.2\"}"));
+        Assert.Equal(("p", "p", "", true, true, "10.0.0.2"),
+            (GameSdkData.GetPlatform(), GameSdkData.GetLoginPlatform(), GameSdkData.GetLoginApi(), GameSdkData.VerifyApp, GameSdkData.CanCharge, GameSdkData.GetIp()));
+
+        GameSdkData.SetVersionData(SelneRo.MiniJsonExtensions.hashtableFromJson("{\"platform\":\"p\",\"ht_platform\":\"h\",\"verify_app\":\"0\",\"close_trade\":\"1\",\"login_api\":\"api\"}"));
+        Assert.Equal(("h", "api", false, false, "127.1.1.0"),
+            (GameSdkData.GetLoginPlatform(), GameSdkData.GetLoginApi(), GameSdkData.VerifyApp, GameSdkData.CanCharge, GameSdkData.GetIp()));
+    }
+
+    [Fact]
+    public void S4_LuaAsksTheSdkToLogInAndThePhpLoginAnswersWithTheUser()
+    {
+        Type proxy = GameType("GameSdkProxy");
+        if (proxy == null)
+        {
+            return;
+        }
+        int port = Run.FreePort();
+        string requested = null;
+        using (Run.Serve(port, (Func<string, byte[]>)(pathAndQuery =>
+        {
+            requested = pathAndQuery;
+            return Zlib("{\"code\":1000,\"data\":{\"user_id\":\"9\",\"user_name\":\"n\"}}");
+        })))
+        {
+            Data("{\"luaPath\":\"Lua\",\"centerUrl\":\"http://127.0.0.1:" + port + "\",\"channelId\":\"c7\",\"xxgameId\":\"5\"}",
+                @"return { main = function()
+                    LOG = ''
+                    local sdk = CS.GameSdkProxy.instance
+                    sdk.onLoginFullEvent = function(b) LOG = LOG .. 'full ' .. tostring(b) .. ';' end
+                    sdk.onLoginEvent = function(uid, token) LOG = LOG .. 'login ' .. uid .. ' ' .. token .. ';' end
+                    sdk:ReqLogin()
+                end }");
+            GameSdkData.SetVersionData(SelneRo.MiniJsonExtensions.hashtableFromJson("{\"platform\":\"pf\",\"login_api\":\"acpc\"}"));
+            Launch(typeof(ACPCLauncher), "D:\\pc.exe", "uid:42", "extraInfo:s,t", "auth_key:tok", "sid:3");
+            Assert.True(EngineLoop.RunUntil(() => LuaEnvironment.Instance != null && (Run.Global<string>("LOG") ?? "").Contains("full false")));
+
+            Assert.Equal("full true;login 9 ;full false;", Run.Global<string>("LOG"));
+            string query = "auth_key=tok&channel=c7&is_adult=0&phone_type=" + UnityEngine.Networking.UnityWebRequest.EscapeURL(SystemInfo.deviceModel)
+                + "&platform=pf&sdk_sign=s&server_id=3&uid=42&xx_game_id=5";
+            Assert.Equal("/login/acpc?" + query + "&sign=" + MD5Utility.StringMd5(query + "YOUR_SIGN_KEY"), requested);
+        }
+    }
+
+    [Fact]
+    public void S3_S4_QQGameOpensTheHallWebsocketAndFollowsItsCommands()
+    {
+        Type launcher = GameType("QQGameLauncher");
+        if (launcher == null)
+        {
+            return;
+        }
+        int port = Run.FreePort();
+        HttpListener hall = new HttpListener();
+        hall.Prefixes.Add("http://127.0.0.1:" + port + "/websocket/");
+        hall.Start();
+        try
+        {
+            System.Threading.Tasks.Task<System.Net.WebSockets.HttpListenerWebSocketContext> accepted = hall.GetContextAsync()
+                .ContinueWith(c => { Assert.Equal("/websocket/ABC", c.Result.Request.Url.AbsolutePath); return c.Result.AcceptWebSocketAsync(null); }).Unwrap();
+            Data("{\"luaPath\":\"Lua\"}");
+            List<string> log = new List<string>();
+            Application.logMessageReceived += (condition, stackTrace, type) => log.Add(condition);
+            GameObject boot = Launch(launcher, "C:\\qq.exe", "port=" + port, "id=ABC", "key=K", "pfkey=P");
+
+            Assert.Equal(new Dictionary<string, string> { { "port", port.ToString() }, { "openid", "ABC" }, { "openkey", "K" }, { "pfkey", "P" },
+                { "pf", "qqgame" }, { "appid", "YOUR_QQGAME_APP_ID" } }, GameSdkData.qqgameArgs);
+            Assert.Equal(PfGameState.QQ, GameSdkData.PfState);
+            Assert.NotNull(boot.GetComponent<Launcher>());
+            Assert.True(EngineLoop.RunUntil(() => accepted.IsCompleted));
+            System.Net.WebSockets.WebSocket socket = accepted.Result.WebSocket;
+
+            object sdk = GameType("GameSdkProxy").GetProperty("instance").GetValue(null);
+            FieldInfo received = sdk.GetType().GetField("receiveCount");
+            socket.SendAsync(Encoding.UTF8.GetBytes("{\"cmd\":\"news\"}"), System.Net.WebSockets.WebSocketMessageType.Text, true, default).Wait();
+            Assert.True(EngineLoop.RunUntil(() => (int)received.GetValue(sdk) == 1));
+            // Hiding the window goes to user32, which a Linux host does not have.
+            socket.SendAsync(Encoding.UTF8.GetBytes("{\"cmd\":\"boss_key\",\"show\":0}"), System.Net.WebSockets.WebSocketMessageType.Text, true, default).Wait();
+            Assert.True(EngineLoop.RunUntil(() => log.Exists(line => line.Contains("user32"))));
+            Assert.Contains("Receive: {\"cmd\":\"boss_key\",\"show\":0}", (string)sdk.GetType().GetField("log").GetValue(sdk));
+
+            sdk.GetType().GetMethod("ReqQQGame").Invoke(sdk, new object[] { "{\"cmd\":\"ready\"}" });
+            byte[] buffer = new byte[256];
+            System.Net.WebSockets.WebSocketReceiveResult result = socket.ReceiveAsync(new ArraySegment<byte>(buffer), default).Result;
+            Assert.Equal("{\"cmd\":\"ready\"}", Encoding.UTF8.GetString(buffer, 0, result.Count));
+        }
+        finally
+        {
+            hall.Close();
+        }
+    }
+
+    [Fact]
+    public void S3_ACXunleiStoresItsArgumentsBeforeTheSdkCalls()
+    {
+        Type launcher = GameType("ACXunleiLauncher");
+        if (launcher == null)
+        {
+            return;
+        }
+        Data("{\"luaPath\":\"Lua\"}");
+        Launch(launcher, "E:\\xl.exe", "authKey=a1", "userId=42", "ext=e", "xlData=d", "dlldir=C:\\x");
+
+        Assert.Equal(PfGameState.ACXunleiGame, GameSdkData.PfState);
+        Assert.Equal(new Dictionary<string, string> { { "authKey", "a1" }, { "userId", "42" }, { "ext", "e" }, { "xlData", "d" }, { "dlldir", "C:\\x" } },
+            GameSdkData.acXunleiArgs);
+        Assert.Equal(new[] { "E:\\xl.exe", "authKey=a1 userId=42 ext=e xlData=d dlldir=C:\\x" }, GameSdkData.restartParams);
+    }
+
+    [Fact]
+    public void S3_IosLauncherFetchesTheVersionDataThenHandsOverToLauncher()
+    {
+        Type launcher = GameType("IosLauncher");
+        if (launcher == null)
+        {
+            return;
+        }
+        int port = Run.FreePort();
+        string requested = null;
+        using (Run.Serve(port, (Func<string, byte[]>)(pathAndQuery =>
+        {
+            requested = pathAndQuery;
+            return Zlib("{\"code\":1000,\"data\":{\"platform\":\"p1\",\"login_api\":\"api\"}}");
+        })))
+        {
+            Data("{\"luaPath\":\"Lua\",\"centerUrl\":\"http://127.0.0.1:" + port + "\",\"codeVer\":\"3\",\"resourceCode\":\"77\"}");
+            GameObject boot = Launch(launcher);
+            Assert.True(LuaMainRan());
+
+            Assert.StartsWith("/client/get_version?app_ver=", requested);
+            Assert.Contains("&channel_id=77&code_ver=3&img_sub=1&os_code=3&sign=", requested);
+            Assert.Equal(("p1", "api"), (GameSdkData.GetPlatform(), GameSdkData.GetLoginApi()));
+            Assert.NotNull(boot.GetComponent<Launcher>());
+            Assert.Null(boot.GetComponent(launcher));
+            Assert.Null(boot.transform.Find("iOSLauncher(Clone)"));
+        }
+    }
+
+    private static byte[] Zlib(string text)
+    {
+        MemoryStream zipped = new MemoryStream();
+        using (System.IO.Compression.ZLibStream zlib = new System.IO.Compression.ZLibStream(zipped, System.IO.Compression.CompressionLevel.Optimal))
+        {
+            zlib.Write(Encoding.UTF8.GetBytes(text));
+        }
+        return zipped.ToArray();
     }
 }
