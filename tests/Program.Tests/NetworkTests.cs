@@ -184,6 +184,8 @@ public class NetworkTests
     {
         using (StandInServer server = new StandInServer())
         {
+            NetworkProfiler.Enabled = true;
+            NetworkProfiler.allInvokeInfo.Clear();
             LuaMain(@"
                 nm.onConnectEvent = function(t, e)
                     ls.WriteByte(200) ls.WriteSize(300) ls.WriteBool(true) ls.WriteShort(-2) ls.WriteUShort(65535)
@@ -209,6 +211,11 @@ public class NetworkTests
             Assert.Equal(18, request.frame[0]);
             Assert.Equal(request.frame.Length - 5, BitConverter.ToInt32(request.frame, 1));
             Assert.Equal(request.plain.Length + 3, request.frame.Length - 5);
+
+            NetworkProfiler.InvokeInfo info = NetworkProfiler.allInvokeInfo["IPlayer.login"];
+            NetworkProfiler.Enabled = false;
+            Assert.Equal((1, request.frame.Length, 11 + args.Length + 6), (info.p_CallNum, info.p_ReqSize, info.p_ReceiverSize));
+            Assert.InRange(info.p_NetTotalTime, 0f, info.p_TotalTime);
         }
     }
 }
