@@ -3,7 +3,8 @@ using System;
 
 namespace UnityEngine
 {
-    [AttributeUsage(AttributeTargets.Field)]
+    // Unity does not limit where it goes (a class may carry it too).
+    [AttributeUsage(AttributeTargets.All)]
     public sealed class SerializeField : Attribute
     {
     }

@@ -128,6 +128,11 @@ namespace UnityEngine
             return m_GameObject.GetComponentsInParent<T>(includeInactive);
         }
 
+        public void GetComponentsInParent<T>(bool includeInactive, List<T> results)
+        {
+            m_GameObject.GetComponentsInParent(includeInactive, results);
+        }
+
         public void SendMessage(string methodName)
         {
             m_GameObject.SendMessage(methodName);

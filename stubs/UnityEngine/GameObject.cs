@@ -336,6 +336,14 @@ namespace UnityEngine
         public T[] GetComponentsInParent<T>(bool includeInactive)
         {
             List<T> list = new List<T>();
+            GetComponentsInParent(includeInactive, list);
+            return list.ToArray();
+        }
+
+        // Clears the list, then fills it from this object up to the root.
+        public void GetComponentsInParent<T>(bool includeInactive, List<T> list)
+        {
+            list.Clear();
             for (Transform t = transform; t != null; t = t.parent)
             {
                 if (!includeInactive && !t.gameObject.activeInHierarchy)
@@ -350,7 +358,6 @@ namespace UnityEngine
                     }
                 }
             }
-            return list.ToArray();
         }
 
         public void SendMessage(string methodName)

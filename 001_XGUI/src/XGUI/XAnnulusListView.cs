@@ -470,13 +470,12 @@ namespace XGUI
                     m_Temp = new List<ListItemRenderer>();
                 }
                 int num = 0;
-                // If m_WaitCreateCount is 0 or less, ++num never reaches it, so every pending
-                // entry is created in this frame.
+                // If m_WaitCreateCount is 0 or less, every pending entry is created in this frame.
                 foreach (var kvp in m_WaitCreateList)
                 {
                     m_Temp.Add(kvp.Value);
                     UpdateWiatCreateItem(kvp.Key, kvp.Value);
-                    if (++num >= m_WaitCreateCount)
+                    if (m_WaitCreateCount > 0 && ++num >= m_WaitCreateCount)
                         break;
                 }
                 // Removal happens after the loop because the dictionary cannot be changed while it

@@ -283,7 +283,7 @@ namespace XGUI
                 UpdateItemPosition(_itemPosition[index], render);
                 try
                 {
-                    realSceneListView.onUpdateRendererLua(listIndex, render.instanceID);
+                    realSceneListView.onUpdateRendererLua.Invoke(listIndex, render.instanceID);
                 }
                 catch (Exception e)
                 {
@@ -381,7 +381,7 @@ namespace XGUI
                 {
                     try
                     {
-                        realSceneListView.onAddRendererHUDLua(listIndex, item.Value.index);
+                        realSceneListView.onAddRendererHUDLua.Invoke(listIndex, item.Value.index);
                     }
                     catch (Exception e)
                     {
@@ -392,7 +392,7 @@ namespace XGUI
                 {
                     try
                     {
-                        realSceneListView.onRemoveRendererHUDLua(listIndex, item.Value.index);
+                        realSceneListView.onRemoveRendererHUDLua.Invoke(listIndex, item.Value.index);
                     }
                     catch (Exception e)
                     {
@@ -422,7 +422,7 @@ namespace XGUI
                 m_ListItems[index] = render;
                 try
                 {
-                    realSceneListView.onUpdateRendererLua(listIndex, render.instanceID);
+                    realSceneListView.onUpdateRendererLua.Invoke(listIndex, render.instanceID);
                 }
                 catch (Exception e)
                 {
@@ -527,8 +527,8 @@ namespace XGUI
                     {
                         // onCreateRenderer is only called for freshly instantiated objects, not
                         // for instances reused from the pool.
-                        realSceneListView.onCreateRenderer(listIndex, render);
-                        realSceneListView.onUpdateRendererLua(listIndex, render.instanceID);
+                        realSceneListView.onCreateRenderer.Invoke(listIndex, render);
+                        realSceneListView.onUpdateRendererLua.Invoke(listIndex, render.instanceID);
                     }
                     catch (Exception e)
                     {
@@ -571,7 +571,7 @@ namespace XGUI
                 //添加回收通知
                 try
                 {
-                    realSceneListView.onRecycleRendererLua(listIndex, render.instanceID);
+                    realSceneListView.onRecycleRendererLua.Invoke(listIndex, render.instanceID);
                 }
                 catch (Exception e)
                 {

@@ -34,6 +34,16 @@ namespace UnityEngine
             set { m_Extents = value; }
         }
 
+        public Vector3 min
+        {
+            get { return m_Center - m_Extents; }
+        }
+
+        public Vector3 max
+        {
+            get { return m_Center + m_Extents; }
+        }
+
         // Grows the box just enough to hold the other box as well.
         public void Encapsulate(Bounds bounds)
         {
