@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using UnityEngine.Assertions;
 
 /// <summary>
 /// Button that suppresses its click while a drag is in progress, so dragging it around does not

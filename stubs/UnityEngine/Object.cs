@@ -48,8 +48,9 @@ namespace UnityEngine
 
         public override bool Equals(object other)
         {
+            // Only a non-engine object is unequal outright; a destroyed object still equals itself (as null does).
             Object obj = other as Object;
-            if (other != null && obj == null)
+            if (other != null && (object)obj == null)
             {
                 return false;
             }

@@ -417,7 +417,6 @@ namespace XGUI
 					Recycle(tempRender);
 				});
 				sequence = DOTween.Sequence();
-				sequence.Kill();
 				sequence.Append(tween);
 				sequence.Append(tween2);
 				if (closeCoroutine != null)

@@ -210,10 +210,10 @@ namespace XGUI
                         floatData.alpha -= fadeSpeed * deltatime;
                         if (floatData.alpha <= 0f)
                         {
-                            PushItem(floatData);
-                            // Draw is called after parking so the zero alpha is applied and the
+                            // Draw is called before parking so the zero alpha is applied and the
                             // text stays invisible in the pool.
                             floatData.Draw();
+                            PushItem(floatData);
                             floats.RemoveAt(i);
                             // Stepping the index back keeps the element that shifted into slot i
                             // after the removal from being skipped.

@@ -56,8 +56,6 @@ namespace XGUI
                 Recycle(tempRender);
             });
             sequence = DOTween.Sequence();
-            // Sequence is killed right after creation.
-            sequence.Kill(false);
             sequence.Append(tween);
             sequence.Append(tween2);
 

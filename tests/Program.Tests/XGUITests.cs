@@ -1,0 +1,380 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using XGUI;
+using Xunit;
+
+// Jobs U1-U5, U7 and U10: the UI widgets of namespace XGUI and the GUI around them, driven by the engine loop with
+// real pointer input through the EventSystem (the mouse set on Input, frames stepped).
+public class XGUITests
+{
+    // ---- U1 input forwarding and small controls ----
+
+    [Fact]
+    public void U1_ClickFilterDropsAClickThatMovedTooFarAndDoubleClickReportsTheCount()
+    {
+        RectTransform canvas = Ui.Canvas();
+        XTouchClick touch = Ui.Child(canvas, "Button", new Vector2(200, 100), typeof(Image)).gameObject.AddComponent<XTouchClick>();
+        touch.distance = 10f;
+        int clicks = 0;
+        touch.onClick = data => clicks++;
+        XDoubleClick doubleClick = touch.gameObject.AddComponent<XDoubleClick>();
+        List<int> counts = new List<int>();
+        doubleClick.onClickCount = counts.Add;
+
+        Ui.Click(new Vector2(640, 360), new Vector2(640, 375));
+        Assert.Equal(0, clicks);
+        EngineLoop.RunFrames(30);
+        Ui.Click(new Vector2(640, 360), new Vector2(640, 365));
+        Assert.Equal(1, clicks);
+        Ui.Click(new Vector2(640, 365), new Vector2(640, 365));
+        Assert.Equal(2, clicks);
+        Assert.Empty(counts.FindAll(c => c == 2));
+        EngineLoop.RunFrames(20);
+
+        Assert.Equal(new List<int> { 1, 2 }, counts);
+    }
+
+    // ---- U2 virtual joystick and buttons ----
+
+    [Fact]
+    public void U2_JoystickFeedsTheAxesAndAVirtualButtonFeedsItsAxisWhilePressed()
+    {
+        RectTransform canvas = Ui.Canvas();
+        RectTransform stick = Ui.Child(canvas, "Joystick", new Vector2(300, 300), typeof(Image));
+        RectTransform background = Ui.Child(stick, "Background", new Vector2(200, 200), typeof(Image));
+        RectTransform pivot = Ui.Child(background, "Pivot", new Vector2(50, 50), typeof(Image));
+        XJoystick joystick = stick.gameObject.AddComponent<XJoystick>();
+        joystick.isNormalized = false;
+        RectTransform dive = Ui.Child(canvas, "DiveButton", new Vector2(100, 100), typeof(Image));
+        dive.anchoredPosition = new Vector2(400, 0);
+        dive.gameObject.SetActive(false);
+        XJoystickButton button = dive.gameObject.AddComponent<XJoystickButton>();
+        button.AxisName = CrossPlatformInputManager.VectorZAxisName;
+        button.value = -1f;
+        dive.gameObject.SetActive(true);
+        EngineLoop.Step();
+
+        Ui.Press(new Vector2(690, 360));
+        Assert.Equal(new Vector3(50, 0, 0), pivot.localPosition);
+        Assert.Equal(0.5f, CrossPlatformInputManager.GetAxisHorizontal(), 3);
+        Ui.Move(new Vector2(640, 560));
+        Assert.Equal(new Vector3(0, 100, 0), pivot.localPosition);
+        Assert.Equal(0f, CrossPlatformInputManager.GetAxisHorizontal(), 3);
+        Assert.Equal(1f, CrossPlatformInputManager.GetAxisVertical(), 3);
+        Ui.Release(new Vector2(640, 560));
+        Assert.Equal(Vector3.zero, pivot.localPosition);
+        Assert.Equal(0f, CrossPlatformInputManager.GetAxisVertical());
+
+        Ui.Press(new Vector2(1040, 360));
+        Assert.Equal(-1f, CrossPlatformInputManager.GetAxisVectorZ());
+        Ui.Release(new Vector2(1040, 360));
+        Assert.Equal(0f, CrossPlatformInputManager.GetAxisVectorZ());
+
+        stick.gameObject.SetActive(false);
+        Assert.False(CrossPlatformInputManager.AxisExists("Horizontal"));
+        dive.gameObject.SetActive(false);
+    }
+
+    // ---- U3 layouts and list views ----
+
+    [Fact]
+    public void U3_ListViewCreatesTheVisibleRowsRecyclesThemOnScrollAndScrollsToAnIndex()
+    {
+        RectTransform canvas = Ui.Canvas();
+        XListView list = Ui.VerticalList(canvas, new Vector2(300, 300), new Vector2(300, 100), 10f, out XScrollRect scroll);
+        List<int> created = new List<int>();
+        List<int> updated = new List<int>();
+        list.onCreateRenderer.AddListener(r => created.Add(r.index));
+        list.onUpdateRenderer.AddListener(r => updated.Add(r.index));
+
+        list.dataCount = 20;
+        EngineLoop.Step();
+
+        Assert.Equal(new List<int> { 0, 1, 2 }, created);
+        Assert.Equal(new Vector2(300, 2190), list.content.sizeDelta);
+        Assert.Equal(new Vector2(0, -110), list.GetItemRenderer(1).transform.anchoredPosition);
+        Assert.False(list.template.activeSelf);
+
+        updated.Clear();
+        list.ScrollToIndex(10, 0f);
+        EngineLoop.Step();
+        Assert.Equal(new Vector2(0, 1100), list.content.anchoredPosition);
+        Assert.Equal(new[] { 10, 11, 12 }, Ui.Sorted(list.listItems.Keys));
+        Assert.Equal(3, created.Count);
+        Assert.Equal(new List<int> { 10, 11, 12 }, updated);
+        Assert.Equal(new Vector2(0, -1100), list.GetItemRenderer(10).transform.anchoredPosition);
+
+        list.ScrollToIndex(19, 0.1f);
+        EngineLoop.RunFrames(60);
+        Assert.Equal(1890f, list.content.anchoredPosition.y, 1);
+        Assert.Equal(new[] { 17, 18, 19 }, Ui.Sorted(list.listItems.Keys));
+    }
+
+    // ---- U4 red-dot tree, floating texts, notice queue, fight power promotion ----
+
+    [Fact]
+    public void U4_RedDotParentsLightWithAnyChildAndTheBadgeCountsLitChildren()
+    {
+        RectTransform canvas = Ui.Canvas();
+        RectTransform badge = Ui.Child(canvas, "Badge", new Vector2(20, 20));
+        badge.gameObject.SetActive(false);
+        XHotSpot spot = badge.gameObject.AddComponent<XHotSpot>();
+        XImage dot = Ui.Child(badge, "Dot", new Vector2(20, 20), typeof(XImage)).GetComponent<XImage>();
+        XTextMeshProUGUI count = Ui.Child(badge, "Count", new Vector2(20, 20), typeof(XTextMeshProUGUI)).GetComponent<XTextMeshProUGUI>();
+        Ui.SetField(spot, "m_TargetImage", dot);
+        Ui.SetField(spot, "m_TargetText", count);
+        badge.gameObject.SetActive(true);
+        string root = "u4bag" + Guid.NewGuid().ToString("N");
+        spot.hotName = root;
+        List<bool> states = new List<bool>();
+        spot.OnStateChange = states.Add;
+
+        XHotSpot.SetHotSpotActive(root + "/weapon", true);
+        XHotSpot.SetHotSpotActive(root + "/armor/helmet", true);
+        XHotSpot.SetHotSpotActive(root, false);
+
+        Assert.True(XHotSpot.IsShowing(root));
+        Assert.True(XHotSpot.IsShowing(root + "/armor"));
+        Assert.Equal(2, XHotSpot.GetNodeByHotName(root).GetActiveChildCount());
+        Assert.True(dot.visible);
+        Assert.True(count.enabled);
+        Assert.Equal("2", count.text);
+
+        XHotSpot.SetHotSpotActive(root + "/weapon", false);
+        Assert.Equal("1", count.text);
+        XHotSpot.SetHotSpotActive(root + "/armor/helmet", false);
+        Assert.False(XHotSpot.IsShowing(root));
+        Assert.False(dot.visible);
+        Assert.False(states[states.Count - 1]);
+    }
+
+    [Fact]
+    public void U4_NoticeQueueShowsEachNoticeForTwoSecondsThenPoolsItAndReportsTheClose()
+    {
+        Run.Lua("game/main.lua", "return { main = function() end }", "game/items.lua", "");
+        LuaEnvironment.Instance.LuaEnv.DoString("function ItemCodeToImage(code) return { icon = 'icon' .. code, backBoder = 'border' } end");
+        RectTransform canvas = Ui.Canvas(false);
+        RectTransform template = Ui.Child(canvas, "Notice", new Vector2(300, 40), typeof(CanvasGroup));
+        Ui.Child(template, "Text", new Vector2(300, 40), typeof(XTextMeshProUGUI));
+        RectTransform item = Ui.Child(template, "item", new Vector2(40, 40));
+        Ui.Child(item, "backBoder", new Vector2(40, 40), typeof(XImage));
+        Ui.Child(item, "icon", new Vector2(40, 40), typeof(XImage));
+        Ui.Child(item, "imageSequence", new Vector2(40, 40), typeof(XImageSequence));
+        template.gameObject.SetActive(false);
+        RectTransform host = Ui.Child(canvas, "Alert", new Vector2(300, 300));
+        host.gameObject.SetActive(false);
+        XAlert alert = host.gameObject.AddComponent<XAlert>();
+        Ui.SetField(alert, "m_Template", template.gameObject);
+        Ui.SetField(alert, "m_itemMask", host);
+        Ui.SetField(alert, "m_OffsetPos", new Vector3(0, 48, 0));
+        host.gameObject.SetActive(true);
+        int closed = 0;
+        alert.onCloseFunLua.AddListener(() => closed++);
+
+        float start = Time.time;
+        alert.ShowAlert("Level up", false, 7, false);
+        RectTransform notice = (RectTransform)host.GetChild(0);
+        notice.gameObject.SetActive(true);
+        Assert.Equal("Level up", notice.Find("Text").GetComponent<XTextMeshProUGUI>().text);
+        Assert.Equal("icon7.png", notice.Find("item/icon").GetComponent<XImage>().spriteAssetName);
+        Assert.True(notice.Find("item/icon").GetComponent<XImage>().visible);
+        Assert.False(notice.Find("item/imageSequence").GetComponent<XImageSequence>().visible);
+
+        EngineLoop.RunUntil(() => Time.time - start >= 0.75f);
+        Assert.InRange(notice.localPosition.y, 90f, 100f);
+        EngineLoop.RunUntil(() => Time.time - start >= 1.9f);
+        Assert.True(notice.GetComponent<CanvasGroup>().alpha > 0f);
+        Assert.NotEqual(-999f, notice.localPosition.y);
+        EngineLoop.RunUntil(() => Time.time - start >= 2.05f);
+        Assert.Equal(new Vector3(-999, -999, 0), notice.localPosition);
+        Assert.Equal(1, closed);
+    }
+
+    // ---- U5 tweens and timed visuals, image from file ----
+
+    [Fact]
+    public void U5_ImageFromFileShowsOnlyOnceLoadedAndScaleTweenRunsToItsEnd()
+    {
+        RectTransform canvas = Ui.Canvas();
+        Application.persistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ProgramTests", Guid.NewGuid().ToString("N"));
+        System.IO.Directory.CreateDirectory(Application.persistentDataPath);
+        Texture2D picture = new Texture2D(4, 2);
+        System.IO.File.WriteAllBytes(System.IO.Path.Combine(Application.persistentDataPath, "a.png"), picture.EncodeToPNG());
+        RectTransform photo = Ui.Child(canvas, "Photo", new Vector2(100, 50));
+        photo.gameObject.SetActive(false);
+        XImageFile image = photo.gameObject.AddComponent<XImageFile>();
+        image.async = false;
+        XScaleTween tween = photo.gameObject.AddComponent<XScaleTween>();
+        tween.playAutomatically = true;
+        photo.gameObject.SetActive(true);
+        EngineLoop.Step();
+        Assert.False(image.visible);
+        Assert.InRange(photo.localScale.x, 0.78f, 0.82f);
+
+        image.LoadPersistentPath("a.png");
+        Assert.True(image.visible);
+        Assert.Equal(new Rect(0, 0, 4, 2), image.sprite.rect);
+
+        EngineLoop.RunFrames(30);
+        Assert.InRange(photo.localScale.x, 0.81f, 0.99f);
+        EngineLoop.RunFrames(35);
+        Assert.Equal(Vector3.one, photo.localScale);
+    }
+
+    // ---- U7 GUI root bootstrap, camera lookup, adaptation, guide overlay ----
+
+    [Fact]
+    public void U7_LuaBuildsTheGuiRootWithItsCameraAndLayersAndClaimsALayer()
+    {
+        Run.Lua("game/main.lua", "return { main = function() CS.XGUIManager.Instance:Initialize() end }");
+        XGUIManager gui = XGUIManager.Instance;
+        EngineLoop.RunFrames(30);
+
+        Assert.NotNull(gui.eventSystem);
+        Assert.Same(gui.camera3d, XCamera.guiCamera);
+        Assert.Equal(LayerMask.GetMask("UI", "UIModel"), gui.camera3d.cullingMask);
+        Assert.Equal(25, gui.root3d.childCount);
+        Canvas fifth = gui.root3d.GetChild(4).GetComponent<Canvas>();
+        Assert.Equal("temp", fifth.name);
+        Assert.Equal(4, fifth.sortingOrder);
+        Assert.Equal(RenderMode.ScreenSpaceCamera, fifth.renderMode);
+        Assert.Same(gui.camera3d, fifth.worldCamera);
+
+        LuaEnvironment.Instance.LuaEnv.DoString("MAIN_LAYER = CS.XGUIManager.Instance:LuaInitLayer(3, 'Main', 50) CS.XGUIManager.Instance:Clearunnecessary()");
+        EngineLoop.Step();
+        Assert.Equal(1, gui.root3d.childCount);
+        Canvas main = gui.root3d.GetChild(0).GetComponent<Canvas>();
+        Assert.Equal("Main", main.name);
+        Assert.Equal(50, main.sortingOrder);
+        Assert.Same(main, Run.Global<Canvas>("MAIN_LAYER"));
+    }
+
+    [Fact]
+    public void U7_GuideOverlayPassesAClickToTheNearestButtonBeneathUnlessItIsBlocked()
+    {
+        RectTransform canvas = Ui.Canvas();
+        XButton lower = Ui.Child(canvas, "Lower", new Vector2(200, 100), typeof(Image), typeof(XButton)).GetComponent<XButton>();
+        XButton upper = Ui.Child(canvas, "Upper", new Vector2(200, 100), typeof(Image), typeof(XButton)).GetComponent<XButton>();
+        XGuidePass overlay = Ui.Child(canvas, "Guide", new Vector2(1280, 720), typeof(Image), typeof(XGuidePass)).GetComponent<XGuidePass>();
+        int lowerClicks = 0;
+        int upperClicks = 0;
+        lower.onClick.AddListener(() => lowerClicks++);
+        upper.onClick.AddListener(() => upperClicks++);
+        EngineLoop.Step();
+
+        Ui.Click(new Vector2(640, 360), new Vector2(640, 360));
+        Assert.Equal(1, upperClicks);
+        Assert.Equal(0, lowerClicks);
+
+        overlay.SetBlockInstanceID(upper.gameObject.GetInstanceID());
+        Ui.Click(new Vector2(640, 360), new Vector2(640, 360));
+        Assert.Equal(1, upperClicks);
+        Assert.Equal(1, lowerClicks);
+        Ui.Click(new Vector2(100, 100), new Vector2(100, 100));
+        Assert.Equal(1, lowerClicks);
+    }
+}
+
+// A screen-space canvas with an EventSystem, and clicks through the stand-in Input.
+internal static class Ui
+{
+    public static RectTransform Canvas(bool reset = true)
+    {
+        if (reset)
+        {
+            EngineLoop.Reset();
+        }
+        new GameObject("EventSystem", typeof(StandaloneInputModule));
+        GameObject canvas = new GameObject("Canvas", typeof(Canvas), typeof(GraphicRaycaster));
+        return (RectTransform)canvas.transform;
+    }
+
+    public static RectTransform Child(Transform parent, string name, Vector2 size, params Type[] components)
+    {
+        GameObject go = new GameObject(name, typeof(RectTransform));
+        RectTransform rect = (RectTransform)go.transform;
+        rect.SetParent(parent, false);
+        rect.sizeDelta = size;
+        foreach (Type type in components)
+        {
+            go.AddComponent(type);
+        }
+        return rect;
+    }
+
+    // A vertical XListView over an XScrollRect: List > Viewport > Content > Item (the template), set up as a view
+    // would hold it before its components wake.
+    public static XListView VerticalList(Transform parent, Vector2 viewSize, Vector2 itemSize, float spacing, out XScrollRect scroll)
+    {
+        RectTransform root = Child(parent, "List", viewSize);
+        root.gameObject.SetActive(false);
+        RectTransform viewport = Child(root, "Viewport", viewSize, typeof(Image));
+        RectTransform content = Child(viewport, "Content", viewSize);
+        RectTransform item = Child(content, "Item", itemSize, typeof(Image));
+        scroll = root.gameObject.AddComponent<XScrollRect>();
+        scroll.viewport = viewport;
+        scroll.content = content;
+        scroll.horizontal = false;
+        XListView list = root.gameObject.AddComponent<XListView>();
+        list.template = item.gameObject;
+        list.verticalSpacing = spacing;
+        root.gameObject.SetActive(true);
+        EngineLoop.Step();
+        return list;
+    }
+
+    // Sets a serialized field, as a view would hold it.
+    public static void SetField(object target, string name, object value)
+    {
+        for (Type t = target.GetType(); t != null; t = t.BaseType)
+        {
+            System.Reflection.FieldInfo f = t.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+            if (f != null)
+            {
+                f.SetValue(target, value);
+                return;
+            }
+        }
+        throw new ArgumentException(name);
+    }
+
+    public static int[] Sorted(IEnumerable<int> values)
+    {
+        List<int> list = new List<int>(values);
+        list.Sort();
+        return list.ToArray();
+    }
+
+    public static void Press(Vector2 screen)
+    {
+        Input.mousePosition = screen;
+        Input.SetMouseButton(0, true);
+        EngineLoop.Step();
+    }
+
+    public static void Move(Vector2 screen)
+    {
+        Input.mousePosition = screen;
+        EngineLoop.Step();
+    }
+
+    public static void Release(Vector2 screen)
+    {
+        Input.mousePosition = screen;
+        Input.SetMouseButton(0, false);
+        EngineLoop.Step();
+    }
+
+    public static void Click(Vector2 down, Vector2 up)
+    {
+        Press(down);
+        if (up != down)
+        {
+            Move(up);
+        }
+        Release(up);
+    }
+}
