@@ -1,9 +1,14 @@
 // Stand-in for UnityEngine (the Unity engine, not available here): Resources, loading the views (prefabs) shipped as text under
 // <Application.dataPath>/Resources. A view file "<path>.prefab" lists one object a line, by its path from the root, with its
-// components: "Canvas/Dropdown/Button: UnityEngine.UI.Button". The first line names the root; "#" starts a comment.
+// components: "Canvas/Dropdown/Button: UnityEngine.UI.Button". The first line names the root; "#" starts a comment. A line
+// "path#member = value" sets a field or property of the first component of that object that has it, as a prefab holds its
+// serialized values: "@path" names an object of the view (or the component of the member's type on it), and numbers,
+// true/false, enum names, "(x, y)" or "(x, y, z)" and text are plain values.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -104,11 +109,18 @@ namespace UnityEngine
         internal static GameObject ReadView(string[] lines)
         {
             GameObject root = null;
+            List<string> assignments = new List<string>();
             foreach (string raw in lines)
             {
                 string line = raw.Trim();
                 if (line.Length == 0 || line.StartsWith("#"))
                 {
+                    continue;
+                }
+                int hash = line.IndexOf('#');
+                if (hash > 0 && line.IndexOf('=') > hash)
+                {
+                    assignments.Add(line);
                     continue;
                 }
                 int colon = line.IndexOf(':');
@@ -137,7 +149,83 @@ namespace UnityEngine
                     }
                 }
             }
+            foreach (string line in assignments)
+            {
+                Assign(root, line);
+            }
             return root;
+        }
+
+        private static void Assign(GameObject root, string line)
+        {
+            int hash = line.IndexOf('#');
+            int equals = line.IndexOf('=', hash);
+            string path = line.Substring(0, hash).Trim();
+            string member = line.Substring(hash + 1, equals - hash - 1).Trim();
+            string value = line.Substring(equals + 1).Trim();
+            GameObject go = FindInView(root, path);
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+            foreach (Component c in go.GetComponents<Component>())
+            {
+                for (Type t = c.GetType(); t != null && t != typeof(object); t = t.BaseType)
+                {
+                    FieldInfo field = t.GetField(member, flags);
+                    if (field != null)
+                    {
+                        field.SetValue(c, ParseValue(root, value, field.FieldType));
+                        return;
+                    }
+                    PropertyInfo property = t.GetProperty(member, flags);
+                    if (property != null && property.CanWrite)
+                    {
+                        property.SetValue(c, ParseValue(root, value, property.PropertyType));
+                        return;
+                    }
+                }
+            }
+            throw new ArgumentException("View member not found: " + path + "#" + member);
+        }
+
+        private static GameObject FindInView(GameObject root, string path)
+        {
+            Transform found = path == root.name ? root.transform : root.transform.Find(path);
+            if (found == null)
+            {
+                throw new ArgumentException("View object not found: " + path);
+            }
+            return found.gameObject;
+        }
+
+        private static object ParseValue(GameObject root, string value, Type type)
+        {
+            if (value.StartsWith("@"))
+            {
+                GameObject target = FindInView(root, value.Substring(1).Trim());
+                return type == typeof(GameObject) ? target : (object)target.GetComponent(type);
+            }
+            if (type == typeof(string))
+            {
+                return value;
+            }
+            if (type == typeof(bool))
+            {
+                return bool.Parse(value);
+            }
+            if (type.IsEnum)
+            {
+                return Enum.Parse(type, value);
+            }
+            if (type == typeof(Vector2) || type == typeof(Vector3))
+            {
+                string[] parts = value.Trim('(', ')').Split(',');
+                float[] n = new float[3];
+                for (int i = 0; i < parts.Length && i < 3; i++)
+                {
+                    n[i] = float.Parse(parts[i].Trim(), CultureInfo.InvariantCulture);
+                }
+                return type == typeof(Vector2) ? (object)new Vector2(n[0], n[1]) : new Vector3(n[0], n[1], n[2]);
+            }
+            return Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
         }
 
         private static Type FindType(string name)

@@ -37,6 +37,53 @@ public class XGUITests
         Assert.Equal(new List<int> { 1, 2 }, counts);
     }
 
+    [Fact]
+    public void U1_SwitchSlidesItsKnobOnlyWhenSelectableAndVoiceTogglesStayExclusive()
+    {
+        RectTransform canvas = Ui.Canvas();
+        RectTransform track = Ui.Child(canvas, "Switch", new Vector2(100, 40), typeof(Image));
+        RectTransform knob = Ui.Child(track, "Knob", new Vector2(30, 30), typeof(Image));
+        track.gameObject.SetActive(false);
+        XToggle toggle = track.gameObject.AddComponent<XToggle>();
+        toggle.m_MoveGameObject = knob;
+        track.gameObject.SetActive(true);
+        EngineLoop.Step();
+        Assert.Equal(20f, toggle.EndVec3.x, 3);
+        Assert.Equal(-50f, toggle.StartVec3.x, 3);
+        Assert.Equal(-50f, knob.localPosition.x, 3);
+
+        Ui.Click(new Vector2(640, 360), new Vector2(640, 360));
+        EngineLoop.RunFrames(25);
+        Assert.True(toggle.isOn);
+        Assert.Equal(20f, knob.localPosition.x, 3);
+
+        int invalid = 0;
+        toggle.onInvalidSelect.AddListener(() => invalid++);
+        toggle.enabledSelect = false;
+        Ui.Click(new Vector2(640, 360), new Vector2(640, 360));
+        EngineLoop.RunFrames(25);
+        Assert.True(toggle.isOn);
+        Assert.Equal(1, invalid);
+        Assert.Equal(20f, knob.localPosition.x, 3);
+
+        RectTransform voices = Ui.Child(canvas, "Voices", new Vector2(100, 100));
+        XVoiceToggle a = Ui.Child(voices, "A", new Vector2(10, 10), typeof(XVoiceToggle)).GetComponent<XVoiceToggle>();
+        XVoiceToggle b = Ui.Child(voices, "B", new Vector2(10, 10), typeof(XVoiceToggle)).GetComponent<XVoiceToggle>();
+        int aChanges = 0;
+        int bChanges = 0;
+        a.OnValueChange.AddListener(() => aChanges++);
+        b.OnValueChange.AddListener(() => bChanges++);
+        b.ChageValue();
+        a.ChageValue();
+        Assert.True(a.isOn);
+        Assert.False(b.isOn);
+        Assert.Equal(3, aChanges);
+        Assert.Equal(3, bChanges);
+        a.ChageValue();
+        Assert.False(a.isOn);
+        Assert.NotNull(voices.GetComponent<XVoiceToggleGroup>());
+    }
+
     // ---- U2 virtual joystick and buttons ----
 
     [Fact]
@@ -111,6 +158,31 @@ public class XGUITests
         EngineLoop.RunFrames(60);
         Assert.Equal(1890f, list.content.anchoredPosition.y, 1);
         Assert.Equal(new[] { 17, 18, 19 }, Ui.Sorted(list.listItems.Keys));
+    }
+
+    [Fact]
+    public void U3_ArcListCreatesAllPendingRowsInOneFrameUnlessAPerFrameCountIsSet()
+    {
+        RectTransform canvas = Ui.Canvas();
+        foreach (int perFrame in new[] { 0, 1 })
+        {
+            RectTransform root = Ui.ScrollView(canvas, new Vector2(300, 300), new Vector2(300, 100), out XScrollRect scroll, out RectTransform item);
+            XAnnulusListView list = root.gameObject.AddComponent<XAnnulusListView>();
+            list.template = item.gameObject;
+            list.waitCreateCount = perFrame;
+            root.gameObject.SetActive(true);
+            EngineLoop.Step();
+            int completes = 0;
+            list.onDataUpdateComplete.AddListener(id => completes++);
+
+            list.dataCount = 5;
+            EngineLoop.Step();
+            Assert.Equal(perFrame == 0 ? 4 : 1, list.listItems.Count);
+            EngineLoop.RunFrames(5);
+            Assert.Equal(new[] { 0, 1, 2, 3 }, Ui.Sorted(list.listItems.Keys));
+            Assert.Equal(perFrame == 0 ? 0 : 1, completes);
+            UnityEngine.Object.Destroy(root.gameObject);
+        }
     }
 
     // ---- U4 red-dot tree, floating texts, notice queue, fight power promotion ----
@@ -276,6 +348,49 @@ public class XGUITests
         Ui.Click(new Vector2(100, 100), new Vector2(100, 100));
         Assert.Equal(1, lowerClicks);
     }
+
+    // ---- U10 in-game profiler panel ----
+
+    [Fact]
+    public void U10_FiveTapsOpenTheProfilerWhoseTabsSwitchPagesAndWhoseLoggerListsTheLog()
+    {
+        Ui.Canvas();
+        Application.dataPath = System.IO.Path.Combine(Run.RepoRoot, "001_XGUI");
+        XProfiler.ActivedProfiler(true);
+        EngineLoop.Step();
+        Debug.Log("profiler line");
+        Debug.LogWarning(new string('w', 5000));
+        Assert.Equal(1999, XProfilerLoggerPage.s_RecordLogs[XProfilerLoggerPage.s_RecordLogs.Count - 1].p_Message.Length);
+
+        for (int i = 0; i < 5; i++)
+        {
+            Assert.Null(GameObject.Find("XProfiler(Clone)"));
+            Ui.Click(new Vector2(80, 640), new Vector2(80, 640));
+        }
+        EngineLoop.RunFrames(3);
+        Transform panel = GameObject.Find("XProfiler(Clone)").transform;
+        Transform tabs = panel.Find("Canvas/Root/ListView");
+        XViewport pages = panel.Find("Canvas/Root/Viewport").GetComponent<XViewport>();
+        XListView tabList = tabs.GetComponent<XListView>();
+        Assert.Equal(8, tabList.listItems.Count);
+        Assert.Equal("日志", tabList.GetItemRenderer(2).transform.Find("Text").GetComponent<Text>().text);
+        Assert.Equal("DeviceInfo", pages.activeView);
+        Assert.True(pages.transform.Find("DeviceInfo").gameObject.activeSelf);
+        Assert.False(pages.transform.Find("LoggerPage").gameObject.activeSelf);
+
+        Ui.Click(new Vector2(100, 515), new Vector2(100, 515));
+        EngineLoop.RunFrames(3);
+        Assert.Equal("LoggerPage", pages.activeView);
+        Assert.False(pages.transform.Find("DeviceInfo").gameObject.activeSelf);
+        Assert.False(tabList.GetItemRenderer(0).gameObject.GetComponent<XButton>().isSelected);
+        XListView logs = pages.transform.Find("LoggerPage/Horizontal Layout/ListView").GetComponent<XListView>();
+        List<string> rows = new List<string>();
+        foreach (XListView.ListItemRenderer row in logs.listItems.Values)
+        {
+            rows.Add(row.transform.Find("Text").GetComponent<Text>().text);
+        }
+        Assert.Contains("<color=#FFFFFF>profiler line</color>", rows);
+    }
 }
 
 // A screen-space canvas with an EventSystem, and clicks through the stand-in Input.
@@ -309,21 +424,28 @@ internal static class Ui
     // would hold it before its components wake.
     public static XListView VerticalList(Transform parent, Vector2 viewSize, Vector2 itemSize, float spacing, out XScrollRect scroll)
     {
-        RectTransform root = Child(parent, "List", viewSize);
-        root.gameObject.SetActive(false);
-        RectTransform viewport = Child(root, "Viewport", viewSize, typeof(Image));
-        RectTransform content = Child(viewport, "Content", viewSize);
-        RectTransform item = Child(content, "Item", itemSize, typeof(Image));
-        scroll = root.gameObject.AddComponent<XScrollRect>();
-        scroll.viewport = viewport;
-        scroll.content = content;
-        scroll.horizontal = false;
+        RectTransform root = ScrollView(parent, viewSize, itemSize, out scroll, out RectTransform item);
         XListView list = root.gameObject.AddComponent<XListView>();
         list.template = item.gameObject;
         list.verticalSpacing = spacing;
         root.gameObject.SetActive(true);
         EngineLoop.Step();
         return list;
+    }
+
+    // An inactive List > Viewport > Content > Item with a vertical XScrollRect on the list.
+    public static RectTransform ScrollView(Transform parent, Vector2 viewSize, Vector2 itemSize, out XScrollRect scroll, out RectTransform item)
+    {
+        RectTransform root = Child(parent, "List", viewSize);
+        root.gameObject.SetActive(false);
+        RectTransform viewport = Child(root, "Viewport", viewSize, typeof(Image));
+        RectTransform content = Child(viewport, "Content", viewSize);
+        item = Child(content, "Item", itemSize, typeof(Image));
+        scroll = root.gameObject.AddComponent<XScrollRect>();
+        scroll.viewport = viewport;
+        scroll.content = content;
+        scroll.horizontal = false;
+        return root;
     }
 
     // Sets a serialized field, as a view would hold it.
