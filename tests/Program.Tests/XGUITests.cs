@@ -185,6 +185,67 @@ public class XGUITests
         }
     }
 
+    [Fact]
+    public void U3_CentredLoaderClonesItsTemplateOncePerItemCentresTheLastRowAndParksSpareItems()
+    {
+        RectTransform canvas = Ui.Canvas();
+        RectTransform grid = Ui.Child(canvas, "Grid", new Vector2(500, 300));
+        RectTransform template = Ui.Child(grid, "Cell", new Vector2(100, 50), typeof(Image), typeof(LayoutElement));
+        grid.gameObject.SetActive(false);
+        XCenterLayoutLoader loader = grid.gameObject.AddComponent<XCenterLayoutLoader>();
+        Ui.SetField(loader, "m_Template", template.gameObject);
+        grid.gameObject.SetActive(true);
+        int created = 0;
+        int updated = 0;
+        int completed = 0;
+        loader.onCreateRenderer.AddListener(r => created++);
+        loader.onUpdateRendererLua.AddListener(id => updated++);
+        loader.onLayoutCompleteLua.AddListener(() => completed++);
+
+        loader.dataCount = 12;
+        EngineLoop.RunFrames(2);
+        Assert.False(template.gameObject.activeSelf);
+        Assert.Equal(12, created);
+        Assert.Equal(12, updated);
+        Assert.Equal(1, completed);
+        Assert.Equal(150f, loader.contentHeight);
+        Assert.Equal(new Vector3(200, -50, 0), loader.listItems[7].transform.localPosition);
+        Assert.Equal(new Vector3(150, -100, 0), loader.listItems[10].transform.localPosition);
+        Assert.Equal(new Vector3(250, -100, 0), loader.listItems[11].transform.localPosition);
+
+        GameObject eleventh = loader.listItems[11].gameObject;
+        loader.dataCount = 10;
+        EngineLoop.Step();
+        Assert.Equal(12, created);
+        Assert.Equal(10, loader.listItems.Count);
+        Assert.Equal(new Vector3(-9999, -9999, 0), eleventh.transform.localPosition);
+        Assert.True(eleventh.GetComponent<LayoutElement>().ignoreLayout);
+        Assert.Equal(100f, loader.contentHeight);
+    }
+
+    [Fact]
+    public void U3_SlotMachineListStepsTheHighlightAndStopsOnTheChosenRow()
+    {
+        RectTransform canvas = Ui.Canvas();
+        RectTransform root = Ui.ScrollView(canvas, new Vector2(300, 600), new Vector2(300, 100), out XScrollRect scroll, out RectTransform item);
+        item.gameObject.AddComponent<XButton>();
+        XSlipListView list = root.gameObject.AddComponent<XSlipListView>();
+        list.template = item.gameObject;
+        root.gameObject.SetActive(true);
+        list.dataCount = 5;
+        EngineLoop.RunFrames(2);
+        int finished = 0;
+        list.onFinishFun = () => finished++;
+
+        list.PlayCheckAnim(3, 1f);
+        Assert.True(list.GetItemRenderer(0).gameObject.GetComponent<XButton>().isSelected);
+        Assert.True(EngineLoop.RunUntil(() => finished == 1));
+        for (int i = 0; i < 5; i++)
+        {
+            Assert.Equal(i == 3, list.GetItemRenderer(i).gameObject.GetComponent<XButton>().isSelected);
+        }
+    }
+
     // ---- U4 red-dot tree, floating texts, notice queue, fight power promotion ----
 
     [Fact]

@@ -8,7 +8,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityEngine.Rendering;
 using AssetManagement;
-using PelviZa;
 using USpringBone;
 using UnityStandardAssets.Water;
 using XLua;
@@ -17,6 +16,8 @@ using XLua;
 
 namespace XGUI
 {
+    using PelviZa;
+
     public class XGUIAvatar : MonoBehaviour
     {
         #region Struct
@@ -862,7 +863,7 @@ namespace XGUI
             }
         }
 
-        public void Anim_SetAnimationController(string assetName, int partType = XAvatar.bodyType)
+        public void Anim_SetAnimationController(string assetName, int partType = 0)
         {
             var part = xAvatar ? xAvatar.GetPart(partType) : null;
             if (part != null)
@@ -871,7 +872,7 @@ namespace XGUI
             }
         }
 
-        public void Anim_SetAnimationControllerEx(string exName, int partType = XAvatar.bodyType)
+        public void Anim_SetAnimationControllerEx(string exName, int partType = 0)
         {
             var part = xAvatar ? xAvatar.GetPart(partType) : null;
             if (part != null)
@@ -880,7 +881,7 @@ namespace XGUI
             }
         }
 
-        public string Anim_GetAnimationController(int partType = XAvatar.bodyType)
+        public string Anim_GetAnimationController(int partType = 0)
         {
             var part = xAvatar ? xAvatar.GetPart(partType) :null;
             if (part != null)
@@ -1105,7 +1106,7 @@ namespace XGUI
         {
             m_ActionNames = anims;
         }
-        public void PlayAnim(int animNum, int partType = XAvatar.bodyType)
+        public void PlayAnim(int animNum, int partType = 0)
         {
             if (m_XAvatar.GetPart(partType) != null)
             {

@@ -1183,7 +1183,7 @@ namespace XGUI
         {
             if (m_avatarDic.TryGetValue(index, out tempPureAvatar))
             {
-                tempPureAvatar.Anim_SetInteger(id, value, -1);
+                tempPureAvatar.Anim_SetInteger(id, value, tag);
             }
         }
 
@@ -1447,10 +1447,10 @@ namespace XGUI
             
             if (m_OnClickAvatar != null && raycastGraphic)
             {
-                var clickComponent = m_RawImage.GetComponent<XTouchClick>();
+                var clickComponent = raycastGraphic.GetComponent<XTouchClick>();
                 if (!clickComponent)
                 {
-                    clickComponent = m_RawImage.AddComponent<XTouchClick>();
+                    clickComponent = raycastGraphic.AddComponent<XTouchClick>();
                 }
                 clickComponent.onClick = OnClick;
             }

@@ -4,11 +4,10 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using PelviZa;
-using UnityEngine.Serialization;
 using USpringBone;
 namespace XGUI
 {
+using PelviZa;
 public class XGUINodeAvatar : XView
 {
 public string uiCfgName = string.Empty;
@@ -549,7 +548,7 @@ public string uiCfgName = string.Empty;
 		}
 	}
 
-	public void Anim_SetFloat(int id, float value, int partType = XAvatar.bodyType)
+	public void Anim_SetFloat(int id, float value, int partType = 0)
 	{
 		XAvatarPart part = m_XAvatar.GetPart(partType);
 		if (part != null)

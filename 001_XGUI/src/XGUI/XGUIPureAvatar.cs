@@ -1,12 +1,13 @@
 using System.Collections.Generic;
 using UnityEngine;
-using PelviZa;
 using System;
 using USpringBone;
 using UnityEngine.Events;
 
 namespace XGUI
 {
+    using PelviZa;
+
     public class XGUIPureAvatar : MonoBehaviour
     {
         #region 静态方法

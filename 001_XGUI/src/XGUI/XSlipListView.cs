@@ -43,7 +43,7 @@ namespace XGUI {
 
             // Keep going until the highlight is on selIdx and waitTime is above 0.8. Lerp clamps
             // from 0.1 to 0.9, so 0.8 is reached at 7/8 of time, for example 1.75s when time is 2.
-            while (index != selIdx || waitTime <= 0.8f)
+            while ((index + counts - 1) % counts != selIdx || waitTime <= 0.8f)
             {
                 waitTime = Mathf.Lerp(0.1f, 0.9f, (Time.time - oldTime)/time);
                 if (listItems != null)
