@@ -24,6 +24,7 @@ public class XLoadExImage : MonoBehaviour
             Debug.Log("地址为空");
             return;
         }
+        StartCoroutine(LoadImage(imagePath));
     }
 
     IEnumerator LoadImage(string imagePath)

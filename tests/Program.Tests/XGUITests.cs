@@ -329,7 +329,7 @@ public class XGUITests
     // ---- U5 tweens and timed visuals, image from file ----
 
     [Fact]
-    public void U5_ImageFromFileShowsOnlyOnceLoadedAndScaleTweenRunsToItsEnd()
+    public void U5_ImagesFromFileShowOnlyOnceLoadedAndScaleTweenRunsToItsEnd()
     {
         RectTransform canvas = Ui.Canvas();
         Application.persistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ProgramTests", Guid.NewGuid().ToString("N"));
@@ -351,9 +351,16 @@ public class XGUITests
         Assert.True(image.visible);
         Assert.Equal(new Rect(0, 0, 4, 2), image.sprite.rect);
 
-        EngineLoop.RunFrames(30);
+        Image plain = Ui.Child(canvas, "Plain", new Vector2(100, 50), typeof(Image)).GetComponent<Image>();
+        XLoadExImage loader = plain.gameObject.AddComponent<XLoadExImage>();
+        loader.loadImage = plain;
+        loader.StartLoadImage(System.IO.Path.Combine(Application.persistentDataPath, "a.png"));
+        Assert.True(EngineLoop.RunUntil(() => plain.sprite != null));
+        Assert.Equal(new Rect(0, 0, 4, 2), plain.sprite.rect);
+
+        EngineLoop.RunUntil(() => Time.time >= 0.5f);
         Assert.InRange(photo.localScale.x, 0.81f, 0.99f);
-        EngineLoop.RunFrames(35);
+        EngineLoop.RunUntil(() => Time.time >= 1.1f);
         Assert.Equal(Vector3.one, photo.localScale);
     }
 

@@ -8,8 +8,7 @@ namespace XGUI
     /// <summary>
     /// Button with a selected state shown by selectedGraphic and an optional label. A click selects
     /// a button of an XButtonGroup (the group deselects the others) and toggles a button without
-    /// one; becoming selected raises onSelect. A button with no group set joins the nearest
-    /// XButtonGroup above it when it starts.
+    /// one; becoming selected raises onSelect.
     /// </summary>
     public class XButton : Button
     {
@@ -116,11 +115,7 @@ namespace XGUI
         protected override void Start()
         {
             base.Start();
-            if (m_Group == null && transform.parent != null)
-            {
-                group = transform.parent.GetComponentInParent<XButtonGroup>();
-            }
-            else if (m_Group != null)
+            if (m_Group != null)
             {
                 m_Group.RegisterButton(this);
             }
