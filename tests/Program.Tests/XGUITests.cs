@@ -285,6 +285,35 @@ public class XGUITests
     }
 
     [Fact]
+    public void U4_FloatingTextRisesFadesAndIsParkedOffScreenForReuse()
+    {
+        RectTransform canvas = Ui.Canvas();
+        RectTransform host = Ui.Child(canvas, "Floats", new Vector2(200, 200));
+        XTextMeshProUGUI template = Ui.Child(host, "Template", new Vector2(100, 30), typeof(XTextMeshProUGUI)).GetComponent<XTextMeshProUGUI>();
+        host.gameObject.SetActive(false);
+        XFloatTexts floats = host.gameObject.AddComponent<XFloatTexts>();
+        Ui.SetField(floats, "template", template);
+        host.gameObject.SetActive(true);
+
+        floats.Show("+300");
+        EngineLoop.Step();
+        XTextMeshProUGUI shown = host.GetChild(1).GetComponent<XTextMeshProUGUI>();
+        Assert.Equal("+300", shown.text);
+        EngineLoop.RunUntil(() => Time.time >= 0.6f);
+        Assert.InRange(shown.rectTransform.anchoredPosition.y, 1f, 1.3f);
+        Assert.InRange(shown.GetComponent<CanvasGroup>().alpha, 0.4f, 0.6f);
+        EngineLoop.RunUntil(() => Time.time >= 1.3f);
+        Assert.Equal(0f, Mathf.Max(0f, shown.GetComponent<CanvasGroup>().alpha));
+        Assert.Equal(new Vector2(0, 10000), shown.rectTransform.anchoredPosition);
+
+        floats.Show("+5");
+        EngineLoop.Step();
+        Assert.Equal(2, host.childCount);
+        Assert.Equal("+5", shown.text);
+        Assert.Equal(1f, shown.GetComponent<CanvasGroup>().alpha);
+    }
+
+    [Fact]
     public void U4_NoticeQueueShowsEachNoticeForTwoSecondsThenPoolsItAndReportsTheClose()
     {
         Run.Lua("game/main.lua", "return { main = function() end }", "game/items.lua", "");
