@@ -1,0 +1,599 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using XGUI;
+using Xunit;
+
+// Jobs U1-U5, U7 and U10: the UI widgets of namespace XGUI and the GUI around them, driven by the engine loop with
+// real pointer input through the EventSystem (the mouse set on Input, frames stepped).
+public class XGUITests
+{
+    // ---- U1 input forwarding and small controls ----
+
+    [Fact]
+    public void U1_ClickFilterDropsAClickThatMovedTooFarAndDoubleClickReportsTheCount()
+    {
+        RectTransform canvas = Ui.Canvas();
+        XTouchClick touch = Ui.Child(canvas, "Button", new Vector2(200, 100), typeof(Image)).gameObject.AddComponent<XTouchClick>();
+        touch.distance = 10f;
+        int clicks = 0;
+        touch.onClick = data => clicks++;
+        XDoubleClick doubleClick = touch.gameObject.AddComponent<XDoubleClick>();
+        List<int> counts = new List<int>();
+        doubleClick.onClickCount = counts.Add;
+
+        Ui.Click(new Vector2(640, 360), new Vector2(640, 375));
+        Assert.Equal(0, clicks);
+        EngineLoop.RunFrames(30);
+        Ui.Click(new Vector2(640, 360), new Vector2(640, 365));
+        Assert.Equal(1, clicks);
+        Ui.Click(new Vector2(640, 365), new Vector2(640, 365));
+        Assert.Equal(2, clicks);
+        Assert.Empty(counts.FindAll(c => c == 2));
+        EngineLoop.RunFrames(20);
+
+        Assert.Equal(new List<int> { 1, 2 }, counts);
+    }
+
+    [Fact]
+    public void U1_SwitchSlidesItsKnobOnlyWhenSelectableAndVoiceTogglesStayExclusive()
+    {
+        RectTransform canvas = Ui.Canvas();
+        RectTransform track = Ui.Child(canvas, "Switch", new Vector2(100, 40), typeof(Image));
+        RectTransform knob = Ui.Child(track, "Knob", new Vector2(30, 30), typeof(Image));
+        track.gameObject.SetActive(false);
+        XToggle toggle = track.gameObject.AddComponent<XToggle>();
+        toggle.m_MoveGameObject = knob;
+        track.gameObject.SetActive(true);
+        EngineLoop.Step();
+        Assert.Equal(20f, toggle.EndVec3.x, 3);
+        Assert.Equal(-50f, toggle.StartVec3.x, 3);
+        Assert.Equal(-50f, knob.localPosition.x, 3);
+
+        Ui.Click(new Vector2(640, 360), new Vector2(640, 360));
+        EngineLoop.RunFrames(25);
+        Assert.True(toggle.isOn);
+        Assert.Equal(20f, knob.localPosition.x, 3);
+
+        int invalid = 0;
+        toggle.onInvalidSelect.AddListener(() => invalid++);
+        toggle.enabledSelect = false;
+        Ui.Click(new Vector2(640, 360), new Vector2(640, 360));
+        EngineLoop.RunFrames(25);
+        Assert.True(toggle.isOn);
+        Assert.Equal(1, invalid);
+        Assert.Equal(20f, knob.localPosition.x, 3);
+
+        RectTransform voices = Ui.Child(canvas, "Voices", new Vector2(100, 100));
+        XVoiceToggle a = Ui.Child(voices, "A", new Vector2(10, 10), typeof(XVoiceToggle)).GetComponent<XVoiceToggle>();
+        XVoiceToggle b = Ui.Child(voices, "B", new Vector2(10, 10), typeof(XVoiceToggle)).GetComponent<XVoiceToggle>();
+        int aChanges = 0;
+        int bChanges = 0;
+        a.OnValueChange.AddListener(() => aChanges++);
+        b.OnValueChange.AddListener(() => bChanges++);
+        b.ChageValue();
+        a.ChageValue();
+        Assert.True(a.isOn);
+        Assert.False(b.isOn);
+        Assert.Equal(3, aChanges);
+        Assert.Equal(3, bChanges);
+        a.ChageValue();
+        Assert.False(a.isOn);
+        Assert.NotNull(voices.GetComponent<XVoiceToggleGroup>());
+    }
+
+    // ---- U2 virtual joystick and buttons ----
+
+    [Fact]
+    public void U2_JoystickFeedsTheAxesAndAVirtualButtonFeedsItsAxisWhilePressed()
+    {
+        RectTransform canvas = Ui.Canvas();
+        RectTransform stick = Ui.Child(canvas, "Joystick", new Vector2(300, 300), typeof(Image));
+        RectTransform background = Ui.Child(stick, "Background", new Vector2(200, 200), typeof(Image));
+        RectTransform pivot = Ui.Child(background, "Pivot", new Vector2(50, 50), typeof(Image));
+        XJoystick joystick = stick.gameObject.AddComponent<XJoystick>();
+        joystick.isNormalized = false;
+        RectTransform dive = Ui.Child(canvas, "DiveButton", new Vector2(100, 100), typeof(Image));
+        dive.anchoredPosition = new Vector2(400, 0);
+        dive.gameObject.SetActive(false);
+        XJoystickButton button = dive.gameObject.AddComponent<XJoystickButton>();
+        button.AxisName = CrossPlatformInputManager.VectorZAxisName;
+        button.value = -1f;
+        dive.gameObject.SetActive(true);
+        EngineLoop.Step();
+
+        Ui.Press(new Vector2(690, 360));
+        Assert.Equal(new Vector3(50, 0, 0), pivot.localPosition);
+        Assert.Equal(0.5f, CrossPlatformInputManager.GetAxisHorizontal(), 3);
+        Ui.Move(new Vector2(640, 560));
+        Assert.Equal(new Vector3(0, 100, 0), pivot.localPosition);
+        Assert.Equal(0f, CrossPlatformInputManager.GetAxisHorizontal(), 3);
+        Assert.Equal(1f, CrossPlatformInputManager.GetAxisVertical(), 3);
+        Ui.Release(new Vector2(640, 560));
+        Assert.Equal(Vector3.zero, pivot.localPosition);
+        Assert.Equal(0f, CrossPlatformInputManager.GetAxisVertical());
+
+        Ui.Press(new Vector2(1040, 360));
+        Assert.Equal(-1f, CrossPlatformInputManager.GetAxisVectorZ());
+        Ui.Release(new Vector2(1040, 360));
+        Assert.Equal(0f, CrossPlatformInputManager.GetAxisVectorZ());
+
+        stick.gameObject.SetActive(false);
+        Assert.False(CrossPlatformInputManager.AxisExists("Horizontal"));
+        dive.gameObject.SetActive(false);
+    }
+
+    // ---- U3 layouts and list views ----
+
+    [Fact]
+    public void U3_ListViewCreatesTheVisibleRowsRecyclesThemOnScrollAndScrollsToAnIndex()
+    {
+        RectTransform canvas = Ui.Canvas();
+        XListView list = Ui.VerticalList(canvas, new Vector2(300, 300), new Vector2(300, 100), 10f, out XScrollRect scroll);
+        List<int> created = new List<int>();
+        List<int> updated = new List<int>();
+        list.onCreateRenderer.AddListener(r => created.Add(r.index));
+        list.onUpdateRenderer.AddListener(r => updated.Add(r.index));
+
+        list.dataCount = 20;
+        EngineLoop.Step();
+
+        Assert.Equal(new List<int> { 0, 1, 2 }, created);
+        Assert.Equal(new Vector2(300, 2190), list.content.sizeDelta);
+        Assert.Equal(new Vector2(0, -110), list.GetItemRenderer(1).transform.anchoredPosition);
+        Assert.False(list.template.activeSelf);
+
+        updated.Clear();
+        list.ScrollToIndex(10, 0f);
+        EngineLoop.Step();
+        Assert.Equal(new Vector2(0, 1100), list.content.anchoredPosition);
+        Assert.Equal(new[] { 10, 11, 12 }, Ui.Sorted(list.listItems.Keys));
+        Assert.Equal(3, created.Count);
+        Assert.Equal(new List<int> { 10, 11, 12 }, updated);
+        Assert.Equal(new Vector2(0, -1100), list.GetItemRenderer(10).transform.anchoredPosition);
+
+        list.ScrollToIndex(19, 0.1f);
+        EngineLoop.RunFrames(60);
+        Assert.Equal(1890f, list.content.anchoredPosition.y, 1);
+        Assert.Equal(new[] { 17, 18, 19 }, Ui.Sorted(list.listItems.Keys));
+    }
+
+    [Fact]
+    public void U3_ArcListCreatesAllPendingRowsInOneFrameUnlessAPerFrameCountIsSet()
+    {
+        RectTransform canvas = Ui.Canvas();
+        foreach (int perFrame in new[] { 0, 1 })
+        {
+            RectTransform root = Ui.ScrollView(canvas, new Vector2(300, 300), new Vector2(300, 100), out XScrollRect scroll, out RectTransform item);
+            XAnnulusListView list = root.gameObject.AddComponent<XAnnulusListView>();
+            list.template = item.gameObject;
+            list.waitCreateCount = perFrame;
+            root.gameObject.SetActive(true);
+            EngineLoop.Step();
+            int completes = 0;
+            list.onDataUpdateComplete.AddListener(id => completes++);
+
+            list.dataCount = 5;
+            EngineLoop.Step();
+            Assert.Equal(perFrame == 0 ? 4 : 1, list.listItems.Count);
+            EngineLoop.RunFrames(5);
+            Assert.Equal(new[] { 0, 1, 2, 3 }, Ui.Sorted(list.listItems.Keys));
+            Assert.Equal(perFrame == 0 ? 0 : 1, completes);
+            UnityEngine.Object.Destroy(root.gameObject);
+        }
+    }
+
+    [Fact]
+    public void U3_CentredLoaderClonesItsTemplateOncePerItemCentresTheLastRowAndParksSpareItems()
+    {
+        RectTransform canvas = Ui.Canvas();
+        RectTransform grid = Ui.Child(canvas, "Grid", new Vector2(500, 300));
+        RectTransform template = Ui.Child(grid, "Cell", new Vector2(100, 50), typeof(Image), typeof(LayoutElement));
+        grid.gameObject.SetActive(false);
+        XCenterLayoutLoader loader = grid.gameObject.AddComponent<XCenterLayoutLoader>();
+        Ui.SetField(loader, "m_Template", template.gameObject);
+        grid.gameObject.SetActive(true);
+        int created = 0;
+        int updated = 0;
+        int completed = 0;
+        loader.onCreateRenderer.AddListener(r => created++);
+        loader.onUpdateRendererLua.AddListener(id => updated++);
+        loader.onLayoutCompleteLua.AddListener(() => completed++);
+
+        loader.dataCount = 12;
+        EngineLoop.RunFrames(2);
+        Assert.False(template.gameObject.activeSelf);
+        Assert.Equal(12, created);
+        Assert.Equal(12, updated);
+        Assert.Equal(1, completed);
+        Assert.Equal(150f, loader.contentHeight);
+        Assert.Equal(new Vector3(200, -50, 0), loader.listItems[7].transform.localPosition);
+        Assert.Equal(new Vector3(150, -100, 0), loader.listItems[10].transform.localPosition);
+        Assert.Equal(new Vector3(250, -100, 0), loader.listItems[11].transform.localPosition);
+
+        GameObject eleventh = loader.listItems[11].gameObject;
+        loader.dataCount = 10;
+        EngineLoop.Step();
+        Assert.Equal(12, created);
+        Assert.Equal(10, loader.listItems.Count);
+        Assert.Equal(new Vector3(-9999, -9999, 0), eleventh.transform.localPosition);
+        Assert.True(eleventh.GetComponent<LayoutElement>().ignoreLayout);
+        Assert.Equal(100f, loader.contentHeight);
+    }
+
+    [Fact]
+    public void U3_SlotMachineListStepsTheHighlightAndStopsOnTheChosenRow()
+    {
+        RectTransform canvas = Ui.Canvas();
+        RectTransform root = Ui.ScrollView(canvas, new Vector2(300, 600), new Vector2(300, 100), out XScrollRect scroll, out RectTransform item);
+        item.gameObject.AddComponent<XButton>();
+        XSlipListView list = root.gameObject.AddComponent<XSlipListView>();
+        list.template = item.gameObject;
+        root.gameObject.SetActive(true);
+        list.dataCount = 5;
+        EngineLoop.RunFrames(2);
+        int finished = 0;
+        list.onFinishFun = () => finished++;
+
+        list.PlayCheckAnim(3, 1f);
+        Assert.True(list.GetItemRenderer(0).gameObject.GetComponent<XButton>().isSelected);
+        Assert.True(EngineLoop.RunUntil(() => finished == 1));
+        for (int i = 0; i < 5; i++)
+        {
+            Assert.Equal(i == 3, list.GetItemRenderer(i).gameObject.GetComponent<XButton>().isSelected);
+        }
+    }
+
+    // ---- U4 red-dot tree, floating texts, notice queue, fight power promotion ----
+
+    [Fact]
+    public void U4_RedDotParentsLightWithAnyChildAndTheBadgeCountsLitChildren()
+    {
+        RectTransform canvas = Ui.Canvas();
+        RectTransform badge = Ui.Child(canvas, "Badge", new Vector2(20, 20));
+        badge.gameObject.SetActive(false);
+        XHotSpot spot = badge.gameObject.AddComponent<XHotSpot>();
+        XImage dot = Ui.Child(badge, "Dot", new Vector2(20, 20), typeof(XImage)).GetComponent<XImage>();
+        XTextMeshProUGUI count = Ui.Child(badge, "Count", new Vector2(20, 20), typeof(XTextMeshProUGUI)).GetComponent<XTextMeshProUGUI>();
+        Ui.SetField(spot, "m_TargetImage", dot);
+        Ui.SetField(spot, "m_TargetText", count);
+        badge.gameObject.SetActive(true);
+        string root = "u4bag" + Guid.NewGuid().ToString("N");
+        spot.hotName = root;
+        List<bool> states = new List<bool>();
+        spot.OnStateChange = states.Add;
+
+        XHotSpot.SetHotSpotActive(root + "/weapon", true);
+        XHotSpot.SetHotSpotActive(root + "/armor/helmet", true);
+        XHotSpot.SetHotSpotActive(root, false);
+
+        Assert.True(XHotSpot.IsShowing(root));
+        Assert.True(XHotSpot.IsShowing(root + "/armor"));
+        Assert.Equal(2, XHotSpot.GetNodeByHotName(root).GetActiveChildCount());
+        Assert.True(dot.visible);
+        Assert.True(count.enabled);
+        Assert.Equal("2", count.text);
+
+        XHotSpot.SetHotSpotActive(root + "/weapon", false);
+        Assert.Equal("1", count.text);
+        XHotSpot.SetHotSpotActive(root + "/armor/helmet", false);
+        Assert.False(XHotSpot.IsShowing(root));
+        Assert.False(dot.visible);
+        Assert.False(states[states.Count - 1]);
+    }
+
+    [Fact]
+    public void U4_FloatingTextRisesFadesAndIsParkedOffScreenForReuse()
+    {
+        RectTransform canvas = Ui.Canvas();
+        RectTransform host = Ui.Child(canvas, "Floats", new Vector2(200, 200));
+        XTextMeshProUGUI template = Ui.Child(host, "Template", new Vector2(100, 30), typeof(XTextMeshProUGUI)).GetComponent<XTextMeshProUGUI>();
+        host.gameObject.SetActive(false);
+        XFloatTexts floats = host.gameObject.AddComponent<XFloatTexts>();
+        Ui.SetField(floats, "template", template);
+        host.gameObject.SetActive(true);
+
+        floats.Show("+300");
+        EngineLoop.Step();
+        XTextMeshProUGUI shown = host.GetChild(1).GetComponent<XTextMeshProUGUI>();
+        Assert.Equal("+300", shown.text);
+        EngineLoop.RunUntil(() => Time.time >= 0.6f);
+        Assert.InRange(shown.rectTransform.anchoredPosition.y, 1f, 1.3f);
+        Assert.InRange(shown.GetComponent<CanvasGroup>().alpha, 0.4f, 0.6f);
+        EngineLoop.RunUntil(() => Time.time >= 1.3f);
+        Assert.Equal(0f, Mathf.Max(0f, shown.GetComponent<CanvasGroup>().alpha));
+        Assert.Equal(new Vector2(0, 10000), shown.rectTransform.anchoredPosition);
+
+        floats.Show("+5");
+        EngineLoop.Step();
+        Assert.Equal(2, host.childCount);
+        Assert.Equal("+5", shown.text);
+        Assert.Equal(1f, shown.GetComponent<CanvasGroup>().alpha);
+    }
+
+    [Fact]
+    public void U4_NoticeQueueShowsEachNoticeForTwoSecondsThenPoolsItAndReportsTheClose()
+    {
+        Run.Lua("game/main.lua", "return { main = function() end }", "game/items.lua", "");
+        LuaEnvironment.Instance.LuaEnv.DoString("function ItemCodeToImage(code) return { icon = 'icon' .. code, backBoder = 'border' } end");
+        RectTransform canvas = Ui.Canvas(false);
+        RectTransform template = Ui.Child(canvas, "Notice", new Vector2(300, 40), typeof(CanvasGroup));
+        Ui.Child(template, "Text", new Vector2(300, 40), typeof(XTextMeshProUGUI));
+        RectTransform item = Ui.Child(template, "item", new Vector2(40, 40));
+        Ui.Child(item, "backBoder", new Vector2(40, 40), typeof(XImage));
+        Ui.Child(item, "icon", new Vector2(40, 40), typeof(XImage));
+        Ui.Child(item, "imageSequence", new Vector2(40, 40), typeof(XImageSequence));
+        template.gameObject.SetActive(false);
+        RectTransform host = Ui.Child(canvas, "Alert", new Vector2(300, 300));
+        host.gameObject.SetActive(false);
+        XAlert alert = host.gameObject.AddComponent<XAlert>();
+        Ui.SetField(alert, "m_Template", template.gameObject);
+        Ui.SetField(alert, "m_itemMask", host);
+        Ui.SetField(alert, "m_OffsetPos", new Vector3(0, 48, 0));
+        host.gameObject.SetActive(true);
+        int closed = 0;
+        alert.onCloseFunLua.AddListener(() => closed++);
+
+        float start = Time.time;
+        alert.ShowAlert("Level up", false, 7, false);
+        RectTransform notice = (RectTransform)host.GetChild(0);
+        notice.gameObject.SetActive(true);
+        Assert.Equal("Level up", notice.Find("Text").GetComponent<XTextMeshProUGUI>().text);
+        Assert.Equal("icon7.png", notice.Find("item/icon").GetComponent<XImage>().spriteAssetName);
+        Assert.True(notice.Find("item/icon").GetComponent<XImage>().visible);
+        Assert.False(notice.Find("item/imageSequence").GetComponent<XImageSequence>().visible);
+
+        EngineLoop.RunUntil(() => Time.time - start >= 0.75f);
+        Assert.InRange(notice.localPosition.y, 90f, 100f);
+        EngineLoop.RunUntil(() => Time.time - start >= 1.9f);
+        Assert.True(notice.GetComponent<CanvasGroup>().alpha > 0f);
+        Assert.NotEqual(-999f, notice.localPosition.y);
+        EngineLoop.RunUntil(() => Time.time - start >= 2.05f);
+        Assert.Equal(new Vector3(-999, -999, 0), notice.localPosition);
+        Assert.Equal(1, closed);
+    }
+
+    // ---- U5 tweens and timed visuals, image from file ----
+
+    [Fact]
+    public void U5_ImagesFromFileShowOnlyOnceLoadedAndScaleTweenRunsToItsEnd()
+    {
+        RectTransform canvas = Ui.Canvas();
+        Application.persistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ProgramTests", Guid.NewGuid().ToString("N"));
+        System.IO.Directory.CreateDirectory(Application.persistentDataPath);
+        Texture2D picture = new Texture2D(4, 2);
+        System.IO.File.WriteAllBytes(System.IO.Path.Combine(Application.persistentDataPath, "a.png"), picture.EncodeToPNG());
+        RectTransform photo = Ui.Child(canvas, "Photo", new Vector2(100, 50));
+        photo.gameObject.SetActive(false);
+        XImageFile image = photo.gameObject.AddComponent<XImageFile>();
+        image.async = false;
+        XScaleTween tween = photo.gameObject.AddComponent<XScaleTween>();
+        tween.playAutomatically = true;
+        photo.gameObject.SetActive(true);
+        EngineLoop.Step();
+        Assert.False(image.visible);
+        Assert.InRange(photo.localScale.x, 0.78f, 0.82f);
+
+        image.LoadPersistentPath("a.png");
+        Assert.True(image.visible);
+        Assert.Equal(new Rect(0, 0, 4, 2), image.sprite.rect);
+
+        Image plain = Ui.Child(canvas, "Plain", new Vector2(100, 50), typeof(Image)).GetComponent<Image>();
+        XLoadExImage loader = plain.gameObject.AddComponent<XLoadExImage>();
+        loader.loadImage = plain;
+        loader.StartLoadImage(System.IO.Path.Combine(Application.persistentDataPath, "a.png"));
+        Assert.True(EngineLoop.RunUntil(() => plain.sprite != null));
+        Assert.Equal(new Rect(0, 0, 4, 2), plain.sprite.rect);
+
+        EngineLoop.RunUntil(() => Time.time >= 0.5f);
+        Assert.InRange(photo.localScale.x, 0.81f, 0.99f);
+        EngineLoop.RunUntil(() => Time.time >= 1.1f);
+        Assert.Equal(Vector3.one, photo.localScale);
+    }
+
+    // ---- U7 GUI root bootstrap, camera lookup, adaptation, guide overlay ----
+
+    [Fact]
+    public void U7_LuaBuildsTheGuiRootWithItsCameraAndLayersAndClaimsALayer()
+    {
+        Run.Lua("game/main.lua", "return { main = function() CS.XGUIManager.Instance:Initialize() end }");
+        XGUIManager gui = XGUIManager.Instance;
+        EngineLoop.RunFrames(30);
+
+        Assert.NotNull(gui.eventSystem);
+        Assert.Same(gui.camera3d, XCamera.guiCamera);
+        Assert.Equal(LayerMask.GetMask("UI", "UIModel"), gui.camera3d.cullingMask);
+        Assert.Equal(25, gui.root3d.childCount);
+        Canvas fifth = gui.root3d.GetChild(4).GetComponent<Canvas>();
+        Assert.Equal("temp", fifth.name);
+        Assert.Equal(4, fifth.sortingOrder);
+        Assert.Equal(RenderMode.ScreenSpaceCamera, fifth.renderMode);
+        Assert.Same(gui.camera3d, fifth.worldCamera);
+
+        LuaEnvironment.Instance.LuaEnv.DoString("MAIN_LAYER = CS.XGUIManager.Instance:LuaInitLayer(3, 'Main', 50) CS.XGUIManager.Instance:Clearunnecessary()");
+        EngineLoop.Step();
+        Assert.Equal(1, gui.root3d.childCount);
+        Canvas main = gui.root3d.GetChild(0).GetComponent<Canvas>();
+        Assert.Equal("Main", main.name);
+        Assert.Equal(50, main.sortingOrder);
+        Assert.Same(main, Run.Global<Canvas>("MAIN_LAYER"));
+    }
+
+    [Fact]
+    public void U7_GuideOverlayPassesAClickToTheNearestButtonBeneathUnlessItIsBlocked()
+    {
+        RectTransform canvas = Ui.Canvas();
+        XButton lower = Ui.Child(canvas, "Lower", new Vector2(200, 100), typeof(Image), typeof(XButton)).GetComponent<XButton>();
+        XButton upper = Ui.Child(canvas, "Upper", new Vector2(200, 100), typeof(Image), typeof(XButton)).GetComponent<XButton>();
+        XGuidePass overlay = Ui.Child(canvas, "Guide", new Vector2(1280, 720), typeof(Image), typeof(XGuidePass)).GetComponent<XGuidePass>();
+        int lowerClicks = 0;
+        int upperClicks = 0;
+        lower.onClick.AddListener(() => lowerClicks++);
+        upper.onClick.AddListener(() => upperClicks++);
+        EngineLoop.Step();
+
+        Ui.Click(new Vector2(640, 360), new Vector2(640, 360));
+        Assert.Equal(1, upperClicks);
+        Assert.Equal(0, lowerClicks);
+
+        overlay.SetBlockInstanceID(upper.gameObject.GetInstanceID());
+        Ui.Click(new Vector2(640, 360), new Vector2(640, 360));
+        Assert.Equal(1, upperClicks);
+        Assert.Equal(1, lowerClicks);
+        Ui.Click(new Vector2(100, 100), new Vector2(100, 100));
+        Assert.Equal(1, lowerClicks);
+    }
+
+    // ---- U10 in-game profiler panel ----
+
+    [Fact]
+    public void U10_FiveTapsOpenTheProfilerWhoseTabsSwitchPagesAndWhoseLoggerListsTheLog()
+    {
+        Ui.Canvas();
+        Application.dataPath = System.IO.Path.Combine(Run.RepoRoot, "001_XGUI");
+        XProfiler.ActivedProfiler(true);
+        EngineLoop.Step();
+        Debug.Log("profiler line");
+        Debug.LogWarning(new string('w', 5000));
+        Assert.Equal(1999, XProfilerLoggerPage.s_RecordLogs[XProfilerLoggerPage.s_RecordLogs.Count - 1].p_Message.Length);
+
+        for (int i = 0; i < 5; i++)
+        {
+            Assert.Null(GameObject.Find("XProfiler(Clone)"));
+            Ui.Click(new Vector2(80, 640), new Vector2(80, 640));
+        }
+        EngineLoop.RunFrames(3);
+        Transform panel = GameObject.Find("XProfiler(Clone)").transform;
+        Transform tabs = panel.Find("Canvas/Root/ListView");
+        XViewport pages = panel.Find("Canvas/Root/Viewport").GetComponent<XViewport>();
+        XListView tabList = tabs.GetComponent<XListView>();
+        Assert.Equal(8, tabList.listItems.Count);
+        Assert.Equal("日志", tabList.GetItemRenderer(2).transform.Find("Text").GetComponent<Text>().text);
+        Assert.Equal("DeviceInfo", pages.activeView);
+        Assert.True(pages.transform.Find("DeviceInfo").gameObject.activeSelf);
+        Assert.False(pages.transform.Find("LoggerPage").gameObject.activeSelf);
+
+        Ui.Click(new Vector2(100, 515), new Vector2(100, 515));
+        EngineLoop.RunFrames(3);
+        Assert.Equal("LoggerPage", pages.activeView);
+        Assert.False(pages.transform.Find("DeviceInfo").gameObject.activeSelf);
+        Assert.False(tabList.GetItemRenderer(0).gameObject.GetComponent<XButton>().isSelected);
+        XListView logs = pages.transform.Find("LoggerPage/Horizontal Layout/ListView").GetComponent<XListView>();
+        List<string> rows = new List<string>();
+        foreach (XListView.ListItemRenderer row in logs.listItems.Values)
+        {
+            rows.Add(row.transform.Find("Text").GetComponent<Text>().text);
+        }
+        Assert.Contains("<color=#FFFFFF>profiler line</color>", rows);
+    }
+}
+
+// A screen-space canvas with an EventSystem, and clicks through the stand-in Input.
+internal static class Ui
+{
+    public static RectTransform Canvas(bool reset = true)
+    {
+        if (reset)
+        {
+            EngineLoop.Reset();
+        }
+        new GameObject("EventSystem", typeof(StandaloneInputModule));
+        GameObject canvas = new GameObject("Canvas", typeof(Canvas), typeof(GraphicRaycaster));
+        return (RectTransform)canvas.transform;
+    }
+
+    public static RectTransform Child(Transform parent, string name, Vector2 size, params Type[] components)
+    {
+        GameObject go = new GameObject(name, typeof(RectTransform));
+        RectTransform rect = (RectTransform)go.transform;
+        rect.SetParent(parent, false);
+        rect.sizeDelta = size;
+        foreach (Type type in components)
+        {
+            go.AddComponent(type);
+        }
+        return rect;
+    }
+
+    // A vertical XListView over an XScrollRect: List > Viewport > Content > Item (the template), set up as a view
+    // would hold it before its components wake.
+    public static XListView VerticalList(Transform parent, Vector2 viewSize, Vector2 itemSize, float spacing, out XScrollRect scroll)
+    {
+        RectTransform root = ScrollView(parent, viewSize, itemSize, out scroll, out RectTransform item);
+        XListView list = root.gameObject.AddComponent<XListView>();
+        list.template = item.gameObject;
+        list.verticalSpacing = spacing;
+        root.gameObject.SetActive(true);
+        EngineLoop.Step();
+        return list;
+    }
+
+    // An inactive List > Viewport > Content > Item with a vertical XScrollRect on the list.
+    public static RectTransform ScrollView(Transform parent, Vector2 viewSize, Vector2 itemSize, out XScrollRect scroll, out RectTransform item)
+    {
+        RectTransform root = Child(parent, "List", viewSize);
+        root.gameObject.SetActive(false);
+        RectTransform viewport = Child(root, "Viewport", viewSize, typeof(Image));
+        RectTransform content = Child(viewport, "Content", viewSize);
+        item = Child(content, "Item", itemSize, typeof(Image));
+        scroll = root.gameObject.AddComponent<XScrollRect>();
+        scroll.viewport = viewport;
+        scroll.content = content;
+        scroll.horizontal = false;
+        return root;
+    }
+
+    // Sets a serialized field, as a view would hold it.
+    public static void SetField(object target, string name, object value)
+    {
+        for (Type t = target.GetType(); t != null; t = t.BaseType)
+        {
+            System.Reflection.FieldInfo f = t.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+            if (f != null)
+            {
+                f.SetValue(target, value);
+                return;
+            }
+        }
+        throw new ArgumentException(name);
+    }
+
+    public static int[] Sorted(IEnumerable<int> values)
+    {
+        List<int> list = new List<int>(values);
+        list.Sort();
+        return list.ToArray();
+    }
+
+    public static void Press(Vector2 screen)
+    {
+        Input.mousePosition = screen;
+        Input.SetMouseButton(0, true);
+        EngineLoop.Step();
+    }
+
+    public static void Move(Vector2 screen)
+    {
+        Input.mousePosition = screen;
+        EngineLoop.Step();
+    }
+
+    public static void Release(Vector2 screen)
+    {
+        Input.mousePosition = screen;
+        Input.SetMouseButton(0, false);
+        EngineLoop.Step();
+    }
+
+    public static void Click(Vector2 down, Vector2 up)
+    {
+        Press(down);
+        if (up != down)
+        {
+            Move(up);
+        }
+        Release(up);
+    }
+}
