@@ -323,16 +323,10 @@ public class DownloadTests
 }
 
 // S3 and S4: the portal launchers as the portal starts the game (its command line), their hand-over to Launcher and Lua,
-// the SDK data and the SDK login. GameSdkProxy and the launchers that use it wait on DefaultAlertGUI (XGUI area); their
-// tests reach them by name and pass without running until they are in the build.
+// the SDK data and the SDK login.
 public class PortalTests
 {
     private static readonly FieldInfo s_CommandLine = typeof(Environment).GetField("s_commandLineArgs", BindingFlags.NonPublic | BindingFlags.Static);
-
-    private static Type GameType(string name)
-    {
-        return typeof(Launcher).Assembly.GetType(name);
-    }
 
     // A data folder with the settings and the Lua scripts (main sets MAIN_RAN), as a portal build has them.
     private static string Data(string config, string main = "return { main = function() MAIN_RAN = true end }")
@@ -460,11 +454,6 @@ public class PortalTests
     [Fact]
     public void S4_LuaAsksTheSdkToLogInAndThePhpLoginAnswersWithTheUser()
     {
-        Type proxy = GameType("GameSdkProxy");
-        if (proxy == null)
-        {
-            return;
-        }
         int port = Run.FreePort();
         string requested = null;
         using (Run.Serve(port, (Func<string, byte[]>)(pathAndQuery =>
@@ -495,11 +484,7 @@ public class PortalTests
     [Fact]
     public void S3_S4_QQGameOpensTheHallWebsocketAndFollowsItsCommands()
     {
-        Type launcher = GameType("QQGameLauncher");
-        if (launcher == null)
-        {
-            return;
-        }
+        Type launcher = typeof(QQGameLauncher);
         int port = Run.FreePort();
         HttpListener hall = new HttpListener();
         hall.Prefixes.Add("http://127.0.0.1:" + port + "/websocket/");
@@ -520,16 +505,15 @@ public class PortalTests
             Assert.True(EngineLoop.RunUntil(() => accepted.IsCompleted));
             System.Net.WebSockets.WebSocket socket = accepted.Result.WebSocket;
 
-            object sdk = GameType("GameSdkProxy").GetProperty("instance").GetValue(null);
-            FieldInfo received = sdk.GetType().GetField("receiveCount");
+            GameSdkProxy sdk = GameSdkProxy.instance;
             socket.SendAsync(Encoding.UTF8.GetBytes("{\"cmd\":\"news\"}"), System.Net.WebSockets.WebSocketMessageType.Text, true, default).Wait();
-            Assert.True(EngineLoop.RunUntil(() => (int)received.GetValue(sdk) == 1));
+            Assert.True(EngineLoop.RunUntil(() => sdk.receiveCount == 1));
             // Hiding the window goes to user32, which a Linux host does not have.
             socket.SendAsync(Encoding.UTF8.GetBytes("{\"cmd\":\"boss_key\",\"show\":0}"), System.Net.WebSockets.WebSocketMessageType.Text, true, default).Wait();
             Assert.True(EngineLoop.RunUntil(() => log.Exists(line => line.Contains("user32"))));
-            Assert.Contains("Receive: {\"cmd\":\"boss_key\",\"show\":0}", (string)sdk.GetType().GetField("log").GetValue(sdk));
+            Assert.Contains("Receive: {\"cmd\":\"boss_key\",\"show\":0}", sdk.log);
 
-            sdk.GetType().GetMethod("ReqQQGame").Invoke(sdk, new object[] { "{\"cmd\":\"ready\"}" });
+            sdk.ReqQQGame("{\"cmd\":\"ready\"}");
             byte[] buffer = new byte[256];
             System.Net.WebSockets.WebSocketReceiveResult result = socket.ReceiveAsync(new ArraySegment<byte>(buffer), default).Result;
             Assert.Equal("{\"cmd\":\"ready\"}", Encoding.UTF8.GetString(buffer, 0, result.Count));
@@ -543,11 +527,7 @@ public class PortalTests
     [Fact]
     public void S3_ACXunleiStoresItsArgumentsBeforeTheSdkCalls()
     {
-        Type launcher = GameType("ACXunleiLauncher");
-        if (launcher == null)
-        {
-            return;
-        }
+        Type launcher = typeof(ACXunleiLauncher);
         Data("{\"luaPath\":\"Lua\"}");
         Launch(launcher, "E:\\xl.exe", "authKey=a1", "userId=42", "ext=e", "xlData=d", "dlldir=C:\\x");
 
@@ -560,11 +540,7 @@ public class PortalTests
     [Fact]
     public void S3_IosLauncherFetchesTheVersionDataThenHandsOverToLauncher()
     {
-        Type launcher = GameType("IosLauncher");
-        if (launcher == null)
-        {
-            return;
-        }
+        Type launcher = typeof(IosLauncher);
         int port = Run.FreePort();
         string requested = null;
         using (Run.Serve(port, (Func<string, byte[]>)(pathAndQuery =>
