@@ -140,6 +140,7 @@ namespace UnityEngine
             quitRequested = false;
             Time.Reset();
             Input.Reset();
+            Screen.Reset();
         }
 
         // Destroys every root object that is not kept with DontDestroyOnLoad.

@@ -44,6 +44,12 @@ namespace UnityEngine
             get { return new Resolution { width = s_Width, height = s_Height, refreshRate = 60 }; }
         }
 
+        internal static void Reset()
+        {
+            SetResolution(1280, 720, false);
+            orientation = ScreenOrientation.LandscapeLeft;
+        }
+
         public static void SetResolution(int width, int height, bool fullscreen)
         {
             s_Width = width;
