@@ -69,11 +69,11 @@ public class BloomQuality : MonoBehaviour
             ppl.volumeLayer = 1 << LayerMask.NameToLayer("UIModel");
         }
 
-        SelneRo.QualityManager.onChange = System.Delegate.Combine(SelneRo.QualityManager.onChange, new UnityEngine.Events.UnityAction<SelneRo.QualityManager.QualityLevel, SelneRo.QualityManager.QualityLevel>(OnQualityChange)) as UnityEngine.Events.UnityAction<SelneRo.QualityManager.QualityLevel, SelneRo.QualityManager.QualityLevel>;
+        QualityManager.onChange = System.Delegate.Combine(QualityManager.onChange, new UnityEngine.Events.UnityAction<QualityManager.QualityLevel, QualityManager.QualityLevel>(OnQualityChange)) as UnityEngine.Events.UnityAction<QualityManager.QualityLevel, QualityManager.QualityLevel>;
         UpdateQuality();
     }
 
-    private void OnQualityChange(SelneRo.QualityManager.QualityLevel arg0, SelneRo.QualityManager.QualityLevel arg1)
+    private void OnQualityChange(QualityManager.QualityLevel arg0, QualityManager.QualityLevel arg1)
     {
         UpdateQuality();
     }
@@ -82,7 +82,7 @@ public class BloomQuality : MonoBehaviour
     {
         // Removal uses a new delegate for the same instance and method; Delegate.Remove matches it
         // by equality, so the handler added in Awake is removed.
-        SelneRo.QualityManager.onChange = System.Delegate.Remove(SelneRo.QualityManager.onChange, new UnityEngine.Events.UnityAction<SelneRo.QualityManager.QualityLevel, SelneRo.QualityManager.QualityLevel>(OnQualityChange)) as UnityEngine.Events.UnityAction<SelneRo.QualityManager.QualityLevel, SelneRo.QualityManager.QualityLevel>;
+        QualityManager.onChange = System.Delegate.Remove(QualityManager.onChange, new UnityEngine.Events.UnityAction<QualityManager.QualityLevel, QualityManager.QualityLevel>(OnQualityChange)) as UnityEngine.Events.UnityAction<QualityManager.QualityLevel, QualityManager.QualityLevel>;
     }
 
     public float bloomThreshold = 0.7f;
@@ -104,7 +104,7 @@ public class BloomQuality : MonoBehaviour
         // Without checkPostState the layer's enabled state is left as it is.
         if (ppl && checkPostState)
         {
-            ppl.enabled = SelneRo.QualityManager.currentLevel >= SelneRo.QualityManager.QualityLevel.Middle;
+            ppl.enabled = QualityManager.currentLevel >= QualityManager.QualityLevel.Middle;
         }
     }
 }

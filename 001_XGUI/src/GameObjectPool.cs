@@ -3,13 +3,17 @@ using UnityEngine;
 
 /// <summary>
 /// Released GameObjects, kept inactive under the pool's root and handed out again by asset name, oldest first.
+/// A pool with a positive lifeTimeLength destroys what has waited in it longer than that many seconds.
 /// </summary>
 public class GameObjectPool
 {
     public class GameObjectInfo
     {
         public GameObject gameObject;
+        public float releaseTime;
     }
+
+    public float lifeTimeLength = -1f;
 
     private readonly Transform m_Root;
     private readonly Dictionary<string, Queue<GameObjectInfo>> m_PoolMap = new Dictionary<string, Queue<GameObjectInfo>>();
@@ -31,13 +35,40 @@ public class GameObjectPool
         get { return m_PoolMap.Count; }
     }
 
+    // A pooled copy of the asset, active, or null.
     public GameObject Get(string assetName)
     {
-        return Get(assetName, true);
+        GameObject go = Take(assetName);
+        if (go != null)
+        {
+            go.SetActive(true);
+        }
+        return go;
     }
 
-    // A pooled copy of the asset, or null; with active false it is handed out still inactive.
+    // A pooled copy of the asset, or null; with active false it is handed out still inactive. With active true and
+    // none pooled, a new empty GameObject of that name (the pools of empty holders hand these out).
     public GameObject Get(string assetName, bool active)
+    {
+        GameObject go = Take(assetName);
+        if (go == null && active && assetName != null)
+        {
+            go = new GameObject(assetName);
+        }
+        if (go != null && active)
+        {
+            go.SetActive(true);
+        }
+        return go;
+    }
+
+    public bool ContainsKey(string assetName)
+    {
+        Queue<GameObjectInfo> queue;
+        return assetName != null && m_PoolMap.TryGetValue(assetName, out queue) && queue.Count > 0;
+    }
+
+    private GameObject Take(string assetName)
     {
         Queue<GameObjectInfo> queue;
         if (assetName == null || !m_PoolMap.TryGetValue(assetName, out queue))
@@ -49,10 +80,6 @@ public class GameObjectPool
             GameObject go = queue.Dequeue().gameObject;
             if (go != null)
             {
-                if (active)
-                {
-                    go.SetActive(true);
-                }
                 return go;
             }
         }
@@ -73,7 +100,23 @@ public class GameObjectPool
             queue = new Queue<GameObjectInfo>();
             m_PoolMap.Add(assetName, queue);
         }
-        queue.Enqueue(new GameObjectInfo { gameObject = go });
+        queue.Enqueue(new GameObjectInfo { gameObject = go, releaseTime = Time.time });
+    }
+
+    // Destroys the objects released more than lifeTimeLength seconds before now.
+    public void CheckLifeTime(float now)
+    {
+        if (lifeTimeLength <= 0f)
+        {
+            return;
+        }
+        foreach (Queue<GameObjectInfo> queue in m_PoolMap.Values)
+        {
+            while (queue.Count > 0 && now - queue.Peek().releaseTime > lifeTimeLength)
+            {
+                Object.Destroy(queue.Dequeue().gameObject);
+            }
+        }
     }
 
     public void UnloadAll()

@@ -51,6 +51,14 @@ public class GopManager : MonoBehaviour
         }
     }
 
+    void Update()
+    {
+        foreach (GameObjectPool pool in m_AllPool.Values)
+        {
+            pool.CheckLifeTime(Time.time);
+        }
+    }
+
     // The pool of that name, or null when there is none.
     public GameObjectPool TryGet(string name)
     {

@@ -1,7 +1,5 @@
 using UnityEngine;
 
-using LitJson;
-
 //All Game Utility
 public static class MapftingUtil
 {

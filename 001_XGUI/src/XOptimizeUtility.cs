@@ -72,11 +72,11 @@ public class XOptimizeUtility
     /// </summary>
     /// <param name="go"></param>
     /// <returns></returns>
-    public static Bloom CreateBloom(GameObject go)
+    public static XImageEffects.Bloom CreateBloom(GameObject go)
     {
         // The shader is set now if XShader is ready. Otherwise the lambda keeps this bloom and
         // sets the shader when init finishes.
-        Bloom bloom = go.TryGetComponent<Bloom>();
+        XImageEffects.Bloom bloom = go.TryGetComponent<XImageEffects.Bloom>();
         if(XShader.isInitSuccessful)
         {
             bloom.fastBloomShader = XShader.GetShader("X_Shader/P_PosEffect/FastBloom");
@@ -123,9 +123,9 @@ public class XOptimizeUtility
     /// </summary>
     /// <param name="go"></param>
     /// <returns></returns>
-    public static DepthOfField CreateDepthOfField(GameObject go)
+    public static XImageEffects.DepthOfField CreateDepthOfField(GameObject go)
     {
-        DepthOfField depthOfField = go.TryGetComponent<DepthOfField>();
+        XImageEffects.DepthOfField depthOfField = go.TryGetComponent<XImageEffects.DepthOfField>();
         depthOfField.dofHdrShader = XShader.GetShader("X_Shader/P_PosEffect/DepthOfFieldHdr");
         return depthOfField;
     }

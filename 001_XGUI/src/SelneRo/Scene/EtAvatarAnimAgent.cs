@@ -4,6 +4,7 @@ using System.Linq;
 using AssetManagement;
 using UnityEngine;
 using SelneRo.Fight.Util;
+using SelneRo.Mapfting;
 
 namespace SelneRo.Scene
 {

@@ -25,10 +25,10 @@ namespace SelneRo.Scene
 
             if (other.tag == "SceneTrigger" && triggerEnter != null)
             {
-                Trigger tr = other.gameObject.GetComponent<SelneRo.Trigger>();
+                Trigger tr = other.gameObject.GetComponent<Trigger>();
                 // Only play-effect scene triggers reach triggerEnter, passing the type as int and
                 // the effect asset name.
-                if (tr.curTriggerType == Trigger.TriggerType.PlayEffectTrigger)
+                if (tr.curTriggerType == Trigger.TriggerType.PlayEffect)
                 {
                     var trigger = tr as PlayEffectTrigger;
                     triggerEnter(((int) tr.curTriggerType), trigger.assetName);
