@@ -189,6 +189,10 @@ namespace SelneRo.Fight
             //添加轨迹跟踪（5帧）
             if (logicType == 1 && Time.frameCount % 5 == 0)
             {
+                if (endTans != null)
+                {
+                    endPoint = endTans.position;
+                }
                 UpdateBezier();
             }
 

@@ -174,10 +174,9 @@ namespace SelneRo.Scene
             }
             else
             {
-                // Applying once at the end avoids rebinding the animator after every clip; Clear
-                // empties the list after applying.
+                // Applying once at the end avoids rebinding the animator after every clip; the list
+                // keeps its slots for the next preload.
                 overrideController.ApplyOverrides(clipOverrides);
-                clipOverrides.Clear();
 
                 if (completefun != null)
                 {

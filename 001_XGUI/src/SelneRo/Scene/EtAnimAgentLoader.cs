@@ -147,11 +147,11 @@ namespace SelneRo.Scene
                 }
             }
 
-            // With no valid entries completefun fires here, yet the pack branch below may call it
-            // again later.
+            // With no valid entries completefun fires here, once, and nothing is loaded.
             if (pathls.Count <= 0 && completefun != null)
             {
                 completefun();
+                return;
             }
 
             if (!string.IsNullOrEmpty(anims))
@@ -182,10 +182,9 @@ namespace SelneRo.Scene
                             clipOverrides[key] = clip;
                             SetCacheAnim(clip, path);
                         }
+                        // The list keeps its slots after applying, so a later preload can fill
+                        // it again.
                         overrideController.ApplyOverrides(clipOverrides);
-                        // Clear runs after applying, so the same list can be filled again by a
-                        // later preload.
-                        clipOverrides.Clear();
                         if (completefun != null)
                         {
                             completefun();
@@ -237,7 +236,6 @@ namespace SelneRo.Scene
             else
             {
                 overrideController.ApplyOverrides(clipOverrides);
-                clipOverrides.Clear();
                 if (completefun != null)
                 {
                     completefun();

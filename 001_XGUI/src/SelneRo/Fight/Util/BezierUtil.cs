@@ -23,7 +23,7 @@ namespace SelneRo.Fight.Util
 
 		public static List<Vector3> Bezier(List<Vector3> p, float totalNum, List<Vector3> corners = null)
 		{
-			if (totalNum < 0) totalNum = 1;
+			if (totalNum <= 0) totalNum = 1;
 			if (corners == null)
 			{
 				corners = new List<Vector3>();
@@ -40,14 +40,10 @@ namespace SelneRo.Fight.Util
 			}
 
 			// totalNum 4 samples t at 0.25, 0.5, 0.75 and 1; the start point is never included.
-			float step = 1.0f / totalNum; 
-			float t = 0.0f; 
-			while (t < 1) 
-			{ 
-				t += step; 
-				Vector3 v = Bezier(t, p); 
-				corners.Add(v); 
-			} 
+			for (int i = 1; i <= totalNum; i++)
+			{
+				corners.Add(Bezier(i / totalNum, p));
+			}
 			return corners;
 		}
 
