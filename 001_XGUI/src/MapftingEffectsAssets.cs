@@ -317,6 +317,7 @@ public class MapftingEffectsAssets{
             etNode.transform = effectObj.transform;
             effectObj.transform.SetParentOEx(parent);
             effectObj.transform.localPosition = position;
+            effectObj.transform.localRotation = Quaternion.Euler(0, rotationY, 0);
             OnLoadDone(etNode);
             //复用池中特效时， 不进行销毁 让其自动回收
             effectObj.SetActive(true);

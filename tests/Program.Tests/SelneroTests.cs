@@ -7,15 +7,17 @@ using SelneRo.Scene;
 using UnityEngine;
 using Xunit;
 
-// F2-F4: the scene entity agents, the scripted motions and the fight effects, driven from Lua as the game drives them.
+// F1-F4: the fight root and frame driver, the scene entity agents, the scripted motions and the fight effects, driven
+// from Lua as the game drives them.
 public class SelneroTests
 {
     private static int s_Boots;
 
     // Boots the start with a game main that runs the given Lua body, and waits until that main has run. The last test's
     // objects and globals go first, so that its Lua environment can close: like xLua, it refuses while C# still holds
-    // Lua callbacks. The callbacks reach C# objects through globals only (an upvalue would tie them in a cycle across
-    // the two heaps), and a test resets the components it gave callbacks to, as the game does.
+    // Lua callbacks (the callbacks reach C# objects through globals only, since an upvalue would tie them in a cycle
+    // across the two heaps, and a test resets the components it gave callbacks to, as the game does). Should it stay
+    // open all the same, the next start reuses it, and the game's modules are dropped so that the new main is loaded.
     private static void Main(string body)
     {
         if (LuaEnvironment.Instance != null && LuaEnvironment.Instance.LuaEnv != null)
@@ -28,9 +30,11 @@ public class SelneroTests
                 }
             }
             EngineLoop.RunFrames(2);
+            // A scene query lets go of the destroyed objects.
             Object.FindObjectsOfType<GameObject>();
             LuaEnvironment.Instance.LuaEnv.DoString(@"
-                for k in pairs(_G) do if type(k) == 'string' and k:match('^[A-Z][A-Z0-9_]*$') then _G[k] = nil end end
+                for k in pairs(_G) do if type(k) == 'string' and k ~= 'CS' and k:match('^[A-Z][A-Z0-9_]*$') then _G[k] = nil end end
+                for k in pairs(package.loaded) do if k:match('^game%.') then package.loaded[k] = nil end end
                 collectgarbage('collect') collectgarbage('collect')");
             System.GC.Collect();
             System.GC.WaitForPendingFinalizers();
@@ -47,6 +51,14 @@ public class SelneroTests
     {
         LuaEnvironment.Instance.LuaEnv.DoString("local ok, err = pcall(function()\n" + chunk + "\nend) MAIN_ERROR = err");
         Assert.Null(Run.Global<string>("MAIN_ERROR"));
+    }
+
+    // MapFtingPro keeps its root in a static singleton for the life of the process; a test starts a new one, since
+    // the engine's reset destroyed the old root.
+    private static void NewFightRoot()
+    {
+        System.Type type = typeof(MapftingAssets).Assembly.GetType("SelneRo.Mapfting.MapFtingPro");
+        type.GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
     }
 
     private static float Number(string name)
@@ -548,5 +560,252 @@ public class SelneroTests
 
         Assert.Equal(1.5f, anim["idle"].speed);
         Assert.Equal(1.5f, anim["run"].speed);
+    }
+
+    // MapFtingPro, FightProgram and the effect loaders compile once MMOCamera and Ft_HUDTextManager do, GameEntity once
+    // the global XAvatar does; these tests reach them through Lua and run once those pieces of other areas are in.
+    private const string WaitsOnOtherAreas = "waits on MMOCamera, Ft_HUDTextManager and the global XAvatar from other areas";
+
+    [Fact(Skip = WaitsOnOtherAreas)]
+    public void F1_RootHoldsTheFightHoldersAndTheFrameDriverTicksLuaAndTheFightCallbacks()
+    {
+        NewFightRoot();
+        Main(@"
+            UPDATES, FIXED, LATE, FRAMES, DELAYED = 0, 0, 0, 0, 0
+            function Fight_Update(dt, unscaled) UPDATES = UPDATES + 1 LAST_DT = dt end
+            function Fight_FixedUpdate(dt) FIXED = FIXED + 1 end
+            function Fight_LateUpdate() LATE = LATE + 1 end
+            PRO = CS.SelneRo.Mapfting.MapFtingPro.instance
+            PRO:AwakeEntity()
+            PRO:AwakeFight()
+            ROLE_LIFE = CS.GopManager.Instance:TryGet('RoleEffect').lifeTimeLength
+            EFFECT_LIFE = CS.GopManager.Instance:TryGet('Effect').lifeTimeLength");
+        EngineLoop.Step();
+        Lua(@"
+            FRAME_ID = CS.SelneRo.Fight.Util.FightFrameUtil.instance:AddEvent(function(dt, t) FRAMES = FRAMES + 1 end)
+            DELAY_ID = CS.SelneRo.Fight.Util.FightDelayCall.DelayCall(function() DELAYED = DELAYED + 1 end, 0.5)");
+        GameObject root = GameObject.Find("MapFtingPro");
+        List<string> holders = new List<string>();
+        foreach (Transform child in root.transform)
+        {
+            holders.Add(child.name);
+        }
+        Assert.Equal(new[] { "Entities", "DeadEty", "FightProgram", "Effects", "DeadEfct", "Buffes", "DeadBff" }, holders);
+        Assert.NotNull(root.GetComponent<MapftingAssets>());
+        Assert.Equal(300f, Number("ROLE_LIFE"));
+        Assert.Equal(20f, Number("EFFECT_LIFE"));
+
+        EngineLoop.RunFrames(70);
+        Assert.Equal(71, Run.Global<int>("UPDATES"));
+        Assert.Equal(71, Run.Global<int>("LATE"));
+        Assert.InRange(Run.Global<int>("FIXED"), 58, 60);
+        Assert.Equal(70, Run.Global<int>("FRAMES"));
+        Assert.Equal(2, Run.Global<int>("DELAYED"));
+        Assert.Equal(Time.deltaTime, Number("LAST_DT"));
+        Assert.Equal(Time.time, FtTime.time);
+
+        // Sped-up time runs the fight clock on unscaled time; the bound trigger clears on the frames the driver picks.
+        Time.timeScale = 2;
+        ETBoundAgent.istriggered = true;
+        EngineLoop.RunFrames(2);
+        Assert.Equal(Time.unscaledTime, FtTime.time);
+        Assert.False(ETBoundAgent.istriggered);
+        Time.timeScale = 1;
+
+        Lua("PRO.fightProgram.LockTick = true");
+        EngineLoop.RunFrames(5);
+        Assert.Equal(73, Run.Global<int>("UPDATES"));
+        Assert.Equal(72, Run.Global<int>("FRAMES"));
+        Lua(@"CS.SelneRo.Fight.Util.FightFrameUtil.instance:Remove(FRAME_ID)
+            CS.SelneRo.Fight.Util.FightDelayCall.Delete(DELAY_ID)");
+    }
+
+    [Fact(Skip = WaitsOnOtherAreas)]
+    public void F2_GameEntityJoinsTheEntityRootAndTheFrameDriverMovesIt()
+    {
+        NewFightRoot();
+        Main(@"
+            function Fight_Update() end
+            local pro = CS.SelneRo.Mapfting.MapFtingPro.instance
+            pro:AwakeEntity()
+            pro:AwakeFight()
+            HERO = CS.SelneRo.Scene.GameEntity('x')
+            HERO:InitByLua('hero', 1, 'c1')
+            HERO:Live(true)
+            HERO.moveAgent.MoveSpeed = 6
+            HERO.moveAgent:PathPointMove(1, 0, 0)
+            MONSTER = CS.SelneRo.Scene.GameEntity('y')
+            MONSTER:InitByLua('monster', 3, 'c2')
+            SOLID = MONSTER:CorrectCollider(1, 2)
+            PLAYER_SOLID = HERO:CorrectCollider(1, 2)");
+        GameObject hero = GameObject.Find("hero");
+        Assert.Equal("Entities", hero.transform.parent.name);
+        Transform head = hero.transform.Find("Head_temp");
+        Assert.Equal(new Vector3(0, 3.5f, 0), head.localPosition);
+        Assert.Same(head, EntityHeadBarBones.GetBone("c1"));
+        Assert.NotNull(hero.GetComponent<LocalEtTriggerAgent>());
+        Assert.IsNotType<LocalEtTriggerAgent>(GameObject.Find("monster").GetComponent<EtTriggerAgent>());
+
+        EngineLoop.RunFrames(12);
+        Assert.Equal(1f, hero.transform.position.x, 4);
+
+        Assert.True(Run.Global<bool>("SOLID"));
+        Assert.False(Run.Global<bool>("PLAYER_SOLID"));
+        BoxCollider box = GameObject.Find("monster").GetComponent<BoxCollider>();
+        Assert.Equal(new Vector3(1.5f, 1, 1.5f), box.size);
+        Assert.Equal(1f, box.center.y);
+        Assert.False(box.isTrigger);
+
+        Lua("HERO:Dead()");
+        Assert.False(hero.activeSelf);
+        Assert.Equal("DeadEty", hero.transform.parent.name);
+        Assert.False(hero.GetComponent<LocalEtTriggerAgent>().live);
+        Lua("HERO:Live(true)");
+        Assert.True(hero.activeSelf);
+        Assert.Equal("Entities", hero.transform.parent.name);
+
+        Lua("HERO:CSClean() MONSTER:CSClean()");
+        Assert.False(hero.activeSelf);
+        Assert.Null(EntityHeadBarBones.GetBone("c1"));
+        Assert.Same(hero, GopManager.Instance.TryGet(GopManager.Empty).Get("EntityEmpty", false));
+    }
+
+    [Fact(Skip = WaitsOnOtherAreas)]
+    public void F4_AloneEffectsLoadBehindAPlaceholderCallLuaTheNextFrameAndGoBackToThePools()
+    {
+        NewFightRoot();
+        Main(@"
+            function Fight_Update() end
+            local pro = CS.SelneRo.Mapfting.MapFtingPro.instance
+            pro:AwakeEntity()
+            pro:AwakeFight()
+            PARENT = CS.UnityEngine.GameObject('caster').transform");
+        AssetFile("fx/f4_hit.prefab", "fx_hit\nglow_high: UnityEngine.ParticleSystem\nspark_low: UnityEngine.ParticleSystem");
+        Lua(@"
+            LOADED = {}
+            MORE = CS.SelneRo.Fight.MoreEffect()
+            MORE:InitByLua(0)
+            MORE.loadFunLua = function(id) LOADED[#LOADED + 1] = id end
+            FIRST = MORE:LoadRes('fx/f4_hit.prefab', PARENT)
+            HOLDER = MORE:GetTransform(FIRST)");
+        Transform holder = Run.Global<Transform>("HOLDER");
+        Assert.Equal("effect_empty", holder.name);
+        Assert.Equal("caster", holder.parent.name);
+
+        Assert.True(EngineLoop.RunUntil(() => holder.childCount > 0));
+        Transform fx = holder.GetChild(0);
+        Assert.Equal(LayerMask.NameToLayer("FightEffect"), fx.gameObject.layer);
+        Assert.Equal(LayerMask.NameToLayer("FightEffect"), fx.Find("glow_high").gameObject.layer);
+        Assert.NotNull(fx.GetComponent<ETQualityAgent>());
+        Assert.Empty(Run.Global<int[]>("LOADED"));
+        EngineLoop.Step();
+        Assert.Equal(new[] { 1 }, Run.Global<int[]>("LOADED"));
+
+        // Released effects wait in the script pool, parked under the dead effects; the next load takes the same one.
+        Lua("MORE:ReleaseRes(FIRST)");
+        Assert.Equal("DeadEfct", holder.parent.name);
+        Assert.False(holder.gameObject.activeSelf);
+        Lua("SECOND = MORE:LoadRes('fx/f4_hit.prefab', PARENT) HOLDER = MORE:GetTransform(SECOND)");
+        Assert.Equal(2, Run.Global<int>("SECOND"));
+        Assert.Same(holder, Run.Global<Transform>("HOLDER"));
+        Assert.Equal("caster", holder.parent.name);
+
+        // After 40 idle seconds a pooled effect is disposed and its object goes back to the role effect pool.
+        Lua("MORE:ReleaseRes(SECOND)");
+        for (int i = 0; i < 45; i++)
+        {
+            EngineLoop.Step(1f);
+        }
+        Assert.True(GopManager.Instance.TryGet(GopManager.RoleEffect).ContainsKey("fx/f4_hit.prefab"));
+        Lua("THIRD = MORE:LoadRes('fx/f4_hit.prefab', PARENT) POOLED = MORE:GetTransform(THIRD)");
+        Assert.StartsWith("f4_hit", Run.Global<Transform>("POOLED").name);
+        Assert.True(Run.Global<Transform>("POOLED").gameObject.activeSelf);
+        Lua("MORE:Dispose()");
+    }
+
+    [Fact(Skip = WaitsOnOtherAreas)]
+    public void F4_EffectManagerStretchesLinksReleasesOnTimeAndMovesAlongItsCurve()
+    {
+        NewFightRoot();
+        Main(@"
+            function Fight_Update() end
+            local pro = CS.SelneRo.Mapfting.MapFtingPro.instance
+            pro:AwakeEntity()
+            pro:AwakeFight()
+            START = CS.UnityEngine.GameObject('start').transform
+            END = CS.UnityEngine.GameObject('end').transform
+            END.position = CS.UnityEngine.Vector3(0, 0, 10)");
+        AssetFile("fx/f4_link.prefab", "fx_link");
+        AssetFile("fx/f4_trail.prefab", "fx_trail");
+        Lua(@"
+            local fx = CS.MapftingEffectsAssets.instance
+            LINK = fx:PlayLinkEffect('fx/f4_link.prefab', START, END, 1, 5, 5)
+            ARRIVED = 0
+            MOVE = fx:PlayBezierMove('fx/f4_trail.prefab', START, END, 0, 2, function() ARRIVED = ARRIVED + 1 end)");
+        EngineLoop.RunFrames(3);
+
+        Lua("LINK_AT = CS.MapftingEffectsAssets.instance:GetEffect(LINK).transform");
+        Assert.Equal("fx/f4_link.prefab_1", Run.Global<string>("LINK"));
+        Transform link = Run.Global<Transform>("LINK_AT");
+        Assert.Equal(Vector3.zero, link.position);
+        Assert.Equal(new Vector3(1, 1, 2), link.localScale);
+
+        Lua("MOVE_START = CS.MapftingEffectsAssets.instance:GetEffect(MOVE).startTime MOVE_AT = CS.MapftingEffectsAssets.instance:GetEffect(MOVE).transform");
+        float loaded = Number("MOVE_START");
+        Assert.True(EngineLoop.RunUntil(() => Time.time >= loaded + 1f));
+        Assert.InRange(Run.Global<Transform>("MOVE_AT").position.z, 4.5f, 5.5f);
+        Assert.True(EngineLoop.RunUntil(() => Run.Global<int>("ARRIVED") == 1));
+        EngineLoop.Step();
+        Lua("MOVE_GONE = CS.MapftingEffectsAssets.instance:GetEffect(MOVE) == nil");
+        Assert.True(Run.Global<bool>("MOVE_GONE"));
+        Assert.True(EngineLoop.RunUntil(() =>
+        {
+            Lua("LINK_GONE = CS.MapftingEffectsAssets.instance:GetEffect(LINK) == nil");
+            return Run.Global<bool>("LINK_GONE");
+        }));
+        Assert.False(link.gameObject.activeSelf);
+
+        // A pooled effect keeps the turn it is played with.
+        Lua(@"local fx = CS.MapftingEffectsAssets.instance
+            TURNED = fx:GetEffect(fx:PlayEffct('fx/f4_link.prefab', CS.UnityEngine.Vector3.zero, nil, 5, 90)).transform
+            fx:DeleteAll()");
+        Assert.Same(link, Run.Global<Transform>("TURNED"));
+        Assert.Equal(90f, link.localEulerAngles.y, 3);
+    }
+
+    [Fact(Skip = WaitsOnOtherAreas)]
+    public void F4_TrackedBezierFlightFollowsItsTargetAndArrives()
+    {
+        NewFightRoot();
+        Main(@"
+            function Fight_Update() end
+            local pro = CS.SelneRo.Mapfting.MapFtingPro.instance
+            pro:AwakeEntity()
+            pro:AwakeFight()
+            TARGET = CS.UnityEngine.GameObject('target').transform
+            TARGET.position = CS.UnityEngine.Vector3(10, 0, 0)");
+        GameObjectPool pool = GopManager.Instance.TryGet(GopManager.Effect);
+        pool.Release(new GameObject("bolt"), "fx/f4_bolt.prefab");
+        Lua(@"
+            FLY = CS.SelneRo.Fight.FtEffectScriptPools.flyPool:Pop()
+            FLY.belongType = 1
+            FLY.speed = 100
+            FLY:LoadRes('fx/f4_bolt.prefab', nil)
+            FLY:SetBezierCorner(CS.UnityEngine.Vector3.zero, TARGET)");
+        Run.Global<Transform>("TARGET").position = new Vector3(0, 0, 10);
+        bool arrived = false;
+        for (int i = 0; i < 200 && !arrived; i++)
+        {
+            EngineLoop.Step();
+            Lua("ARRIVED = FLY:UpdateBz(0.1, 0)");
+            arrived = Run.Global<bool>("ARRIVED");
+        }
+
+        Assert.True(arrived);
+        Lua("END = FLY.transfrom.position");
+        Vector3 end = Run.Global<Vector3>("END");
+        Assert.Equal(10f, end.z, 3);
+        Assert.Equal(0f, end.x, 3);
+        Lua("CS.SelneRo.Fight.FtEffectScriptPools.flyPool:Push(FLY)");
     }
 }
