@@ -20,6 +20,11 @@ public class GameObjectPool
         m_Root.SetParent(parent, false);
     }
 
+    public static implicit operator bool(GameObjectPool pool)
+    {
+        return pool != null;
+    }
+
     public Dictionary<string, Queue<GameObjectInfo>> poolMap
     {
         get { return m_PoolMap; }

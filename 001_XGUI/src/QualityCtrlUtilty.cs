@@ -71,7 +71,7 @@ public class QualityCtrlUtilty
         {
             comp.isCgStory = true; //error for UGUI or other story, cg is ok
             comp.belongType = 0;
-            comp.ShowByQuality(qualityLevel, forceUpdate: true);
+            comp.ShowByQuality(qualityLevel, true);
         }
     }
 
@@ -127,7 +127,7 @@ public class QualityCtrlUtilty
             {
                 comp.belongType = entityType;
                 // The agent gets quality one above boneQuality, e.g. 1 becomes 2.
-                comp.ShowByQuality(boneQuality + 1, forceUpdate: true);
+                comp.ShowByQuality(boneQuality + 1, true);
             }
         }
     }
@@ -148,7 +148,7 @@ public class QualityCtrlUtilty
             comp = obj.AddComponent<ETQualityAgent>();
         comp.belongType = 0;
         // forceUpdate false, unlike the CG and avatar paths.
-        comp.ShowByQuality(qualityLevel, forceUpdate: false);
+        comp.ShowByQuality(qualityLevel, false);
     }
 
 }

@@ -6,7 +6,7 @@ using PelviZa;
 /// </summary>
 public class XAvatarTest : MonoBehaviour
 {
-    XAvatar xavatar;
+    PelviZa.XAvatar xavatar;
 
     public string[] bodys = { "n_bh_tpose.prefab", "n_blxr_tpose.prefab", "n_ce_tpose.prefab", "m_1jzq_tpose.prefab" };
     public string[] hairs = { "z_zs_tou_skin.prefab", "z_qs_yysz_tou_skin.prefab", "z_qs_wlsz_tou_skin.prefab"};
@@ -17,7 +17,7 @@ public class XAvatarTest : MonoBehaviour
         GameObject go = new GameObject("Avatar");
         go.transform.SetParent(transform);
 
-        xavatar = go.AddComponent<XAvatar>();
+        xavatar = go.AddComponent<PelviZa.XAvatar>();
         // The buttons below read parts 0 and 1, so those parts must exist before any button is
         // pressed.
         xavatar.AddPart(0);

@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class XAvatarTestQuality : MonoBehaviour
 {
-    XAvatar xavatar;
+    PelviZa.XAvatar xavatar;
 
     public string[] bodys = { "n_bh_tpose.prefab", "n_blxr_tpose.prefab", "n_ce_tpose.prefab", "m_1jzq_tpose.prefab" };
     public string[] hairs = { "z_zs_tou_skin.prefab", "z_qs_yysz_tou_skin.prefab", "z_qs_wlsz_tou_skin.prefab"};
@@ -17,7 +17,7 @@ public class XAvatarTestQuality : MonoBehaviour
     {
         // This expects an XAvatar on this same GameObject, and Update uses it without a null
         // check.
-        xavatar = gameObject.GetComponent<XAvatar>();
+        xavatar = gameObject.GetComponent<PelviZa.XAvatar>();
     }
 
     void OnGUI()
@@ -30,11 +30,11 @@ public class XAvatarTestQuality : MonoBehaviour
         // released in the same frame.
         if (Input.GetKeyUp(KeyCode.U))
         {
-            xavatar.skinQuality = XAvatar.SkinQuality.Normal;
+            xavatar.skinQuality = PelviZa.XAvatar.SkinQuality.Normal;
         }
         else if (Input.GetKeyUp(KeyCode.I))
         {
-            xavatar.skinQuality = XAvatar.SkinQuality.Low;
+            xavatar.skinQuality = PelviZa.XAvatar.SkinQuality.Low;
         }
 
         if (Input.GetKeyDown(KeyCode.O))
@@ -50,7 +50,7 @@ public class XAvatarTestQuality : MonoBehaviour
             // Each press of K switches the animation variant between the named one and none.
             isexName = !isexName;
             string exName = isexName ? "zuijiu" : string.Empty;
-            xavatar.GetPart(XAvatar.bodyType).animationExName = exName;
+            xavatar.GetPart(PelviZa.XAvatar.bodyType).animationExName = exName;
         }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.Serialization;
 
 /// <summary>
 /// Wraps a Unity CullingGroup over fixed arrays of m_CapacitySize slots. Each registered ICulling

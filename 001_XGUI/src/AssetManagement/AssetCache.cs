@@ -50,7 +50,7 @@ namespace AssetManagement
         }
 
         // A new instance of the loaded asset, which holds a reference on it until it is destroyed through DestroyAsset.
-        public static T InstantiateObject<T>(string assetName, Transform parent) where T : Object
+        public static T InstantiateObject<T>(string assetName, Transform parent = null) where T : Object
         {
             RawObjectInfo info;
             if (assetName == null || !AllRawObjectNameMap.TryGetValue(assetName, out info) || info.m_Object == null)

@@ -191,7 +191,7 @@ namespace PelviZa
         private Vector3 m_Move_Jump_Dir = Vector3.zero;
         private static UnityEngine.Vector3 tmpVector3 = Vector3.zero;
         private Vector3 m_Move_AxisY_Vector3 = new Vector3(1, 1, 1);
-        private static List<Vector3> tempList = new List<Vector3>();
+        private List<Vector3> tempList = new List<Vector3>();
         private static Color s_temp_color = Color.white;
         private static Color s_temp_color2 = Color.white;
         private static Color s_temp_color3 = Color.white;

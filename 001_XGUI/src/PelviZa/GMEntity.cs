@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using XCullingGroup;
+using static XCullingGroup;
 using UnityEngine.AI;
 using UnityEngine.EventSystems;
 using UnityEngine.Animations;
@@ -128,7 +128,6 @@ namespace PelviZa
         public bool colliderInitialized;
         private bool m_IsNeedUpdateDecorate;
         private Tween scaleTween;
-        public static Action<int, bool, string, int> onZoneAreaEvent;
         
         //UI名称
         public string entityName { get; set; }

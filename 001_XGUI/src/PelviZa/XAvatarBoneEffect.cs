@@ -117,7 +117,7 @@ namespace PelviZa
                     }
 
                     //No
-                    if (m_Quality == XAvatar.EffectQuality.No)
+                    if (m_Quality == XAvatar.EffectQuality.None)
                     {
                         m_QualityCtrls[i].go.SetActive(false);
                         continue;

@@ -1244,7 +1244,7 @@ namespace PelviZa
 		public SkinnedMeshRenderer Material_ModelFadeIn(string rendererName = "skin_body", bool copyOnly = false, bool clear = false)
 		{
 			// Model fading runs only for World avatars. Other types return null.
-			if (XAvatar.AvatarType.World != xavatar.avatarType)
+			if (XAvatar.AvatarType.Scene != xavatar.avatarType)
 			{
 				return null;
 			}
