@@ -298,7 +298,8 @@ namespace PelviZa {
             // The start point and start time are re-anchored every frame, so t is this frame's
             // fraction of the remaining distance. Speed 3, 0.02 s elapsed and 0.6 left gives t =
             // 0.1.
-            float t = (time - m_Move_StartTime) * moveSpeed / num;
+            // A gap of 15 or more is crossed at once (t = 1), so the floor below is read at the target itself.
+            float t = flag ? 1f : (time - m_Move_StartTime) * moveSpeed / num;
             Vector3 vector3 = Vector3.Lerp(m_Move_StartPos, m_Move_TargetPos, t);
             m_Move_StartPos = vector3;
             m_Move_StartTime = time;
@@ -312,10 +313,6 @@ namespace PelviZa {
             }
             if (t >= 1f || flag)
             {
-                if (flag)
-                {
-                    vector3 = m_Move_TargetPos;
-                }
                 m_Move_StartPos = vector3;
                 m_Move_StartTime = time;
                 m_Move_SyncPosList.RemoveAt(0);

@@ -1,0 +1,356 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using PelviZa;
+using UnityEngine;
+using Xunit;
+
+// E1-E8: the entity runtime (PelviZa) as Lua and the player loop drive it.
+public class PelviZaTests
+{
+    // GMEntityManager keeps the one runtime of the game in statics and builds it once; a test starts a fresh one.
+    private static void FreshRuntime()
+    {
+        typeof(GMEntityManager).GetField("s_IsInit", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+    }
+
+    private static Camera MainCamera(Vector3 position)
+    {
+        GameObject go = new GameObject("MainCamera");
+        go.tag = "MainCamera";
+        go.transform.position = position;
+        return go.AddComponent<Camera>();
+    }
+
+    // A fresh engine with a main camera at the origin looking along +z, and the entity runtime started.
+    private static void Start()
+    {
+        EngineLoop.Reset();
+        FreshRuntime();
+        MainCamera(Vector3.zero);
+        GMEntityManager.Initialize();
+    }
+
+    private static GMEntity Entity(int etype, float x, float y, float z)
+    {
+        GMEntity entity = GMEntityManager.CreateEntity(etype);
+        entity.SetPosition(x, y, z);
+        return entity;
+    }
+
+    [Fact]
+    public void E1_LuaCreatesEntitiesThatShowOnceCulledInAndMoveThroughThePool()
+    {
+        EngineLoop.Reset();
+        FreshRuntime();
+        Run.Lua("game/main.lua", @"return { main = function()
+            local cam = CS.UnityEngine.GameObject('cam')
+            cam.tag = 'MainCamera'
+            cam:AddComponent(typeof(CS.UnityEngine.Camera))
+            local M = CS.PelviZa.GMEntityManager
+            M.Initialize()
+            EVENTS = ''
+            CS.PelviZa.GMEntity.onVisibleEvent = function(id, tag, v) EVENTS = EVENTS .. id .. ':' .. tag .. ':' .. v .. ' ' end
+            local e = M.CreateEntity(2)
+            e:SetPosition(0, 0, 10)
+            ID = e.entityId
+            TAG = e.gameObject.tag
+            PARENT = e.transform.parent.name
+            local x, y, z = e:GetTargetEulerAngles(5, 0, 10)
+            ANGLE = y
+            ENTITY = e
+        end }");
+        int id = Run.Global<int>("ID");
+        Assert.Equal(id + ":2:0 ", Run.Global<string>("EVENTS"));
+        EngineLoop.RunFrames(2);
+
+        // The culling group sees it in front of the camera: the Culling bit clears, then the uncapped type clears MaxCount.
+        Assert.Equal(id + ":2:0 " + id + ":1:1 ", Run.Global<string>("EVENTS"));
+        Assert.Equal("Player", Run.Global<string>("TAG"));
+        Assert.Equal("GMEntity_Actives", Run.Global<string>("PARENT"));
+        Assert.Equal(90f, Run.Global<float>("ANGLE"), 3);
+        GMEntity entity = Run.Global<GMEntity>("ENTITY");
+        Assert.Same(entity, GMEntityManager.GetEntity(id));
+        Assert.True(entity.IsVisible());
+
+        LuaEnvironment.Instance.LuaEnv.DoString(@"
+            local M = CS.PelviZa.GMEntityManager
+            DELETED = M.DeleteEntity(ID)
+            AGAIN = M.DeleteEntity(ID)
+            GONE = M.GetEntity(ID) == nil
+            POOLED = ENTITY.transform.parent.name
+            local c = M.CreateEntity(2)
+            REUSED = c == ENTITY
+            local id = c.entityId
+            CACHED = M.CacheEntity(id)
+            CACHE_PARENT = c.transform.parent.name
+            REVIVED = M.CreateCacheEntity(3, id) == c and c.entityId == id and c.entityType == 3
+            WAITING = M.IsWaitCreate(id)");
+        Assert.True(Run.Global<bool>("DELETED"));
+        Assert.False(Run.Global<bool>("AGAIN"));
+        Assert.True(Run.Global<bool>("GONE"));
+        Assert.Equal("GMEntity_Pool", Run.Global<string>("POOLED"));
+        Assert.True(Run.Global<bool>("REUSED"));
+        Assert.Equal("GMEntity_Cache", Run.Global<string>("CACHE_PARENT"));
+        Assert.True(Run.Global<bool>("CACHED"));
+        Assert.True(Run.Global<bool>("REVIVED"));
+        Assert.True(Run.Global<bool>("WAITING"));
+    }
+
+    [Fact]
+    public void E1_EachHideBitIsOneReasonAndTheEventFiresOnlyWhenTheMaskCrossesZero()
+    {
+        EngineLoop.Reset();
+        List<string> events = new List<string>();
+        GMEntity.onVisibleEvent = (id, tag, v) => events.Add(id + ":" + tag + ":" + v);
+        GMEntity entity = new GMEntity();
+        entity.SetBaseData(5, 1, new GameObject("e"));
+        Assert.Equal(new[] { "5:2:0" }, events);
+        Assert.Equal(3, entity.visibleTag);
+        Assert.True(entity.IsPlayer());
+
+        entity.SetVisible(GMEntity.EntityVisibleTag.Culling, true);
+        Assert.Single(events);
+        Assert.True(entity.IsVisible(GMEntity.EntityVisibleTag.Culling));
+        Assert.False(entity.IsVisible());
+
+        entity.SetVisible(GMEntity.EntityVisibleTag.MaxCount, true);
+        Assert.Equal("5:1:1", events[1]);
+        Assert.True(entity.IsVisible());
+
+        // Two reasons at once: one event for both bits; clearing one of them stays silent.
+        entity.SetVisible((int)(GMEntity.EntityVisibleTag.Distance | GMEntity.EntityVisibleTag.Fps), false);
+        Assert.Equal("5:1536:0", events[2]);
+        entity.SetVisible(GMEntity.EntityVisibleTag.Fps, true);
+        Assert.Equal(3, events.Count);
+        Assert.True(entity.IsVisible(GMEntity.EntityVisibleTag.Fps));
+        Assert.False(entity.IsVisible(GMEntity.EntityVisibleTag.Distance));
+        GMEntity.onVisibleEvent = null;
+    }
+
+    [Fact]
+    public void E2_AreaQueriesZonesAndHotRadiusFollowWhereTheEntitiesStand()
+    {
+        Start();
+        GMEntity local = Entity(1, 0, 0, 0);
+        GMEntityManager.localEntity = local;
+        GMEntity a = Entity(2, 0, 0, 2);
+        GMEntity b = Entity(2, 0, 0, 6);
+
+        // A circle of radius 2 pushed 3 ahead of the origin holds a (1 from its centre), not b (3 away); the local player at
+        // the origin is 3 away too.
+        Assert.Equal(1, PelviZaAreaUtility.GetAreaCircleEntitys(0, 0, 0, 0, 2, 3, 0));
+        Assert.Equal(new List<int> { a.entityId }, PelviZaAreaUtility.entityIds);
+        Assert.Equal(new Vector3(0, 0, 3), PelviZaAreaUtility.targetPoint);
+
+        List<string> zone = new List<string>();
+        List<string> events = new List<string>();
+        GMEntity.onZoneAreaEvent = (id, enter, name, type) => events.Add(id + (enter ? " in " : " out ") + name + " " + type);
+        GMEntityZoneComponet.AddArea("a", 1, 0, 0, 2, 4, 4, 4, 0, (enter, id, name) => zone.Add(id + (enter ? " in " : " out ") + name));
+        a.Zone_SetAreaActived(true);
+        b.Zone_SetAreaActived(true);
+        Assert.True(EngineLoop.RunUntil(() => zone.Count > 0));
+        Assert.Equal(new[] { a.entityId + " in a" }, zone);
+        Assert.Equal(new[] { a.entityId + " in a 1" }, events);
+        Assert.True(a.Zone_IsContainsName("a"));
+        Assert.True(a.Zone_IsContainsType(1));
+        a.SetPosition(5, 0, 2);
+        EngineLoop.RunFrames(5);
+        Assert.Equal(new[] { a.entityId + " in a", a.entityId + " out a" }, zone);
+        Assert.False(a.Zone_IsContainsName("a"));
+
+        // Hot radius: within 5 of the local player enters group 0, reported on the next fifth frame; farther out leaves.
+        int changes = 0;
+        GMEntityManager.entityHotRadiusComponet.onHotChange = () => changes++;
+        a.SetPosition(0, 0, 3);
+        a.HotRadius_SetRadius(0, 5);
+        EngineLoop.RunFrames(5);
+        Assert.Equal(1, changes);
+        GMEntityHotRadiusComponet.HotRadiusGroup group = GMEntityManager.entityHotRadiusComponet.groupMap[0];
+        Assert.True(group.enterIds.ContainsKey(a.entityId));
+        a.SetPosition(0, 0, 9);
+        EngineLoop.Step();
+        Assert.False(group.enterIds.ContainsKey(a.entityId));
+        Assert.True(group.leaveIds.ContainsKey(a.entityId));
+        EngineLoop.RunFrames(5);
+        Assert.Equal(2, changes);
+        Assert.Equal(0, group.leaveIds.Count);
+        GMEntity.onZoneAreaEvent = null;
+    }
+
+    [Fact]
+    public void E2_TheVisibleCapOfATypeKeepsTheNearestAndTheGridReportsCellsAroundTheLocalPlayer()
+    {
+        Start();
+        GMEntityDefine.SetEntityTypeVisibleNum(7, 2);
+        try
+        {
+            // Created far first: as each comes into view the first two take the places, until the sorted pass (every 3 s)
+            // gives them to the two nearest.
+            GMEntity far = Entity(7, 0, 0, 30);
+            GMEntity mid = Entity(7, 0, 0, 20);
+            GMEntity near = Entity(7, 0, 0, 10);
+            EngineLoop.Step();
+            Assert.True(far.IsVisible());
+            Assert.False(near.IsVisible(GMEntity.EntityVisibleTag.MaxCount));
+            EngineLoop.RunFrames(200);
+            Assert.True(near.IsVisible());
+            Assert.True(mid.IsVisible());
+            Assert.False(far.IsVisible());
+            Assert.True(far.IsVisible(GMEntity.EntityVisibleTag.Culling));
+        }
+        finally
+        {
+            GMEntityDefine.SetEntityTypeVisibleNum(7, -1);
+        }
+
+        GMEntityNGridComponent grid = GMEntityManager.entityNGridComponet;
+        List<string> changes = new List<string>();
+        grid.onChangeEvent = (id, inside) => changes.Add(id + " " + inside);
+        int element = grid.AddElement(45, 130);
+        GMEntity local = Entity(1, 500, 0, 500);
+        GMEntityManager.localEntity = local;
+        EngineLoop.Step();
+        Assert.Empty(changes);
+        local.SetPosition(60, 0, 150);
+        EngineLoop.Step();
+        Assert.Equal(new[] { element + " True" }, changes);
+        local.SetPosition(110, 0, 150);
+        EngineLoop.Step();
+        Assert.Equal(new[] { element + " True", element + " False" }, changes);
+    }
+
+    // A flat box of the given layer whose top is at height top.
+    private static GameObject Ground(string layer, float top)
+    {
+        GameObject go = new GameObject(layer);
+        go.layer = LayerMask.NameToLayer(layer);
+        go.transform.position = new Vector3(0, top - 0.5f, 0);
+        go.AddComponent<BoxCollider>().size = new Vector3(400, 1, 400);
+        return go;
+    }
+
+    private static void Steps(int count, float deltaTime = 0.1f)
+    {
+        for (int i = 0; i < count; i++)
+        {
+            EngineLoop.Step(deltaTime);
+        }
+    }
+
+    [Fact]
+    public void E3_EntitiesWalkAPathAndFollowTheServersPointsOnTheFloor()
+    {
+        Start();
+        Ground("Floor", 1);
+        List<string> moves = new List<string>();
+        GMEntity.onMoveEvent = (id, type) => moves.Add(id + ":" + type);
+        GMEntity walker = Entity(2, 0, 1, 0);
+        walker.moveSpeed = 4;
+        walker.movecallLevel = 1;
+
+        // The first frame starts the move; then 4 a second, 0.4 a frame of 0.1 s, until the point is reached.
+        walker.Move_PathPoint(2, 1, 0);
+        Steps(1);
+        Assert.Equal(new[] { walker.entityId + ":1" }, moves);
+        List<float> xs = new List<float>();
+        for (int i = 0; i < 5; i++)
+        {
+            Steps(1);
+            xs.Add((float)Math.Round(walker.transform.localPosition.x, 3));
+        }
+        Assert.Equal(new[] { 0.4f, 0.8f, 1.2f, 1.6f, 2f }, xs);
+        Assert.Equal(1f, walker.transform.localPosition.y, 3);
+        Steps(1);
+        Assert.Equal(new[] { walker.entityId + ":1", walker.entityId + ":0" }, moves);
+        Assert.False(walker.moveing);
+
+        // Server points are (x, ground z, height): (4, 0, _) lies 4 away along +x; 15 or more away is a jump to the point.
+        GMEntity remote = Entity(2, 0, 1, 0);
+        remote.moveSpeed = 4;
+        remote.Move_SyncSrvPoint(4, 0, 7);
+        Steps(6);
+        Assert.Equal(2f, remote.transform.localPosition.x, 3);
+        Assert.Equal(1f, remote.transform.localPosition.y, 3);
+        Steps(6);
+        Assert.Equal(new Vector3(4, 1, 0), remote.transform.localPosition);
+        Assert.False(remote.moveing);
+        remote.Move_SyncSrvPoint(4, 30, 0);
+        Steps(2);
+        Assert.Equal(new Vector3(4, 1, 30), remote.transform.localPosition);
+        GMEntity.onMoveEvent = null;
+    }
+
+    [Fact]
+    public void E3_OnlyTheLocalPlayerTellsTheServerWhereItGoes()
+    {
+        Start();
+        Ground("Floor", 1);
+        List<string> errors = new List<string>();
+        Application.LogCallback log = (condition, stack, type) =>
+        {
+            if (type == LogType.Error)
+            {
+                errors.Add(condition);
+            }
+        };
+        Application.logMessageReceived += log;
+        try
+        {
+            GMEntity local = Entity(1, 0, 1, 5);
+            GMEntityManager.localEntity = local;
+            GMEntity other = Entity(2, 0, 1, 6);
+            int sent = Network.LuaSerialization.messageSendId;
+            local.Move_SendPos2Server(1, 2, 3);
+            other.Move_SendPos2Server(1, 2, 3);
+            Assert.Equal(sent + 1, Network.LuaSerialization.messageSendId);
+            Assert.Single(errors);
+
+            // A joystick move sends when it starts, every interval while it runs, and on the stop with the direction.
+            local.moveSpeed = 2;
+            local.moveSendInterval = 0.25f;
+            sent = Network.LuaSerialization.messageSendId;
+            local.Move_HV(0, 1);
+            Steps(1);
+            Assert.Equal(sent + 1, Network.LuaSerialization.messageSendId);
+            Steps(5);
+            Assert.Equal(sent + 3, Network.LuaSerialization.messageSendId);
+            Assert.Equal(6 * 0.1f * 2 + 5, local.transform.localPosition.z, 3);
+            local.Move_HV(0, 0);
+            Steps(1);
+            Assert.Equal(sent + 5, Network.LuaSerialization.messageSendId);
+            Assert.False(local.moveing);
+            Assert.Single(errors);
+        }
+        finally
+        {
+            Application.logMessageReceived -= log;
+        }
+    }
+
+    [Fact]
+    public void E3_TheLocalPlayerJustAboveTheWaterSwims()
+    {
+        Start();
+        new GameObject("XScene").AddComponent<XScene>();
+        Ground("Floor", 0);
+        Ground("WaterSurface", 10);
+        List<string> states = new List<string>();
+        GMEntity.onEnvStateChangeEvent = (id, state, last) => states.Add(id + ":" + state + ":" + last);
+        GMEntity local = Entity(1, 0, 10.3f, 0);
+        GMEntityManager.localEntity = local;
+        local.isCheck3D = true;
+        local.isCheckWater = true;
+        EngineLoop.Step();
+        Assert.Equal(new[] { local.entityId + ":1:-1" }, states);
+        Assert.Equal(GMEntity.StateType.SWIM, local.curEnvstate);
+
+        // Well above the water with the fly check on: flying.
+        local.isCheckFly = true;
+        local.SetPosition(0, 20, 0);
+        EngineLoop.Step();
+        Assert.Equal(GMEntity.StateType.FLY, local.curEnvstate);
+        Assert.Equal(local.entityId + ":3:1", states[1]);
+        GMEntity.onEnvStateChangeEvent = null;
+    }
+}
