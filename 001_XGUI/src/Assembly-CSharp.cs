@@ -413,11 +413,12 @@ public class CurveMotion : UnityEngine.MonoBehaviour
 		this.m_TotalTime = UnityEngine.Vector3.Distance(this.targetPos, this.startPos) / this.speed;
 	}
 	/// <summary>
-	/// Clears the speed, the distance limits, rotation and all curve references; positions, times
-	/// and the update mode stay as they are.
+	/// Stops the motion and clears the speed, the distance limits, rotation and all curve
+	/// references; positions, times and the update mode stay as they are.
 	/// </summary>
 	public void Resert()
 	{
+		this.m_IsMotioning = false;
 		this.speed = 0f;
 		this.minMotionDistance = 0f;
 		this.maxMotionDistance = 0f;

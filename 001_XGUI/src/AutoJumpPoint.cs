@@ -187,9 +187,10 @@ using UnityEngine.AI;
             resultPos.x = curve3DPosX.Evaluate(v);
             resultPos.y = curve3DPosY.Evaluate(v);
             resultPos.z = curve3DPosZ.Evaluate(v);
-            // The 3D curves give the position directly, without adding startPos, and the mirror
-            // scales each axis.
+            // The 3D curves give the position in the jump's own frame (origin startPos, +z toward
+            // targetPos), as CurveMotion reads them; the mirror scales each axis first.
             resultPos.Scale(mirror);
+            resultPos = targetMatrix.MultiplyPoint(resultPos);
         }
 
         /// <summary>

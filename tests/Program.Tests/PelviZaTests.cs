@@ -230,6 +230,11 @@ public class PelviZaTests
         return go;
     }
 
+    private static void Near(Vector3 expected, Vector3 actual)
+    {
+        Assert.True(Vector3.Distance(expected, actual) < 1e-3f, "expected " + expected + ", was " + actual);
+    }
+
     private static void Steps(int count, float deltaTime = 0.1f)
     {
         for (int i = 0; i < count; i++)
@@ -352,5 +357,212 @@ public class PelviZaTests
         Assert.Equal(GMEntity.StateType.FLY, local.curEnvstate);
         Assert.Equal(local.entityId + ":3:1", states[1]);
         GMEntity.onEnvStateChangeEvent = null;
+    }
+
+    // Jump and curve events are GMEntity's own two-argument delegate, which returns bool.
+    private static List<string> JumpEvents()
+    {
+        List<string> events = new List<string>();
+        GMEntity.onJumpEvent = (id, type) =>
+        {
+            events.Add("jump " + type);
+            return true;
+        };
+        GMEntity.onJumpStateChange = (id, state, extra) => events.Add("state " + state + " " + extra + " at " + Math.Round(Time.unscaledTime, 2));
+        GMEntity.onCurveAnimaStepChange = (id, step) =>
+        {
+            events.Add("step " + step);
+            return true;
+        };
+        return events;
+    }
+
+    private static void ClearJumpEvents()
+    {
+        GMEntity.onJumpEvent = null;
+        GMEntity.onJumpStateChange = null;
+        GMEntity.onCurveAnimaStepChange = null;
+        GMEntity.onContactJumpTrigger = null;
+    }
+
+    private static AnimationCurve Linear(float from, float to)
+    {
+        return AnimationCurve.Linear(0, from, 1, to);
+    }
+
+    // A jump point as the scene places it: its box, its settings, then woken up.
+    private static AutoJumpPoint JumpPoint(int code, Vector3 start, Vector3 target, AutoJumpPoint.CurveType type)
+    {
+        GameObject go = new GameObject("jump" + code);
+        go.SetActive(false);
+        go.transform.position = start;
+        go.AddComponent<BoxCollider>().size = new Vector3(2, 4, 2);
+        AutoJumpPoint point = go.AddComponent<AutoJumpPoint>();
+        point.configCode = code;
+        point.isUseCurve = true;
+        point.startPos = start;
+        point.targetPos = target;
+        point.curveType = type;
+        go.SetActive(true);
+        return point;
+    }
+
+    private static GMEntity.CurveJumpVo CurveJump(float totalTime)
+    {
+        return new GMEntity.CurveJumpVo
+        {
+            totalTime = totalTime,
+            animStep = 1,
+            animStepTime = new[] { 1f, 10f },
+            shiftGlideTime = new[] { 0.2f, 0.2f },
+            dropTime = new[] { 0.2f, 0.2f },
+            attachTime = 0.2f
+        };
+    }
+
+    [Fact]
+    public void E4_APhysicsJumpRisesGlidesFallsAndLandsOnTheFloor()
+    {
+        Start();
+        Ground("Floor", 1);
+        List<string> events = JumpEvents();
+        try
+        {
+            GMEntity jumper = Entity(2, 0, 1, 0);
+            jumper.Move_Jump(new GMEntity.JumpVo
+            {
+                dir = new Vector3(0, 0, 1), speedH = 2, speedV = 3, upAcceleraV = -1, dropAcceleraV = -10,
+                shiftGlideTime = 0.5f, dropTime = 0.5f, attachTime = 0.2f, startTime = 0.3f
+            });
+            Assert.Equal(new[] { "jump 1", "state 1 -1 at 0" }, events);
+            Assert.True(jumper.jumping);
+            Assert.True(EngineLoop.RunUntil(() => !jumper.jumping));
+
+            Assert.Equal(7, events.Count);
+            Assert.StartsWith("state 2 -1 at 0.5", events[2]);
+            Assert.StartsWith("state 3 -1 at 1.0", events[3]);
+            Assert.StartsWith("state 4 0 at", events[4]);
+            Assert.Equal("jump 0", events[5]);
+            Assert.StartsWith("state 0 -1", events[6]);
+            Assert.Equal(1f, jumper.transform.localPosition.y, 3);
+            Assert.True(jumper.transform.localPosition.z > 3);
+            Assert.Equal(GMEntity.JumpState.None, jumper.CurrentJumpState);
+        }
+        finally
+        {
+            ClearJumpEvents();
+        }
+    }
+
+    [Fact]
+    public void E4_TheLocalPlayerTouchingAJumpPointFliesItsCurve()
+    {
+        Start();
+        List<string> events = JumpEvents();
+        try
+        {
+            AutoJumpPoint point = JumpPoint(7, new Vector3(0, 1, 0), new Vector3(10, 1, 0), AutoJumpPoint.CurveType.Normal);
+            point.curveForward = Linear(0, 1);
+            GMEntity local = Entity(1, 5, 1, 5);
+            GMEntityManager.localEntity = local;
+            local.InitJumpOnTriggerEnterEvent();
+            GMEntity.onContactJumpTrigger = (id, code, useCurve) =>
+            {
+                events.Add("touch " + code + " " + useCurve);
+                GMEntityManager.GetEntity(id).Move_CurveJump(CurveJump(2));
+            };
+            EngineLoop.Step(0.1f);
+            Assert.Empty(events);
+
+            local.SetPosition(0.5f, 1, 0.5f);
+            EngineLoop.Step(0.1f);
+            Assert.Equal(new[] { "touch 7 True", "state 1 -1 at 0.2", "jump 1" }, events);
+            Steps(10);
+            Near(new Vector3(5, 1, 0), local.transform.localPosition);
+            Assert.Contains("step 2", events);
+            Assert.True(EngineLoop.RunUntil(() => !local.jumping));
+            Near(new Vector3(10, 1, 0), local.transform.localPosition);
+            Assert.Equal("jump 0", events[events.Count - 1]);
+            Assert.Contains(events, e => e.StartsWith("state 4 -1"));
+        }
+        finally
+        {
+            ClearJumpEvents();
+        }
+    }
+
+    [Fact]
+    public void E4_MotionsFollowSportCurvesAndTweensOnTheFloorAndStopWhereTheyAre()
+    {
+        Start();
+        Ground("Floor", 1);
+        SportLibrary.sl = ScriptableObject.CreateInstance<SportLibrary>();
+        SportLibrary.SportCurveObject curve = SportLibrary.sl.AddCurve();
+        curve.sportCurve.curveFoward = Linear(0, 1);
+        curve.sportCurve.curveUp = AnimationCurve.Linear(0, 0, 1, 0);
+        GMEntity entity = Entity(2, 0, 1, 0);
+
+        // A curve from the sport library to (4, _, 0) over 1 s, snapped to the floor.
+        entity.Motion_CurvePosition(4, 0, 0, 1, curve.curveId);
+        Steps(5);
+        Near(new Vector3(2, 1, 0), entity.transform.localPosition);
+        Assert.True(entity.isMotioning);
+        Steps(6);
+        Near(new Vector3(4, 1, 0), entity.transform.localPosition);
+        Assert.False(entity.isMotioning);
+
+        // A tween keeps the entity in motion until it ends.
+        entity.Motion_DoTweenPosition(4, 0, 4, 1, true, (int)DG.Tweening.Ease.Linear);
+        Steps(5);
+        Near(new Vector3(4, 1, 2), entity.transform.localPosition);
+        Assert.True(entity.isMotioning);
+        Steps(6);
+        Near(new Vector3(4, 1, 4), entity.transform.localPosition);
+        Assert.False(entity.isMotioning);
+
+        // Stopped halfway, a curve motion leaves the entity where it is.
+        entity.Motion_CurvePosition(8, 0, 4, 1, curve.curveId);
+        Steps(5);
+        entity.StopAllMotion();
+        Vector3 stopped = entity.transform.localPosition;
+        Near(new Vector3(6, 1, 4), stopped);
+        Steps(10);
+        Near(stopped, entity.transform.localPosition);
+        Assert.False(entity.isMotioning);
+        SportLibrary.sl = null;
+    }
+
+    [Fact]
+    public void E4_CurveJumpsFlyTheirJumpPointsFrameAndAJumpJoinedLateFalls()
+    {
+        Start();
+        List<string> events = JumpEvents();
+        try
+        {
+            // 3D curves are drawn with +z from the start toward the target: here that is world +x from (0,1,0).
+            AutoJumpPoint point = JumpPoint(8, new Vector3(0, 1, 0), new Vector3(10, 1, 0), AutoJumpPoint.CurveType.D3);
+            point.curve3DPosX = Linear(0, 0);
+            point.curve3DPosY = AnimationCurve.EaseInOut(0, 0, 1, 0);
+            point.curve3DPosZ = Linear(0, 10);
+            Near(new Vector3(5, 1, 0), point.CurveMove(0.5f));
+
+            // Another player's synced jump, joined 1.9 s into a 2 s flight: past its glide and drop times it falls, and
+            // lands as the curve ends.
+            GMEntity other = Entity(2, 0, 1, 0);
+            GMEntity.CurveJumpVo vo = CurveJump(2);
+            vo.isSync = true;
+            vo.configId = 8;
+            vo.currentTime = 1.9f;
+            vo.animStepTime = new[] { 10f };
+            other.Move_CurveJump(vo);
+            Assert.Equal(new[] { "state 3 -1 at 0" }, events);
+            Steps(2);
+            Assert.Equal(new[] { "state 3 -1 at 0", "state 4 -1 at 0.2" }, events);
+            Near(new Vector3(10, 1, 0), other.transform.localPosition);
+        }
+        finally
+        {
+            ClearJumpEvents();
+        }
     }
 }

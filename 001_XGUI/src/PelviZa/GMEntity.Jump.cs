@@ -1111,9 +1111,8 @@ namespace PelviZa
             }
             else
             {
-                // For a synced curve jump, the state is picked from the elapsed time. Because both
-                // conditions compare t against the same value, one of the first two branches
-                // always runs.
+                // For a synced curve jump, the state is picked from the elapsed time: past the glide
+                // time it glides, past the glide and drop times it falls.
                 m_currentJumpPoint = AutoJumpPoint.JumpPoints[curveJumpVo.configId];
 
                 currerntCurveMoveTime = curveJumpVo.currentTime;
@@ -1123,7 +1122,7 @@ namespace PelviZa
                 {
                     Curve_StateChange(JumpState.StartJump);
                 }
-                else if (t > m_curveVo.shiftGlideTime[m_curveVo.animStep - 1] + Time.unscaledTime)
+                else if (t <= m_curveVo.shiftGlideTime[m_curveVo.animStep - 1] + Time.unscaledTime + m_curveVo.dropTime[m_curveVo.animStep - 1])
                 {
                     Curve_StateChange(JumpState.Glide);
                 }

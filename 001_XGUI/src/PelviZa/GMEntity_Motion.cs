@@ -164,11 +164,15 @@ namespace PelviZa
         }
 
         /// <summary>
-        /// Once a curve component exists, its flag replaces isMotioning every frame, including the
-        /// value a running DOTween set.
+        /// A running DOTween keeps isMotioning set until it completes or is killed; otherwise the
+        /// curve component's flag, once it exists, replaces isMotioning every frame.
         /// </summary>
         private void Motion_Update(float deltaTime)
         {
+            if (tweener != null)
+            {
+                return;
+            }
             if (m_CurveMotion!=null)
             {
                 isMotioning = m_CurveMotion.isMotioning;
