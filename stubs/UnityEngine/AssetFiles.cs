@@ -1,6 +1,7 @@
 // Stand-in only, no Unity counterpart: how an asset file's bytes become an asset, for AssetBundle and AssetDatabase.
-// A ".prefab" is a view in the Resources format, a ScriptableObject is its JsonUtility text, any file reads as a
-// TextAsset, and other asset types load as blank placeholders.
+// A ".prefab" is a view in the Resources format, a ScriptableObject is its JsonUtility text, an animator controller
+// is the text AnimatorControllerFiles reads, any file reads as a TextAsset, and other asset types load as blank
+// placeholders.
 using System;
 using System.IO;
 using System.Text;
@@ -15,6 +16,11 @@ namespace UnityEngine
             if (path.EndsWith(".prefab", StringComparison.OrdinalIgnoreCase) && type.IsAssignableFrom(typeof(GameObject)))
             {
                 asset = Resources.ReadView(Encoding.UTF8.GetString(data).Split('\n'));
+            }
+            else if (typeof(RuntimeAnimatorController).IsAssignableFrom(type))
+            {
+                asset = AnimatorControllerFiles.Read(Path.GetFileNameWithoutExtension(path), Encoding.UTF8.GetString(data),
+                    type == typeof(AnimatorOverrideController) || path.EndsWith(".overrideController", StringComparison.OrdinalIgnoreCase));
             }
             else if (typeof(ScriptableObject).IsAssignableFrom(type) && type != typeof(ScriptableObject))
             {

@@ -73,6 +73,7 @@ namespace UnityEngine
             SendAll("Update");
             RunCoroutines(Phase.Update);
             RunInvokes();
+            Animator.SendFrameEvents();
             SendAll("LateUpdate");
             Canvas.SendWillRenderCanvases();
             Camera.RenderAll();

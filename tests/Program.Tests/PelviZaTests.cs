@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
 using PelviZa;
 using UnityEngine;
@@ -26,6 +27,8 @@ public class PelviZaTests
     private static void Start()
     {
         EngineLoop.Reset();
+        System.IO.File.WriteAllText("/tmp/pz/log.txt", "");
+        Application.logMessageReceived += (c, st, t) => { if (t != LogType.Log) System.IO.File.AppendAllText("/tmp/pz/log.txt", t + ": " + c + "\n" + st + "\n"); };
         FreshRuntime();
         MainCamera(Vector3.zero);
         GMEntityManager.Initialize();
@@ -563,6 +566,133 @@ public class PelviZaTests
         finally
         {
             ClearJumpEvents();
+        }
+    }
+
+    // A data folder holding the given asset files (name -> view text), as the asset manager reads them outside bundle mode.
+    private static void Assets(params string[] namesAndViews)
+    {
+        string data = Path.Combine(Path.GetTempPath(), "ProgramTests", Guid.NewGuid().ToString("N"));
+        for (int i = 0; i < namesAndViews.Length; i += 2)
+        {
+            string path = Path.Combine(data, namesAndViews[i]);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllText(path, namesAndViews[i + 1]);
+        }
+        Application.dataPath = data;
+        Application.persistentDataPath = Path.Combine(data, "persistent");
+    }
+
+    private const string Skeleton = @"a_tpose: UnityEngine.Animator, UnityEngine.CapsuleCollider
+Bip001
+Bip001/Bip001 Neck
+Bip001/Bip001 Neck/Bip001 Head
+Bip001/Bip001 Neck/Bip001 Head/talk_ui
+Bip001/Bip001 L UpperArm
+Bip001/Bip001 R UpperArm
+skin_body: UnityEngine.SkinnedMeshRenderer
+";
+
+    [Fact]
+    public void E6_AVisibleEntityGetsItsSkinAndItsBodyPartsLoad()
+    {
+        Start();
+        Assets("role/a_tpose.prefab", Skeleton, "role/a_body.prefab", "a_body\nmesh: UnityEngine.SkinnedMeshRenderer\n");
+        List<string> events = new List<string>();
+        GMEntity.onCreateEvent = id => events.Add("create " + id);
+        GMEntity.onPartChangeEvent = (id, part, attached, main) => events.Add("part " + id + " " + part + " " + attached + " " + main);
+        try
+        {
+            GMEntity entity = Entity(2, 0, 0, 10);
+            Assert.True(EngineLoop.RunUntil(() => events.Count > 0));
+            Assert.Equal("create " + entity.entityId, events[0]);
+            Assert.True(entity.skinInitialized);
+            Assert.NotNull(entity.transform.Find("skins/MainAvatar"));
+            Assert.Same(entity.mainAvatar, entity.transform.Find("skins/MainAvatar").GetComponent<PelviZa.XAvatar>());
+
+            entity.Skin_SetAvatarPart(0, "role/a_tpose.prefab", "role/a_body.prefab", null, null, null, null, null, 255, null);
+            Assert.True(EngineLoop.RunUntil(() => events.Count > 1));
+            Assert.Equal("part " + entity.entityId + " 0 True True", events[1]);
+            PelviZa.XAvatarPart body = entity.mainAvatar.GetPart(0);
+            Assert.Equal("a_tpose(Clone)", body.transform.name);
+            Assert.Same(entity.mainAvatar.transform, body.transform.parent);
+            Assert.NotNull(body.GetBone("Bip001 Head"));
+            Assert.Same(body.transform, entity.Utility_GetPartByType(0, true).transform);
+        }
+        finally
+        {
+            GMEntity.onCreateEvent = null;
+            GMEntity.onPartChangeEvent = null;
+        }
+    }
+
+    private const string Mount = "m_tpose: UnityEngine.Animator\nzuoqidian1\n";
+
+    // An entity in view of the camera with its skin made, its body (part 0) and mount (part 3) loaded with their
+    // animator controllers.
+    private static GMEntity RiderWithMount(List<string> events)
+    {
+        Assets("role/a_tpose.prefab", Skeleton, "role/m_tpose.prefab", Mount,
+            "role/a.overrideController", "base_stand 1 = m_a_base_stand 1\natk 2\n",
+            "role/m.overrideController", "base_stand = m_m_base_stand\n",
+            "m_a_atk.anim", "clip");
+        GMEntity.onCreateEvent = id => events.Add("create " + id);
+        GMEntity.onPartChangeEvent = (id, part, attached, main) => events.Add("part " + part + " " + attached);
+        GMEntity entity = Entity(2, 0, 0, 10);
+        Assert.True(EngineLoop.RunUntil(() => entity.mainAvatar != null));
+        entity.Skin_SetAvatarPart(0, "role/a_tpose.prefab", null, null, null, null, null, null, 255, null);
+        entity.Skin_SetAvatarPart(3, "role/m_tpose.prefab", null, null, null, null, null, null, 255, null);
+        entity.Anim_SetAnimationController("role/a.overrideController", 0);
+        entity.Anim_SetAnimationController("role/m.overrideController", 3);
+        Assert.True(EngineLoop.RunUntil(() => events.Contains("part 0 True") && events.Contains("part 3 True")));
+        return entity;
+    }
+
+    [Fact]
+    public void E5_PartAnimatorsTakeParametersByTagAndLoadMissingClipsAndSendClipEvents()
+    {
+        Start();
+        List<string> events = new List<string>();
+        List<string> clipEvents = new List<string>();
+        GMEntity.onAnimationClipEvent = (id, part, arg) => clipEvents.Add(id + " " + part + " " + arg);
+        try
+        {
+            GMEntity bare = Entity(2, 0, 0, -10);
+            int hash = Animator.StringToHash("speedLevel");
+            Assert.Equal(99, bare.Anim_GetInteger(hash, 1));
+
+            GMEntity entity = RiderWithMount(events);
+            Animator body = entity.Anim_GetAnimator(0);
+            Animator mount = entity.Anim_GetAnimator(3);
+            Assert.NotNull(body);
+            Assert.NotNull(mount);
+
+            // Tag 2 is the mount's bit (XAvatar.typeToTag): only its animator takes the value.
+            entity.Anim_SetInteger(hash, 7, 2);
+            Assert.Equal(7, mount.GetInteger(hash));
+            Assert.Equal(0, body.GetInteger(hash));
+            Assert.Equal(7, entity.Anim_GetInteger(hash, 2));
+
+            // "atk" has no clip of this model yet: playing it loads "<prefix of base_stand>atk.anim" into the override.
+            Assert.Equal("m_a_", entity.Anim_GetAnimatorNameType(body));
+            Assert.False(entity.Anim_IsAnimationClipExist(0, "atk"));
+            entity.Anim_PlayAnim("atk", 1);
+            Assert.True(EngineLoop.RunUntil(() => entity.Anim_IsAnimationClipExist(0, "atk")));
+            Assert.Equal("m_a_atk", entity.Anim_GetAnimationClip(0, "atk").name);
+
+            // A clip event halfway through base_stand comes back to Lua with the event's name.
+            Assert.True(entity.Anim_AddAnimationClipEvent(0, "base_stand", 0.5f, "OnAnimationClipMessage", "hit"));
+            entity.Anim_PlayAnim("base_stand", 1);
+            EngineLoop.RunFrames(20);
+            Assert.Empty(clipEvents);
+            EngineLoop.RunFrames(20);
+            Assert.Equal(new[] { entity.entityId + " 0 hit" }, clipEvents);
+        }
+        finally
+        {
+            GMEntity.onCreateEvent = null;
+            GMEntity.onPartChangeEvent = null;
+            GMEntity.onAnimationClipEvent = null;
         }
     }
 }

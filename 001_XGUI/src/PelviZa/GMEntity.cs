@@ -620,16 +620,16 @@ namespace PelviZa
 
         private string Anim_GetClipMessageParam(int partType, string eventName, params string[] args)
         {
-            string eventArgs = string.Empty;
+            string eventArgs = eventName ?? string.Empty;
             for (int index = 0; index < args.Length; index++)
             {
-                if (index > 0)
+                if (eventArgs.Length > 0)
                     eventArgs += "_";
                 eventArgs += args[index];
             }
-            // The message has the form "entityId_partType_args". For example, entity 12, part 3
-            // and args ("hit","a") give "12_3_hit_a". With no args the result ends in an
-            // underscore.
+            // The message has the form "entityId_partType_eventName_args". For example, entity 12,
+            // part 3, event "hit" and args ("a") give "12_3_hit_a". With neither the result ends
+            // in an underscore.
             return string.Format("{0}_{1}_{2}", this.entityId, partType, eventArgs);
         }
         private void Anim_SetupAnimator(ref Dictionary<int, Animator> dict, XAvatarPart part)

@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine (the Unity engine, not available here): Animator, its state info, update and culling modes, AnimatorUtility.
 // Plain: parameters are stored and read back; a state is entered by Play and its time runs with Time (lazily, as the
 // loop does not step engine components) and with Update(dt). There are no transitions: IsInTransition is false.
-// AnimationEvents of the current clip are sent during Update(dt) only.
+// AnimationEvents of the current clip are sent during Update(dt) and by the loop's animation step each frame.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -32,6 +32,7 @@ namespace UnityEngine
         }
 
         private static uint[] s_CrcTable;
+        private static readonly List<Animator> s_Animators = new List<Animator>();
 
         private readonly Dictionary<int, float> m_Floats = new Dictionary<int, float>();
         private readonly Dictionary<int, int> m_Ints = new Dictionary<int, int>();
@@ -46,6 +47,16 @@ namespace UnityEngine
         private bool m_Playback;
         private float m_RecordedTime;
         private float m_RecordStartStateTime;
+        private string m_EventState;
+        private float m_EventTime;
+
+        public Animator()
+        {
+            lock (s_Animators)
+            {
+                s_Animators.Add(this);
+            }
+        }
 
         public RuntimeAnimatorController runtimeAnimatorController
         {
@@ -242,6 +253,32 @@ namespace UnityEngine
                 layer.time += deltaTime * m_Speed;
             }
             SendEvents(state.name, from, state.time);
+            m_EventState = state.name;
+            m_EventTime = state.time;
+        }
+
+        // The loop's animation step, once a frame after Update: each playing animator sends the events of its current
+        // clip that the state time has passed since the last step (from the start, for a state entered since).
+        internal static void SendFrameEvents()
+        {
+            Animator[] animators;
+            lock (s_Animators)
+            {
+                s_Animators.RemoveAll(a => !IsAlive(a));
+                animators = s_Animators.ToArray();
+            }
+            foreach (Animator animator in animators)
+            {
+                if (IsAlive(animator) && animator.isActiveAndEnabled && !animator.m_Playback)
+                {
+                    animator.Sync();
+                    LayerState state = animator.Layer(0);
+                    float from = state.name == animator.m_EventState ? animator.m_EventTime : -1e-6f;
+                    animator.m_EventState = state.name;
+                    animator.m_EventTime = state.time;
+                    animator.SendEvents(state.name, from, state.time);
+                }
+            }
         }
 
         public void Rebind()

@@ -1,5 +1,7 @@
 // Stand-in for UnityEngine (the Unity engine, not available here): RuntimeAnimatorController, AnimatorOverrideController and Avatar.
 // With no state graph, each clip of a controller stands for one state of the same name; the first clip is the default state.
+// A controller asset file is text: one state clip a line, "name [length]", and for an override controller
+// "name [length] = override [length]" where the state's clip is overridden; "#" starts a comment line.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -175,5 +177,50 @@ namespace UnityEngine
 
     public class Avatar : Object
     {
+    }
+
+    internal static class AnimatorControllerFiles
+    {
+        internal static RuntimeAnimatorController Read(string name, string text, bool asOverride)
+        {
+            List<AnimationClip> clips = new List<AnimationClip>();
+            List<KeyValuePair<AnimationClip, AnimationClip>> overrides = new List<KeyValuePair<AnimationClip, AnimationClip>>();
+            foreach (string raw in text.Split('\n'))
+            {
+                string line = raw.Trim();
+                if (line.Length == 0 || line.StartsWith("#"))
+                {
+                    continue;
+                }
+                string[] sides = line.Split('=');
+                AnimationClip clip = Clip(sides[0]);
+                clips.Add(clip);
+                if (sides.Length > 1)
+                {
+                    overrides.Add(new KeyValuePair<AnimationClip, AnimationClip>(clip, Clip(sides[1])));
+                }
+            }
+            RuntimeAnimatorController controller = new RuntimeAnimatorController(name, clips.ToArray());
+            if (!asOverride)
+            {
+                return controller;
+            }
+            AnimatorOverrideController result = new AnimatorOverrideController(controller);
+            result.name = name;
+            result.ApplyOverrides(overrides);
+            return result;
+        }
+
+        private static AnimationClip Clip(string text)
+        {
+            string[] parts = text.Trim().Split((char[])null, System.StringSplitOptions.RemoveEmptyEntries);
+            AnimationClip clip = new AnimationClip();
+            clip.name = parts[0];
+            if (parts.Length > 1)
+            {
+                clip.length = float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture);
+            }
+            return clip;
+        }
     }
 }
