@@ -74,6 +74,7 @@ namespace UnityEngine
             RunCoroutines(Phase.Update);
             RunInvokes();
             Animator.SendFrameEvents();
+            UnityEngine.Animations.ParentConstraint.ApplyAll();
             SendAll("LateUpdate");
             Canvas.SendWillRenderCanvases();
             Camera.RenderAll();

@@ -695,4 +695,134 @@ skin_body: UnityEngine.SkinnedMeshRenderer
             GMEntity.onAnimationClipEvent = null;
         }
     }
+
+    [Fact]
+    public void E6_SkinQualitySwapsTheBodyForTheVariantThatExists()
+    {
+        Start();
+        Assets("role/a_tpose.prefab", Skeleton, "role/a_body.prefab", "a_body\nmesh: UnityEngine.SkinnedMeshRenderer\n",
+            "role/a_body_high.prefab", "a_body_high\nmesh: UnityEngine.SkinnedMeshRenderer\n");
+        List<string> events = new List<string>();
+        GMEntity.onPartChangeEvent = (id, part, attached, main) => events.Add("part " + part + " " + attached);
+        try
+        {
+            GMEntity entity = Entity(2, 0, 0, 10);
+            Assert.True(EngineLoop.RunUntil(() => entity.mainAvatar != null));
+            entity.Skin_SetAvatarPart(0, "role/a_tpose.prefab", "role/a_body.prefab", null, null, null, null, null, 255, null);
+            Assert.True(EngineLoop.RunUntil(() => events.Count > 0));
+            XAvatarBodyPart body = (XAvatarBodyPart)entity.mainAvatar.GetPart(0);
+
+            entity.avatarSkinQualityLevel = (int)PelviZa.XAvatar.SkinQuality.High;
+            Assert.Equal("role/a_body_high.prefab", body.bodyAssetName);
+            Assert.True(EngineLoop.RunUntil(() => body.skinPartInofs[PelviZa.XAvatarPart.BodyPartSkinType.Body].curAssetName == "role/a_body_high.prefab"));
+
+            // No "_low" variant: the body stays as it is; Normal goes back to the plain asset.
+            entity.avatarSkinQualityLevel = (int)PelviZa.XAvatar.SkinQuality.Low;
+            Assert.Equal("role/a_body_high.prefab", body.bodyAssetName);
+            entity.avatarSkinQualityLevel = (int)PelviZa.XAvatar.SkinQuality.Normal;
+            Assert.Equal("role/a_body.prefab", body.bodyAssetName);
+            string unchanged;
+            Assert.False(entity.mainAvatar.Quality_GetAssetName("role/a_body.prefab", out unchanged));
+            Assert.Equal("role/a_body.prefab", unchanged);
+        }
+        finally
+        {
+            GMEntity.onPartChangeEvent = null;
+        }
+    }
+
+    [Fact]
+    public void E6_AHeadTurnsTowardTheLocalPlayerAndARiderSitsOnTheMountsSeat()
+    {
+        Start();
+        List<string> events = new List<string>();
+        try
+        {
+            GMEntity local = Entity(1, 3, 0, 16);
+            GMEntityManager.localEntity = local;
+            // Its body loads with head-look on: the head (through the neck) turns toward the local player, 26.6 degrees
+            // to the right, within the 40 degree range and 10 units.
+            GMEntity.onPartChangeEvent = (id, part, attached, main) => events.Add(id + " part " + part);
+            GMEntity mount = Entity(2, 0, 0, 10);
+            mount.isUseHeadLook = true;
+            Assert.True(EngineLoop.RunUntil(() => mount.mainAvatar != null));
+            Assets("role/a_tpose.prefab", Skeleton, "role/m_tpose.prefab", Mount);
+            mount.Skin_SetAvatarPart(0, "role/a_tpose.prefab", null, null, null, null, null, null, 255, null);
+            mount.Skin_SetAvatarPart(3, "role/m_tpose.prefab", null, null, null, null, null, null, 255, null);
+            Assert.True(EngineLoop.RunUntil(() => events.Contains(mount.entityId + " part 0") && events.Contains(mount.entityId + " part 3")));
+            XAvatarHeadLook look = mount.headLookCompelte;
+            Assert.NotNull(look);
+            Assert.Same(local.transform, look.lookTarget);
+            EngineLoop.RunFrames(120);
+            Transform head = mount.Utility_GetBoneByPart(0, "Bip001 Head");
+            Vector3 forward = head.forward;
+            Assert.Equal(26.57f, Mathf.Atan2(forward.x, forward.z) * Mathf.Rad2Deg, 0);
+
+            // Out of range (60 degrees to the side) the head eases back to the resting look ahead.
+            local.SetPosition(6, 0, 13.5f);
+            EngineLoop.RunFrames(120);
+            forward = head.forward;
+            Assert.Equal(0f, Mathf.Atan2(forward.x, forward.z) * Mathf.Rad2Deg, 0);
+
+            // The rider sits on the mount's seat bone and goes where the mount goes, until it gets off.
+            GMEntity rider = Entity(2, -5, 0, 10);
+            Transform seat = mount.Utility_GetBoneByPart(3, "zuoqidian1");
+            Assert.True(rider.try_on_doubleMountEnter(mount.entityId));
+            Near(seat.position, rider.transform.position);
+            mount.SetPosition(2, 0, 12);
+            EngineLoop.Step();
+            Near(new Vector3(2, 0, 12), rider.transform.position);
+            rider.set_doubleMountExit();
+            mount.SetPosition(4, 0, 12);
+            EngineLoop.Step();
+            Near(new Vector3(2, 0, 12), rider.transform.position);
+            Assert.False(rider.try_on_doubleMountEnter(-1));
+        }
+        finally
+        {
+            GMEntity.onPartChangeEvent = null;
+        }
+    }
+
+    [Fact]
+    public void E6_TheGlobalAvatarLoadsSkeletonAndMeshAndFollowsTheQualityTier()
+    {
+        EngineLoop.Reset();
+        Assets("role/g_skl.prefab", "g_skl\nBip001\nBip001/Bip001 Head\n", "role/g_mesh.prefab", "g_mesh: XAvatarSkinned\nskin: UnityEngine.SkinnedMeshRenderer\n");
+        QualityManager.QualityLevel before = QualityManager.currentLevel;
+        try
+        {
+            QualityManager.SetQuality(QualityManager.QualityLevel.Middle, false, false);
+            global::XAvatar avatar = new GameObject("avatar").AddComponent<global::XAvatar>();
+            Assert.Equal(global::XAvatar.BoneEffQuality.Mid, avatar.boneEffQuality);
+            QualityManager.SetQuality(QualityManager.QualityLevel.Shigh, true, false);
+            Assert.Equal(global::XAvatar.BoneEffQuality.Hih, avatar.boneEffQuality);
+
+            List<string> changes = new List<string>();
+            avatar.onSkeletonChange = part => changes.Add("skeleton " + part.partType);
+            avatar.onMeshChange = part => changes.Add("mesh " + part.partType);
+            global::XAvatarPart body = avatar.AddPart(1, "role/g_skl.prefab", "role/g_mesh.prefab");
+            Assert.True(EngineLoop.RunUntil(() => changes.Count == 2));
+            Assert.Contains("skeleton 1", changes);
+            Assert.Contains("mesh 1", changes);
+            Assert.Equal("g_skl(Clone)", body.transformSkeleton.name);
+            Assert.Same(avatar.transform, body.transformSkeleton.parent);
+            Assert.NotNull(body.GetBone("Bip001 Head"));
+            Assert.Equal("g_mesh(Clone)", body.transformMesh.name);
+
+            // The material keywords follow the tier: auto quality at Middle turns on _QUALITY_MIDDLE only.
+            QualityManager.SetQuality(QualityManager.QualityLevel.Middle, false, false);
+            Material material = new Material(Shader.Find("Standard"));
+            XAvatarPartMaterialQuality.MaterialKeyword(material, false, true);
+            Assert.True(material.IsKeywordEnabled("_QUALITY_MIDDLE"));
+            Assert.False(material.IsKeywordEnabled("_QUALITY_HIGH"));
+            XAvatarPartMaterialQuality.MaterialKeyword(material, true);
+            Assert.True(material.IsKeywordEnabled("_QUALITY_HIGH"));
+            Assert.False(material.IsKeywordEnabled("_QUALITY_MIDDLE"));
+        }
+        finally
+        {
+            QualityManager.SetQuality(before, false, false);
+        }
+    }
 }

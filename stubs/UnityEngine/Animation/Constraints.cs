@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine (the Unity engine, not available here): UnityEngine.Animations ParentConstraint, PositionConstraint, ConstraintSource.
 // Plain: an active ParentConstraint moves its transform to the weighted pose of its sources when it is switched on or its
-// sources or offsets change. The loop does not step engine components, so it does not follow sources that move later.
+// sources or offsets change, and again in the loop's animation step each frame, so it follows sources that move.
 using System;
 using System.Collections.Generic;
 
@@ -16,6 +16,8 @@ namespace UnityEngine.Animations
 
     public class ParentConstraint : Behaviour
     {
+        private static readonly List<ParentConstraint> s_Constraints = new List<ParentConstraint>();
+
         [SerializeField]
         private List<ConstraintSource> m_Sources = new List<ConstraintSource>();
         [SerializeField]
@@ -32,6 +34,14 @@ namespace UnityEngine.Animations
             {
                 m_Active = value;
                 Apply();
+            }
+        }
+
+        public ParentConstraint()
+        {
+            lock (s_Constraints)
+            {
+                s_Constraints.Add(this);
             }
         }
 
@@ -76,6 +86,24 @@ namespace UnityEngine.Animations
         {
             m_RotationOffsets[index] = value;
             Apply();
+        }
+
+        // The loop's animation step, once a frame after the animators.
+        internal static void ApplyAll()
+        {
+            ParentConstraint[] constraints;
+            lock (s_Constraints)
+            {
+                s_Constraints.RemoveAll(c => !IsAlive(c));
+                constraints = s_Constraints.ToArray();
+            }
+            foreach (ParentConstraint constraint in constraints)
+            {
+                if (IsAlive(constraint))
+                {
+                    constraint.Apply();
+                }
+            }
         }
 
         // Each source acts as a parent: its position and rotation carry the offsets; the results are blended by weight.
