@@ -24,11 +24,23 @@ public class PelviZaTests
     }
 
     // A fresh engine with a main camera at the origin looking along +z, and the entity runtime started.
+    private static readonly List<string> s_Exceptions = new List<string>();
+
+    static PelviZaTests()
+    {
+        Application.logMessageReceived += (condition, stack, type) =>
+        {
+            if (type == LogType.Exception)
+            {
+                s_Exceptions.Add(condition + "\n" + stack);
+            }
+        };
+    }
+
     private static void Start()
     {
         EngineLoop.Reset();
-        System.IO.File.WriteAllText("/tmp/pz/log.txt", "");
-        Application.logMessageReceived += (c, st, t) => { if (t != LogType.Log) System.IO.File.AppendAllText("/tmp/pz/log.txt", t + ": " + c + "\n" + st + "\n"); };
+        s_Exceptions.Clear();
         FreshRuntime();
         MainCamera(Vector3.zero);
         GMEntityManager.Initialize();
@@ -823,6 +835,88 @@ skin_body: UnityEngine.SkinnedMeshRenderer
         finally
         {
             QualityManager.SetQuality(before, false, false);
+        }
+    }
+
+    private const string HpBar = @"hp: UnityEngine.RectTransform, UnityEngine.CanvasGroup
+bar: UnityEngine.RectTransform
+bar/progress_img: UnityEngine.RectTransform, XGUI.XImage
+bar/progress_img/progress_hit_img: UnityEngine.RectTransform, UnityEngine.UI.Image
+bar/progress_tween_img: UnityEngine.RectTransform, XGUI.XImage
+";
+
+    [Fact]
+    public void E7_HeadPlatesSceneMarkersAndFloatingTextsFollowTheirEntities()
+    {
+        Start();
+        Assets("ui/hp.prefab", HpBar, "ui/marker.prefab", "marker: UnityEngine.RectTransform\n",
+            "ui/float.prefab", "float: UnityEngine.RectTransform, UnityEngine.Canvas, PelviZa.HUDFloatRoot\n"
+                + "actives: UnityEngine.RectTransform\nsource: UnityEngine.RectTransform, XGUI.XTextMeshProUGUI\n"
+                + "damage: UnityEngine.RectTransform, HUDTextGroup\n");
+        GameObject ui = new GameObject("HUD");
+        GMEntityManager.headHudContainer = new GameObject("3D").transform;
+        GMEntityManager.headHudContainer_2D = new GameObject("2D").transform;
+        GMEntityManager.headBubbleHudContainer_2D = new GameObject("bubbles").transform;
+        List<int> loaded = new List<int>();
+        GMEntityManager.onHUDCompleteEvent = guid => loaded.Add(guid);
+        GMEntityManager.HUD_SetCamera(Camera.main, 0);
+        try
+        {
+            // A plate over an entity 10 ahead: it loads once the HUD culling shows it, sits 2 over the entity (no head
+            // bone yet) facing the camera, scaled by its depth (10 x 0.12).
+            GMEntityManager.localEntity = Entity(1, 0, 0, 0);
+            GMEntity entity = Entity(2, 0, 0, 10);
+            EntityHUDObject plate = GMEntityManager.HUD_CreateHeadHUDObject(3, entity.entityId, "ui/hp.prefab");
+            Assert.Same(GMEntityManager.headHudContainer, plate.transform.parent);
+            Assert.Same(plate, GMEntityManager.HUD_GetHeadHUDObject(3, entity.entityId));
+            Assert.True(EngineLoop.RunUntil(() => loaded.Count > 0));
+            Assert.Equal(plate.guid, loaded[0]);
+            EngineLoop.Step();
+            Near(new Vector3(0, 2, 10), plate.transform.position);
+            Near(Vector3.one * 1.2f, plate.transform.localScale);
+
+            // A quarter of the health: the bar and its trail at 0.25, the hit mark a quarter along the bar.
+            plate.SethpBarValue(0.25f, false);
+            Assert.Equal(0.25f, plate.progressImg.fillAmount);
+            Assert.Equal(0.25f, plate.progressTweenImg.fillAmount);
+            Assert.True(plate.progressHitImg.enabled);
+            Assert.Equal(new Vector2(plate.progressWidth * 0.25f, 0), plate.progressHitTs.anchoredPosition);
+            Assert.True(plate.progressWidth > 0);
+            GMEntityManager.HUD_RemoveHeadHUDObject(3, entity.entityId);
+            Assert.Null(GMEntityManager.HUD_GetHeadHUDObject(3, entity.entityId));
+
+            // A 2D speech bubble (type 1) goes to the bubble container, other 2D plates to the 2D one.
+            EntityHUDObject bubble = GMEntityManager.HUD_CreateHeadHUDObject(1, entity.entityId, "ui/hp.prefab", -1, 0, true);
+            Assert.Same(GMEntityManager.headBubbleHudContainer_2D, bubble.transform.parent);
+            EntityHUDObject flat = GMEntityManager.HUD_CreateHeadHUDObject(4, entity.entityId, "ui/hp.prefab", -1, 0, true);
+            Assert.Same(GMEntityManager.headHudContainer_2D, flat.transform.parent);
+
+            // A scene marker on a point of the scene.
+            GameObject point = new GameObject("point");
+            point.transform.position = new Vector3(0, 0, 20);
+            SceneHUDObject marker = GMEntityManager.HUD_CreateSceneHUDObject(2, 77, "ui/marker.prefab");
+            GMEntityManager.HUDScene_SetTarget(77, 2, point.transform);
+            Assert.True(EngineLoop.RunUntil(() => marker.viewGameObject != null));
+            EngineLoop.Step();
+            Near(new Vector3(0, 0, 20), marker.transform.position);
+
+            // Floating combat text over the entity, from the group of the floating-text view.
+            GMEntityManager.HUDFloat_Initialize(ui.transform, "ui/float.prefab");
+            Assert.True(EngineLoop.RunUntil(() => GMEntityManager.isInitializeHUDFloat));
+            HUDFloatRoot root = ui.GetComponentInChildren<HUDFloatRoot>();
+            root.actives = root.transform.Find("actives");
+            root.defaultSource = root.transform.Find("source").gameObject;
+            GMEntityManager.HUDFloat_Create(0, "-120", entity.entityId, 1.3f);
+            Assert.Equal(1, root.actives.childCount);
+            XGUI.XTextMeshProUGUI label = root.actives.GetChild(0).GetComponent<XGUI.XTextMeshProUGUI>();
+            Assert.Equal("-120", label.text);
+            Assert.Equal(65f, label.fontSize);
+            Assert.True(EngineLoop.RunUntil(() => label.rectTransform.localPosition.x == -30000));
+            Assert.Empty(s_Exceptions);
+        }
+        finally
+        {
+            GMEntityManager.onHUDCompleteEvent = null;
         }
     }
 }

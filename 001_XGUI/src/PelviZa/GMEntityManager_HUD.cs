@@ -125,13 +125,13 @@ namespace PelviZa
                 m_AllHUDObject.Add(obj);
                 currFrameHUDAddRemove = true;
             }
-            // Moving between 2D and 3D reparents to the plain containers only, even for type 1.
+            // Moving between 2D and 3D reparents to the containers the creation above uses.
             if(obj.is2DHUD!= is2DHUD)
             {
                 obj.is2DHUD = is2DHUD;
                 if (is2DHUD)
                 {
-                    obj.container = headHudContainer_2D;
+                    obj.container = type == 1 ? headBubbleHudContainer_2D : headHudContainer_2D;
                 }
                 else
                 {
