@@ -37,6 +37,13 @@ public class PelviZaTests
         };
     }
 
+    private static void StartEffects()
+    {
+        typeof(PEffectManager).GetField("s_IsInit", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        PEffectManager.cacheEffectList.Clear();
+        PEffectManager.Initialize();
+    }
+
     private static void Start()
     {
         EngineLoop.Reset();
@@ -918,5 +925,129 @@ bar/progress_tween_img: UnityEngine.RectTransform, XGUI.XImage
         {
             GMEntityManager.onHUDCompleteEvent = null;
         }
+    }
+
+    [Fact]
+    public void E8_EffectsPlayWhereTheyAreToldEndAndComeBackFromThePool()
+    {
+        Start();
+        StartEffects();
+        Assets("fx/a.prefab", "a\nspark: UnityEngine.ParticleSystem\n");
+        List<string> events = new List<string>();
+        PEffectManager.onEffectCreate = id => events.Add("create " + id);
+        PEffectManager.onEffectFinish = id => events.Add("finish " + id);
+        try
+        {
+            PEffect fx = PEffectManager.PlayEffect("fx/a.prefab");
+            fx.Location_SetWorldSpace(true);
+            fx.Location_SetPosition(1, 2, 3);
+            fx.lifeTime = 1;
+            int first = fx.effectId;
+            Assert.True(EngineLoop.RunUntil(() => events.Count > 0));
+            Assert.Equal("create " + first, events[0]);
+            Assert.NotNull(fx.transform.Find("a(Clone)/spark"));
+            EngineLoop.Step();
+            Near(new Vector3(1, 2, 3), fx.transform.position);
+
+            Assert.True(EngineLoop.RunUntil(() => events.Count > 1));
+            Assert.Equal("finish " + first, events[1]);
+            Assert.InRange(Time.time, 1f, 1.1f);
+            Assert.Contains(fx, PEffectManager.cacheEffectList);
+            Assert.False(PEffectManager.DeleteEffect(first));
+
+            // Played again, the pooled one comes back under a new id; deleted, it waits 10 s in the pool and is then
+            // destroyed, unless it is marked to stay.
+            PEffect again = PEffectManager.PlayEffect("fx/a.prefab");
+            Assert.Same(fx, again);
+            Assert.NotEqual(first, again.effectId);
+            PEffect kept = PEffectManager.PlayEffect("fx/a.prefab");
+            Assert.NotSame(fx, kept);
+            kept.isDontDestroy = true;
+            Assert.True(PEffectManager.DeleteEffect(again.effectId));
+            Assert.True(PEffectManager.DeleteEffect(kept.effectId));
+            Steps(150);
+            Assert.DoesNotContain(fx, PEffectManager.cacheEffectList);
+            Assert.True(fx.gameObject == null);
+            Assert.Contains(kept, PEffectManager.cacheEffectList);
+            Assert.True(kept.gameObject != null);
+            Assert.Empty(s_Exceptions);
+        }
+        finally
+        {
+            PEffectManager.onEffectCreate = null;
+            PEffectManager.onEffectFinish = null;
+        }
+    }
+
+    [Fact]
+    public void E8_OnlySoManyEntitiesShowTheirEffects()
+    {
+        Start();
+        StartEffects();
+        Assets("fx/a.prefab", "a\n");
+        PEffectManager.maxEntityVisibleCount = 2;
+        try
+        {
+            PEffect a = PEffectManager.PlayEffect("fx/a.prefab", 5);
+            EngineLoop.Step();
+            PEffect b = PEffectManager.PlayEffect("fx/a.prefab", 6);
+            EngineLoop.Step();
+            PEffect c = PEffectManager.PlayEffect("fx/a.prefab", 7);
+            PEffect a2 = PEffectManager.PlayEffect("fx/a.prefab", 5);
+            PEffect own = PEffectManager.PlayEffect("fx/a.prefab", 1);
+            Assert.True(a.isCullingVisible);
+            Assert.True(b.isCullingVisible);
+            Assert.False(c.isCullingVisible);
+            Assert.True(a2.isCullingVisible);
+            Assert.True(own.isCullingVisible);
+        }
+        finally
+        {
+            PEffectManager.maxEntityVisibleCount = -1;
+        }
+    }
+
+    [Fact]
+    public void E8_UtilityQueriesFindFloorsPathsAndTappedEntities()
+    {
+        Start();
+        Ground("Floor", 1.5f);
+        float y;
+        Assert.True(PelviZaUtility.GetFloorHeight(0, 2, 0, out y));
+        Assert.Equal(1.5f, y);
+        Assert.False(PelviZaUtility.GetFloorHeight(500, 2, 0, out y));
+        Assert.Equal(2f, y);
+        Assert.Equal(new[] { new Vector3(0, 0, 0), new Vector3(2, 0, 0), new Vector3(4, 0, 0), new Vector3(5, 0, 0) },
+            PelviZaUtility.GetPathPoints(new[] { Vector3.zero, new Vector3(5, 0, 0) }, 2));
+
+        // A tap in the middle of the screen hits the entity straight ahead of the main camera.
+        GameObject gui = new GameObject("GUICamera");
+        gui.tag = "GUICamera";
+        gui.AddComponent<Camera>();
+        GMEntity target = Entity(2, 0, 1.5f, 10);
+        GMEntity aside = Entity(2, 5, 1.5f, 10);
+        Assert.True(EngineLoop.RunUntil(() => target.skinInitialized && aside.skinInitialized));
+        EngineLoop.Step();
+        Camera.main.transform.position = new Vector3(0, 2, 0);
+        Assert.Equal(1, PelviZaUtility.GetClickEntityIds(Screen.width / 2f, Screen.height / 2f, 0));
+        Assert.Equal(new List<int> { target.entityId }, PelviZaUtility.clickEntityIds);
+
+        // Small components: the first bone registered under an id stays; a replaced model shows its other child.
+        Transform first = new GameObject("first").transform;
+        EntityHeadBarBones.AddItem("e1", first);
+        EntityHeadBarBones.AddItem("e1", new GameObject("second").transform);
+        Assert.Same(first, EntityHeadBarBones.GetBone("e1"));
+        EntityHeadBarBones.RemoveItem("e1");
+        Assert.Null(EntityHeadBarBones.GetBone("e1"));
+        GameObject model = new GameObject("model");
+        new GameObject("src").transform.SetParent(model.transform);
+        new GameObject("rep").transform.SetParent(model.transform);
+        EntityRenderReplace replace = EntityRenderReplace.Get(model.transform);
+        replace.InitRenderName("src", "rep");
+        replace.SetRenderActive(1);
+        Assert.False(replace.srcTrans.gameObject.activeSelf);
+        Assert.True(replace.replaceTrans.gameObject.activeSelf);
+        EntityRenderReplace.Revert(model.transform);
+        Assert.True(replace.srcTrans.gameObject.activeSelf);
     }
 }

@@ -201,13 +201,12 @@ namespace PelviZa
             {
                 return false;
             }
+            // Read before ReleaseCache, which clears the flag for the effect's next use.
+            bool dontDestroy = effect.isDontDestroy;
             effect.ReleaseCache();
-            if (effect.isDontDestroy == false)
-            {
-                // A cached effect that may be destroyed is kept about 10 seconds for reuse; e.g.
-                // deleted at time 42.7, it expires at 52.
-                effect.destroyTime = (int)Time.time + 10;
-            }
+            // A cached effect that may be destroyed is kept about 10 seconds for reuse; e.g.
+            // deleted at time 42.7, it expires at 52.
+            effect.destroyTime = dontDestroy ? -1 : (int)Time.time + 10;
             cacheEffectList.Add(effect);
             effect.transform.SetParent(s_Cache);
             effect.gameObject.SetActive(false);
@@ -266,7 +265,7 @@ namespace PelviZa
                 else
                 {
                     //统计entity特效数
-                    if (effect.entityId > 1 && effect.isCullingVisible == false)
+                    if (effect.entityId > 1 && effect.isCullingVisible)
                     {
                         if(m_EntityEffectCount.ContainsKey(effect.entityId) == false)
                         {
