@@ -73,8 +73,8 @@ namespace PelviZa
         private float m_Move_LastSendTime;
         private CharacterController m_Move_CharacterController;
         public static Action<int, int, int> onEnvStateChangeEvent;
-        public static Action<int, bool> onMinFlyHeightEvent;
-        public static Action<int, bool> onCanDivingEvent;
+        public static System.Action<int, bool> onMinFlyHeightEvent;
+        public static System.Action<int, bool> onCanDivingEvent;
         public bool isCheck3D;
         public bool isCheckWater;
         public bool isCheckFly;
