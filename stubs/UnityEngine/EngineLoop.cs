@@ -74,6 +74,8 @@ namespace UnityEngine
             SendAll("Update");
             RunCoroutines(Phase.Update);
             RunInvokes();
+            Animator.SendFrameEvents();
+            UnityEngine.Animations.ParentConstraint.ApplyAll();
             SendAll("LateUpdate");
             Canvas.SendWillRenderCanvases();
             Camera.RenderAll();

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using XCullingGroup;
+using static XCullingGroup;
 using UnityEngine.AI;
 using UnityEngine.EventSystems;
 using UnityEngine.Animations;
@@ -73,8 +73,8 @@ namespace PelviZa
         private float m_Move_LastSendTime;
         private CharacterController m_Move_CharacterController;
         public static Action<int, int, int> onEnvStateChangeEvent;
-        public static Action<int, bool> onMinFlyHeightEvent;
-        public static Action<int, bool> onCanDivingEvent;
+        public static System.Action<int, bool> onMinFlyHeightEvent;
+        public static System.Action<int, bool> onCanDivingEvent;
         public bool isCheck3D;
         public bool isCheckWater;
         public bool isCheckFly;
@@ -128,7 +128,6 @@ namespace PelviZa
         public bool colliderInitialized;
         private bool m_IsNeedUpdateDecorate;
         private Tween scaleTween;
-        public static Action<int, bool, string, int> onZoneAreaEvent;
         
         //UI名称
         public string entityName { get; set; }
@@ -621,16 +620,16 @@ namespace PelviZa
 
         private string Anim_GetClipMessageParam(int partType, string eventName, params string[] args)
         {
-            string eventArgs = string.Empty;
+            string eventArgs = eventName ?? string.Empty;
             for (int index = 0; index < args.Length; index++)
             {
-                if (index > 0)
+                if (eventArgs.Length > 0)
                     eventArgs += "_";
                 eventArgs += args[index];
             }
-            // The message has the form "entityId_partType_args". For example, entity 12, part 3
-            // and args ("hit","a") give "12_3_hit_a". With no args the result ends in an
-            // underscore.
+            // The message has the form "entityId_partType_eventName_args". For example, entity 12,
+            // part 3, event "hit" and args ("a") give "12_3_hit_a". With neither the result ends
+            // in an underscore.
             return string.Format("{0}_{1}_{2}", this.entityId, partType, eventArgs);
         }
         private void Anim_SetupAnimator(ref Dictionary<int, Animator> dict, XAvatarPart part)
