@@ -32,13 +32,13 @@ public class UIWaterQuality : MonoBehaviour
         if (!water)
             return;
 
-        // Thresholds compare enum order, so any level at or above VeryHigh gets textureSize_h;
-        // levels below Medium fall through to textureSize_sl.
-        if (level >= QualityManager.QualityLevel.VeryHigh)
+        // Thresholds compare enum order, so any level at or above Shigh gets textureSize_h;
+        // levels below Middle fall through to textureSize_sl.
+        if (level >= QualityManager.QualityLevel.Shigh)
             water.textureSize = textureSize_h;
         else if (level >= QualityManager.QualityLevel.High)
             water.textureSize = textureSize_m;
-        else if (level >= QualityManager.QualityLevel.Medium)
+        else if (level >= QualityManager.QualityLevel.Middle)
             water.textureSize = textureSize_l;
         else
             water.textureSize = textureSize_sl;

@@ -41,6 +41,7 @@ public class XSceneAreaEvent : MonoBehaviour
     public void Remove(XSceneArea area)
     {
         m_WaitRemove.Add(area);
+        m_WaitAdd.Remove(area);
     }
 
     private void Update()
@@ -57,8 +58,7 @@ public class XSceneAreaEvent : MonoBehaviour
             return;
         }
 
-        // Removals are applied before additions, so an area added and removed within the same tick
-        // window still ends up active.
+        // Removals are applied before additions; Remove also drops an area still waiting to be added.
         if (m_WaitRemove.Count > 0)
         {
             foreach (var area in m_WaitRemove)

@@ -67,11 +67,11 @@ public class CameraRotateFarTrigger : Trigger {
         if (bolfield)
         {
             Camera tr = GetCamera();
-            // This eases exponentially and stops only on exact equality. With fieldSpeed 3 at 60
-            // fps, each frame closes 5% of the gap.
+            // This eases exponentially and stops once within 0.01 of the target, which it never quite reaches. With
+            // fieldSpeed 3 at 60 fps, each frame closes 5% of the gap.
             float fieldNum = Mathf.Lerp(tr.fieldOfView, fieldOfView, Time.deltaTime * fieldSpeed);
             tr.fieldOfView = fieldNum;
-            if (fieldNum == fieldOfView)
+            if (Mathf.Abs(fieldNum - fieldOfView) < 0.01f)
             {
                 bolfield = false;
                 Dead();

@@ -20,7 +20,7 @@ public class EntityNodeGraph : NodeGraph
 		{
 			if(nodes != null && nodes.Count > 0)
 			{
-				fileName = Path.GetFileNameWithoutExtension(fileName);
+				fileName = Path.GetFileNameWithoutExtension(name);
 			}
 			else
 			{

@@ -56,12 +56,12 @@ public class FogTrigger :Trigger {
         if(bolTween)
         {
             // Exponential ease. With fadeSpeed 10 at 60 fps, each frame moves about 17% of the
-            // gap. It ends only when both distances exactly equal their targets.
+            // gap. It ends when both distances are within 0.01 of their targets, as the ease never quite reaches them.
             float distance = Mathf.Lerp(RenderSettings.fogStartDistance, countStarDis, Time.deltaTime * fadeSpeed);
             float endDis = Mathf.Lerp(RenderSettings.fogEndDistance, countEndDis, Time.deltaTime * fadeSpeed);
             RenderSettings.fogStartDistance = distance;
             RenderSettings.fogEndDistance = endDis;
-            if (distance == countStarDis && endDis == countEndDis)
+            if (Mathf.Abs(distance - countStarDis) < 0.01f && Mathf.Abs(endDis - countEndDis) < 0.01f)
             {
                 bolTween = false;
                 Dead();

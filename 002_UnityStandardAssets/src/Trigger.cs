@@ -93,14 +93,15 @@ public class Trigger : MonoBehaviour
     }
 
     /// <summary>
-    /// Deactivates the object when the count is 1 or less at call time. With -1 it never does.
+    /// Deactivates the object once its uses are spent (Execute has already counted this one). With -1
+    /// it never does.
     /// </summary>
     protected void Dead()
     {
         if (triggerCount == -1)
             return;
 
-        if(triggerCount <= 1)
+        if(triggerCount < 1)
         {
             gameObject.SetActive(false);
         }

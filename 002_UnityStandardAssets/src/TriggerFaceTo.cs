@@ -47,18 +47,18 @@ public class TriggerFaceTo : Trigger {
 
             if (m_Target)
             {
-                Vector3 dir = (m_Target.position - mtransform.position).normalized;
+                Vector3 dir = (m_Target.position - rotateTarget.position).normalized;
                 // Flattened so the turn is yaw only.
                 dir.y = 0;
-                mtransform.localRotation = Quaternion.Slerp(mtransform.localRotation, Quaternion.LookRotation(dir), Time.deltaTime * speed);
+                rotateTarget.localRotation = Quaternion.Slerp(rotateTarget.localRotation, Quaternion.LookRotation(dir), Time.deltaTime * speed);
             }
             else
             {
                 Quaternion tquat = Quaternion.LookRotation(m_DefDir);
-                mtransform.localRotation = Quaternion.Slerp(mtransform.localRotation, tquat, Time.deltaTime * speed);
+                rotateTarget.localRotation = Quaternion.Slerp(rotateTarget.localRotation, tquat, Time.deltaTime * speed);
                 // The loop ends only after it is back within 0.1° of the resting direction. While
                 // a target stays inside, it keeps running.
-                if (Quaternion.Angle(mtransform.localRotation, tquat) <= 0.1f)
+                if (Quaternion.Angle(rotateTarget.localRotation, tquat) <= 0.1f)
                     break;
             }
         }

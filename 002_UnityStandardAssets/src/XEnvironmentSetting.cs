@@ -269,7 +269,7 @@ public class XEnvironmentSetting : MonoBehaviour
             sunSource.intensity = Mathf.Lerp(sunSource.intensity, toParameter.sunIntensity, weatherChangeSpeed);
         }
         // Area overrides apply only while the weather is NONE; any weather uses the preset values.
-        hfogColor = Color.Lerp(hfogColor, (weatherType == WeatherType.NONE && isUseAreaParameter) ? areaParameter.hfogColor : toParameter.hfogColor, weatherChangeSpeed);
+        hfogColor = Color.Lerp(hfogColor, (weatherType == WeatherType.NONE && isUseAreaColorParameter) ? areaParameter.hfogColor : toParameter.hfogColor, weatherChangeSpeed);
         hfogStart = Mathf.Lerp(hfogStart, (weatherType == WeatherType.NONE && isUseAreaParameter) ? areaParameter.hfogStart : toParameter.hfogStart, weatherChangeSpeed);
         hfogEnd = Mathf.Lerp(hfogEnd, (weatherType == WeatherType.NONE && isUseAreaParameter) ? areaParameter.hfogEnd : toParameter.hfogEnd, weatherChangeSpeed);
         lfogPower = Mathf.Lerp(lfogPower, (weatherType == WeatherType.NONE && isUseAreaParameter) ? areaParameter.lfogPower : toParameter.lfogPower, weatherChangeSpeed);
@@ -301,10 +301,10 @@ public class XEnvironmentSetting : MonoBehaviour
                 }
             }
         }
-        RenderSettings.fogColor = Color.Lerp(RenderSettings.fogColor, (weatherType == WeatherType.NONE && isUseAreaParameter) ? areaParameter.lfogColor : toParameter.lfogColor, weatherChangeSpeed);
+        RenderSettings.fogColor = Color.Lerp(RenderSettings.fogColor, (weatherType == WeatherType.NONE && isUseAreaColorParameter) ? areaParameter.lfogColor : toParameter.lfogColor, weatherChangeSpeed);
         RenderSettings.fogStartDistance = Mathf.Lerp(RenderSettings.fogStartDistance, (weatherType == WeatherType.NONE && isUseAreaParameter) ? areaParameter.lfogStart : toParameter.lfogStart, weatherChangeSpeed);
         RenderSettings.fogEndDistance = Mathf.Lerp(RenderSettings.fogEndDistance, (weatherType == WeatherType.NONE && isUseAreaParameter) ? areaParameter.lfogEnd : toParameter.lfogEnd, weatherChangeSpeed);
-        envColor = Color.Lerp(envColor, (weatherType == WeatherType.NONE && isUseAreaParameter) ? areaParameter.envColor : toParameter.envColor, weatherChangeSpeed);
+        envColor = Color.Lerp(envColor, (weatherType == WeatherType.NONE && isUseAreaColorParameter) ? areaParameter.envColor : toParameter.envColor, weatherChangeSpeed);
     }
 
     private void ChangeCheckEnvParameter()
@@ -349,7 +349,7 @@ public class XEnvironmentSetting : MonoBehaviour
         {
             // This matches the colour rule in EnvParameterUpdate, so callers get the colour that
             // envColor is moving toward.
-            if (weatherType != WeatherType.NONE || !isUseAreaParameter)
+            if (weatherType != WeatherType.NONE || !isUseAreaColorParameter)
             {
                 return toParameter.envColor;
             }

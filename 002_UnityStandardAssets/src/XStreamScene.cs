@@ -14,6 +14,7 @@ public class XStreamScene : MonoBehaviour
 	{
 		None = 0,
 		Low = 1,
+		Lowest = Low,
 		High = 2,
 	}
 
