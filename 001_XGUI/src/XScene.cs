@@ -26,7 +26,7 @@ public class XScene : MonoBehaviour
         }
     }
 
-    // The object at the path below the scene root: its component of that type, or the GameObject when type is null.
+    // The object at the path below the scene root: its component of that type, or the GameObject when type is null or GameObject.
     public UnityEngine.Object FindObject(Type type, string relative)
     {
         Transform found = transform.Find(relative);
@@ -34,7 +34,7 @@ public class XScene : MonoBehaviour
         {
             return null;
         }
-        return type == null ? (UnityEngine.Object)found.gameObject : found.GetComponent(type);
+        return type == null || type == typeof(GameObject) ? (UnityEngine.Object)found.gameObject : found.GetComponent(type);
     }
 
     // The dither pattern that streamed-in renderers fade with.

@@ -370,10 +370,9 @@ public class AvatarControlClip : PlayableAsset, ITimelineClipAsset
                             temp.Remove(part.sklPrefab.name);
                         }
                         temp.Add(part.sklPrefab.name, temp_prefab);
-                        realInfo.sklPrefab = temp_prefab;
-                        realInfo.sklPrefab.transform.parent = t;
                     }
-
+                    realInfo.sklPrefab = temp_prefab;
+                    realInfo.sklPrefab.transform.parent = t;
                 }
                 if (part.bodyPrefab)
                 {
@@ -429,7 +428,8 @@ public class AvatarControlClip : PlayableAsset, ITimelineClipAsset
                     temp.TryGetValue(part.boneEffectPrefab.name, out temp_prefab);
                     if (temp_prefab == null)
                     {
-                        temp_prefab = part.boneEffectPrefab;//这里不new是为了是SkinnedMeshRenderer的BoneMap不变也就材质球不会丢失
+                        ScriptPlayable<CustomPrefabControlPlayable> control1 = CustomPrefabControlPlayable.Create(graph, part.boneEffectPrefab, t);
+                        temp_prefab = control1.GetBehaviour().prefabInstance;
                         if (temp.ContainsKey(part.boneEffectPrefab.name))
                         {
                             temp.Remove(part.boneEffectPrefab.name);

@@ -4,7 +4,8 @@ using UnityEngine.Timeline;
 
 /// <summary>
 /// Owns one instance of a prefab for the life of a timeline graph: made under the parent when created, shown while
-/// playing, left as postPlayback says when paused, and destroyed with the graph.
+/// playing, left as postPlayback says when paused, and destroyed with the graph. The instance keeps the prefab's name,
+/// under which AvatarControlClip caches it.
 /// </summary>
 public class CustomPrefabControlPlayable : PlayableBehaviour
 {
@@ -32,6 +33,7 @@ public class CustomPrefabControlPlayable : PlayableBehaviour
     public GameObject Initialize(GameObject prefab, Transform parent)
     {
         m_Instance = Object.Instantiate(prefab, parent, false);
+        m_Instance.name = prefab.name;
         m_ActiveBeforePlay = m_Instance.activeSelf;
         return m_Instance;
     }

@@ -49,6 +49,7 @@ public class StoryActionControl : MonoBehaviour
 
 	public void SendBreakMsg()
 	{
+		m_breakSendMsg.Clear();
 		TimelineAsset timelineAsset = playableDirector.playableAsset as TimelineAsset;
 		foreach (PlayableBinding output in timelineAsset.outputs)
 		{

@@ -125,6 +125,11 @@ public class XStoryActionMixerBehaviour : PlayableBehaviour
 					director.Pause();
 					behaviour.clipExecuted = behaviour.ConditionMet();
 				}
+				else
+				{
+					// A finish that arrived before the clip was just consumed: the clip is done.
+					behaviour.clipExecuted = true;
+				}
 				break;
 			case XStoryActionBehaviour.StoryAction.Play:
 				if (behaviour.ConditionMet())

@@ -24,6 +24,10 @@ public class XStoryActionTrack : TrackAsset
 			// The cast relies on TrackClipType limiting this track to XStoryActionClip.
 			XStoryActionClip xStoryActionClip = (XStoryActionClip)clip.asset;
 			xStoryActionClip.actionControl = storyActionControl;
+			if (xStoryActionClip.storyAction == XStoryActionBehaviour.StoryAction.Marker)
+			{
+				behaviour.markerClips[xStoryActionClip.markerLabel] = clip.start;
+			}
 		}
 		return scriptPlayable;
 	}

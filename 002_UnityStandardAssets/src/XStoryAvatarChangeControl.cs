@@ -526,7 +526,7 @@ public class XStoryAvatarChangeControl : MonoBehaviour
             }
         }
 
-        transform.position = orignalPos;
+        transform.localPosition = orignalPos;
     }
     /// <summary>
     /// Opening a zoom view picks scale1timeline for mode 1 and scale2timeline for any other mode,
@@ -551,7 +551,7 @@ public class XStoryAvatarChangeControl : MonoBehaviour
         {
             scale1timeline.SetActive(false);
             scale2timeline.SetActive(false);
-            transform.position = orignalPos;
+            transform.localPosition = orignalPos;
             if (water != null)
             {
                 water.SetActive(true);
@@ -671,7 +671,7 @@ public class XStoryAvatarChangeControl : MonoBehaviour
 
     public void ResetPos()
     {
-        transform.position = orignalPos;
+        transform.localPosition = orignalPos;
     }
 
     /// <summary>

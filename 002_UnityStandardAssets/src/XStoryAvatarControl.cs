@@ -336,7 +336,7 @@ public class XStoryAvatarControl : MonoBehaviour
         }
         else
         {
-            transform.position = orignalPos;
+            transform.localPosition = orignalPos;
             if (water != null)
             {
                 water.SetActive(true);

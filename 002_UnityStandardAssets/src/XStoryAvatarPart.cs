@@ -289,6 +289,7 @@ public class XStoryAvatarPart : MonoBehaviour
                 SetLayer(go.transform, gameObject.layer, true);
         }
         m_XAvatarSkinned = m_MeshGameObject.GetComponent<XAvatarSkinned>();
+        m_SkinnedMeshRenderer = m_MeshGameObject.GetComponentInChildren<SkinnedMeshRenderer>(true);
         // Like the skeleton, the mesh is moved under the avatar root and then reset to an identity
         // local transform.
         transformMesh.SetParent(xStoryAvatar.CacheTransform);
@@ -298,7 +299,7 @@ public class XStoryAvatarPart : MonoBehaviour
     private void InitMeshComplete()
     {
         // The mesh stays inactive until UpdateBones has bound it, so it is never rendered with
-        // stale bones. UpdateBones reactivates it at the end, including when it returns early.
+        // stale bones. UpdateBones reactivates it once the bones are bound.
         m_MeshGameObject.SetActive(false);
 
         // Bones are bound only once there is something to bind against: either this part's
@@ -465,7 +466,7 @@ public class XStoryAvatarPart : MonoBehaviour
     private void InitDynamicBone(GameObject go)
     {
         // The search includes inactive children.
-        DynamicBone[] dynamicBones = go.GetComponentsInChildren<DynamicBone>();
+        DynamicBone[] dynamicBones = go.GetComponentsInChildren<DynamicBone>(true);
         for (int i = 0; i < dynamicBones.Length; i++)
         {
             dynamicBones[i].enabled = false;
