@@ -1037,7 +1037,7 @@ public class XStreamingLoader : MonoBehaviour
                 // becomes 2007. Indices must stay below 1000 to remain unique.
                 var id = (int)GROUP_TYPE.mesh * 1000 + groupIndex;
                 var meshGroupName = string.Format(XStreamingLoader.s_instance.groupType2groupNamePattern[XStreamingLoader.GROUP_TYPE.mesh], sceneName, groupIndex);
-                AddGroupDependences(GROUP_TYPE.material, meshGroupName);
+                AddGroupDependences(GROUP_TYPE.mesh, meshGroupName);
 
                 if (!GroupIdList.Contains(id))
                     GroupIdList.Add(id);
@@ -1089,7 +1089,6 @@ public class XStreamingLoader : MonoBehaviour
             }
             if (groupType == GROUP_TYPE.material)
             {
-                XStreamingLoader.s_instance.AddDependenceCountByAssetName(asset_name, "");
                 material_group_asset_names.Add(asset_name);
             }
         }

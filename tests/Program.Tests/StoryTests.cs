@@ -527,6 +527,7 @@ public class StoryTests
         File.WriteAllText(Path.Combine(data, "Tree01.prefab"), "Tree01\nLeaves: UnityEngine.MeshRenderer\n");
         UnityEngine.SceneManagement.SceneManager.LoadScene("Town_streaming");
         EngineLoop.Step();
+        XStreamingLoader loader = XStreamingLoader.instance;
 
         Mesh m0 = new Mesh();
         Mesh m1 = new Mesh();
@@ -553,7 +554,7 @@ public class StoryTests
         streaming.streamingRendererHandles = new[] { handle };
         streaming.streamingPrefabHandles = new[] { tree.AddComponent<XStreamingPrefabHandle>() };
         int prefabsDone = 0;
-        XStreamingLoader.instance.onPrefabLoadDone = () => prefabsDone++;
+        loader.onPrefabLoadDone = () => prefabsDone++;
         scene.SetActive(true);
 
         EngineLoop.Step();
@@ -566,6 +567,91 @@ public class StoryTests
         Assert.Equal(1, tree.transform.childCount);
         Assert.NotNull(tree.transform.GetChild(0).Find("Leaves"));
         Assert.Equal(new Vector4(774.87f, 301.65f, 615f, 750f), Shader.GetGlobalVector("_FadeinCenter"));
+    }
+
+    private static XStreamingRendererHandle Handle(string name, Vector3 position, short meshGroup, short materialGroup)
+    {
+        GameObject go = new GameObject(name, typeof(MeshFilter), typeof(MeshRenderer));
+        go.transform.position = position;
+        go.GetComponent<MeshRenderer>().sharedMaterials = new Material[1];
+        XStreamingRendererHandle handle = go.AddComponent<XStreamingRendererHandle>();
+        handle.meshId = new XStreamingRendererHandle.ReferenceInfo(meshGroup, 0);
+        handle.materialIds = new[] { new XStreamingRendererHandle.ReferenceInfo(materialGroup, 0) };
+        return handle;
+    }
+
+    [Fact]
+    public void A4_DelayedStreamingReleasesEachGroupOnceTheRenderersThatNeedItAreShown()
+    {
+        EngineLoop.Reset();
+        string data = Path.Combine(Path.GetTempPath(), "ProgramTests", Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(data);
+        Application.dataPath = data;
+        Application.persistentDataPath = data;
+        File.WriteAllLines(Path.Combine(data, AssetManagement.AssetManager.ManifestName), new[]
+        {
+            "b_mesh0|0||Town_Mesh_0.asset", "b_mesh1|0||Town_Mesh_1.asset", "b_mat0|0||Town_Material_0.asset", "b_mat1|0||Town_Material_1.asset"
+        });
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Town_streaming");
+        EngineLoop.Step();
+        XStreamingLoader.instance.autoExtractInVisiableInterial = 1000f;
+        Launcher.assetBundleMode = true;
+        XStreamingLoader.DelayExtractInVisiables = true;
+        try
+        {
+            for (short i = 0; i < 2; i++)
+            {
+                XStreamingMeshRefGroup meshes = ScriptableObject.CreateInstance<XStreamingMeshRefGroup>();
+                meshes.id = i;
+                meshes.meshes = new[] { new Mesh() };
+                Cache("Town_Mesh_" + i + ".asset", meshes);
+                XStreamingMaterialRefGroup materials = ScriptableObject.CreateInstance<XStreamingMaterialRefGroup>();
+                materials.id = i;
+                materials.materials = new[] { new Material((Shader)null) };
+                Cache("Town_Material_" + i + ".asset", materials);
+            }
+            Dictionary<string, AssetManagement.XAssetBundle> bundles = AssetManagement.AssetBundleManager.Instance.XAssetBundleMap;
+            foreach (string bundle in new[] { "b_mesh0", "b_mesh1", "b_mat0", "b_mat1" })
+            {
+                bundles[bundle] = new AssetManagement.XAssetBundle { BundleName = bundle };
+            }
+            Camera cam = Camera("cam", Vector3.zero).GetComponent<Camera>();
+            XStreamingRendererHandle east = Handle("rock_east", new Vector3(10f, 0f, 0f), 0, 1);
+            XStreamingRendererHandle west = Handle("rock_west", new Vector3(-10f, 0f, 0f), 1, 0);
+            GameObject scene = new GameObject("XScene");
+            scene.SetActive(false);
+            scene.AddComponent<XStreamingScene>().streamingRendererHandles = new[] { east, west };
+            scene.SetActive(true);
+            EngineLoop.Step();
+            Assert.True(EngineLoop.RunUntil(() => !XStreamingLoader.instance.loading));
+            EngineLoop.RunFrames(2);
+            Assert.Null(east.GetComponent<MeshFilter>().sharedMesh);
+            Assert.Equal(2, XStreamingLoader.instance.inVisiableRendererHandleLoaders.Count);
+
+            cam.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+            EngineLoop.RunFrames(2);
+            Assert.NotNull(east.GetComponent<MeshFilter>().sharedMesh);
+            Assert.Null(west.GetComponent<MeshFilter>().sharedMesh);
+            Assert.Equal(new[] { "b_mat0", "b_mesh1" }, Sorted(bundles.Keys));
+
+            cam.transform.rotation = Quaternion.Euler(0f, -90f, 0f);
+            EngineLoop.RunFrames(2);
+            Assert.NotNull(west.GetComponent<MeshFilter>().sharedMesh);
+            Assert.Empty(bundles);
+            Assert.Null(XStreamingLoader.instance.inVisiableRendererHandleLoaders);
+        }
+        finally
+        {
+            Launcher.assetBundleMode = false;
+            XStreamingLoader.DelayExtractInVisiables = false;
+        }
+    }
+
+    private static List<string> Sorted(IEnumerable<string> items)
+    {
+        List<string> list = new List<string>(items);
+        list.Sort(StringComparer.Ordinal);
+        return list;
     }
 
     [Fact]
