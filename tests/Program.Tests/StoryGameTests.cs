@@ -785,4 +785,56 @@ public class StoryGameTests
         Assert.Contains("SetAvatarPartMatQuality m(Clone)", game.calls);
         Assert.False(part.skeletonGameObject.GetComponentInChildren<DynamicBone>(true).enabled);
     }
+
+    [Fact]
+    public void P2_StoryWeatherTweensSunSkyAndFogThenRestoresThem()
+    {
+        RecordingGame game = Start();
+        Light sun = new GameObject("sun").AddComponent<Light>();
+        sun.intensity = 1f;
+        RenderSettings.sun = sun;
+        Material sky = new Material((Shader)null);
+        sky.SetFloat("_Exposure", 1f);
+        sky.SetColor("_Tint", Color.white);
+        RenderSettings.skybox = sky;
+        RenderSettings.fogStartDistance = 0f;
+        RenderSettings.fogEndDistance = 300f;
+        GameObject scene = new GameObject("XScene");
+        GameObject background = new GameObject("Background");
+        background.transform.SetParent(scene.transform);
+        MeshRenderer skybox = new GameObject("skybox").AddComponent<MeshRenderer>();
+        skybox.transform.SetParent(background.transform);
+        skybox.sharedMaterial = new Material((Shader)null);
+        skybox.sharedMaterial.SetColor("_TintColor", Color.white);
+        GameObject go = new GameObject("weather");
+        go.SetActive(false);
+        XSWeather weather = go.AddComponent<XSWeather>();
+        weather.sumIntensity = 0f;
+        weather.skyExposure = 0.2f;
+        weather.skyColor = Color.black;
+        weather.oldSykColor = Color.black;
+        weather.sysFogChange = true;
+        weather.sysFog = new Vector2(10f, 100f);
+        weather.restore = true;
+        go.SetActive(true);
+
+        EngineLoop.Step();
+        float begun = Time.time;
+        EngineLoop.RunUntil(() => Time.time - begun >= 1f);
+        float k = (Time.time - begun) / 2f;
+        Assert.Equal(1f - k, sun.intensity, 3);
+        Assert.Equal(1f - 0.8f * k, sky.GetFloat("_Exposure"), 3);
+        Assert.Equal(300f - 200f * k, RenderSettings.fogEndDistance, 2);
+        EngineLoop.RunFrames(90);
+        Assert.Equal(0f, sun.intensity);
+        Assert.Equal(0.2f, sky.GetFloat("_Exposure"), 5);
+        Assert.Equal(Color.black, skybox.sharedMaterial.GetColor("_TintColor"));
+        Assert.Equal(100f, RenderSettings.fogEndDistance);
+
+        go.SetActive(false);
+        Assert.Equal(1f, sun.intensity);
+        Assert.Equal(1f, sky.GetFloat("_Exposure"));
+        Assert.Equal(Color.white, skybox.sharedMaterial.GetColor("_TintColor"));
+        Assert.Equal(300f, RenderSettings.fogEndDistance);
+    }
 }
