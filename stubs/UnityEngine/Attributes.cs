@@ -3,8 +3,6 @@ using System;
 
 namespace UnityEngine
 {
-    // Unity does not limit where it goes (a class may carry it too).
-    [AttributeUsage(AttributeTargets.All)]
     public sealed class SerializeField : Attribute
     {
     }
@@ -83,7 +81,6 @@ namespace UnityEngine
         }
     }
 
-    [AttributeUsage(AttributeTargets.Class)]
     public sealed class ExecuteInEditMode : Attribute
     {
     }
