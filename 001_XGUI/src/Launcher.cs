@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 
 // The game's boot, which every platform launcher hands over to on its own GameObject: it readies the shared shaders,
-// then starts the Lua environment and the game's Lua main.
+// gives the story system its game interface, then starts the Lua environment and the game's Lua main.
 public class Launcher : MonoBehaviour
 {
     // Lua code and assets come from bundles when true, from the Lua folder and files when false.
@@ -13,6 +13,7 @@ public class Launcher : MonoBehaviour
     {
         XLogger.INFO("Launcher::Start. RemoteDownloadUrl = " + AssetDefine.RemoteDownloadUrl);
         XShader.Init();
+        XSInterface.gameInterface = new XSInterfaceImpl();
         if (!string.IsNullOrEmpty(XConfig.defaultConfig.luaPath))
         {
             LuaLoader.LuaPath = Path.Combine(Application.dataPath, XConfig.defaultConfig.luaPath) + "/";

@@ -18,7 +18,10 @@ namespace AssetManagement
         {
             assetName = name;
             assetType = type;
+            requestTime = Time.unscaledTime;
         }
+
+        internal float requestTime { get; private set; }
 
         public string assetName { get; private set; }
 

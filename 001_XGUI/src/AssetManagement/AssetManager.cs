@@ -160,17 +160,24 @@ namespace AssetManagement
             return loader;
         }
 
+        // Carries out the loads asked for, oldest first, held back by the test delay and limited to the loads per frame.
         void Update()
         {
-            for (int i = 0; i < assetLoader.Count;)
+            int count = 0;
+            for (int i = 0; i < assetLoader.Count && (GameLoaderOptions.MAX_ABLOADER_NUM < 0 || count < GameLoaderOptions.MAX_ABLOADER_NUM);)
             {
                 AssetInternalLoader loader = assetLoader.GetValue(i);
-                Pump(loader);
-                if (loader.IsDone())
+                if (Time.unscaledTime - loader.requestTime < AssetBundleLoader.delayTest)
                 {
+                    i++;
                     continue;
                 }
-                i++;
+                Pump(loader);
+                count++;
+                if (!loader.IsDone())
+                {
+                    i++;
+                }
             }
         }
 
