@@ -562,11 +562,7 @@ public class SelneroTests
         Assert.Equal(1.5f, anim["run"].speed);
     }
 
-    // MapFtingPro, FightProgram and the effect loaders compile once MMOCamera and Ft_HUDTextManager do, GameEntity once
-    // the global XAvatar does; these tests reach them through Lua and run once those pieces of other areas are in.
-    private const string WaitsOnOtherAreas = "waits on MMOCamera, Ft_HUDTextManager and the global XAvatar from other areas";
-
-    [Fact(Skip = WaitsOnOtherAreas)]
+    [Fact]
     public void F1_RootHoldsTheFightHoldersAndTheFrameDriverTicksLuaAndTheFightCallbacks()
     {
         NewFightRoot();
@@ -620,7 +616,7 @@ public class SelneroTests
             CS.SelneRo.Fight.Util.FightDelayCall.Delete(DELAY_ID)");
     }
 
-    [Fact(Skip = WaitsOnOtherAreas)]
+    [Fact]
     public void F2_GameEntityJoinsTheEntityRootAndTheFrameDriverMovesIt()
     {
         NewFightRoot();
@@ -670,7 +666,7 @@ public class SelneroTests
         Assert.Same(hero, GopManager.Instance.TryGet(GopManager.Empty).Get("EntityEmpty", false));
     }
 
-    [Fact(Skip = WaitsOnOtherAreas)]
+    [Fact]
     public void F4_AloneEffectsLoadBehindAPlaceholderCallLuaTheNextFrameAndGoBackToThePools()
     {
         NewFightRoot();
@@ -723,7 +719,7 @@ public class SelneroTests
         Lua("MORE:Dispose()");
     }
 
-    [Fact(Skip = WaitsOnOtherAreas)]
+    [Fact]
     public void F4_EffectManagerStretchesLinksReleasesOnTimeAndMovesAlongItsCurve()
     {
         NewFightRoot();
@@ -773,7 +769,7 @@ public class SelneroTests
         Assert.Equal(90f, link.localEulerAngles.y, 3);
     }
 
-    [Fact(Skip = WaitsOnOtherAreas)]
+    [Fact]
     public void F4_TrackedBezierFlightFollowsItsTargetAndArrives()
     {
         NewFightRoot();
