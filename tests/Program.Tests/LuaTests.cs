@@ -123,4 +123,20 @@ public class LuaTests
         EngineLoop.RunFrames(70);
         Assert.InRange(Run.Global<float>("WAITED"), 1f, 1.2f);
     }
+
+    [Fact]
+    public void L5_TheStorySystemsGameInterfaceCallsTheLocalPlayerAndDispatchesActionsToLua()
+    {
+        Run.Lua("game/main.lua", @"return { main = function()
+            FightRoleData = { localPlayer = { hit = function(self, a, b) GOT = tostring(self == FightRoleData.localPlayer) .. ' ' .. a .. ' ' .. b end } }
+            EventDefine = { OPEN = 12 }
+            Dispatcher = { dispatchEvent = function(e, t) LAST = e .. ' ' .. tostring(t.isCSCall) .. ' ' .. t.actionCode end }
+        end }");
+
+        XSInterface.gameInterface.CallEntityFunction("hit", new object[] { 1, "a" });
+        XSInterface.gameInterface.DoLuaAction(3.5, "OPEN");
+
+        Assert.Equal("true 1 a", Run.Global<string>("GOT"));
+        Assert.Equal("12 true 3.5", Run.Global<string>("LAST"));
+    }
 }
