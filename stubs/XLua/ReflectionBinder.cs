@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using XLua.LuaDLL;
 using KLua = KeraLua.Lua;
 using KLuaType = KeraLua.LuaType;
@@ -431,6 +432,75 @@ namespace XLua
                 return LuaDLL.Lua.luaL_error(L, "invalid string for " + ReflectionBinder.TypeName(m_Type) + "!");
             }
             return LuaDLL.Lua.luaL_error(L, "invalid lua type for " + ReflectionBinder.TypeName(m_Type) + "! Expect number or string, got " + luaType);
+        }
+    }
+
+    // Serves wrap callbacks that xLua's generator writes and the game lacks: each finds its member by name, once per
+    // translator, and calls it as the reflection binding does.
+    public static class ReflectedMember
+    {
+        private static readonly ConditionalWeakTable<ObjectTranslator, Dictionary<string, lua_CSFunction>> s_Bound =
+            new ConditionalWeakTable<ObjectTranslator, Dictionary<string, lua_CSFunction>>();
+
+        public static int Method(IntPtr L, Type type, string name, bool isStatic)
+        {
+            MethodGroup.Kind kind = isStatic ? MethodGroup.Kind.Static : MethodGroup.Kind.Instance;
+            return Find(L, type, name + kind, translator =>
+            {
+                List<MethodBase> overloads = new List<MethodBase>();
+                foreach (MethodInfo method in type.GetMethods(Flags(isStatic)))
+                {
+                    if (method.Name == name && !method.IsGenericMethodDefinition)
+                    {
+                        overloads.Add(method);
+                    }
+                }
+                return new MethodGroup(translator, type, name, overloads, kind).Call;
+            })(L);
+        }
+
+        public static int Get(IntPtr L, Type type, string name, bool isStatic)
+        {
+            return Find(L, type, name + " get" + isStatic, translator => new MemberAccessor(translator, type, Member(type, name, isStatic), isStatic).Get)(L);
+        }
+
+        public static int Set(IntPtr L, Type type, string name, bool isStatic)
+        {
+            return Find(L, type, name + " set" + isStatic, translator => new MemberAccessor(translator, type, Member(type, name, isStatic), isStatic).Set)(L);
+        }
+
+        public static int Create(IntPtr L, Type type)
+        {
+            return Find(L, type, ".ctor", translator =>
+                new MethodGroup(translator, type, ".ctor", new List<MethodBase>(type.GetConstructors()), MethodGroup.Kind.Constructor).Call)(L);
+        }
+
+        private static BindingFlags Flags(bool isStatic)
+        {
+            return BindingFlags.Public | (isStatic ? BindingFlags.Static : BindingFlags.Instance);
+        }
+
+        private static MemberInfo Member(Type type, string name, bool isStatic)
+        {
+            foreach (MemberInfo member in type.GetMember(name, MemberTypes.Field | MemberTypes.Property, Flags(isStatic)))
+            {
+                return member;
+            }
+            throw new MissingMemberException(ReflectionBinder.TypeName(type), name);
+        }
+
+        private static lua_CSFunction Find(IntPtr L, Type type, string key, Func<ObjectTranslator, lua_CSFunction> bind)
+        {
+            ObjectTranslator translator = ObjectTranslatorPool.Instance.Find(L);
+            Dictionary<string, lua_CSFunction> bound = s_Bound.GetOrCreateValue(translator);
+            key = type.FullName + "." + key;
+            lua_CSFunction func;
+            if (!bound.TryGetValue(key, out func))
+            {
+                func = bind(translator);
+                bound[key] = func;
+            }
+            return func;
         }
     }
 }

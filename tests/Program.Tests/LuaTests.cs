@@ -110,6 +110,25 @@ public class LuaTests
     }
 
     [Fact]
+    public void L4_AWrappedOverloadTakesAnIntegerAsCSharpWouldAndAFractionAsAFloat()
+    {
+        Run.Lua("game/main.lua", "return { main = function() end }");
+        File.WriteAllBytes(Path.Combine(Application.dataPath, "hit.wav"), new byte[0]);
+        LuaEnvironment.Instance.LuaEnv.DoString(@"
+            local group = CS.UnityEngine.GameObject('sfx'):AddComponent(typeof(CS.XAudioGroup))
+            BY_ENTITY = group:PlayAudio('hit.wav', 987654, 0.5)
+            COUNT_BY_ENTITY = group.AudioCount
+            BY_VOLUME = group:PlayAudio('hit.wav', 0.5)
+            VOLUME = group.transform:GetChild(0):GetComponent(typeof(CS.UnityEngine.AudioSource)).volume");
+
+        // PlayAudio(string, int cguid, ...) for an entity that is not there, as C# picks it for an int.
+        Assert.Equal(-1, Run.Global<int>("BY_ENTITY"));
+        Assert.Equal(0, Run.Global<int>("COUNT_BY_ENTITY"));
+        Assert.True(Run.Global<int>("BY_VOLUME") > 0);
+        Assert.Equal(0.5f, Run.Global<float>("VOLUME"));
+    }
+
+    [Fact]
     public void L5_LocalisedTextComesFromLuaAndLuaCoroutineCallsBackAfterTheWait()
     {
         Run.Lua("game/config/zh_cn.lua", "function get_lan(id) return 'L' .. id end return {}",
