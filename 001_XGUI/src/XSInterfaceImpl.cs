@@ -377,7 +377,7 @@ public class XSInterfaceImpl : XSInterface.GameInterface
         }
         else
         {
-            XLogger.ERROR(string.Format("XSInterfaceImpl::CallEntityFunction {0}:dispatchEvent is null", name));
+            XLogger.ERROR(string.Format("XSInterfaceImpl::DoLuaAction {0}:dispatchEvent is null", name));
         }
     }
 
