@@ -73,6 +73,12 @@ namespace DG.Tweening
             return t;
         }
 
+        // The value between from and to at the eased fraction of the lifetime.
+        public static float EasedValue(float from, float to, float lifetimePercentage, Ease easeType)
+        {
+            return from + (to - from) * EaseManager.Evaluate(easeType, lifetimePercentage, EaseManager.DefaultOvershoot, 0f);
+        }
+
         // An empty timed sequence whose single loop's end calls the callback; by default it runs on unscaled time.
         public static Tween DelayedCall(float delay, TweenCallback callback, bool ignoreTimeScale = true)
         {
