@@ -14,7 +14,7 @@ namespace AssetManagement
         protected string m_Md5;
         protected string m_Version;
         protected string m_DownloadPath;
-        private string m_TempDownloadPath;
+        protected string m_TempDownloadPath;
 
         private FileDownloadHandle m_DownLoadHandle;
 

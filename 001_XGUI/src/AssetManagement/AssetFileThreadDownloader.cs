@@ -5,24 +5,16 @@ namespace AssetManagement
 {
     /// <summary>
     /// Downloads one file in the background through XWebFileClient into "&lt;path&gt;.temp" and moves it onto the download
-    /// path after a 200 or 206 response and, when an md5 is given, a matching checksum, as AssetFileDownloader does.
+    /// path after a 200 or 206 response and, when an md5 is given, a matching checksum, through AssetFileDownloader's
+    /// OnComplete.
     /// When the first URL gives no file, the second URL is tried once.
     /// </summary>
-    public class AssetFileThreadDownloader : AssetDownloader
+    public class AssetFileThreadDownloader : AssetFileDownloader
     {
         protected string m_WebUrl2;
-        protected string m_Md5;
-        protected string m_Version;
-        protected string m_DownloadPath;
-        private string m_TempDownloadPath;
         private XWebFileClient m_Client;
         private bool m_SecondUrl;
         private float m_StartTime;
-
-        public string DownloadPath
-        {
-            get { return m_DownloadPath; }
-        }
 
         public override int totalByteSize
         {
@@ -97,26 +89,6 @@ namespace AssetManagement
             }
             m_Error = status != 0 ? status.ToString() : m_Client.error;
             m_State = State.Error;
-        }
-
-        protected virtual void OnComplete()
-        {
-            if (File.Exists(m_DownloadPath))
-            {
-                File.Delete(m_DownloadPath);
-            }
-            if (File.Exists(m_TempDownloadPath))
-            {
-                if (!string.IsNullOrEmpty(m_Md5) && MD5Utility.FileMd5(m_TempDownloadPath) != m_Md5)
-                {
-                    File.Delete(m_TempDownloadPath);
-                    m_Error = "md5 error";
-                    m_State = State.ErrorMd5;
-                    return;
-                }
-                File.Move(m_TempDownloadPath, m_DownloadPath);
-            }
-            m_State = State.Done;
         }
 
         public override float GetProgress()
