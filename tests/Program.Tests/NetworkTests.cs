@@ -261,6 +261,28 @@ public class DownloadTests
     }
 
     [Fact]
+    public void A1_WithOneLoadAtATimeTheManagerStartsTheHigherPriorityFirst()
+    {
+        using (Files(out string persistent))
+        {
+            AssetDownloadManager.Instance.MaxDownLoaderCount = 1;
+            try
+            {
+                AssetFileDownloader low = AssetFileDownloader.Get("a.txt", null, null, null, 0, 1);
+                AssetFileDownloader high = AssetFileDownloader.Get("b.txt", null, null, null, 0, 5);
+                EngineLoop.Step();
+
+                Assert.Equal(AssetDownloader.State.Processing, high.state);
+                Assert.Equal(AssetDownloader.State.None, low.state);
+            }
+            finally
+            {
+                AssetDownloadManager.Instance.MaxDownLoaderCount = 5;
+            }
+        }
+    }
+
+    [Fact]
     public void A1_TheMultiQueueStartsHigherPrioritiesFirstAndCountsFailedFilesAsHandled()
     {
         using (Files(out string persistent))

@@ -82,6 +82,8 @@ namespace AssetManagement
             }
             T loader = new T();
             loader.AssetBundleName = path;
+            // Add sorts by priority, so the loader has it before.
+            loader.Priority = priority;
             Add(path, loader);
             downloadTotalCount++;
             return loader;

@@ -67,6 +67,7 @@ namespace AssetManagement
         public int Priority
         {
             get { return m_Priority; }
+            internal set { m_Priority = value; }
         }
 
         public UnityWebRequest UnityWebRequest
@@ -132,24 +133,9 @@ namespace AssetManagement
             return m_State == State.Done || m_State == State.Error || m_State == State.ErrorMd5;
         }
 
-        public virtual float GetProgress()
-        {
-            return m_AsyncOperation != null ? m_AsyncOperation.progress : 0f;
-        }
+        public abstract float GetProgress();
 
-        public virtual void DoLoadingUpdate()
-        {
-            if (uf == null)
-            {
-                return;
-            }
-            bytesReceived = (int)uf.downloadedBytes;
-            if (uf.isDone)
-            {
-                m_Error = uf.error;
-                m_State = string.IsNullOrEmpty(m_Error) ? State.Done : State.Error;
-            }
-        }
+        public abstract void DoLoadingUpdate();
 
         public virtual void Dispose()
         {
