@@ -172,12 +172,9 @@ namespace AssetManagement
                     i++;
                     continue;
                 }
+                // Pump takes the loader out of the list, so i now names the next one.
                 Pump(loader);
                 count++;
-                if (!loader.IsDone())
-                {
-                    i++;
-                }
             }
         }
 

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 
 namespace SelneRo.Fight.Util
 {
@@ -9,16 +8,7 @@ namespace SelneRo.Fight.Util
     /// </summary>
     public static class FightDelayCall
     {
-        private class DelayItem
-        {
-            public int id;
-            public Action fun;
-            public float delay;
-            public float nextTime;
-        }
-
-        private static readonly List<DelayItem> s_Items = new List<DelayItem>();
-        private static int s_LastId;
+        private static readonly FightCallUtil s_Calls = new FightCallUtil();
 
         public static int DelayCall(Action fun, float delay)
         {
@@ -26,40 +16,26 @@ namespace SelneRo.Fight.Util
             {
                 return 0;
             }
-            s_LastId++;
-            if (s_LastId <= 0)
+            float nextTime = FtTime.time + delay;
+            return s_Calls.AddEvent((deltaTime, time) =>
             {
-                s_LastId = 1;
-            }
-            s_Items.Add(new DelayItem { id = s_LastId, fun = fun, delay = delay, nextTime = FtTime.time + delay });
-            return s_LastId;
+                if (time < nextTime)
+                {
+                    return;
+                }
+                nextTime = time + delay;
+                fun();
+            });
         }
 
         public static void Delete(int id)
         {
-            for (int i = 0; i < s_Items.Count; i++)
-            {
-                if (s_Items[i].id == id)
-                {
-                    s_Items[i].fun = null;
-                }
-            }
+            s_Calls.Remove(id);
         }
 
         public static void Update(float time)
         {
-            int count = s_Items.Count;
-            for (int i = 0; i < count; i++)
-            {
-                DelayItem item = s_Items[i];
-                if (item.fun == null || time < item.nextTime)
-                {
-                    continue;
-                }
-                item.nextTime = time + item.delay;
-                item.fun();
-            }
-            s_Items.RemoveAll(item => item.fun == null);
+            s_Calls.Update(0f, time);
         }
     }
 }
