@@ -228,7 +228,7 @@ namespace UnityEngine
 
         // ---- messages ----
 
-        private static MethodInfo FindMessage(Type type, string name)
+        internal static MethodInfo FindMessage(Type type, string name)
         {
             lock (s_Messages)
             {

@@ -8,7 +8,7 @@ namespace UnityEngine
     {
         private static int s_NextInstanceID = 0;
 
-        private readonly int m_InstanceID;
+        private int m_InstanceID;
         private string m_Name = string.Empty;
         internal bool m_Destroyed;
         internal bool m_DontDestroyOnLoad;
@@ -92,8 +92,7 @@ namespace UnityEngine
         internal virtual Object CloneAsset()
         {
             Object copy = (Object)MemberwiseClone();
-            typeof(Object).GetField("m_InstanceID", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                .SetValue(copy, System.Threading.Interlocked.Increment(ref s_NextInstanceID));
+            copy.m_InstanceID = System.Threading.Interlocked.Increment(ref s_NextInstanceID);
             copy.m_Destroyed = false;
             copy.name = name + "(Clone)";
             return copy;

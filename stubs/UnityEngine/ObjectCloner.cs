@@ -187,11 +187,5 @@ namespace UnityEngine
             }
             return copy;
         }
-
-        // Copies the serialised fields of a ScriptableObject or a plain [Serializable] value.
-        public static object DeepCopy(object value)
-        {
-            return value == null ? null : CopyValue(value, value.GetType(), null, 0);
-        }
     }
 }

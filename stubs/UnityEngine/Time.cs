@@ -18,7 +18,11 @@ namespace UnityEngine
 
         public static float smoothDeltaTime { get; private set; }
 
-        public static float realtimeSinceStartup { get; private set; }
+        // The stand-in's clock is the loop's: real time is unscaled time.
+        public static float realtimeSinceStartup
+        {
+            get { return unscaledTime; }
+        }
 
         public static int frameCount { get; private set; }
 
@@ -31,7 +35,6 @@ namespace UnityEngine
             frameCount++;
             unscaledDeltaTime = delta;
             unscaledTime += delta;
-            realtimeSinceStartup += delta;
             s_DeltaTime = delta * timeScale;
             time += s_DeltaTime;
             smoothDeltaTime = frameCount == 1 ? s_DeltaTime : smoothDeltaTime + (s_DeltaTime - smoothDeltaTime) * 0.2f;
@@ -54,7 +57,6 @@ namespace UnityEngine
             unscaledTime = 0f;
             unscaledDeltaTime = 0f;
             smoothDeltaTime = 0f;
-            realtimeSinceStartup = 0f;
             frameCount = 0;
             fixedDeltaTime = 0.02f;
             timeScale = 1f;

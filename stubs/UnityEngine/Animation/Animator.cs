@@ -434,31 +434,20 @@ namespace UnityEngine
             bool received = false;
             foreach (MonoBehaviour mb in gameObject.GetComponents<MonoBehaviour>())
             {
-                for (Type t = mb.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+                MethodInfo method = EngineLoop.FindMessage(mb.GetType(), evt.functionName);
+                if (method == null)
                 {
-                    MethodInfo method = null;
-                    foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    {
-                        if (m.Name == evt.functionName && m.GetParameters().Length <= 1 && (method == null || m.GetParameters().Length == 0))
-                        {
-                            method = m;
-                        }
-                    }
-                    if (method == null)
-                    {
-                        continue;
-                    }
-                    ParameterInfo[] parameters = method.GetParameters();
-                    object[] args = null;
-                    if (parameters.Length == 1)
-                    {
-                        Type p = parameters[0].ParameterType;
-                        args = new[] { p == typeof(string) ? evt.stringParameter : p == typeof(AnimationEvent) ? evt : (p.IsValueType ? Activator.CreateInstance(p) : null) };
-                    }
-                    received = true;
-                    EngineLoop.Call(() => method.Invoke(mb, BindingFlags.DoNotWrapExceptions, null, args, null));
-                    break;
+                    continue;
                 }
+                ParameterInfo[] parameters = method.GetParameters();
+                object[] args = null;
+                if (parameters.Length == 1)
+                {
+                    Type p = parameters[0].ParameterType;
+                    args = new[] { p == typeof(string) ? evt.stringParameter : p == typeof(AnimationEvent) ? evt : (p.IsValueType ? Activator.CreateInstance(p) : null) };
+                }
+                received = true;
+                EngineLoop.Call(() => method.Invoke(mb, BindingFlags.DoNotWrapExceptions, null, args, null));
             }
             if (!received && evt.messageOptions == SendMessageOptions.RequireReceiver)
             {

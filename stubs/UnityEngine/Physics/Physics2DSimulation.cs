@@ -222,16 +222,9 @@ namespace UnityEngine
 
         private static void SendToObject(GameObject go, string message, object argument)
         {
-            if (go == null)
+            if (go != null)
             {
-                return;
-            }
-            foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
-            {
-                if (mb != null)
-                {
-                    EngineLoop.SendMessageTo(mb, message, argument);
-                }
+                go.SendMessage(message, argument, SendMessageOptions.DontRequireReceiver);
             }
         }
 

@@ -74,10 +74,5 @@ namespace UnityEngine
             m_Textures.Clear();
             m_Matrices.Clear();
         }
-
-        internal bool IsEmpty
-        {
-            get { return m_Floats.Count == 0 && m_Vectors.Count == 0 && m_Textures.Count == 0 && m_Matrices.Count == 0; }
-        }
     }
 }
