@@ -1,7 +1,6 @@
 // Stand-in for XLua (xLua's runtime, not available here): LuaEnv, one Lua 5.4 state with its translator, loaders and initialisers.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text;
 using KeraLua;
@@ -71,37 +70,25 @@ namespace XLua
         }
 
         // The generated register is in the game's assembly, which this one cannot name: find it by name.
-        private static void RunGeneratedRegister()
+        private void RunGeneratedRegister()
         {
             if (s_RegisterFound)
             {
                 return;
             }
-            foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+            Type type = translator.FindType(GeneratedRegisterName);
+            if (type == null)
             {
-                Type type;
-                try
-                {
-                    type = assembly.GetType(GeneratedRegisterName, false);
-                }
-                catch (Exception)
-                {
-                    type = null;
-                }
-                if (type == null)
-                {
-                    continue;
-                }
-                s_RegisterFound = true;
-                try
-                {
-                    RuntimeHelpers.RunClassConstructor(type.TypeHandle);
-                }
-                catch (Exception e)
-                {
-                    UnityEngine.Debug.LogError("LuaEnv: " + GeneratedRegisterName + " failed to initialise, types fall back to reflection: " + e);
-                }
                 return;
+            }
+            s_RegisterFound = true;
+            try
+            {
+                RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+            }
+            catch (Exception e)
+            {
+                UnityEngine.Debug.LogError("LuaEnv: " + GeneratedRegisterName + " failed to initialise, types fall back to reflection: " + e);
             }
         }
 

@@ -65,11 +65,6 @@ namespace XLua
             m_CacheRef = lua.Ref(LuaRegistry.Index);
         }
 
-        internal LuaEnv Env
-        {
-            get { return m_Env; }
-        }
-
         internal void InitRuntime(KLua lua)
         {
             int top = lua.GetTop();

@@ -439,68 +439,79 @@ namespace XLua
     // translator, and calls it as the reflection binding does.
     public static class ReflectedMember
     {
-        private static readonly ConditionalWeakTable<ObjectTranslator, Dictionary<string, lua_CSFunction>> s_Bound =
-            new ConditionalWeakTable<ObjectTranslator, Dictionary<string, lua_CSFunction>>();
+        private enum Role
+        {
+            Method,
+            StaticMethod,
+            Get,
+            StaticGet,
+            Set,
+            StaticSet,
+            Create
+        }
+
+        private static readonly ConditionalWeakTable<ObjectTranslator, Dictionary<(Type, string, Role), lua_CSFunction>> s_Bound =
+            new ConditionalWeakTable<ObjectTranslator, Dictionary<(Type, string, Role), lua_CSFunction>>();
 
         public static int Method(IntPtr L, Type type, string name, bool isStatic)
         {
-            MethodGroup.Kind kind = isStatic ? MethodGroup.Kind.Static : MethodGroup.Kind.Instance;
-            return Find(L, type, name + kind, translator =>
-            {
-                List<MethodBase> overloads = new List<MethodBase>();
-                foreach (MethodInfo method in type.GetMethods(Flags(isStatic)))
-                {
-                    if (method.Name == name && !method.IsGenericMethodDefinition)
-                    {
-                        overloads.Add(method);
-                    }
-                }
-                return new MethodGroup(translator, type, name, overloads, kind).Call;
-            })(L);
+            return Find(L, type, name, isStatic ? Role.StaticMethod : Role.Method)(L);
         }
 
         public static int Get(IntPtr L, Type type, string name, bool isStatic)
         {
-            return Find(L, type, name + " get" + isStatic, translator => new MemberAccessor(translator, type, Member(type, name, isStatic), isStatic).Get)(L);
+            return Find(L, type, name, isStatic ? Role.StaticGet : Role.Get)(L);
         }
 
         public static int Set(IntPtr L, Type type, string name, bool isStatic)
         {
-            return Find(L, type, name + " set" + isStatic, translator => new MemberAccessor(translator, type, Member(type, name, isStatic), isStatic).Set)(L);
+            return Find(L, type, name, isStatic ? Role.StaticSet : Role.Set)(L);
         }
 
         public static int Create(IntPtr L, Type type)
         {
-            return Find(L, type, ".ctor", translator =>
-                new MethodGroup(translator, type, ".ctor", new List<MethodBase>(type.GetConstructors()), MethodGroup.Kind.Constructor).Call)(L);
+            return Find(L, type, ".ctor", Role.Create)(L);
         }
 
-        private static BindingFlags Flags(bool isStatic)
-        {
-            return BindingFlags.Public | (isStatic ? BindingFlags.Static : BindingFlags.Instance);
-        }
-
-        private static MemberInfo Member(Type type, string name, bool isStatic)
-        {
-            foreach (MemberInfo member in type.GetMember(name, MemberTypes.Field | MemberTypes.Property, Flags(isStatic)))
-            {
-                return member;
-            }
-            throw new MissingMemberException(ReflectionBinder.TypeName(type), name);
-        }
-
-        private static lua_CSFunction Find(IntPtr L, Type type, string key, Func<ObjectTranslator, lua_CSFunction> bind)
+        private static lua_CSFunction Find(IntPtr L, Type type, string name, Role role)
         {
             ObjectTranslator translator = ObjectTranslatorPool.Instance.Find(L);
-            Dictionary<string, lua_CSFunction> bound = s_Bound.GetOrCreateValue(translator);
-            key = type.FullName + "." + key;
+            Dictionary<(Type, string, Role), lua_CSFunction> bound = s_Bound.GetOrCreateValue(translator);
             lua_CSFunction func;
-            if (!bound.TryGetValue(key, out func))
+            if (!bound.TryGetValue((type, name, role), out func))
             {
-                func = bind(translator);
-                bound[key] = func;
+                func = Bind(translator, type, name, role);
+                bound[(type, name, role)] = func;
             }
             return func;
+        }
+
+        private static lua_CSFunction Bind(ObjectTranslator translator, Type type, string name, Role role)
+        {
+            bool isStatic = role == Role.StaticMethod || role == Role.StaticGet || role == Role.StaticSet;
+            BindingFlags flags = BindingFlags.Public | (isStatic ? BindingFlags.Static : BindingFlags.Instance);
+            switch (role)
+            {
+                case Role.Create:
+                    return new MethodGroup(translator, type, name, new List<MethodBase>(type.GetConstructors()), MethodGroup.Kind.Constructor).Call;
+                case Role.Method:
+                case Role.StaticMethod:
+                    List<MethodBase> overloads = new List<MethodBase>();
+                    foreach (MethodInfo method in type.GetMethods(flags))
+                    {
+                        if (method.Name == name && !method.IsGenericMethodDefinition)
+                        {
+                            overloads.Add(method);
+                        }
+                    }
+                    return new MethodGroup(translator, type, name, overloads, isStatic ? MethodGroup.Kind.Static : MethodGroup.Kind.Instance).Call;
+            }
+            foreach (MemberInfo member in type.GetMember(name, MemberTypes.Field | MemberTypes.Property, flags))
+            {
+                MemberAccessor accessor = new MemberAccessor(translator, type, member, isStatic);
+                return role == Role.Get || role == Role.StaticGet ? accessor.Get : (lua_CSFunction)accessor.Set;
+            }
+            throw new MissingMemberException(ReflectionBinder.TypeName(type), name);
         }
     }
 }
