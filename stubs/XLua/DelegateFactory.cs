@@ -1,5 +1,6 @@
 // Stand-in for XLua (xLua's runtime, not available here): builds a delegate of any type over a Lua function, with System.Linq.Expressions.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq.Expressions;
 using System.Reflection;
@@ -28,7 +29,15 @@ namespace XLua
     {
         private static readonly MethodInfo s_Invoke = typeof(LuaDelegateBridge).GetMethod("Invoke");
 
+        // One compiled maker per delegate type; each call makes a new delegate over its own function.
+        private static readonly ConcurrentDictionary<Type, Func<LuaFunction, Delegate>> s_Makers = new ConcurrentDictionary<Type, Func<LuaFunction, Delegate>>();
+
         public static Delegate Create(Type delegateType, LuaFunction function)
+        {
+            return s_Makers.GetOrAdd(delegateType, Build)(function);
+        }
+
+        private static Func<LuaFunction, Delegate> Build(Type delegateType)
         {
             MethodInfo invoke = delegateType.GetMethod("Invoke");
             if (invoke == null)
@@ -65,10 +74,10 @@ namespace XLua
                 resultTypes.Add(parameters[i].ParameterType.GetElementType());
             }
 
-            LuaDelegateBridge bridge = new LuaDelegateBridge(function, resultTypes.ToArray());
+            ParameterExpression bridge = Expression.Parameter(typeof(LuaDelegateBridge), "bridge");
             ParameterExpression results = Expression.Variable(typeof(object[]), "results");
             List<Expression> body = new List<Expression>();
-            body.Add(Expression.Assign(results, Expression.Call(Expression.Constant(bridge), s_Invoke, Expression.NewArrayInit(typeof(object), inputs))));
+            body.Add(Expression.Assign(results, Expression.Call(bridge, s_Invoke, Expression.NewArrayInit(typeof(object), inputs))));
             int slot = returnsValue ? 1 : 0;
             foreach (int i in byRef)
             {
@@ -85,7 +94,10 @@ namespace XLua
                 body.Add(Expression.Empty());
             }
             BlockExpression block = Expression.Block(invoke.ReturnType, new[] { results }, body);
-            return Expression.Lambda(delegateType, block, lambdaParameters).Compile();
+            LambdaExpression lambda = Expression.Lambda(delegateType, block, lambdaParameters);
+            Func<LuaDelegateBridge, Delegate> make = Expression.Lambda<Func<LuaDelegateBridge, Delegate>>(lambda, bridge).Compile();
+            Type[] types = resultTypes.ToArray();
+            return function => make(new LuaDelegateBridge(function, types));
         }
     }
 }
