@@ -69,12 +69,7 @@ namespace XLua
         {
             int top = lua.GetTop();
             byte[] source = Encoding.UTF8.GetBytes(RuntimeScript.Source);
-            if (lua.LoadBuffer(source, RuntimeScript.ChunkName) != LuaStatus.OK)
-            {
-                string msg = lua.ToString(-1, false);
-                lua.SetTop(top);
-                throw new LuaException(msg);
-            }
+            Check(lua, lua.LoadBuffer(source, RuntimeScript.ChunkName));
             lua.PushLightUserData(LuaDLL.Lua.ErrorSentinel);
             lua.NewTable();
             PushRawFunctionId(lua, RegisterFunction(ImportType));
@@ -84,12 +79,7 @@ namespace XLua
             PushRawFunctionId(lua, RegisterFunction(m_Env.LoadFromCustomLoaders));
             lua.SetField(-2, "load_custom");
             lua.PushString(RuntimeScript.UtilSource);
-            if (lua.PCall(3, 1, 0) != LuaStatus.OK)
-            {
-                string msg = lua.ToString(-1, false);
-                lua.SetTop(top);
-                throw new LuaException(msg);
-            }
+            Check(lua, lua.PCall(3, 1, 0));
             m_WrapRef = TakeField(lua, "wrap");
             ErrorHandlerRef = TakeField(lua, "errorhandler");
             GetRef = TakeField(lua, "get");
@@ -154,12 +144,7 @@ namespace XLua
             lua.CheckStack(4);
             lua.RawGetInteger(LuaRegistry.Index, m_WrapRef);
             PushRawFunctionId(lua, RegisterFunction(function));
-            if (lua.PCall(1, 1, 0) != LuaStatus.OK)
-            {
-                string msg = lua.ToString(-1, false);
-                lua.Pop(1);
-                throw new LuaException(msg);
-            }
+            CallHelper(lua, 1);
         }
 
         // A lua_CSFunction pushed as a value: one wrapped closure per delegate, kept in the registry.
@@ -649,7 +634,13 @@ namespace XLua
 
         private static void CallHelper(KLua lua, int args)
         {
-            if (lua.PCall(args, 1, 0) != LuaStatus.OK)
+            Check(lua, lua.PCall(args, 1, 0));
+        }
+
+        // A failed load or call leaves its message on top of the stack: it is taken off and thrown.
+        private static void Check(KLua lua, LuaStatus status)
+        {
+            if (status != LuaStatus.OK)
             {
                 string msg = lua.ToString(-1, false);
                 lua.Pop(1);
