@@ -10,17 +10,10 @@ using Xunit;
 // L1-L5: Lua as the start joins it, Launcher -> LuaEnvironment -> LuaMain, with the tests' own game scripts.
 public class LuaTests
 {
-    private static List<string> CaptureLog()
-    {
-        List<string> log = new List<string>();
-        Application.logMessageReceived += (condition, stackTrace, type) => log.Add(condition);
-        return log;
-    }
-
     [Fact]
     public void L1_TheVmBootsWithTheClassHelperAndShutsDownWithItsGameObject()
     {
-        List<string> log = CaptureLog();
+        List<string> log = Run.CaptureLog();
         GameObject boot = Run.Lua("game/main.lua", @"
             local A = class('A')
             function A:ctor(x) self.x = x end
@@ -69,7 +62,7 @@ public class LuaTests
             }
             File.WriteAllBytes(bundle, Encoding.ASCII.GetBytes("UnityFS").Concat(zipped.ToArray()).ToArray());
             Program.Boot(data, Application.persistentDataPath);
-            Assert.True(EngineLoop.RunUntil(() => LuaEnvironment.Instance != null && LuaEnvironment.Instance.initProgress >= 10f));
+            Assert.True(Run.LuaReady());
             Assert.Equal("bundled", Run.Global<string>("FROM_BUNDLE"));
         }
         finally
@@ -91,7 +84,7 @@ public class LuaTests
     [Fact]
     public void L4_LuaCallsWrappedAndReflectedTypesAndHandsOverFunctionsAsDelegates()
     {
-        List<string> log = CaptureLog();
+        List<string> log = Run.CaptureLog();
         Run.Lua("game/main.lua", @"return { main = function()
             local motion = CS.SelneRo.Fight.BaseMotion(CS.UnityEngine.GameObject('motion').transform)
             motion.mEnable = true

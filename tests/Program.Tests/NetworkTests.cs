@@ -356,14 +356,8 @@ public class PortalTests
         string data = Run.DataFolder(config);
         Application.dataPath = data;
         Application.streamingAssetsPath = Path.Combine(data, "StreamingAssets");
-        string[] files = { "game/config/zh_cn.lua", "return {}", "game/main.lua", main, "game/require.lua",
-            "local M = {progress = 0, progressText = ''} function M.start() M.progress = 1 end return M" };
-        for (int i = 0; i < files.Length; i += 2)
-        {
-            string path = Path.Combine(data, "Lua", files[i]);
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
-            File.WriteAllText(path, files[i + 1]);
-        }
+        Run.WriteFiles(Path.Combine(data, "Lua"), "game/config/zh_cn.lua", "return {}", "game/main.lua", main, "game/require.lua",
+            "local M = {progress = 0, progressText = ''} function M.start() M.progress = 1 end return M");
         XConfig.ReadConfigAtFile();
         GameSdkData.PfState = PfGameState.None;
         GameSdkData.versionData = null;
@@ -390,8 +384,7 @@ public class PortalTests
 
     private static bool LuaMainRan()
     {
-        return EngineLoop.RunUntil(() => LuaEnvironment.Instance != null && LuaEnvironment.Instance.initProgress >= 10f)
-            && Run.Global<bool>("MAIN_RAN");
+        return Run.LuaReady() && Run.Global<bool>("MAIN_RAN");
     }
 
     [Fact]
@@ -516,8 +509,7 @@ public class PortalTests
             System.Threading.Tasks.Task<System.Net.WebSockets.HttpListenerWebSocketContext> accepted = hall.GetContextAsync()
                 .ContinueWith(c => { Assert.Equal("/websocket/ABC", c.Result.Request.Url.AbsolutePath); return c.Result.AcceptWebSocketAsync(null); }).Unwrap();
             Data("{\"luaPath\":\"Lua\"}");
-            List<string> log = new List<string>();
-            Application.logMessageReceived += (condition, stackTrace, type) => log.Add(condition);
+            List<string> log = Run.CaptureLog();
             GameObject boot = Launch(launcher, "C:\\qq.exe", "port=" + port, "id=ABC", "key=K", "pfkey=P");
 
             Assert.Equal(new Dictionary<string, string> { { "port", port.ToString() }, { "openid", "ABC" }, { "openkey", "K" }, { "pfkey", "P" },

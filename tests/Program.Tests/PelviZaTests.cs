@@ -591,13 +591,8 @@ public class PelviZaTests
     // A data folder holding the given asset files (name -> view text), as the asset manager reads them outside bundle mode.
     private static void Assets(params string[] namesAndViews)
     {
-        string data = Path.Combine(Path.GetTempPath(), "ProgramTests", Guid.NewGuid().ToString("N"));
-        for (int i = 0; i < namesAndViews.Length; i += 2)
-        {
-            string path = Path.Combine(data, namesAndViews[i]);
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
-            File.WriteAllText(path, namesAndViews[i + 1]);
-        }
+        string data = Run.TempFolder();
+        Run.WriteFiles(data, namesAndViews);
         Application.dataPath = data;
         Application.persistentDataPath = Path.Combine(data, "persistent");
     }

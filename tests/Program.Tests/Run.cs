@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -28,7 +29,7 @@ public static class Run
     public static string DataFolder(string configJson)
     {
         EngineLoop.Reset();
-        string data = Path.Combine(Path.GetTempPath(), "ProgramTests", Guid.NewGuid().ToString("N"));
+        string data = TempFolder();
         CopyFolder(Path.Combine(RepoRoot, "001_XGUI", "Resources"), Path.Combine(data, "Resources"));
         Directory.CreateDirectory(Path.Combine(data, "StreamingAssets"));
         File.WriteAllText(Path.Combine(data, "StreamingAssets", XConfig.FileName), configJson);
@@ -41,19 +42,50 @@ public static class Run
     public static GameObject Lua(params string[] pathsAndSources)
     {
         string data = DataFolder("{\"noPcStrup\":true,\"testDownloadUrls\":[\"http://127.0.0.1:1/a/Android/\"],\"luaPath\":\"Lua\"}");
-        string[] files = { "game/config/zh_cn.lua", "return {}", "game/require.lua",
-            "local M = {progress = 0, progressText = ''} function M.start() M.progress = 1 M.progressText = 'ready' end return M" };
-        for (int i = 0; i < files.Length + pathsAndSources.Length; i += 2)
-        {
-            string[] list = i < files.Length ? files : pathsAndSources;
-            int j = i < files.Length ? i : i - files.Length;
-            string path = Path.Combine(data, "Lua", list[j]);
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
-            File.WriteAllText(path, list[j + 1]);
-        }
+        WriteFiles(Path.Combine(data, "Lua"), "game/config/zh_cn.lua", "return {}", "game/require.lua",
+            "local M = {progress = 0, progressText = ''} function M.start() M.progress = 1 M.progressText = 'ready' end return M");
+        WriteFiles(Path.Combine(data, "Lua"), pathsAndSources);
         GameObject boot = Program.Boot(data, Application.persistentDataPath);
-        Assert.True(EngineLoop.RunUntil(() => LuaEnvironment.Instance != null && LuaEnvironment.Instance.initProgress >= 10f));
+        Assert.True(LuaReady());
         return boot;
+    }
+
+    // Every message logged from now on.
+    public static List<string> CaptureLog()
+    {
+        List<string> log = new List<string>();
+        Application.logMessageReceived += (condition, stackTrace, type) => log.Add(condition);
+        return log;
+    }
+
+    // A new folder's path under the temp folder (not yet created).
+    public static string TempFolder()
+    {
+        return Path.Combine(Path.GetTempPath(), "ProgramTests", Guid.NewGuid().ToString("N"));
+    }
+
+    // A raw object that an earlier load left in the asset cache.
+    public static void Cached(string name, UnityEngine.Object asset)
+    {
+        AssetManagement.AssetCache.AllRawObjectNameMap[name] = new AssetManagement.AssetCache.RawObjectInfo { m_AssetName = name, m_Object = asset, m_ReferenceCount = 1 };
+        AssetManagement.AssetCache.AllRawObjectMap[asset] = AssetManagement.AssetCache.AllRawObjectNameMap[name];
+    }
+
+    // Writes each file (path under root -> text), with its folders.
+    public static void WriteFiles(string root, params string[] pathsAndTexts)
+    {
+        for (int i = 0; i < pathsAndTexts.Length; i += 2)
+        {
+            string path = Path.Combine(root, pathsAndTexts[i]);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllText(path, pathsAndTexts[i + 1]);
+        }
+    }
+
+    // Steps the loop until Launcher's Lua environment has run Lua main.
+    public static bool LuaReady()
+    {
+        return EngineLoop.RunUntil(() => LuaEnvironment.Instance != null && LuaEnvironment.Instance.initProgress >= 10f);
     }
 
     public static T Global<T>(string name)

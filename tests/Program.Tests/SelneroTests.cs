@@ -69,16 +69,7 @@ public class SelneroTests
     // An asset file in the data folder, where the asset manager reads assets outside the bundles.
     private static void AssetFile(string name, string text)
     {
-        string path = Path.Combine(Application.dataPath, name);
-        Directory.CreateDirectory(Path.GetDirectoryName(path));
-        File.WriteAllText(path, text);
-    }
-
-    // A raw object that an earlier load left in the asset cache.
-    private static void Cached(string name, Object asset)
-    {
-        AssetCache.AllRawObjectNameMap[name] = new AssetCache.RawObjectInfo { m_AssetName = name, m_Object = asset, m_ReferenceCount = 1 };
-        AssetCache.AllRawObjectMap[asset] = AssetCache.AllRawObjectNameMap[name];
+        Run.WriteFiles(Application.dataPath, name, text);
     }
 
     private static AnimationClip Clip(string name)
@@ -203,7 +194,7 @@ public class SelneroTests
     public void F2_AnimAgentTakesTheCachedControllerAndPreloadsClipsIntoItsSlots()
     {
         Main("");
-        Cached("HeroF2", new RuntimeAnimatorController("HeroF2", Clip("Idle"), Clip("Run"), Clip("Attack")));
+        Run.Cached("HeroF2", new RuntimeAnimatorController("HeroF2", Clip("Idle"), Clip("Run"), Clip("Attack")));
         AssetFile("anim/f2_Idle.anim", "");
         AssetFile("anim/f2_Run.anim", "");
         Lua(@"

@@ -12,7 +12,7 @@ public class StoryMergeTests
     public void A5_StoryHolderLoadsTheStorySceneInactiveReportsProgressAndReleasesItOnDisable()
     {
         EngineLoop.Reset();
-        string data = Path.Combine(Path.GetTempPath(), "ProgramTests", Guid.NewGuid().ToString("N"));
+        string data = Run.TempFolder();
         Directory.CreateDirectory(Path.Combine(data, "story"));
         Application.dataPath = data;
         File.WriteAllText(Path.Combine(data, "story", "story_01.prefab"), "story_01\nActor\n");

@@ -467,7 +467,7 @@ public class StoryTests
     public void P4_BehaviourGraphExportsItsNodesFromTheRootToTheGraphsLuaFile()
     {
         EngineLoop.Reset();
-        string data = Path.Combine(Path.GetTempPath(), "ProgramTests", Guid.NewGuid().ToString("N"), "Assets");
+        string data = Path.Combine(Run.TempFolder(), "Assets");
         Application.dataPath = data;
         string folder = Path.Combine(data, "..", "A_Scripts", "Lua", "game", "modules", "pelviza", "config", "bt");
         EntityNodeGraph graph = ScriptableObject.CreateInstance<EntityNodeGraph>();
@@ -510,18 +510,11 @@ public class StoryTests
         return count;
     }
 
-    private static void Cache(string assetName, UnityEngine.Object asset)
-    {
-        AssetManagement.AssetCache.RawObjectInfo info = new AssetManagement.AssetCache.RawObjectInfo { m_AssetName = assetName, m_Object = asset, m_ReferenceCount = 1 };
-        AssetManagement.AssetCache.AllRawObjectNameMap[assetName] = info;
-        AssetManagement.AssetCache.AllRawObjectMap[asset] = info;
-    }
-
     [Fact]
     public void A4_StreamedSceneRestoresMeshesMaterialsAndPrefabsFromItsGroups()
     {
         EngineLoop.Reset();
-        string data = Path.Combine(Path.GetTempPath(), "ProgramTests", Guid.NewGuid().ToString("N"));
+        string data = Run.TempFolder();
         Directory.CreateDirectory(data);
         Application.dataPath = data;
         File.WriteAllText(Path.Combine(data, "Tree01.prefab"), "Tree01\nLeaves: UnityEngine.MeshRenderer\n");
@@ -537,8 +530,8 @@ public class StoryTests
         meshes.meshes = new[] { m0, m1 };
         XStreamingMaterialRefGroup materials = ScriptableObject.CreateInstance<XStreamingMaterialRefGroup>();
         materials.materials = new[] { fresh };
-        Cache("Town_Mesh_0.asset", meshes);
-        Cache("Town_Material_0.asset", materials);
+        Run.Cached("Town_Mesh_0.asset", meshes);
+        Run.Cached("Town_Material_0.asset", materials);
 
         GameObject rock = new GameObject("rock", typeof(MeshFilter), typeof(MeshRenderer));
         MeshRenderer renderer = rock.GetComponent<MeshRenderer>();
@@ -584,7 +577,7 @@ public class StoryTests
     public void A4_DelayedStreamingReleasesEachGroupOnceTheRenderersThatNeedItAreShown()
     {
         EngineLoop.Reset();
-        string data = Path.Combine(Path.GetTempPath(), "ProgramTests", Guid.NewGuid().ToString("N"));
+        string data = Run.TempFolder();
         Directory.CreateDirectory(data);
         Application.dataPath = data;
         Application.persistentDataPath = data;
@@ -604,11 +597,11 @@ public class StoryTests
                 XStreamingMeshRefGroup meshes = ScriptableObject.CreateInstance<XStreamingMeshRefGroup>();
                 meshes.id = i;
                 meshes.meshes = new[] { new Mesh() };
-                Cache("Town_Mesh_" + i + ".asset", meshes);
+                Run.Cached("Town_Mesh_" + i + ".asset", meshes);
                 XStreamingMaterialRefGroup materials = ScriptableObject.CreateInstance<XStreamingMaterialRefGroup>();
                 materials.id = i;
                 materials.materials = new[] { new Material((Shader)null) };
-                Cache("Town_Material_" + i + ".asset", materials);
+                Run.Cached("Town_Material_" + i + ".asset", materials);
             }
             Dictionary<string, AssetManagement.XAssetBundle> bundles = AssetManagement.AssetBundleManager.Instance.XAssetBundleMap;
             foreach (string bundle in new[] { "b_mesh0", "b_mesh1", "b_mat0", "b_mat1" })

@@ -9,22 +9,9 @@ public class UIHelperTests
 {
     private static RectTransform OverlayCanvas()
     {
-        EngineLoop.Reset();
+        RectTransform canvas = Ui.Canvas();
         Screen.SetResolution(800, 600, false);
-        new GameObject("EventSystem").AddComponent<StandaloneInputModule>();
-        GameObject canvas = new GameObject("Canvas", typeof(RectTransform));
-        canvas.AddComponent<Canvas>();
-        canvas.AddComponent<GraphicRaycaster>();
-        return (RectTransform)canvas.transform;
-    }
-
-    private static void Click(Vector2 screen)
-    {
-        Input.mousePosition = screen;
-        Input.SetMouseButton(0, true);
-        EngineLoop.Step();
-        Input.SetMouseButton(0, false);
-        EngineLoop.Step();
+        return canvas;
     }
 
     [Fact]
@@ -63,10 +50,10 @@ public class UIHelperTests
         helper.m_Arrow = arrow;
         EngineLoop.Step();
 
-        Click(new Vector2(400, 300));
+        Ui.Click(new Vector2(400, 300), new Vector2(400, 300));
         Assert.False(bar.activeSelf);
         Assert.Equal(90f, arrow.localEulerAngles.z, 3);
-        Click(new Vector2(400, 300));
+        Ui.Click(new Vector2(400, 300), new Vector2(400, 300));
         Assert.True(bar.activeSelf);
         Assert.Equal(0f, arrow.localEulerAngles.z, 3);
     }
@@ -97,7 +84,7 @@ public class UIHelperTests
         TimeLineHelper scrub = bar.AddComponent<TimeLineHelper>();
         scrub.text = value;
         EngineLoop.Step();
-        Click(new Vector2(550, 300));
+        Ui.Click(new Vector2(550, 300), new Vector2(550, 300));
         Assert.Equal("0.50", value.text);
     }
 

@@ -361,7 +361,7 @@ public class XGUITests
     public void U5_ImagesFromFileShowOnlyOnceLoadedAndScaleTweenRunsToItsEnd()
     {
         RectTransform canvas = Ui.Canvas();
-        Application.persistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ProgramTests", Guid.NewGuid().ToString("N"));
+        Application.persistentDataPath = Run.TempFolder();
         System.IO.Directory.CreateDirectory(Application.persistentDataPath);
         Texture2D picture = new Texture2D(4, 2);
         System.IO.File.WriteAllBytes(System.IO.Path.Combine(Application.persistentDataPath, "a.png"), picture.EncodeToPNG());
