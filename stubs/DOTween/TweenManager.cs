@@ -221,17 +221,9 @@ namespace DG.Tweening.Core
             s_Component = null;
             for (int i = 0; i < s_Count; i++)
             {
-                Tween t = _activeTweens[i];
-                if (t != null)
+                if (_activeTweens[i] != null)
                 {
-                    t.m_Active = false;
-                    t.m_IsPlaying = false;
-                    t.m_ActiveIndex = -1;
-                    if (t is Sequence sequence)
-                    {
-                        sequence.DeactivateItems();
-                    }
-                    _activeTweens[i] = null;
+                    Kill(_activeTweens[i]);
                 }
             }
             s_Count = 0;

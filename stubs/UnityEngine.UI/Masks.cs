@@ -28,18 +28,7 @@ namespace UnityEngine.UI
     {
         public static bool IsDescendantOrSelf(Transform father, Transform child)
         {
-            if (father == null || child == null)
-            {
-                return false;
-            }
-            for (Transform t = child; t != null; t = t.parent)
-            {
-                if (t == father)
-                {
-                    return true;
-                }
-            }
-            return false;
+            return father != null && child != null && child.IsChildOf(father);
         }
     }
 }

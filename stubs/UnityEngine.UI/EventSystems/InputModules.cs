@@ -217,12 +217,9 @@ namespace UnityEngine.EventSystems
             }
             for (Transform ta = a.transform; ta != null; ta = ta.parent)
             {
-                for (Transform tb = b.transform; tb != null; tb = tb.parent)
+                if (b.transform.IsChildOf(ta))
                 {
-                    if (ta == tb)
-                    {
-                        return ta.gameObject;
-                    }
+                    return ta.gameObject;
                 }
             }
             return null;
