@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace XGUI
@@ -12,19 +11,14 @@ namespace XGUI
         [SerializeField]
         private string m_NameSuffix;
 
-        private readonly List<XImageNode> m_Nodes = new List<XImageNode>();
-
         public string nameSuffix
         {
             get { return m_NameSuffix; }
         }
 
+        // Each node reads nameSuffix itself, so the group keeps nothing of the nodes that join it.
         public void RegisterGroup(XImageNode node)
         {
-            if (node != null && !m_Nodes.Contains(node))
-            {
-                m_Nodes.Add(node);
-            }
         }
     }
 }
