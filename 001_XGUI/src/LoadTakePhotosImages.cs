@@ -100,7 +100,7 @@ public class LoadTakePhotosImages : MonoBehaviour
             string uri = ImageExtensionUtil.instance.GetExsitImagePath(photosName);
             if (string.IsNullOrEmpty(uri))
                 continue;
-            TakePhotosImage takePhotosImage = new TakePhotosImage(uri, photosName, (string name, Texture2D texture) =>
+            TakePhotosImage takePhotosImage = new TakePhotosImage("file://" + uri, photosName, (string name, Texture2D texture) =>
             {
                 OnLoadComplete(name, texture);
             });

@@ -1,7 +1,8 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// C7: photos cut down for caching, and compressed step by step until they fit.
+// C7: photos cut down for caching, compressed step by step until they fit, and a photo name without a file.
 public class PhotoTests
 {
     [Fact]
@@ -21,17 +22,36 @@ public class PhotoTests
         Assert.Equal(0.5f, cut.GetPixel(1, 1).r, 2);
         Assert.Equal(0.5f, cut.GetPixel(1, 1).g, 2);
 
+        Texture2D noise = new Texture2D(64, 64);
+        System.Random random = new System.Random(7);
+        for (int i = 0; i < 64 * 64; i++)
+        {
+            noise.SetPixel(i % 64, i / 64, new Color((float)random.NextDouble(), (float)random.NextDouble(), (float)random.NextDouble(), 1));
+        }
         UploadPhoto upload = new GameObject("Upload").AddComponent<UploadPhoto>();
         int? quality = null;
         upload.CompressFunc.AddListener(q => quality = q);
-        upload.CompressTexture(photo, int.MaxValue);
+        upload.CompressTexture(noise, int.MaxValue);
         Assert.Equal(75, quality);
 
         quality = null;
-        upload.CompressTexture(photo, 1);
+        int limit = noise.EncodeToJPG(75).Length / 2;
+        upload.CompressTexture(noise, limit);
+        Assert.True(EngineLoop.RunUntil(() => quality != null));
+        Assert.InRange(quality.Value, 1, 74);
+        Assert.True(noise.EncodeToJPG(quality.Value).Length <= limit);
+
+        quality = null;
+        upload.CompressTexture(noise, 1);
         EngineLoop.RunFrames(10);
         Assert.Null(quality);
         EngineLoop.RunFrames(10);
         Assert.Equal(0, quality);
+
+        List<string> log = Run.CaptureLog();
+        bool loaded = false;
+        ImageExtensionUtil.instance.StartLoadQuaueImage("no such photo.png", (name, sprite) => loaded = true);
+        Assert.True(EngineLoop.RunUntil(() => log.Exists(m => m.StartsWith("DownLoadError"))));
+        Assert.False(loaded);
     }
 }

@@ -239,7 +239,7 @@ namespace UnityEngine.Networking
                 m_NetworkError = true;
                 m_Error = m_Aborted ? "Request aborted" : "Request timeout";
             }
-            catch (Exception e) when (e is HttpRequestException || e is IOException || e is UriFormatException)
+            catch (Exception e)
             {
                 m_NetworkError = true;
                 m_Error = e is UriFormatException ? "Malformed URL" : "Cannot connect to destination host";
