@@ -33,8 +33,8 @@ public class ACFlashLauncher : MonoBehaviour
                 clientArgument = clientArgument + param + " ";
             }
             string[] array = param.Split(':');
-            // "uid:42" gives key "uid" and value "42".
-            gameParams.Add(array[0], array[1]);
+            // "uid:42" gives key "uid" and value "42"; an argument without ':' is passed over.
+            if (array.Length > 1) gameParams.Add(array[0], array[1]);
         }
 
         // If any key is missing, only 0 is reported to the SDK helper. An empty uid or auth_key

@@ -28,7 +28,7 @@ public class ACPCLauncher : MonoBehaviour {
                 clientArgument = clientArgument + param + " ";
             }
             string[] array = param.Split(':');
-            gameParams.Add(array[0], array[1]);
+            if (array.Length > 1) gameParams.Add(array[0], array[1]);
         }
 
         // All three keys must be present. An empty uid or auth_key reports 0 and returns without

@@ -641,14 +641,14 @@ public class GameSdkProxy : MonoBehaviour
     {
         // An already-loaded launcher DLL is reused (type 1) before trying LoadLibrary (type 2), so
         // the log shows which path succeeded.
-        IntPtr hModule = GetModuleHandle("XLGameLauncher.dll");
-        if (hModule != IntPtr.Zero) {
-            initACXunleiSDKSuccess(hModule,1);
-            return;
-        }
-
         try
         {
+            IntPtr hModule = GetModuleHandle("XLGameLauncher.dll");
+            if (hModule != IntPtr.Zero) {
+                initACXunleiSDKSuccess(hModule,1);
+                return;
+            }
+
             hModule = LoadLibrary("XLGameLauncher.dll");
             if (hModule != IntPtr.Zero)
             {
@@ -740,6 +740,7 @@ public class GameSdkProxy : MonoBehaviour
         if (GameSdkData.acXunleiIntPtr == IntPtr.Zero)
         {
             Debug.LogError("PlayGameW: AC Xunlei SDK Not Init");
+            return;
         }
         IntPtr ip = GetProcAddress(GameSdkData.acXunleiIntPtr, "XL_PlayGameW");
         if (ip == IntPtr.Zero)
@@ -761,6 +762,7 @@ public class GameSdkProxy : MonoBehaviour
         if (GameSdkData.acXunleiIntPtr == IntPtr.Zero)
         {
             Debug.LogError("ReportW: AC Xunlei SDK Not Init");
+            return;
         }
         IntPtr ip = GetProcAddress(GameSdkData.acXunleiIntPtr, "XL_ReportW");
         if (ip == IntPtr.Zero)

@@ -26,6 +26,11 @@ public class XConfig
     public string[] buglyAppIDs = new string[0];
     // The folder of the game's Lua scripts, relative to Application.dataPath, for the non-bundle mode.
     public string luaPath;
+    // Launcher.assetBundleMode: Lua code and assets from bundles.
+    public bool assetBundleMode;
+
+    // The file the settings were last read from.
+    public static string readPath;
 
     public static void ReadConfigAtFile()
     {
@@ -36,5 +41,6 @@ public class XConfig
             return;
         }
         defaultConfig = JsonUtility.FromJson<XConfig>(File.ReadAllText(path));
+        readPath = path;
     }
 }

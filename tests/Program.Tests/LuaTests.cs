@@ -11,7 +11,7 @@ using Xunit;
 public class LuaTests
 {
     [Fact]
-    public void L1_TheVmBootsWithTheClassHelperAndShutsDownWithItsGameObject()
+    public void L1_TheVmBootsWithTheClassHelperLivesAcrossASceneLoadAndShutsDownWithItsGameObject()
     {
         List<string> log = Run.CaptureLog();
         GameObject boot = Run.Lua("game/main.lua", @"
@@ -21,10 +21,14 @@ public class LuaTests
             return { main = function()
                 RESULT = B(3).x .. ' ' .. B.__className .. ' ' .. tostring(B.base == A)
                 print_info('info from Lua')
+                CS.UnityEngine.SceneManagement.SceneManager.LoadScene('Next')
+                CS.TimerManager.AddTimer(function() LOADED = CS.UnityEngine.SceneManagement.SceneManager.GetActiveScene().name end, 0.2, 1)
             end }");
 
         Assert.Equal("3 B true", Run.Global<string>("RESULT"));
         Assert.Contains("[Lua]: info from Lua", log);
+        EngineLoop.RunFrames(20);
+        Assert.Equal("Next", Run.Global<string>("LOADED"));
 
         Object.Destroy(boot);
         EngineLoop.Step();
@@ -38,11 +42,10 @@ public class LuaTests
             "game/util/mod.lua", "return { v = 7 }");
         Assert.Equal(7, Run.Global<int>("FROM_FOLDER"));
 
-        // The code bundle in the built-in assets, "UnityFS" then a zip of the scripts.
-        Launcher.assetBundleMode = true;
+        // The code bundle in the built-in assets, "UnityFS" then a zip of the scripts; bundle mode from the settings.
         try
         {
-            string data = Run.DataFolder("{\"noPcStrup\":true,\"testDownloadUrls\":[\"http://127.0.0.1:1/a/Android/\"]}");
+            string data = Run.DataFolder("{\"noPcStrup\":true,\"testDownloadUrls\":[\"http://127.0.0.1:1/a/Android/\"],\"assetBundleMode\":true}");
             string bundle = Path.Combine(data, "StreamingAssets", AssetDefine.RuntimePlatformPath, LuaLoader.s_LuaAssetBundleName);
             Directory.CreateDirectory(Path.GetDirectoryName(bundle));
             MemoryStream zipped = new MemoryStream();

@@ -388,6 +388,29 @@ public class PortalTests
     }
 
     [Fact]
+    public void S3_TheHostsLauncherOptionStartsThatLauncherWithTheRestOfTheCommandLineAndLauncherReadsTheSettings()
+    {
+        string data = Run.DataFolder("{\"luaPath\":\"Scripts\"}");
+        Run.WriteFiles(Path.Combine(data, "Scripts"), "game/config/zh_cn.lua", "return {}", "game/main.lua", "return { main = function() MAIN_RAN = true end }",
+            "game/require.lua", "local M = {progress = 1, progressText = ''} function M.start() end return M");
+        string[] saved = (string[])s_CommandLine.GetValue(null);
+        try
+        {
+            GameObject boot = Program.Boot(data, Application.persistentDataPath, "ACFlashLauncher", new[] { "uid:42", "extraInfo:abc", "auth_key:tok" });
+
+            Assert.True(LuaMainRan());
+            Assert.NotNull(boot.GetComponent<ACFlashLauncher>());
+            // The program's path, without ':', is passed over.
+            Assert.Equal(new Dictionary<string, string> { { "uid", "42" }, { "extraInfo", "abc" }, { "auth_key", "tok" }, { "sdk_sign", "abc" },
+                { "is_adult", "0" }, { "channel", "141" } }, GameSdkData.acFlashArgs);
+        }
+        finally
+        {
+            s_CommandLine.SetValue(null, saved);
+        }
+    }
+
+    [Fact]
     public void S3_ACFlashStoresItsNameValueArgumentsAndHandsOverToLauncherAndLua()
     {
         Data("{\"luaPath\":\"Lua\"}");

@@ -1,6 +1,5 @@
 using AssetManagement;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -44,7 +43,9 @@ public class StartTests
             Assert.Equal(new[] { "assetbundles_1.0.4", "assetbundles_1.0.5" }, dropdown.options.ConvertAll(o => o.text));
             Assert.Equal(1, dropdown.value);
 
-            ExecuteEvents.Execute(view.Find("Canvas/Dropdown/Button").gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+            // A mouse click at the Enter button's place on the screen, through the view's input module.
+            Vector2 enter = RectTransformUtility.WorldToScreenPoint(null, view.Find("Canvas/Dropdown/Button").position);
+            Ui.Click(enter, enter);
             EngineLoop.RunFrames(2);
 
             string chosen = "http://127.0.0.1:" + port + "/tg2/assetbundles_1.0.5/Windows/";
