@@ -51,18 +51,14 @@ public class GameObjectPool
         return go;
     }
 
-    // A pooled copy of the asset, or null; with active false it is handed out still inactive. With active true and
-    // none pooled, a new empty GameObject of that name (the pools of empty holders hand these out).
-    public GameObject Get(string assetName, bool active)
+    // A pooled copy of the asset, active; when none is pooled, a new empty GameObject of that name with newEmpty (the
+    // pools of empty holders hand these out), else null.
+    public GameObject Get(string assetName, bool newEmpty)
     {
-        GameObject go = Take(assetName);
-        if (go == null && active && assetName != null)
+        GameObject go = Get(assetName);
+        if (go == null && newEmpty && assetName != null)
         {
             go = new GameObject(assetName);
-        }
-        if (go != null && active)
-        {
-            go.SetActive(true);
         }
         return go;
     }

@@ -145,14 +145,19 @@ public class ShieldWordTrie
                 if (now.isRoot != true)  //当匹配到子节点才起作用
                 {
                     // Only runs once at least two characters have matched. It retries along the
-                    // path root, then the last matched character, then c. Otherwise matching
-                    // restarts at the root with c alone.
+                    // path root, then the last matched character, then c, a match when a word ends
+                    // there. Otherwise matching restarts at the root with c alone.
                     if (now.parent != null && now.parent.isRoot != true && root.son.ContainsKey(now.value) && root.son[now.value].son.ContainsKey(c))
                     {
                         word.Length = 0;
                         word.Append(now.value);
                         word.Append(c);    //当子节点匹配失败，但符合其根节点拥有的子节点时
                         now = root.son[now.value].son[c];
+                        if (now.isEnd)
+                        {
+                            value = true;
+                            break;
+                        }
                     }
                     else
                     {
@@ -252,6 +257,17 @@ public class ShieldWordTrie
                     temp.Append(substr.Substring(index));
                     temp.Append(c);
                     now = root.son[now.value].son[c];
+                    // A word that ends on the node jumped to is masked like one matched straight on.
+                    if (now.isEnd)
+                    {
+                        temp.Length = 0;
+                        now = root;
+                        if (sb.Length <= 0 || sb[sb.Length - 1] != '*')
+                        {
+                            sb.Append("*");
+                        }
+                        value = true;
+                    }
                 }
                 else
                 {

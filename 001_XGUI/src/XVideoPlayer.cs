@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Plays a video file on the object's video display, looping when isLoop is set; PlayerPlay and PlayerPause follow
-/// the scene's scroll state.
+/// Keeps the video file name and loop flag that XFakeSceneLoader gives it, and whether it plays: PlayerPlay starts it
+/// when a file is named, PlayerPause stops it, as the scene's scroll state asks. No video is decoded or shown.
 /// </summary>
 public class XVideoPlayer : MonoBehaviour
 {

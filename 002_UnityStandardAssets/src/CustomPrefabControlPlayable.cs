@@ -3,9 +3,9 @@ using UnityEngine.Playables;
 using UnityEngine.Timeline;
 
 /// <summary>
-/// Owns one instance of a prefab for the life of a timeline graph: made under the parent when created, shown while
-/// playing, left as postPlayback says when paused, and destroyed with the graph. The instance keeps the prefab's name,
-/// under which AvatarControlClip caches it.
+/// Makes one instance of a prefab under the parent when created, shows it while playing and leaves it as postPlayback
+/// says when paused. The instance keeps the prefab's name, under which AvatarControlClip caches it and hands it to the
+/// next graph, so it outlives the graph; the clip's ClearPart destroys it.
 /// </summary>
 public class CustomPrefabControlPlayable : PlayableBehaviour
 {
@@ -66,14 +66,5 @@ public class CustomPrefabControlPlayable : PlayableBehaviour
                 m_Instance.SetActive(m_ActiveBeforePlay);
                 break;
         }
-    }
-
-    public override void OnPlayableDestroy(Playable playable)
-    {
-        if (m_Instance != null)
-        {
-            Object.Destroy(m_Instance);
-        }
-        m_Instance = null;
     }
 }

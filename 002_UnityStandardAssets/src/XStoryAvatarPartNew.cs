@@ -125,7 +125,7 @@ public class XStoryAvatarPartNew
 
     /// <summary>
     /// Bones are indexed by GameObject name; when two bones share a name only the first found is
-    /// kept, so GetBone returns that one.
+    /// kept, so GetBone returns that one. The clip hands a kept model back hidden, so hidden bones count.
     /// </summary>
     private void LoadModel()
     {
@@ -135,7 +135,7 @@ public class XStoryAvatarPartNew
             return;
 
         transform = assetPrefab.transform;
-        transform.GetComponentsInChildren<Transform>(joints);
+        transform.GetComponentsInChildren<Transform>(true, joints);
 
         if (allBone == null)
             allBone = new Dictionary<string, Transform>();

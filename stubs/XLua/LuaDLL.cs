@@ -79,11 +79,6 @@ namespace XLua.LuaDLL
             return KLua.FromIntPtr(L).ToBoolean(index);
         }
 
-        public static bool lua_isinteger(IntPtr L, int index)
-        {
-            return KLua.FromIntPtr(L).IsInteger(index);
-        }
-
         public static bool lua_isnil(IntPtr L, int index)
         {
             return KLua.FromIntPtr(L).Type(index) == KLuaType.Nil;

@@ -103,22 +103,20 @@ public class LuaTests
     }
 
     [Fact]
-    public void L4_AWrappedOverloadTakesAnIntegerAsCSharpWouldAndAFractionAsAFloat()
+    public void L4_AWrappedOverloadSendsAnyLuaNumberToTheVolumeAsXLuaWould()
     {
         Run.Lua("game/main.lua", "return { main = function() end }");
         File.WriteAllBytes(Path.Combine(Application.dataPath, "hit.wav"), new byte[0]);
         LuaEnvironment.Instance.LuaEnv.DoString(@"
             local group = CS.UnityEngine.GameObject('sfx'):AddComponent(typeof(CS.XAudioGroup))
-            BY_ENTITY = group:PlayAudio('hit.wav', 987654, 0.5)
-            COUNT_BY_ENTITY = group.AudioCount
-            BY_VOLUME = group:PlayAudio('hit.wav', 0.5)
-            VOLUME = group.transform:GetChild(0):GetComponent(typeof(CS.UnityEngine.AudioSource)).volume");
+            BY_VOLUME = group:PlayAudio('hit.wav', 1)
+            VOLUME = group.transform:GetChild(0):GetComponent(typeof(CS.UnityEngine.AudioSource)).volume
+            BY_VOLUME_AND_DELAY = group:PlayAudio('hit.wav', 1, 0.25)");
 
-        // PlayAudio(string, int cguid, ...) for an entity that is not there, as C# picks it for an int.
-        Assert.Equal(-1, Run.Global<int>("BY_ENTITY"));
-        Assert.Equal(0, Run.Global<int>("COUNT_BY_ENTITY"));
+        // An integer is a volume, not the cguid of PlayAudio(string, int, ...) that would answer -1.
         Assert.True(Run.Global<int>("BY_VOLUME") > 0);
-        Assert.Equal(0.5f, Run.Global<float>("VOLUME"));
+        Assert.True(Run.Global<int>("BY_VOLUME_AND_DELAY") > 0);
+        Assert.Equal(1f, Run.Global<float>("VOLUME"));
     }
 
     [Fact]

@@ -632,6 +632,16 @@ skin_body: UnityEngine.SkinnedMeshRenderer
             Assert.Same(entity.mainAvatar.transform, body.transform.parent);
             Assert.NotNull(body.GetBone("Bip001 Head"));
             Assert.Same(body.transform, entity.Utility_GetPartByType(0, true).transform);
+
+            // Changed to another skeleton and back, the first comes back from the avatar pool and shows.
+            Transform first = body.transform;
+            Assets("role/b_tpose.prefab", "b_tpose\nBip001\n");
+            entity.Skin_SetAvatarPart(0, "role/b_tpose.prefab", null, null, null, null, null, null, 255, null);
+            Assert.True(EngineLoop.RunUntil(() => body.transform != null && body.transform.name == "b_tpose(Clone)"));
+            Assert.False(first.gameObject.activeSelf);
+            entity.Skin_SetAvatarPart(0, "role/a_tpose.prefab", null, null, null, null, null, null, 255, null);
+            Assert.True(EngineLoop.RunUntil(() => body.transform == first));
+            Assert.True(first.gameObject.activeInHierarchy);
         }
         finally
         {

@@ -727,6 +727,8 @@ public class SelneroTests
         Lua(@"
             local fx = CS.MapftingEffectsAssets.instance
             LINK = fx:PlayLinkEffect('fx/f4_link.prefab', START, END, 1, 5, 5)
+            OTHER_END = CS.UnityEngine.GameObject('other end').transform
+            OTHER_LINK = fx:PlayLinkEffect('fx/f4_link.prefab', START, OTHER_END, 1, 5, 5)
             ARRIVED = 0
             MOVE = fx:PlayBezierMove('fx/f4_trail.prefab', START, END, 0, 2, function() ARRIVED = ARRIVED + 1 end)");
         EngineLoop.RunFrames(3);
@@ -736,6 +738,9 @@ public class SelneroTests
         Transform link = Run.Global<Transform>("LINK_AT");
         Assert.Equal(Vector3.zero, link.position);
         Assert.Equal(new Vector3(1, 1, 2), link.localScale);
+        // The second link of the same asset, asked for in the same frame, completes too.
+        Lua("OTHER_AT = CS.MapftingEffectsAssets.instance:GetEffect(OTHER_LINK).transform");
+        Assert.NotSame(link, Run.Global<Transform>("OTHER_AT"));
 
         Lua("MOVE_START = CS.MapftingEffectsAssets.instance:GetEffect(MOVE).startTime MOVE_AT = CS.MapftingEffectsAssets.instance:GetEffect(MOVE).transform");
         float loaded = Number("MOVE_START");

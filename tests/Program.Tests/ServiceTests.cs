@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
 using System.Text;
 using UnityEngine;
 using Xunit;
@@ -38,6 +39,41 @@ public class ServiceTests
     }
 
     [Fact]
+    public void A2_TheLastReleaseOfABundlesAssetUnloadsItsDependenciesAsDeepAsTheyWereLoaded()
+    {
+        EngineLoop.Reset();
+        string folder = Run.TempFolder();
+        Application.dataPath = folder;
+        Application.persistentDataPath = folder;
+        Run.WriteFiles(folder, AssetManagement.AssetManager.ManifestName, "b_top|0|b_mid|top.prefab\nb_mid|0|b_low|\nb_low|0||");
+        foreach (string bundle in new[] { "b_top", "b_mid", "b_low" })
+        {
+            MemoryStream zipped = new MemoryStream();
+            using (ZipArchive zip = new ZipArchive(zipped, ZipArchiveMode.Create))
+            using (StreamWriter entry = new StreamWriter(zip.CreateEntry(bundle.Substring(2) + ".prefab").Open()))
+            {
+                entry.Write(bundle);
+            }
+            File.WriteAllBytes(Path.Combine(folder, bundle), Encoding.ASCII.GetBytes("UnityFS").Concat(zipped.ToArray()).ToArray());
+        }
+        Launcher.assetBundleMode = true;
+        try
+        {
+            AssetManagement.AssetInternalLoader loader = AssetManagement.AssetUtility.LoadAsset<GameObject>("top.prefab");
+            Assert.True(EngineLoop.RunUntil(() => loader.IsDone()));
+            Dictionary<string, AssetManagement.XAssetBundle> bundles = AssetManagement.AssetBundleManager.Instance.XAssetBundleMap;
+            Assert.Equal(3, bundles.Count);
+
+            AssetManagement.AssetUtility.DestroyAsset(loader.GetRawObject<GameObject>());
+            Assert.Empty(bundles);
+        }
+        finally
+        {
+            Launcher.assetBundleMode = false;
+        }
+    }
+
+    [Fact]
     public void A3_PoolsHandBackWhatWasReleased()
     {
         EngineLoop.Reset();
@@ -55,8 +91,13 @@ public class ServiceTests
         Assert.False(fx.activeSelf);
         Assert.Null(effects.Get("fx/b.prefab"));
         Assert.Same(fx, effects.Get("fx/a.prefab", false));
-        Assert.False(fx.activeSelf);
-        Assert.Null(effects.Get("fx/a.prefab"));
+        Assert.True(fx.activeSelf);
+        Assert.Null(effects.Get("fx/a.prefab", false));
+
+        // With none pooled, true asks for a new empty holder of that name.
+        GameObject holder = effects.Get("effect_empty", true);
+        Assert.Equal("effect_empty", holder.name);
+        Assert.Equal(0, holder.transform.childCount);
     }
 
     [Fact]

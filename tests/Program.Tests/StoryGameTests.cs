@@ -420,6 +420,34 @@ public class StoryGameTests
     }
 
     [Fact]
+    public void P1_AStoryPlayedAgainShowsItsAvatarsSkeletonWeaponAndWingEachTime()
+    {
+        RecordingGame game = Start();
+        Stage stage = AvatarStage(game);
+        new GameObject("Wing").transform.SetParent(stage.avatar.transform);
+        stage.clip.parts.Add(new AvatarControlBehaviour.AvatarPartInfo { ptype = AvatarControlBehaviour.AvatarPartType.Wing, sklPrefab = new GameObject("wing") });
+        XStoryAvatarControl control = StoryControl(stage);
+        stage.director.gameObject.SetActive(true);
+        EngineLoop.RunFrames(2);
+
+        // Each play rebuilds the graph; the clip hands the same instances to the new one.
+        for (int play = 0; play < 3; play++)
+        {
+            control.PlayStory(stage.director);
+            EngineLoop.RunFrames(2);
+            Transform skeleton = control.GetAvatarPart("player", 0).transform;
+            Assert.True(skeleton != null && skeleton.gameObject.activeInHierarchy);
+            Transform head = control.GetSklPart("player", "Bip001 Head");
+            Assert.Same(skeleton, head.parent);
+            Assert.Same(head, skeleton.Find("skin_body").GetComponent<SkinnedMeshRenderer>().rootBone);
+            Assert.True(control.GetAvatarPart("player", 4).assetPrefab.activeInHierarchy);
+            GameObject wing = control.GetAvatarPart("player", 6).assetPrefab;
+            Assert.True(wing.activeInHierarchy);
+            Assert.Same(stage.avatar.transform.Find("Wing"), wing.transform.parent);
+        }
+    }
+
+    [Fact]
     public void P1_AvatarLightAndColoursReachTheBodyMaterials()
     {
         RecordingGame game = Start();

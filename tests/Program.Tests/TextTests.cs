@@ -23,7 +23,7 @@ public class TextTests
     }
 
     [Fact]
-    public void AFailedLongMatchRetriesFromTheLastMatchedCharacterOnly()
+    public void AFailedLongMatchRetriesFromTheLastMatchedCharacterOnlyAndAWordEndingThereCounts()
     {
         ShieldWordTrie trie = new ShieldWordTrie();
         trie.CreateTree(new[] { "abd", "acx" });
@@ -34,5 +34,11 @@ public class TextTests
         Assert.Equal("abcx", trie.FilterShieldWord("abcx"));
         Assert.True(trie.GetShieldWord("aacx", out match));
         Assert.Equal("acx", match);
+
+        ShieldWordTrie ends = new ShieldWordTrie();
+        ends.CreateTree(new[] { "abd", "bc" });
+        Assert.True(ends.GetShieldWord("abc", out match));
+        Assert.Equal("bc", match);
+        Assert.Equal("a*", ends.FilterShieldWord("abc"));
     }
 }

@@ -87,18 +87,23 @@ namespace AssetManagement
             return bundle;
         }
 
-        internal void Release(XAssetBundle bundle)
+        // Drops a reference (one of the bundle's loaded assets unless byDependent); an unloaded bundle lets go of its
+        // dependencies as deep as Load loaded them.
+        internal void Release(XAssetBundle bundle, bool byDependent = false)
         {
-            bundle.RawReferenceCount--;
+            if (!byDependent)
+            {
+                bundle.RawReferenceCount--;
+            }
             if (--bundle.ReferenceCount <= 0)
             {
                 UnloadAssetBundleWithoutDependence(bundle.BundleName);
                 foreach (string dependency in GetDependence(bundle.BundleName))
                 {
                     XAssetBundle held;
-                    if (XAssetBundleMap.TryGetValue(dependency, out held) && --held.ReferenceCount <= 0)
+                    if (XAssetBundleMap.TryGetValue(dependency, out held))
                     {
-                        UnloadAssetBundleWithoutDependence(dependency);
+                        Release(held, true);
                     }
                 }
             }

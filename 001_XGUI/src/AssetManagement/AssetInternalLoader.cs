@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace AssetManagement
@@ -13,6 +14,9 @@ namespace AssetManagement
 
         private UnityEngine.Object m_RawObject;
         private bool m_Done;
+        // The loader of the same name that this one waits on, and the ones that wait on this one.
+        private AssetInternalLoader m_First;
+        private List<AssetInternalLoader> m_Followers;
 
         internal AssetInternalLoader(string name, Type type)
         {
@@ -55,8 +59,18 @@ namespace AssetManagement
         {
             if (!m_Done)
             {
-                AssetManager.Instance.Pump(this);
+                AssetManager.Instance.Pump(m_First ?? this);
             }
+        }
+
+        internal void Follow(AssetInternalLoader first)
+        {
+            m_First = first;
+            if (first.m_Followers == null)
+            {
+                first.m_Followers = new List<AssetInternalLoader>();
+            }
+            first.m_Followers.Add(this);
         }
 
         public T GetRawObject<T>() where T : UnityEngine.Object
@@ -80,17 +94,30 @@ namespace AssetManagement
             Error = error;
             m_Done = true;
             Action<AssetInternalLoader> handler = onComplete;
-            if (handler == null)
+            if (handler != null)
+            {
+                try
+                {
+                    handler(this);
+                }
+                catch (Exception e)
+                {
+                    XLogger.ERROR(e);
+                }
+            }
+            if (m_Followers == null)
             {
                 return;
             }
-            try
+            foreach (AssetInternalLoader follower in m_Followers)
             {
-                handler(this);
-            }
-            catch (Exception e)
-            {
-                XLogger.ERROR(e);
+                // Each loader holds its own reference on the asset, as a later load of the cached asset does.
+                AssetCache.RawObjectInfo info;
+                if (rawObject != null && AssetCache.AllRawObjectNameMap.TryGetValue(assetName, out info))
+                {
+                    info.m_ReferenceCount++;
+                }
+                follower.Complete(rawObject, error);
             }
         }
     }

@@ -148,13 +148,17 @@ namespace AssetManagement
             return GetAssetBundleName(assetName) != null || GetAssetPathAlName(assetName) != null;
         }
 
-        // The loader of the asset: the one in flight for the same name, or a new one.
+        // A new loader of the asset; while another of the same name is in flight, it completes with that one's object.
         public AssetInternalLoader LoadBundleAsset(string assetName, Type type)
         {
-            AssetInternalLoader loader;
-            if (!assetLoader.TryGetValue(assetName, out loader))
+            AssetInternalLoader loader = new AssetInternalLoader(assetName, type);
+            AssetInternalLoader first;
+            if (assetLoader.TryGetValue(assetName, out first))
             {
-                loader = new AssetInternalLoader(assetName, type);
+                loader.Follow(first);
+            }
+            else
+            {
                 assetLoader.Add(assetName, loader);
             }
             return loader;

@@ -94,8 +94,8 @@ namespace SelneRo.Fight {
 
             bool bempty = false;
             // Pool lookup uses the current belong type: 0 maps to the role effect pool, any other
-            // value to the general effect pool. A pooled effect comes back active.
-            GameObject effectObj = GopManager.Instance.TryGet(GetPoolName(m_belongType)).Get(path);
+            // value to the general effect pool.
+            GameObject effectObj = GopManager.Instance.TryGet(GetPoolName(m_belongType)).Get(path, false);
 
             if (effectObj == null)
             {

@@ -1,14 +1,12 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace XGUI.EmojiText
 {
     /// <summary>
-    /// Holds the emoji sprite assets that the XInlineTexts under it draw from.
+    /// Named only by the Lua register (XLua_Gen_Initer_Register__), which binds it for scripts; no file shows its
+    /// members, so it holds none.
     /// </summary>
     public class XInlineManager : MonoBehaviour
     {
-        [SerializeField]
-        private List<SpriteAsset> m_SpriteAssets = new List<SpriteAsset>();
     }
 }

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 namespace XGUI.EmojiText
 {
     /// <summary>
-    /// Text that shows emoji pictures from the sprite assets of the XInlineManager above it.
+    /// A plain UI Text: the link text that an XChatComponent.XChatNode finds among its children, redraws and clears.
     /// </summary>
     public class XInlineText : Text
     {

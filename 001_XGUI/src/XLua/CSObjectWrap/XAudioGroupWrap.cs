@@ -219,7 +219,7 @@ namespace XLua.CSObjectWrap
                     // handle a null id.
                     if(LuaAPI.lua_isnil(L, 2) || LuaAPI.lua_type(L, 2) == LuaTypes.LUA_TSTRING)
                     {
-                        if(LuaTypes.LUA_TNUMBER == LuaAPI.lua_type(L, 3)&& !LuaAPI.lua_isinteger(L, 3)&& LuaTypes.LUA_TNUMBER == LuaAPI.lua_type(L, 4)) 
+                        if(LuaTypes.LUA_TNUMBER == LuaAPI.lua_type(L, 3)&& LuaTypes.LUA_TNUMBER == LuaAPI.lua_type(L, 4)) 
                         {
                             string _id = LuaAPI.lua_tostring(L, 2);
                             float _volume = (float)LuaAPI.lua_tonumber(L, 3);
@@ -238,7 +238,7 @@ namespace XLua.CSObjectWrap
                 {
                     if(LuaAPI.lua_isnil(L, 2) || LuaAPI.lua_type(L, 2) == LuaTypes.LUA_TSTRING)
                     {
-                        if(LuaTypes.LUA_TNUMBER == LuaAPI.lua_type(L, 3)&& !LuaAPI.lua_isinteger(L, 3)) 
+                        if(LuaTypes.LUA_TNUMBER == LuaAPI.lua_type(L, 3)) 
                         {
                             string _id = LuaAPI.lua_tostring(L, 2);
                             float _volume = (float)LuaAPI.lua_tonumber(L, 3);
@@ -361,7 +361,7 @@ namespace XLua.CSObjectWrap
                     
                     return 0;
                 }
-                if(gen_param_count == 3&& translator.Assignable<string[]>(L, 2)&& LuaTypes.LUA_TNUMBER == LuaAPI.lua_type(L, 3)&& !LuaAPI.lua_isinteger(L, 3)) 
+                if(gen_param_count == 3&& translator.Assignable<string[]>(L, 2)&& LuaTypes.LUA_TNUMBER == LuaAPI.lua_type(L, 3)) 
                 {
                     string[] _ids = (string[])translator.GetObject(L, 2, typeof(string[]));
                     float _volume = (float)LuaAPI.lua_tonumber(L, 3);
