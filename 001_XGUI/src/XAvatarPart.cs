@@ -727,7 +727,7 @@ public class XAvatarPart
         {
             if (m_SkinnedMeshRenderer == null && m_MeshGameObject != null)
             {
-                m_SkinnedMeshRenderer = m_MeshGameObject.GetComponentInChildren<SkinnedMeshRenderer>();
+                m_SkinnedMeshRenderer = m_MeshGameObject.GetComponentInChildren<SkinnedMeshRenderer>(true);
             }
             // A renderer is looked up on the skeleton only when this part has no mesh asset.
             if (m_SkinnedMeshRenderer == null && string.IsNullOrEmpty(m_MeshAsset) && m_SkeletonGameObject != null)

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine (the Unity engine, not available here): AssetBundle, plain. A bundle file is the 7 bytes
-// "UnityFS" followed by a zip of named assets, read as AssetFiles says.
+// "UnityFS" followed by a zip of named assets, read as AssetFiles says; an entry gives the same object while it lives.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -12,6 +12,7 @@ namespace UnityEngine
     {
         private const string Signature = "UnityFS";
         private readonly Dictionary<string, byte[]> m_Entries = new Dictionary<string, byte[]>();
+        private readonly Dictionary<string, Object> m_Loaded = new Dictionary<string, Object>();
 
         private AssetBundle()
         {
@@ -95,7 +96,7 @@ namespace UnityEngine
             {
                 return null;
             }
-            return AssetFiles.ToAsset(key, m_Entries[key], type);
+            return AssetFiles.Cached(m_Loaded, key, type, () => AssetFiles.ToAsset(key, m_Entries[key], type, LoadAsset));
         }
 
         public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object

@@ -1,4 +1,6 @@
 // Stand-in for UnityEngine (the Unity engine, not available here): JsonUtility, over the public and [SerializeField] fields.
+// A class without a parameterless constructor is made without one, as Unity's serializer makes it; a Material is read
+// from {"name": ..., "shader": ...}.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -115,7 +117,7 @@ namespace UnityEngine
             }
             else if (value == null)
             {
-                WriteObject(writer, Activator.CreateInstance(type, true));
+                WriteObject(writer, ObjectCloner.NewInstance(type));
             }
             else
             {
@@ -141,28 +143,56 @@ namespace UnityEngine
             {
                 return Convert.ChangeType(e.GetDouble(), type, CultureInfo.InvariantCulture);
             }
-            if (type.IsArray || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+            Type element = ElementType(type);
+            if (element != null)
             {
-                Type element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
-                IList list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(element));
+                List<object> items = new List<object>();
                 if (e.ValueKind == JsonValueKind.Array)
                 {
                     foreach (JsonElement item in e.EnumerateArray())
                     {
-                        list.Add(ReadValue(item, element));
+                        items.Add(ReadValue(item, element));
                     }
                 }
-                if (!type.IsArray)
-                {
-                    return list;
-                }
-                Array array = Array.CreateInstance(element, list.Count);
-                list.CopyTo(array, 0);
-                return array;
+                return Collection(type, element, items);
             }
-            object obj = Activator.CreateInstance(type, true);
+            bool fields = e.ValueKind == JsonValueKind.Object;
+            if (type == typeof(Material))
+            {
+                Material material = new Material(fields && e.TryGetProperty("shader", out JsonElement shader) ? Shader.Find(shader.GetString()) : null);
+                material.name = fields && e.TryGetProperty("name", out JsonElement name) ? name.GetString() : null;
+                return material;
+            }
+            object obj = ObjectCloner.NewInstance(type);
             ReadFields(e, obj);
             return obj;
+        }
+
+        // The element type of an array or List<T>; null for other types.
+        internal static Type ElementType(Type type)
+        {
+            if (type.IsArray)
+            {
+                return type.GetElementType();
+            }
+            return type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
+        }
+
+        // An array or List<T> of the items.
+        internal static object Collection(Type type, Type element, List<object> items)
+        {
+            IList list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(element));
+            foreach (object item in items)
+            {
+                list.Add(item);
+            }
+            if (!type.IsArray)
+            {
+                return list;
+            }
+            Array array = Array.CreateInstance(element, list.Count);
+            list.CopyTo(array, 0);
+            return array;
         }
 
         private static void ReadFields(JsonElement e, object obj)

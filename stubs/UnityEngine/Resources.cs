@@ -1,9 +1,11 @@
 // Stand-in for UnityEngine (the Unity engine, not available here): Resources, loading the views (prefabs) shipped as text under
 // <Application.dataPath>/Resources. A view file "<path>.prefab" lists one object a line, by its path from the root, with its
 // components: "Canvas/Dropdown/Button: UnityEngine.UI.Button". The first line names the root; "#" starts a comment. A line
-// "path#member = value" sets a field or property of the first component of that object that has it, as a prefab holds its
-// serialized values: "@path" names an object of the view (or the component of the member's type on it), and numbers,
-// true/false, enum names, "(x, y)" or "(x, y, z)" and text are plain values.
+// "path#member = value" sets a field or property of the first component of that object that has it, else of the object
+// itself (its layer or tag), as a prefab holds its serialized values: "@path" names an object of the view (or the
+// component of the member's type on it), and numbers, true/false, enum names, "(x, y)" or "(x, y, z)" and text are plain
+// values. An array or list is "[item, item]", a serializable class "{field = value, field = value}", and a field of
+// an asset type takes the name of an asset file, loaded from the data folder (or from the view's bundle).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -78,7 +80,7 @@ namespace UnityEngine
             string view = Path.Combine(root, path + ".prefab");
             if (systemTypeInstance.IsAssignableFrom(typeof(GameObject)) && File.Exists(view))
             {
-                asset = ReadView(File.ReadAllLines(view));
+                asset = ReadView(File.ReadAllLines(view), AssetFiles.FromDataFolder);
             }
             else if (systemTypeInstance.IsAssignableFrom(typeof(TextAsset)))
             {
@@ -106,7 +108,7 @@ namespace UnityEngine
         {
         }
 
-        internal static GameObject ReadView(string[] lines)
+        internal static GameObject ReadView(string[] lines, Func<string, Type, Object> load)
         {
             GameObject root = null;
             List<string> assignments = new List<string>();
@@ -151,12 +153,12 @@ namespace UnityEngine
             }
             foreach (string line in assignments)
             {
-                Assign(root, line);
+                Assign(root, line, load);
             }
             return root;
         }
 
-        private static void Assign(GameObject root, string line)
+        private static void Assign(GameObject root, string line, Func<string, Type, Object> load)
         {
             int hash = line.IndexOf('#');
             int equals = line.IndexOf('=', hash);
@@ -164,26 +166,38 @@ namespace UnityEngine
             string member = line.Substring(hash + 1, equals - hash - 1).Trim();
             string value = line.Substring(equals + 1).Trim();
             GameObject go = FindInView(root, path);
-            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
             foreach (Component c in go.GetComponents<Component>())
             {
-                for (Type t = c.GetType(); t != null && t != typeof(object); t = t.BaseType)
+                if (SetMember(root, c, member, value, load))
                 {
-                    FieldInfo field = t.GetField(member, flags);
-                    if (field != null)
-                    {
-                        field.SetValue(c, ParseValue(root, value, field.FieldType));
-                        return;
-                    }
-                    PropertyInfo property = t.GetProperty(member, flags);
-                    if (property != null && property.CanWrite)
-                    {
-                        property.SetValue(c, ParseValue(root, value, property.PropertyType));
-                        return;
-                    }
+                    return;
                 }
             }
-            throw new ArgumentException("View member not found: " + path + "#" + member);
+            if (!SetMember(root, go, member, value, load))
+            {
+                throw new ArgumentException("View member not found: " + path + "#" + member);
+            }
+        }
+
+        private static bool SetMember(GameObject root, object target, string member, string value, Func<string, Type, Object> load)
+        {
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+            for (Type t = target.GetType(); t != null && t != typeof(object); t = t.BaseType)
+            {
+                FieldInfo field = t.GetField(member, flags);
+                if (field != null)
+                {
+                    field.SetValue(target, ParseValue(root, value, field.FieldType, load));
+                    return true;
+                }
+                PropertyInfo property = t.GetProperty(member, flags);
+                if (property != null && property.CanWrite)
+                {
+                    property.SetValue(target, ParseValue(root, value, property.PropertyType, load));
+                    return true;
+                }
+            }
+            return false;
         }
 
         private static GameObject FindInView(GameObject root, string path)
@@ -196,7 +210,7 @@ namespace UnityEngine
             return found.gameObject;
         }
 
-        private static object ParseValue(GameObject root, string value, Type type)
+        private static object ParseValue(GameObject root, string value, Type type, Func<string, Type, Object> load)
         {
             if (value.StartsWith("@"))
             {
@@ -206,6 +220,38 @@ namespace UnityEngine
             if (type == typeof(string))
             {
                 return value;
+            }
+            Type element = JsonUtility.ElementType(type);
+            if (element != null)
+            {
+                List<object> items = new List<object>();
+                foreach (string item in Split(value))
+                {
+                    items.Add(ParseValue(root, item, element, load));
+                }
+                return JsonUtility.Collection(type, element, items);
+            }
+            if (value.StartsWith("{"))
+            {
+                object obj = ObjectCloner.NewInstance(type);
+                foreach (string pair in Split(value))
+                {
+                    int equals = pair.IndexOf('=');
+                    if (!SetMember(root, obj, pair.Substring(0, equals).Trim(), pair.Substring(equals + 1).Trim(), load))
+                    {
+                        throw new ArgumentException("View member not found: " + type.Name + " " + pair);
+                    }
+                }
+                return obj;
+            }
+            if (typeof(Object).IsAssignableFrom(type))
+            {
+                Object asset = load(value, type);
+                if (asset == null)
+                {
+                    throw new ArgumentException("View asset not found: " + value);
+                }
+                return asset;
             }
             if (type == typeof(bool))
             {
@@ -226,6 +272,36 @@ namespace UnityEngine
                 return type == typeof(Vector2) ? (object)new Vector2(n[0], n[1]) : new Vector3(n[0], n[1], n[2]);
             }
             return Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
+        }
+
+        // The items of "[a, b]" or "{a, b}", split at the commas outside brackets.
+        private static List<string> Split(string value)
+        {
+            List<string> items = new List<string>();
+            string inner = value.Substring(1, value.Length - 2);
+            int depth = 0;
+            int start = 0;
+            for (int i = 0; i <= inner.Length; i++)
+            {
+                if (i == inner.Length || inner[i] == ',' && depth == 0)
+                {
+                    string item = inner.Substring(start, i - start).Trim();
+                    if (item.Length > 0)
+                    {
+                        items.Add(item);
+                    }
+                    start = i + 1;
+                }
+                else if ("([{".IndexOf(inner[i]) >= 0)
+                {
+                    depth++;
+                }
+                else if (")]}".IndexOf(inner[i]) >= 0)
+                {
+                    depth--;
+                }
+            }
+            return items;
         }
 
         private static Type FindType(string name)

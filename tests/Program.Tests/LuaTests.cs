@@ -1,8 +1,5 @@
 using System.Collections.Generic;
 using System.IO;
-using System.IO.Compression;
-using System.Linq;
-using System.Text;
 using AssetManagement;
 using UnityEngine;
 using Xunit;
@@ -43,24 +40,11 @@ public class LuaTests
         try
         {
             string data = Run.DataFolder("{\"noPcStrup\":true,\"testDownloadUrls\":[\"http://127.0.0.1:1/a/Android/\"]}");
-            string bundle = Path.Combine(data, "StreamingAssets", AssetDefine.RuntimePlatformPath, LuaLoader.s_LuaAssetBundleName);
-            Directory.CreateDirectory(Path.GetDirectoryName(bundle));
-            MemoryStream zipped = new MemoryStream();
-            using (ZipArchive zip = new ZipArchive(zipped, ZipArchiveMode.Create))
-            {
-                foreach (string[] script in new[] {
-                    new[] { "game.config.zh_cn", "return {}" },
-                    new[] { "game.require", "local M = {progress = 1, progressText = ''} function M.start() end return M" },
-                    new[] { "game.main", "return { main = function() FROM_BUNDLE = require('game.bundled').v end }" },
-                    new[] { "game.bundled", "return { v = 'bundled' }" } })
-                {
-                    using (Stream entry = zip.CreateEntry(script[0] + ".bytes").Open())
-                    {
-                        entry.Write(Encoding.UTF8.GetBytes(script[1]));
-                    }
-                }
-            }
-            File.WriteAllBytes(bundle, Encoding.ASCII.GetBytes("UnityFS").Concat(zipped.ToArray()).ToArray());
+            Run.Bundle(Path.Combine(data, "StreamingAssets", AssetDefine.RuntimePlatformPath, LuaLoader.s_LuaAssetBundleName),
+                "game.config.zh_cn.bytes", "return {}",
+                "game.require.bytes", "local M = {progress = 1, progressText = ''} function M.start() end return M",
+                "game.main.bytes", "return { main = function() FROM_BUNDLE = require('game.bundled').v end }",
+                "game.bundled.bytes", "return { v = 'bundled' }");
             Program.Boot(data, Application.persistentDataPath);
             Assert.True(Run.LuaReady());
             Assert.Equal("bundled", Run.Global<string>("FROM_BUNDLE"));

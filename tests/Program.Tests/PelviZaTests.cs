@@ -647,7 +647,8 @@ skin_body: UnityEngine.SkinnedMeshRenderer
     private static GMEntity RiderWithMount(List<string> events)
     {
         Assets("role/a_tpose.prefab", Skeleton, "role/m_tpose.prefab", Mount,
-            "role/a.overrideController", "base_stand 1 = m_a_base_stand 1\natk 2\n",
+            "role/a_base.controller", "base_stand 1\natk 2\nAttack 1\n", "role/a.overrideController", "@role/a_base.controller\nbase_stand = m_a_base_stand 1\n",
+            "a_ex.overrideController", "@role/a_base.controller\nAttack = Attack_zuijiu\n",
             "role/m.overrideController", "base_stand = m_m_base_stand\n",
             "m_a_atk.anim", "clip");
         GMEntity.onCreateEvent = id => events.Add("create " + id);
@@ -693,6 +694,11 @@ skin_body: UnityEngine.SkinnedMeshRenderer
             entity.Anim_PlayAnim("atk", 1);
             Assert.True(EngineLoop.RunUntil(() => entity.Anim_IsAnimationClipExist(0, "atk")));
             Assert.Equal("m_a_atk", entity.Anim_GetAnimationClip(0, "atk").name);
+
+            // The extra controller "a_ex", over the same base controller, plays Attack_zuijiu for Attack on this animator.
+            Assert.True(EngineLoop.RunUntil(() => entity.Anim_GetAnimationClip(0, "Attack").name == "Attack_zuijiu"));
+            entity.Anim_PlayAnim("Attack", 1);
+            Assert.Equal("Attack_zuijiu", body.GetCurrentAnimatorClipInfo(0)[0].clip.name);
 
             // A clip event halfway through base_stand comes back to Lua with the event's name.
             Assert.True(entity.Anim_AddAnimationClipEvent(0, "base_stand", 0.5f, "OnAnimationClipMessage", "hit"));
@@ -802,7 +808,9 @@ skin_body: UnityEngine.SkinnedMeshRenderer
     public void E6_TheGlobalAvatarLoadsSkeletonAndMeshAndFollowsTheQualityTier()
     {
         EngineLoop.Reset();
-        Assets("role/g_skl.prefab", "g_skl\nBip001\nBip001/Bip001 Head\n", "role/g_mesh.prefab", "g_mesh: XAvatarSkinned\nskin: UnityEngine.SkinnedMeshRenderer\n");
+        Assets("role/g_skl.prefab", "g_skl\nBip001\nBip001/Bip001 Head\n", "role/g_mesh.prefab", "g_mesh: XAvatarSkinned\nskin: UnityEngine.SkinnedMeshRenderer\n"
+            + "g_mesh#m_XAvatarBoneData = role/g_bones.asset\nskin#sharedMaterial = role/g_skin.mat\n",
+            "role/g_bones.asset", "{\"m_RootBoneName\": \"Bip001\", \"m_BoneNames\": [\"Bip001\", \"Bip001 Head\"]}", "role/g_skin.mat", "{\"shader\": \"Standard\"}");
         QualityManager.QualityLevel before = QualityManager.currentLevel;
         try
         {
@@ -824,9 +832,15 @@ skin_body: UnityEngine.SkinnedMeshRenderer
             Assert.NotNull(body.GetBone("Bip001 Head"));
             Assert.Equal("g_mesh(Clone)", body.transformMesh.name);
 
+            // The mesh view names its bone data file: the skin shows, bound to the skeleton's bones of those names.
+            Assert.True(body.transformMesh.gameObject.activeSelf);
+            Assert.Equal(new[] { body.GetBone("Bip001"), body.GetBone("Bip001 Head") }, body.skinnedMeshRenderer.bones);
+            Assert.Same(body.GetBone("Bip001"), body.skinnedMeshRenderer.rootBone);
+
             // The material keywords follow the tier: auto quality at Middle turns on _QUALITY_MIDDLE only.
             QualityManager.SetQuality(QualityManager.QualityLevel.Middle, false, false);
-            Material material = new Material(Shader.Find("Standard"));
+            Material material = body.skinnedMeshRenderer.sharedMaterial;
+            Assert.StartsWith("g_skin", material.name);
             XAvatarPartMaterialQuality.MaterialKeyword(material, false, true);
             Assert.True(material.IsKeywordEnabled("_QUALITY_MIDDLE"));
             Assert.False(material.IsKeywordEnabled("_QUALITY_HIGH"));
@@ -927,12 +941,15 @@ bar/progress_tween_img: UnityEngine.RectTransform, XGUI.XImage
     {
         Start();
         StartEffects();
-        Assets("fx/a.prefab", "a\nspark: UnityEngine.ParticleSystem\n");
+        Assets("fx/a.prefab", "a\nspark: UnityEngine.ParticleSystem\nspark_high\nspark_mid\nspark_low\n"
+            + "spark_high#layer = 20\nspark_mid#layer = 21\nspark_low#layer = 22\n");
         List<string> events = new List<string>();
         PEffectManager.onEffectCreate = id => events.Add("create " + id);
         PEffectManager.onEffectFinish = id => events.Add("finish " + id);
+        QualityManager.QualityLevel before = QualityManager.currentLevel;
         try
         {
+            QualityManager.SetQuality(QualityManager.QualityLevel.Middle, false, false);
             PEffect fx = PEffectManager.PlayEffect("fx/a.prefab");
             fx.Location_SetWorldSpace(true);
             fx.Location_SetPosition(1, 2, 3);
@@ -941,6 +958,10 @@ bar/progress_tween_img: UnityEngine.RectTransform, XGUI.XImage
             Assert.True(EngineLoop.RunUntil(() => events.Count > 0));
             Assert.Equal("create " + first, events[0]);
             Assert.NotNull(fx.transform.Find("a(Clone)/spark"));
+            // The children on the quality layers (Particle_High, Mid, Low) show from the Middle tier down.
+            Assert.False(fx.transform.Find("a(Clone)/spark_high").gameObject.activeSelf);
+            Assert.True(fx.transform.Find("a(Clone)/spark_mid").gameObject.activeSelf);
+            Assert.True(fx.transform.Find("a(Clone)/spark_low").gameObject.activeSelf);
             EngineLoop.Step();
             Near(new Vector3(1, 2, 3), fx.transform.position);
 
@@ -969,6 +990,7 @@ bar/progress_tween_img: UnityEngine.RectTransform, XGUI.XImage
         }
         finally
         {
+            QualityManager.SetQuality(before, false, false);
             PEffectManager.onEffectCreate = null;
             PEffectManager.onEffectFinish = null;
         }

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -80,6 +82,24 @@ public static class Run
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             File.WriteAllText(path, pathsAndTexts[i + 1]);
         }
+    }
+
+    // Writes an asset bundle as the stand-in reads it: "UnityFS", then a zip of the named assets (name -> text).
+    public static void Bundle(string path, params string[] namesAndTexts)
+    {
+        MemoryStream zipped = new MemoryStream();
+        using (ZipArchive zip = new ZipArchive(zipped, ZipArchiveMode.Create))
+        {
+            for (int i = 0; i < namesAndTexts.Length; i += 2)
+            {
+                using (Stream entry = zip.CreateEntry(namesAndTexts[i]).Open())
+                {
+                    entry.Write(Encoding.UTF8.GetBytes(namesAndTexts[i + 1]));
+                }
+            }
+        }
+        Directory.CreateDirectory(Path.GetDirectoryName(path));
+        File.WriteAllBytes(path, Encoding.ASCII.GetBytes("UnityFS").Concat(zipped.ToArray()).ToArray());
     }
 
     // Steps the loop until Launcher's Lua environment has run Lua main.

@@ -505,19 +505,22 @@ public class StoryGameTests
         control.PlayCameraYoyo(false, "player");
         Assert.Equal(new Vector3(101f, 0f, 0f), go.transform.position);
 
+        // The clip comes from run.anim in the data folder, through the game's own interface.
         first.Stop();
-        AnimationClip run = new AnimationClip { name = "run" };
-        game.assets["run.anim"] = run;
+        Application.dataPath = Run.TempFolder();
+        Run.WriteFiles(Application.dataPath, "run.anim", "");
+        XSInterface.gameInterface = new XSInterfaceImpl();
         int done = 0;
         control.SetAnimationClip("run", () => done++);
         Assert.Equal(PlayState.Paused, first.state);
         EngineLoop.Step();
-        Assert.Same(run, ((AnimationPlayableAsset)idle.asset).clip);
+        AnimationClip run = ((AnimationPlayableAsset)idle.asset).clip;
+        Assert.Equal("run", run.name);
         Assert.Equal(PlayState.Playing, first.state);
         Assert.Equal(1, done);
         control.SetAnimationClip("run", () => done++);
         Assert.Equal(2, done);
-        Assert.Single(game.calls, "LoadAsset run.anim");
+        Assert.Same(run, ((AnimationPlayableAsset)idle.asset).clip);
     }
 
     private static GroupTrack Talk(TimelineAsset timeline, string name)

@@ -517,21 +517,13 @@ public class StoryTests
         string data = Run.TempFolder();
         Directory.CreateDirectory(data);
         Application.dataPath = data;
-        File.WriteAllText(Path.Combine(data, "Tree01.prefab"), "Tree01\nLeaves: UnityEngine.MeshRenderer\n");
+        Run.WriteFiles(data, "Tree01.prefab", "Tree01\nLeaves: UnityEngine.MeshRenderer\n", "Town_Mesh_0.asset", "{\"id\": 0, \"meshes\": [{}, {}]}",
+            "Town_Material_0.asset", "{\"id\": 0, \"materials\": [{\"name\": \"rock\", \"shader\": \"Standard\"}]}");
         UnityEngine.SceneManagement.SceneManager.LoadScene("Town_streaming");
         EngineLoop.Step();
         XStreamingLoader loader = XStreamingLoader.instance;
 
-        Mesh m0 = new Mesh();
-        Mesh m1 = new Mesh();
         Material old = new Material((Shader)null);
-        Material fresh = new Material((Shader)null);
-        XStreamingMeshRefGroup meshes = ScriptableObject.CreateInstance<XStreamingMeshRefGroup>();
-        meshes.meshes = new[] { m0, m1 };
-        XStreamingMaterialRefGroup materials = ScriptableObject.CreateInstance<XStreamingMaterialRefGroup>();
-        materials.materials = new[] { fresh };
-        Run.Cached("Town_Mesh_0.asset", meshes);
-        Run.Cached("Town_Material_0.asset", materials);
 
         GameObject rock = new GameObject("rock", typeof(MeshFilter), typeof(MeshRenderer));
         MeshRenderer renderer = rock.GetComponent<MeshRenderer>();
@@ -553,13 +545,47 @@ public class StoryTests
         EngineLoop.Step();
         Assert.True(XStreamingLoader.instance.loading);
         Assert.True(EngineLoop.RunUntil(() => !XStreamingLoader.instance.loading));
-        Assert.Same(m1, rock.GetComponent<MeshFilter>().sharedMesh);
-        Assert.Equal(new[] { fresh }, renderer.sharedMaterials);
+        Assert.Same(AssetManagement.AssetCache.GetRawObject<XStreamingMeshRefGroup>("Town_Mesh_0.asset").meshes[1], rock.GetComponent<MeshFilter>().sharedMesh);
+        Material fresh = Assert.Single(renderer.sharedMaterials);
+        Assert.Equal("rock", fresh.name);
+        Assert.Same(Shader.Find("Standard"), fresh.shader);
         Assert.True(renderer.enabled);
         Assert.Equal(1, prefabsDone);
         Assert.Equal(1, tree.transform.childCount);
         Assert.NotNull(tree.transform.GetChild(0).Find("Leaves"));
         Assert.Equal(new Vector4(774.87f, 301.65f, 615f, 750f), Shader.GetGlobalVector("_FadeinCenter"));
+    }
+
+    [Fact]
+    public void A4_AFailedLoadEndsWithItsErrorAndTheLoadAskedAfterItCompletes()
+    {
+        EngineLoop.Reset();
+        Application.dataPath = Run.TempFolder();
+        Run.WriteFiles(Application.dataPath, "Broken_Mesh_0.asset", "{ not json", "Rock02.prefab", "Rock02\n");
+        List<string> done = new List<string>();
+        AssetManagement.AssetUtility.LoadAsset<XStreamingMeshRefGroup>("Broken_Mesh_0.asset").onComplete = l => done.Add(l.assetName + " " + l.Error);
+        AssetManagement.AssetUtility.LoadAsset<GameObject>("Rock02.prefab").onComplete = l => done.Add(l.assetName + " " + l.GetRawObject<GameObject>().name);
+        Assert.True(EngineLoop.RunUntil(() => done.Count == 2));
+        Assert.StartsWith("Broken_Mesh_0.asset asset not loaded: Broken_Mesh_0.asset: ", done[0]);
+        Assert.Equal("Rock02.prefab Rock02", done[1]);
+    }
+
+    [Fact]
+    public void A4_AnEditorCacheSavedAsAnAssetReadsBackItsValues()
+    {
+        EngineLoop.Reset();
+        Application.dataPath = Run.TempFolder();
+        XStreamingEditorCache saved = ScriptableObject.CreateInstance<XStreamingEditorCache>();
+        saved.SetString("scene", "Town");
+        saved.SetFloat("radius", 2.5f);
+        Run.WriteFiles(Application.dataPath, "StreamingEditorCache.asset", JsonUtility.ToJson(saved));
+
+        AssetManagement.AssetInternalLoader loader = AssetManagement.AssetUtility.LoadAsset<XStreamingEditorCache>("StreamingEditorCache.asset");
+        loader.Update();
+        XStreamingEditorCache read = loader.GetRawObject<XStreamingEditorCache>();
+        Assert.Equal("Town", read.GetString("scene", null));
+        Assert.Equal(2.5f, read.GetFloat("radius", 0f));
+        Assert.False(read.isChanged);
     }
 
     private static XStreamingRendererHandle Handle(string name, Vector3 position, short meshGroup, short materialGroup)
@@ -583,31 +609,21 @@ public class StoryTests
         Application.persistentDataPath = data;
         File.WriteAllLines(Path.Combine(data, AssetManagement.AssetManager.ManifestName), new[]
         {
-            "b_mesh0|0||Town_Mesh_0.asset", "b_mesh1|0||Town_Mesh_1.asset", "b_mat0|0||Town_Material_0.asset", "b_mat1|0||Town_Material_1.asset"
+            "b_mesh0|0||Village_Mesh_0.asset", "b_mesh1|0||Village_Mesh_1.asset", "b_mat0|0||Village_Material_0.asset", "b_mat1|0||Village_Material_1.asset"
         });
-        UnityEngine.SceneManagement.SceneManager.LoadScene("Town_streaming");
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Village_streaming");
         EngineLoop.Step();
         XStreamingLoader.instance.autoExtractInVisiableInterial = 1000f;
         Launcher.assetBundleMode = true;
         XStreamingLoader.DelayExtractInVisiables = true;
         try
         {
-            for (short i = 0; i < 2; i++)
+            for (int i = 0; i < 2; i++)
             {
-                XStreamingMeshRefGroup meshes = ScriptableObject.CreateInstance<XStreamingMeshRefGroup>();
-                meshes.id = i;
-                meshes.meshes = new[] { new Mesh() };
-                Run.Cached("Town_Mesh_" + i + ".asset", meshes);
-                XStreamingMaterialRefGroup materials = ScriptableObject.CreateInstance<XStreamingMaterialRefGroup>();
-                materials.id = i;
-                materials.materials = new[] { new Material((Shader)null) };
-                Run.Cached("Town_Material_" + i + ".asset", materials);
+                Run.Bundle(Path.Combine(data, "b_mesh" + i), "Village_Mesh_" + i + ".asset", "{\"id\": " + i + ", \"meshes\": [{}]}");
+                Run.Bundle(Path.Combine(data, "b_mat" + i), "Village_Material_" + i + ".asset", "{\"id\": " + i + ", \"materials\": [{\"shader\": \"Standard\"}]}");
             }
             Dictionary<string, AssetManagement.XAssetBundle> bundles = AssetManagement.AssetBundleManager.Instance.XAssetBundleMap;
-            foreach (string bundle in new[] { "b_mesh0", "b_mesh1", "b_mat0", "b_mat1" })
-            {
-                bundles[bundle] = new AssetManagement.XAssetBundle { BundleName = bundle };
-            }
             Camera cam = Camera("cam", Vector3.zero).GetComponent<Camera>();
             XStreamingRendererHandle east = Handle("rock_east", new Vector3(10f, 0f, 0f), 0, 1);
             XStreamingRendererHandle west = Handle("rock_west", new Vector3(-10f, 0f, 0f), 1, 0);

@@ -6,7 +6,7 @@ using Xunit;
 // C4: voice messages downloaded, played and reported at their end; the WAV writer.
 public class VoiceTests
 {
-    private static byte[] Wav(short[] samples, int frequency)
+    internal static byte[] Wav(short[] samples, int frequency)
     {
         MemoryStream stream = new MemoryStream();
         BinaryWriter writer = new BinaryWriter(stream);

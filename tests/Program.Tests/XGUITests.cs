@@ -246,6 +246,31 @@ public class XGUITests
         }
     }
 
+    [Fact]
+    public void U3_StarsFromAViewLayOutOneStarOnEachPointOfTheirCount()
+    {
+        RectTransform canvas = Ui.Canvas();
+        Application.dataPath = Run.TempFolder();
+        Run.WriteFiles(Application.dataPath, "ui/stars.prefab", "stars: UnityEngine.RectTransform, XGUI.XStarsGroup\nstar: UnityEngine.RectTransform\n"
+            + "p1: UnityEngine.RectTransform\np2: UnityEngine.RectTransform\np3: UnityEngine.RectTransform\n"
+            + "p1#anchoredPosition = (-40, 0)\np3#anchoredPosition = (40, 0)\nstars#template = @star\nstars#m_StarNum = 3\n"
+            + "stars#points = [{Array = [@p2]}, {Array = [@p1, @p3]}, {Array = [@p1, @p2, @p3]}]\n");
+        AssetManagement.AssetInternalLoader view = AssetManagement.AssetUtility.LoadAsset<GameObject>("ui/stars.prefab");
+        view.Update();
+        Transform stars = view.Instantiate<GameObject>(canvas).transform;
+        EngineLoop.Step();
+
+        List<Vector2> shown = new List<Vector2>();
+        foreach (Transform child in stars)
+        {
+            if (child.name == "star(Clone)" && child.gameObject.activeSelf)
+            {
+                shown.Add(((RectTransform)child).anchoredPosition);
+            }
+        }
+        Assert.Equal(new[] { new Vector2(-40, 0), Vector2.zero, new Vector2(40, 0) }, shown);
+    }
+
     // ---- U4 red-dot tree, floating texts, notice queue, fight power promotion ----
 
     [Fact]
@@ -386,6 +411,21 @@ public class XGUITests
         loader.StartLoadImage(System.IO.Path.Combine(Application.persistentDataPath, "a.png"));
         Assert.True(EngineLoop.RunUntil(() => plain.sprite != null));
         Assert.Equal(new Rect(0, 0, 4, 2), plain.sprite.rect);
+
+        // A node of a group with the suffix "en" shows "btn_en.png" for its name "btn", loaded by name from the data folder.
+        Application.dataPath = Application.persistentDataPath;
+        Run.WriteFiles(Application.dataPath, "ui/suffix.prefab", "group: UnityEngine.RectTransform, XGUI.XImageGroup\n"
+            + "btn: UnityEngine.RectTransform, XGUI.XImage, XGUI.XImageNode\ngroup#m_NameSuffix = en\n"
+            + "btn#imageGroup = @group\nbtn#imageName = btn\n");
+        System.IO.File.WriteAllBytes(System.IO.Path.Combine(Application.dataPath, "btn_en.png"),
+            Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAYAAAADCAYAAACwAX77AAAAEklEQVR4nGP4z8DwHxtmIFkCAEFQI923r+TwAAAAAElFTkSuQmCC"));
+        AssetManagement.AssetInternalLoader view = AssetManagement.AssetUtility.LoadAsset<GameObject>("ui/suffix.prefab");
+        view.Update();
+        XImage button = view.Instantiate<GameObject>(canvas).transform.Find("btn").GetComponent<XImage>();
+        Assert.Equal("btn_en.png", button.spriteAssetName);
+        Assert.True(EngineLoop.RunUntil(() => button.sprite != null));
+        Assert.Equal("btn_en", button.sprite.name);
+        Assert.Equal(new Rect(0, 0, 6, 3), button.sprite.rect);
 
         EngineLoop.RunUntil(() => Time.time >= 0.5f);
         Assert.InRange(photo.localScale.x, 0.81f, 0.99f);

@@ -185,6 +185,7 @@ namespace AssetManagement
                 return;
             }
             string name = loader.assetName;
+            string error = "asset not found: " + name;
             AssetCache.RawObjectInfo info;
             if (AssetCache.AllRawObjectNameMap.TryGetValue(name, out info))
             {
@@ -192,13 +193,21 @@ namespace AssetManagement
             }
             else
             {
-                string bundleName = GetAssetBundleName(name);
-                XAssetBundle bundle = bundleName == null ? null : AssetBundleManager.Instance.Load(bundleName);
-                UnityEngine.Object raw = bundleName != null ? bundle.LoadAsset(name, loader.assetType) : LoadFile(name, loader.assetType);
-                info = raw == null ? null : AssetCache.AddRawObject(name, raw, bundle);
+                // A load that throws ends with its error, so the loads behind it go on.
+                try
+                {
+                    string bundleName = GetAssetBundleName(name);
+                    XAssetBundle bundle = bundleName == null ? null : AssetBundleManager.Instance.Load(bundleName);
+                    UnityEngine.Object raw = bundleName != null ? bundle.LoadAsset(name, loader.assetType) : LoadFile(name, loader.assetType);
+                    info = raw == null ? null : AssetCache.AddRawObject(name, raw, bundle);
+                }
+                catch (Exception e)
+                {
+                    error = "asset not loaded: " + name + ": " + e.Message;
+                }
             }
             assetLoader.Remove(name);
-            loader.Complete(info == null ? null : info.m_Object, info == null ? "asset not found: " + name : null);
+            loader.Complete(info == null ? null : info.m_Object, info == null ? error : null);
         }
 
         // Outside bundle mode the asset is the file in the data folder, read the editor's way.

@@ -1,7 +1,10 @@
 // Stand-in for UnityEngine (the Unity engine, not available here): RuntimeAnimatorController, AnimatorOverrideController and Avatar.
 // With no state graph, each clip of a controller stands for one state of the same name; the first clip is the default state.
 // A controller asset file is text: one state clip a line, "name [length]", and for an override controller
-// "name [length] = override [length]" where the state's clip is overridden; "#" starts a comment line.
+// "name [length] = override [length]" where the state's clip is overridden; "#" starts a comment line. An override
+// controller over a controller file names it on a line "@<asset name>" and then lists only "state = override [length]":
+// override controllers over the same base share its clips, as in Unity.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -181,8 +184,9 @@ namespace UnityEngine
 
     internal static class AnimatorControllerFiles
     {
-        internal static RuntimeAnimatorController Read(string name, string text, bool asOverride)
+        internal static RuntimeAnimatorController Read(string name, string text, bool asOverride, Func<string, Type, Object> load)
         {
+            RuntimeAnimatorController named = null;
             List<AnimationClip> clips = new List<AnimationClip>();
             List<KeyValuePair<AnimationClip, AnimationClip>> overrides = new List<KeyValuePair<AnimationClip, AnimationClip>>();
             foreach (string raw in text.Split('\n'))
@@ -192,15 +196,31 @@ namespace UnityEngine
                 {
                     continue;
                 }
+                if (line.StartsWith("@"))
+                {
+                    named = load(line.Substring(1).Trim(), typeof(RuntimeAnimatorController)) as RuntimeAnimatorController;
+                    if (named == null)
+                    {
+                        throw new ArgumentException("Base controller not found: " + line);
+                    }
+                    continue;
+                }
                 string[] sides = line.Split('=');
                 AnimationClip clip = Clip(sides[0]);
-                clips.Add(clip);
+                if (named != null)
+                {
+                    clip = named.FindStateClip(clip.name);
+                }
+                else
+                {
+                    clips.Add(clip);
+                }
                 if (sides.Length > 1)
                 {
                     overrides.Add(new KeyValuePair<AnimationClip, AnimationClip>(clip, Clip(sides[1])));
                 }
             }
-            RuntimeAnimatorController controller = new RuntimeAnimatorController(name, clips.ToArray());
+            RuntimeAnimatorController controller = named ?? new RuntimeAnimatorController(name, clips.ToArray());
             if (!asOverride)
             {
                 return controller;
