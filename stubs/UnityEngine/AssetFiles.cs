@@ -2,9 +2,9 @@
 // The file decides what the asset is when the type asked for allows it: a ".prefab" is a view in the Resources format,
 // ".anim" an AnimationClip, ".wav", ".ogg" or ".mp3" an AudioClip with the file's length, channels and frequency,
 // ".mixer" an AudioMixer with one group path a line, ".png" or ".jpg" a Texture2D of the file's size (or a Sprite over
-// all of it), ".mat" a Material in the JsonUtility form {"shader": name}. An animator controller is the text
-// AnimatorControllerFiles reads, a ScriptableObject is its JsonUtility text, any file reads as a TextAsset, and other
-// asset types load as blank placeholders. A view or a controller names other assets of the same place by their names.
+// all of it), ".mat" a Material in the JsonUtility form {"shader": name}, ".controller" or ".overrideController" the
+// text AnimatorControllerFiles reads. A ScriptableObject is its JsonUtility text, any file reads as a TextAsset, and
+// other asset types load as blank placeholders. A view or a controller names other assets of the same place by name.
 using System;
 using System.Buffers.Binary;
 using System.Collections.Generic;
@@ -49,7 +49,8 @@ namespace UnityEngine
             {
                 asset = JsonUtility.FromJson<Material>(Encoding.UTF8.GetString(data));
             }
-            else if (typeof(RuntimeAnimatorController).IsAssignableFrom(type))
+            else if (typeof(RuntimeAnimatorController).IsAssignableFrom(type)
+                || (extension == ".controller" || extension == ".overridecontroller") && type.IsAssignableFrom(typeof(AnimatorOverrideController)))
             {
                 asset = AnimatorControllerFiles.Read(name, Encoding.UTF8.GetString(data),
                     type == typeof(AnimatorOverrideController) || extension == ".overridecontroller", load);
