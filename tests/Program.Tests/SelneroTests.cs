@@ -106,19 +106,22 @@ public class SelneroTests
     }
 
     [Fact]
-    public void F2_LocalTriggerAgentSendsSkipGatesToTheAutoJumpWhichFacesTheLandingAndLocksMovement()
+    public void F2_ALocalPlayerWalkingIntoASkipGateStartsItsJumpFacingTheLandingAndLockingMovement()
     {
+        NewFightRoot();
         Main(@"
-            local hero = CS.UnityEngine.GameObject('hero')
-            local move = CS.SelneRo.Scene.EtMoveAgent(hero)
-            local jump = CS.SelneRo.Scene.EtAutoJumpAgent(hero.transform, move)
+            function Fight_Update() end
+            CS.SelneRo.Mapfting.MapFtingPro.instance:AwakeEntity()
+            HERO = CS.SelneRo.Scene.GameEntity('x')
+            HERO:InitByLua('hero', 1, 'c1')
+            HERO:Live(true)
+            MOVE = HERO.moveAgent
+            MOVE:CreatCharacterCtrl(CS.UnityEngine.GameObject.Find('hero'))
+            MOVE:NavMoveOffset(-2.9, 0, 0)
             JUMPS = {}
-            jump.LaunghJump2 = function(code) JUMPS[#JUMPS + 1] = code end
-            TRIGGER = hero:AddComponent(typeof(CS.SelneRo.Scene.LocalEtTriggerAgent))
-            JUMP = jump
-            TRIGGER.GetTriggerEnter = function(other) JUMP:OnColliderEnter(other) end
+            JUMP = HERO:GetSkipAgent(function(id) end, function(code) JUMPS[#JUMPS + 1] = code end)
             EFFECTS = {}
-            TRIGGER.triggerEnter = function(kind, asset) EFFECTS[#EFFECTS + 1] = kind .. ':' .. asset end
+            HERO.triggerAgent.triggerEnter = function(kind, asset) EFFECTS[#EFFECTS + 1] = kind .. ':' .. asset end
 
             local link = CS.UnityEngine.GameObject('link')
             link:AddComponent(typeof(CS.UnityEngine.BoxCollider))
@@ -127,32 +130,43 @@ public class SelneroTests
             links['end'] = CS.UnityEngine.GameObject('end').transform
             links['end'].position = CS.UnityEngine.Vector3(5, 0, 5)
             links.configCode = 7
-            LINK = link
 
             local zone = CS.UnityEngine.GameObject('zone')
             zone.tag = 'SceneTrigger'
+            zone.transform.position = CS.UnityEngine.Vector3(5, 0, 0)
             zone:AddComponent(typeof(CS.UnityEngine.BoxCollider))
             local effect = zone:AddComponent(typeof(CS.PlayEffectTrigger))
             effect.curTriggerType = CS.Trigger.TriggerType.PlayEffect
-            effect.assetName = 'fx/rain.prefab'
-            ZONE = zone
-            MOVE, HERO = move, hero");
+            effect.assetName = 'fx/rain.prefab'");
         EngineLoop.Step();
+        GameObject hero = GameObject.Find("hero");
+        System.Action<int, float> walk = (steps, dx) =>
+        {
+            for (int i = 0; i < steps; i++)
+            {
+                Lua("MOVE:NavMoveOffset(" + dx.ToString(System.Globalization.CultureInfo.InvariantCulture) + ", 0, 0)");
+                EngineLoop.Step();
+            }
+        };
 
-        GameObject hero = Run.Global<GameObject>("HERO");
-        Collider link = Run.Global<GameObject>("LINK").GetComponent<Collider>();
-        Assert.Equal("SkipGate", link.tag);
-        hero.SendMessage("OnTriggerEnter", link);
-        hero.SendMessage("OnTriggerEnter", link);
-        hero.SendMessage("OnTriggerEnter", Run.Global<GameObject>("ZONE").GetComponent<Collider>());
-
+        // The capsule (radius 0.5) meets the gate's unit box from x -1 on: the jump faces the landing from where it is.
+        walk(3, 0.5f);
+        Assert.Empty(Run.Global<int[]>("JUMPS"));
+        walk(1, 0.5f);
         Assert.Equal(new[] { 7 }, Run.Global<int[]>("JUMPS"));
         Assert.True(Run.Global<EtMoveAgent>("MOVE").LockMove);
-        Vector3 forward = hero.transform.forward;
-        Assert.Equal(0.7071f, forward.x, 3);
-        Assert.Equal(0.7071f, forward.z, 3);
+        Vector3 landing = (new Vector3(5f, 0f, 5f) - hero.transform.position).normalized;
+        Assert.Equal(landing.x, hero.transform.forward.x, 3);
+        Assert.Equal(landing.z, hero.transform.forward.z, 3);
+
+        // Out of the gate and back in from the far side: the same start does not jump again. On to the play-effect zone.
+        walk(4, 0.5f);
+        walk(2, -0.5f);
+        Assert.Equal(new[] { 7 }, Run.Global<int[]>("JUMPS"));
+        Assert.Empty(Run.Global<string[]>("EFFECTS"));
+        walk(8, 0.5f);
         Assert.Equal(new[] { "1:fx/rain.prefab" }, Run.Global<string[]>("EFFECTS"));
-        Lua("TRIGGER:Resetx() JUMP:Reset()");
+        Lua("HERO.triggerAgent:Resetx() JUMP:Reset() HERO:CSClean()");
     }
 
     [Fact]

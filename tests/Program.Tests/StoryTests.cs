@@ -293,6 +293,19 @@ public class StoryTests
         return trigger;
     }
 
+    // A visitor that walks with a CharacterController, starting 5 beside the given point.
+    private static CharacterController Visitor(Vector3 zone)
+    {
+        GameObject go = new GameObject("player");
+        go.transform.position = zone + new Vector3(5f, 0f, 0f);
+        return go.AddComponent<CharacterController>();
+    }
+
+    private static void WalkTo(CharacterController visitor, Vector3 point)
+    {
+        visitor.Move(point - visitor.transform.position);
+    }
+
     [Fact]
     public void P3_FogTriggerEasesFogInAndBackOutThenRetiresAfterItsUses()
     {
@@ -307,9 +320,9 @@ public class StoryTests
         EngineLoop.Step();
         Assert.Equal(LayerMask.NameToLayer("EtTrigger"), fog.gameObject.layer);
         Assert.True(fog.GetComponent<Collider>().isTrigger);
-        Collider player = new GameObject("player").AddComponent<BoxCollider>();
+        CharacterController player = Visitor(Vector3.zero);
 
-        fog.SendMessage("OnTriggerEnter", player);
+        WalkTo(player, Vector3.zero);
         Assert.Equal(Color.red, RenderSettings.fogColor);
         EngineLoop.Step();
         Assert.Equal(5f / 6f, RenderSettings.fogStartDistance, 3);
@@ -320,7 +333,7 @@ public class StoryTests
         EngineLoop.Step();
         Assert.Equal(77f, RenderSettings.fogEndDistance);
 
-        fog.SendMessage("OnTriggerExit", player);
+        WalkTo(player, new Vector3(5f, 0f, 0f));
         Assert.Equal(Color.gray, RenderSettings.fogColor);
         Assert.False(fog.GetComponent<Collider>().enabled);
         EngineLoop.RunFrames(300);
@@ -343,16 +356,16 @@ public class StoryTests
         zone.enterCompleted = () => entered++;
         zone.exitCompleted = () => exited++;
         EngineLoop.Step();
-        Collider player = new GameObject("player").AddComponent<BoxCollider>();
+        CharacterController player = Visitor(Vector3.zero);
 
-        zone.SendMessage("OnTriggerEnter", player);
+        WalkTo(player, Vector3.zero);
         EngineLoop.Step();
         Assert.True(shown.activeSelf);
         Assert.False(hidden.activeSelf);
         Assert.Equal(1, entered);
         Assert.True(zone.gameObject.activeSelf);
 
-        zone.SendMessage("OnTriggerExit", player);
+        WalkTo(player, new Vector3(5f, 0f, 0f));
         EngineLoop.Step();
         Assert.False(shown.activeSelf);
         Assert.True(hidden.activeSelf);
@@ -361,7 +374,7 @@ public class StoryTests
 
         PlayEffectTrigger once = Zone<PlayEffectTrigger>(1, Trigger.TriggerMode.Enter);
         EngineLoop.Step();
-        once.SendMessage("OnTriggerEnter", player);
+        WalkTo(player, Vector3.zero);
         Assert.False(once.GetComponent<Collider>().enabled);
         EngineLoop.Step();
         Assert.False(once.gameObject.activeSelf);
@@ -382,7 +395,7 @@ public class StoryTests
             zone.rotateAxis = new Vector3(0f, 45f, 0f);
             zone.fieldOfView = 35f;
             EngineLoop.Step();
-            zone.SendMessage("OnTriggerEnter", new GameObject("player").AddComponent<BoxCollider>());
+            WalkTo(Visitor(Vector3.zero), Vector3.zero);
             Assert.Equal(new Vector3(0f, 45f, 0f), asked);
             EngineLoop.RunFrames(600);
             Assert.Equal(35f, cam.fieldOfView, 1);
@@ -400,18 +413,18 @@ public class StoryTests
         EngineLoop.Reset();
         GameObject npc = new GameObject("npc");
         TriggerFaceTo zone = Zone<TriggerFaceTo>(-1, Trigger.TriggerMode.EnterExit);
+        zone.transform.position = new Vector3(10f, 0f, 0f);
         zone.rotateTarget = npc.transform;
         zone.speed = 10f;
         EngineLoop.Step();
-        GameObject player = new GameObject("player");
-        player.transform.position = new Vector3(10f, 0f, 0f);
+        CharacterController player = Visitor(zone.transform.position);
 
-        zone.SendMessage("OnTriggerEnter", player.AddComponent<BoxCollider>());
+        WalkTo(player, zone.transform.position);
         EngineLoop.RunFrames(120);
         Assert.Equal(90f, npc.transform.eulerAngles.y, 1);
         Assert.Equal(Quaternion.identity, zone.transform.rotation);
 
-        zone.SendMessage("OnTriggerExit", player.GetComponent<Collider>());
+        WalkTo(player, new Vector3(20f, 0f, 0f));
         EngineLoop.RunFrames(120);
         Assert.True(Quaternion.Angle(Quaternion.identity, npc.transform.rotation) <= 0.1f);
     }

@@ -1,7 +1,10 @@
 // Stand-in for UnityEngine (the Unity engine, not available here): CharacterController, ControllerColliderHit, CollisionFlags.
 // Plain: Move translates the transform by the motion with no collision (collisionFlags stays None); the capsule is
-// still seen by the Physics queries.
+// still seen by the Physics queries. After a move, the trigger colliders the capsule comes to overlap and those it leaves
+// get OnTriggerEnter / OnTriggerExit, on both objects with the other collider, as Unity sends them; a trigger that is
+// turned off, deactivated or destroyed is dropped without a message, and layers that Physics ignores do not meet.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -30,6 +33,8 @@ namespace UnityEngine
 
         public CollisionFlags collisionFlags { get; private set; }
 
+        private HashSet<Collider> m_Triggers = new HashSet<Collider>();
+
         // Motions shorter than minMoveDistance are dropped, as in Unity.
         public CollisionFlags Move(Vector3 motion)
         {
@@ -41,9 +46,47 @@ namespace UnityEngine
             if (motion.magnitude >= minMoveDistance)
             {
                 transform.position += motion;
+                UpdateTriggers();
             }
             collisionFlags = CollisionFlags.None;
             return collisionFlags;
+        }
+
+        private void UpdateTriggers()
+        {
+            ShapeMath.WorldCapsule(transform, center, radius, height, 1, out Vector3 a, out Vector3 b, out float r);
+            HashSet<Collider> touching = new HashSet<Collider>();
+            foreach (Collider other in Object.FindObjectsOfType<Collider>())
+            {
+                if (other != this && other.isTrigger && other.enabled && other.hasShape
+                    && !Physics.IgnoresLayers(gameObject.layer, other.gameObject.layer)
+                    && ShapeMath.SegmentDistance(a, b, other.ClosestPoint) <= r)
+                {
+                    touching.Add(other);
+                }
+            }
+            HashSet<Collider> previous = m_Triggers;
+            m_Triggers = touching;
+            foreach (Collider other in previous)
+            {
+                if (!touching.Contains(other) && other != null && other.enabled && other.gameObject.activeInHierarchy)
+                {
+                    SendTrigger(other, "OnTriggerExit");
+                }
+            }
+            foreach (Collider other in touching)
+            {
+                if (!previous.Contains(other))
+                {
+                    SendTrigger(other, "OnTriggerEnter");
+                }
+            }
+        }
+
+        private void SendTrigger(Collider other, string message)
+        {
+            gameObject.SendMessage(message, other, SendMessageOptions.DontRequireReceiver);
+            other.gameObject.SendMessage(message, this, SendMessageOptions.DontRequireReceiver);
         }
 
         internal override bool hasShape
@@ -55,6 +98,12 @@ namespace UnityEngine
         {
             ShapeMath.WorldCapsule(transform, center, radius, height, 1, out Vector3 a, out Vector3 b, out float r);
             return ShapeMath.CapsuleBounds(a, b, r);
+        }
+
+        internal override Vector3 ClosestPoint(Vector3 point)
+        {
+            ShapeMath.WorldCapsule(transform, center, radius, height, 1, out Vector3 a, out Vector3 b, out float r);
+            return ShapeMath.ClosestOnCapsule(point, a, b, r);
         }
 
         internal override bool Cast(Vector3 origin, Vector3 direction, float maxDistance, float radius, out float distance, out Vector3 normal, out bool inside)

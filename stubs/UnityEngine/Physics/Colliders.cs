@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine (the Unity engine, not available here): Collider, BoxCollider, CapsuleCollider, MeshCollider, Rigidbody.
-// Plain: nothing is simulated; the shapes are only used by the Physics queries and Collider.bounds, in world space.
+// Plain: nothing is simulated; the shapes are used by the Physics queries, Collider.bounds and a CharacterController's
+// trigger contacts, in world space.
 using System;
 
 namespace UnityEngine
@@ -31,6 +32,12 @@ namespace UnityEngine
             return new Bounds(transform.position, Vector3.zero);
         }
 
+        // The point of the shape nearest to the given one (the point itself when inside).
+        internal virtual Vector3 ClosestPoint(Vector3 point)
+        {
+            return transform.position;
+        }
+
         // Casts a ray (direction of length 1) against the shape grown by radius; false when it misses within maxDistance.
         // A ray that starts inside reports inside and no hit.
         internal virtual bool Cast(Vector3 origin, Vector3 direction, float maxDistance, float radius, out float distance, out Vector3 normal, out bool inside)
@@ -56,6 +63,17 @@ namespace UnityEngine
         internal override Bounds WorldBounds()
         {
             return ShapeMath.TransformBounds(transform.localToWorldMatrix, center, size * 0.5f);
+        }
+
+        internal override Vector3 ClosestPoint(Vector3 point)
+        {
+            Vector3 local = transform.worldToLocalMatrix.MultiplyPoint3x4(point) - center;
+            Vector3 extents = size * 0.5f;
+            for (int i = 0; i < 3; i++)
+            {
+                local[i] = Mathf.Clamp(local[i], -Math.Abs(extents[i]), Math.Abs(extents[i]));
+            }
+            return transform.localToWorldMatrix.MultiplyPoint3x4(local + center);
         }
 
         internal override bool Cast(Vector3 origin, Vector3 direction, float maxDistance, float radius, out float distance, out Vector3 normal, out bool inside)
@@ -101,6 +119,12 @@ namespace UnityEngine
         {
             ShapeMath.WorldCapsule(transform, center, radius, height, direction, out Vector3 a, out Vector3 b, out float r);
             return ShapeMath.CapsuleBounds(a, b, r);
+        }
+
+        internal override Vector3 ClosestPoint(Vector3 point)
+        {
+            ShapeMath.WorldCapsule(transform, center, radius, height, direction, out Vector3 a, out Vector3 b, out float r);
+            return ShapeMath.ClosestOnCapsule(point, a, b, r);
         }
 
         internal override bool Cast(Vector3 origin, Vector3 direction, float maxDistance, float radius, out float distance, out Vector3 normal, out bool inside)
@@ -234,6 +258,40 @@ namespace UnityEngine
             float len2 = Vector3.Dot(ab, ab);
             float t = len2 > 0f ? Mathf.Clamp01(Vector3.Dot(p - a, ab) / len2) : 0f;
             return a + ab * t;
+        }
+
+        public static Vector3 ClosestOnCapsule(Vector3 p, Vector3 a, Vector3 b, float r)
+        {
+            Vector3 axis = ClosestOnSegment(p, a, b);
+            Vector3 away = p - axis;
+            return away.sqrMagnitude <= r * r ? p : axis + away.normalized * r;
+        }
+
+        // The least distance from the segment a-b to a convex shape given by its closest-point function. The distance is
+        // convex along the segment, so a ternary search finds it.
+        public static float SegmentDistance(Vector3 a, Vector3 b, Func<Vector3, Vector3> closest)
+        {
+            float lo = 0f;
+            float hi = 1f;
+            Func<float, float> distance = t =>
+            {
+                Vector3 p = Vector3.Lerp(a, b, t);
+                return (p - closest(p)).magnitude;
+            };
+            for (int i = 0; i < 40 && hi - lo > 1e-6f; i++)
+            {
+                float m1 = lo + (hi - lo) / 3f;
+                float m2 = hi - (hi - lo) / 3f;
+                if (distance(m1) <= distance(m2))
+                {
+                    hi = m2;
+                }
+                else
+                {
+                    lo = m1;
+                }
+            }
+            return distance((lo + hi) * 0.5f);
         }
 
         // The ray against the two end spheres and the side of the cylinder between them.

@@ -73,18 +73,27 @@ namespace UnityEngine
             return Cast(center, direction, maxDistance, 0f, halfExtents, orientation, layerMask, true).ToArray();
         }
 
-        // Stored only: there are no contacts to filter.
+        // The queries do not filter by it; a CharacterController's trigger contacts do.
         public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
         {
-            long key = ((long)Math.Min(layer1, layer2) << 32) | (uint)Math.Max(layer1, layer2);
             if (ignore)
             {
-                s_IgnoredLayerPairs.Add(key);
+                s_IgnoredLayerPairs.Add(LayerPair(layer1, layer2));
             }
             else
             {
-                s_IgnoredLayerPairs.Remove(key);
+                s_IgnoredLayerPairs.Remove(LayerPair(layer1, layer2));
             }
+        }
+
+        internal static bool IgnoresLayers(int layer1, int layer2)
+        {
+            return s_IgnoredLayerPairs.Contains(LayerPair(layer1, layer2));
+        }
+
+        private static long LayerPair(int layer1, int layer2)
+        {
+            return ((long)Math.Min(layer1, layer2) << 32) | (uint)Math.Max(layer1, layer2);
         }
 
         private static List<RaycastHit> Cast(Vector3 origin, Vector3 direction, float maxDistance, float radius, Vector3? boxHalfExtents, Quaternion orientation, int layerMask, bool keepOverlaps)
