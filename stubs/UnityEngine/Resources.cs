@@ -225,6 +225,17 @@ namespace UnityEngine
                 }
                 return type == typeof(Vector2) ? (object)new Vector2(n[0], n[1]) : new Vector3(n[0], n[1], n[2]);
             }
+            if (type == typeof(AnimationCurve))
+            {
+                // Keys one after another: (time, value) or (time, value, inTangent, outTangent).
+                List<Keyframe> keys = new List<Keyframe>();
+                foreach (string key in value.Split(')', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
+                {
+                    float[] n = Array.ConvertAll(key.TrimStart('(').Split(','), part => float.Parse(part, CultureInfo.InvariantCulture));
+                    keys.Add(n.Length >= 4 ? new Keyframe(n[0], n[1], n[2], n[3]) : new Keyframe(n[0], n[1]));
+                }
+                return new AnimationCurve(keys.ToArray());
+            }
             return Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
         }
 

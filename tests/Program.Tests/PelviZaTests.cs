@@ -854,7 +854,8 @@ bar/progress_tween_img: UnityEngine.RectTransform, XGUI.XImage
         Assets("ui/hp.prefab", HpBar, "ui/marker.prefab", "marker: UnityEngine.RectTransform\n",
             "ui/float.prefab", "float: UnityEngine.RectTransform, UnityEngine.Canvas, PelviZa.HUDFloatRoot\n"
                 + "actives: UnityEngine.RectTransform\nsource: UnityEngine.RectTransform, XGUI.XTextMeshProUGUI\n"
-                + "damage: UnityEngine.RectTransform, HUDTextGroup\n");
+                + "damage: UnityEngine.RectTransform, HUDTextGroup\ndamage#yAcceleration = 1\n"
+                + "damage#speedCurve = (0, 10) (3, 10)\ndamage#scaleCurve = (0, 0) (0.5, 1)\n");
         GameObject ui = new GameObject("HUD");
         GMEntityManager.headHudContainer = new GameObject("3D").transform;
         GMEntityManager.headHudContainer_2D = new GameObject("2D").transform;
@@ -913,6 +914,13 @@ bar/progress_tween_img: UnityEngine.RectTransform, XGUI.XImage
             XGUI.XTextMeshProUGUI label = root.actives.GetChild(0).GetComponent<XGUI.XTextMeshProUGUI>();
             Assert.Equal("-120", label.text);
             Assert.Equal(65f, label.fontSize);
+            // The view's curves: the text scales in from 0 and rises.
+            EngineLoop.RunFrames(6);
+            float scale = label.rectTransform.localScale.x;
+            float y = label.rectTransform.localPosition.y;
+            EngineLoop.RunFrames(6);
+            Assert.InRange(scale, 0.01f, label.rectTransform.localScale.x - 0.01f);
+            Assert.True(label.rectTransform.localPosition.y > y);
             Assert.True(EngineLoop.RunUntil(() => label.rectTransform.localPosition.x == -30000));
             Assert.Empty(s_Exceptions);
         }

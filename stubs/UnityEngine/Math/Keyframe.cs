@@ -6,9 +6,13 @@ namespace UnityEngine
     [Serializable]
     public struct Keyframe
     {
+        [SerializeField]
         private float m_Time;
+        [SerializeField]
         private float m_Value;
+        [SerializeField]
         private float m_InTangent;
+        [SerializeField]
         private float m_OutTangent;
 
         public Keyframe(float time, float value)
