@@ -41,13 +41,19 @@ public static class Run
     // and steps the loop until Lua main has run.
     public static GameObject Lua(params string[] pathsAndSources)
     {
+        GameObject boot = Program.Boot(LuaData(pathsAndSources), Application.persistentDataPath);
+        Assert.True(LuaReady());
+        return boot;
+    }
+
+    // A data folder whose Lua folder holds the modules the boot requires and the given scripts; returns its path.
+    public static string LuaData(params string[] pathsAndSources)
+    {
         string data = DataFolder("{\"noPcStrup\":true,\"testDownloadUrls\":[\"http://127.0.0.1:1/a/Android/\"],\"luaPath\":\"Lua\"}");
         WriteFiles(Path.Combine(data, "Lua"), "game/config/zh_cn.lua", "return {}", "game/require.lua",
             "local M = {progress = 0, progressText = ''} function M.start() M.progress = 1 M.progressText = 'ready' end return M");
         WriteFiles(Path.Combine(data, "Lua"), pathsAndSources);
-        GameObject boot = Program.Boot(data, Application.persistentDataPath);
-        Assert.True(LuaReady());
-        return boot;
+        return data;
     }
 
     // Every message logged from now on.

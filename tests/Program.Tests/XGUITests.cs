@@ -37,6 +37,24 @@ public class XGUITests
         Assert.Equal(new List<int> { 1, 2 }, counts);
     }
 
+    // The countdown button counts with a stopwatch: under the host, whose frames keep up with the clock, three seconds
+    // end at "0s" with one finish.
+    [Fact]
+    public void U1_TheCountdownButtonRunByTheHostEndsAtZeroSecondsAndFinishesOnce()
+    {
+        string data = Run.LuaData("game/main.lua", @"return { main = function()
+            local button = CS.UnityEngine.GameObject('countdown'):AddComponent(typeof(CS.XGUI.XButtonTime))
+            button.labelText = CS.UnityEngine.GameObject('label'):AddComponent(typeof(CS.XGUI.XTextMeshProUGUI))
+            button.onTimeFinish = function() print('countdown finished at ' .. button.label) end
+            button:SetTime('{0}s', 3)
+        end }");
+        List<string> log = Run.CaptureLog();
+
+        Program.Main(new[] { "--data", data, "--persistent", Application.persistentDataPath, "--frames", "260" });
+
+        Assert.Equal(new[] { "LUA: countdown finished at 0s" }, log.FindAll(line => line.Contains("countdown")));
+    }
+
     [Fact]
     public void U1_SwitchSlidesItsKnobOnlyWhenSelectableAndVoiceTogglesStayExclusive()
     {
