@@ -48,6 +48,7 @@ namespace UnityEngine
         public static void Step(float deltaTime)
         {
             Time.BeginFrame(deltaTime);
+            Microphone.Fill();
             while (s_Posted.TryDequeue(out Action action))
             {
                 Call(action);

@@ -65,6 +65,33 @@ public class VoiceTests
     }
 
     [Fact]
+    public void C4_ASecondRecordedFromTheMicrophoneIsUploadedAndReportedWithItsLength()
+    {
+        Run.DataFolder("{}");
+        int port = Run.FreePort();
+        string requested = null;
+        using (Run.Serve(port, pathAndQuery =>
+        {
+            requested = pathAndQuery;
+            return System.Text.Encoding.UTF8.GetBytes("{\"code\":1,\"voiceId\":\"v7\"}");
+        }))
+        {
+            VoicePhpManager.url_voice = "http://127.0.0.1:" + port + "/sy_voice/upVoice.php";
+            UnityVoiceManager.VoiceItem uploaded = null;
+            UnityVoiceManager.instance.SetHold(item => uploaded = item);
+
+            UnityVoiceManager.instance.StartRecord();
+            EngineLoop.RunFrames(60);
+            Assert.True(UnityVoiceManager.instance.StopRecord(true));
+
+            Assert.True(EngineLoop.RunUntil(() => uploaded != null));
+            Assert.StartsWith("/sy_voice/upVoice.php?osCode=0&", requested);
+            Assert.Equal("v7", uploaded.fid);
+            Assert.Equal(1f, uploaded.second, 2);
+        }
+    }
+
+    [Fact]
     public void C4_TheWavWriterWritesSixteenBitPcmAfterTheRiffHeader()
     {
         Run.DataFolder("{}");

@@ -1,7 +1,9 @@
 // Stand-in for UnityEngine (the Unity engine, not available here): AudioSource, AudioListener, AudioRolloffMode, Microphone.
 // Plain: nothing is heard. A source plays its clip for the clip's length on the unscaled stand-in time (audio ignores
 // timeScale); isPlaying is worked out when read, as the loop does not step engine components. playOnAwake is stored
-// only, for the same reason. There is no microphone.
+// only, for the same reason. The microphone is one device whose recording fills its clip (one channel at the asked
+// frequency) as the unscaled time passes, from the samples a run sets on Microphone.input (stand-in only), then silence;
+// a clip that does not loop stops filling when full, and the device records until End.
 using System;
 
 namespace UnityEngine
@@ -130,28 +132,76 @@ namespace UnityEngine
 
     public class Microphone
     {
+        private const string Device = "Microphone";
+
+        private static AudioClip s_Clip;
+        private static bool s_Loop;
+        private static float s_Start;
+        private static int s_Filled;
+
+        // What the device hears from the start of each recording; null is silence.
+        public static float[] input;
+
         public static string[] devices
         {
-            get { return new string[0]; }
+            get { return new[] { Device }; }
         }
 
         public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency)
         {
-            return null;
+            s_Clip = AudioClip.Create(Device, lengthSec * frequency, 1, frequency, false);
+            s_Loop = loop;
+            s_Start = Time.unscaledTime;
+            s_Filled = 0;
+            return s_Clip;
         }
 
         public static void End(string deviceName)
         {
+            Fill();
+            s_Clip = null;
         }
 
         public static int GetPosition(string deviceName)
         {
-            return 0;
+            Fill();
+            if (s_Clip == null)
+            {
+                return 0;
+            }
+            return s_Loop ? s_Filled % s_Clip.samples : s_Filled;
         }
 
         public static bool IsRecording(string deviceName)
         {
-            return false;
+            return s_Clip != null;
+        }
+
+        // The samples due by now go into the clip; the loop calls this each frame.
+        internal static void Fill()
+        {
+            if (s_Clip == null)
+            {
+                return;
+            }
+            int length = s_Clip.samples;
+            int due = (int)((Time.unscaledTime - s_Start) * s_Clip.frequency);
+            if (!s_Loop)
+            {
+                due = Math.Min(due, length);
+            }
+            int from = Math.Max(s_Filled, due - length);
+            if (due <= from)
+            {
+                return;
+            }
+            float[] data = new float[due - from];
+            for (int i = 0; i < data.Length; i++)
+            {
+                data[i] = input != null && from + i < input.Length ? input[from + i] : 0f;
+            }
+            s_Clip.SetData(data, from % length);
+            s_Filled = due;
         }
     }
 }
