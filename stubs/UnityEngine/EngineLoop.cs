@@ -80,6 +80,8 @@ namespace UnityEngine
             SendAll("LateUpdate");
             Canvas.SendWillRenderCanvases();
             Camera.RenderAll();
+            GUI.labels.Clear();
+            SendAll("OnGUI", GUILayout.Begin);
             RunCoroutines(Phase.EndOfFrame);
             ProcessDestroys();
         }
@@ -300,7 +302,7 @@ namespace UnityEngine
             return Send(mb, method, value);
         }
 
-        private static void SendAll(string name)
+        private static void SendAll(string name, Action before = null)
         {
             foreach (MonoBehaviour mb in s_Behaviours.ToArray())
             {
@@ -309,6 +311,7 @@ namespace UnityEngine
                     MethodInfo method = FindMessage(mb.GetType(), name);
                     if (method != null)
                     {
+                        before?.Invoke();
                         Send(mb, method, null);
                     }
                 }

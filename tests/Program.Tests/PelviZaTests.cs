@@ -798,6 +798,34 @@ skin_body: UnityEngine.SkinnedMeshRenderer
         }
     }
 
+    // The avatar test's on-screen buttons, one under another, clicked with the mouse: the first changes the body part
+    // (1), the fourth the hair of the skeleton part (0).
+    [Fact]
+    public void E6_TheAvatarTestButtonsClickedWithTheMouseChangeTheirParts()
+    {
+        Start();
+        Assets("n_bh_tpose.prefab", "n_bh_tpose\n");
+        XAvatarTest test = new GameObject("avatar test").AddComponent<XAvatarTest>();
+        EngineLoop.Step();
+        PelviZa.XAvatar avatar = test.GetComponentInChildren<PelviZa.XAvatar>();
+        System.Action<float, bool> mouse = (y, down) =>
+        {
+            Input.mousePosition = new Vector3(50f, Screen.height - y, 0f);
+            Input.SetMouseButton(0, down);
+            EngineLoop.Step();
+        };
+
+        mouse(10f, true);
+        Assert.Null(avatar.GetPart(1).assetName);
+        mouse(10f, false);
+        Assert.Equal("n_bh_tpose.prefab", avatar.GetPart(1).assetName);
+        Assert.Null(((PelviZa.XAvatarBodyPart)avatar.GetPart(0)).hairAssetName);
+        mouse(70f, true);
+        mouse(70f, false);
+        Assert.Equal("z_zs_tou_skin.prefab", ((PelviZa.XAvatarBodyPart)avatar.GetPart(0)).hairAssetName);
+        Assert.Equal("n_bh_tpose.prefab", avatar.GetPart(1).assetName);
+    }
+
     [Fact]
     public void E6_TheGlobalAvatarLoadsSkeletonAndMeshAndFollowsTheQualityTier()
     {
