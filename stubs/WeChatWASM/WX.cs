@@ -1,4 +1,6 @@
-// Stand-in for WeChatWASM (the WeChat mini-game SDK, not available here): WX and WXBase; plain, outside WeChat no call is answered, so the callbacks given are never called.
+// Stand-in for WeChatWASM (the WeChat mini-game SDK, not available here): WX and WXBase; plain. GetSystemInfo answers with
+// the system info the stand-in holds (WX.systemInfo, settable by a run; no status bar and no safe-area inset by default):
+// success, then complete. The file calls are not answered, so their callbacks are never called.
 using System;
 
 namespace WeChatWASM
@@ -17,9 +19,12 @@ namespace WeChatWASM
 
     public class WX : WXBase
     {
-        // Outside WeChat there is no answer: none of the option's callbacks is called.
+        public static SystemInfo systemInfo = new SystemInfo { safeArea = new SafeArea() };
+
         public static void GetSystemInfo(GetSystemInfoOption option)
         {
+            option.success?.Invoke(systemInfo);
+            option.complete?.Invoke(new GeneralCallbackResult { errMsg = "getSystemInfo:ok" });
         }
     }
 

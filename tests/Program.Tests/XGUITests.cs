@@ -439,6 +439,33 @@ public class XGUITests
         Assert.Same(main, Run.Global<Canvas>("MAIN_LAYER"));
     }
 
+    // WeChat's system info as the platform answers it: a safe area inset on the left under a 24-pixel status bar is a
+    // notch, and the UI is offset by the bar's height.
+    [Fact]
+    public void U7_TheWeChatScreenAdaptationReportsTheNotchAndOffsetsTheUiByTheStatusBar()
+    {
+        WeChatWASM.SystemInfo shipped = WeChatWASM.WX.systemInfo;
+        WeChatWASM.WX.systemInfo = new WeChatWASM.SystemInfo
+        {
+            statusBarHeight = 24,
+            safeArea = new WeChatWASM.SafeArea { left = 44, right = 1236, top = 0, width = 1192, height = 696 }
+        };
+        try
+        {
+            Run.Lua("game/main.lua", @"return { main = function()
+                CS.WebGLSdkUtiltity.GetWebGLScreenAdapt(function(notch, bar) ADAPT = tostring(notch) .. ' ' .. bar end)
+            end }");
+
+            Assert.Equal("true 24", Run.Global<string>("ADAPT"));
+            Assert.Equal(new Vector2(24, 0), UIAdpat.offsetMin);
+            Assert.Equal(new Vector2(24, 0), UIAdpat.offsetMax);
+        }
+        finally
+        {
+            WeChatWASM.WX.systemInfo = shipped;
+        }
+    }
+
     [Fact]
     public void U7_GuideOverlayPassesAClickToTheNearestButtonBeneathUnlessItIsBlocked()
     {
