@@ -1,9 +1,23 @@
 using UnityEngine;
 using Xunit;
 
-// C2: the quality tiers that Lua sets and reads, and the effect nodes shown by tier.
+// C2: the quality tiers that Lua sets and reads, and the effect nodes shown by tier; C1's dynamic resolution.
 public class QualityTests
 {
+    [Fact]
+    public void C1_DynamicResolutionScalesTheBuffersOnTheCamerasNextFrame()
+    {
+        EngineLoop.Reset();
+        CameraDynamicResolution resolution = new GameObject("camera", typeof(Camera)).AddComponent<CameraDynamicResolution>();
+        Assert.True(resolution.GetComponent<Camera>().allowDynamicResolution);
+
+        resolution.SetResolution(0.5f);
+        EngineLoop.Step();
+
+        Assert.Equal(0.5f, ScalableBufferManager.widthScaleFactor);
+        Assert.Equal(0.5f, ScalableBufferManager.heightScaleFactor);
+    }
+
     [Fact]
     public void C2_LuaSetsTheTierWhichIsSavedAnnouncedOnceAndPicksTheTierValue()
     {

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine (the Unity engine, not available here): Graphics, GL, Gizmos and ScalableBufferManager; nothing is drawn.
+// Stand-in for UnityEngine (the Unity engine, not available here): Graphics, GL, Gizmos and ScalableBufferManager; nothing is
+// drawn, and the buffer manager keeps its scale factors.
 namespace UnityEngine
 {
     public sealed class Graphics
@@ -85,9 +86,15 @@ namespace UnityEngine
 
     public static class ScalableBufferManager
     {
-        // Dynamic resolution changes only what a real camera would draw.
+        public static float widthScaleFactor { get; private set; } = 1f;
+
+        public static float heightScaleFactor { get; private set; } = 1f;
+
+        // Dynamic resolution changes only what a real camera would draw; the factors are kept.
         public static void ResizeBuffers(float widthScale, float heightScale)
         {
+            widthScaleFactor = widthScale;
+            heightScaleFactor = heightScale;
         }
     }
 }
