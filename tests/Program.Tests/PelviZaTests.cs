@@ -798,13 +798,13 @@ skin_body: UnityEngine.SkinnedMeshRenderer
         }
     }
 
-    // The avatar test's on-screen buttons, one under another, clicked with the mouse: the first changes the body part
-    // (1), the fourth the hair of the skeleton part (0).
+    // The avatar test's on-screen buttons, one under another, clicked with the mouse: the first changes the body part (1)
+    // to the next body; the second, a line lower, does not.
     [Fact]
     public void E6_TheAvatarTestButtonsClickedWithTheMouseChangeTheirParts()
     {
         Start();
-        Assets("n_bh_tpose.prefab", "n_bh_tpose\n");
+        Assets("n_bh_tpose.prefab", "n_bh_tpose\n", "n_blxr_tpose.prefab", "n_blxr_tpose\n");
         XAvatarTest test = new GameObject("avatar test").AddComponent<XAvatarTest>();
         EngineLoop.Step();
         PelviZa.XAvatar avatar = test.GetComponentInChildren<PelviZa.XAvatar>();
@@ -819,11 +819,12 @@ skin_body: UnityEngine.SkinnedMeshRenderer
         Assert.Null(avatar.GetPart(1).assetName);
         mouse(10f, false);
         Assert.Equal("n_bh_tpose.prefab", avatar.GetPart(1).assetName);
-        Assert.Null(((PelviZa.XAvatarBodyPart)avatar.GetPart(0)).hairAssetName);
-        mouse(70f, true);
-        mouse(70f, false);
-        Assert.Equal("z_zs_tou_skin.prefab", ((PelviZa.XAvatarBodyPart)avatar.GetPart(0)).hairAssetName);
+        mouse(30f, true);
+        mouse(30f, false);
         Assert.Equal("n_bh_tpose.prefab", avatar.GetPart(1).assetName);
+        mouse(10f, true);
+        mouse(10f, false);
+        Assert.Equal("n_blxr_tpose.prefab", avatar.GetPart(1).assetName);
     }
 
     [Fact]
