@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -29,19 +30,26 @@ public class VoiceTests
         return stream.ToArray();
     }
 
-    [Fact]
-    public void C4_ADownloadedVoicePlaysAndReportsItsEndAfterItsSecondsPlusOne()
+    // A voice service on a free port that answers every request with the reply given and keeps what it was asked.
+    private static IDisposable VoiceService(byte[] reply, List<string> asked, out string url)
     {
         Run.DataFolder("{}");
         int port = Run.FreePort();
-        string requested = null;
-        using (Run.Serve(port, pathAndQuery =>
+        url = "http://127.0.0.1:" + port + "/sy_voice/";
+        return Run.Serve(port, pathAndQuery =>
         {
-            requested = pathAndQuery;
-            return Wav(new short[8000], 8000);
-        }))
+            asked.Add(pathAndQuery);
+            return reply;
+        });
+    }
+
+    [Fact]
+    public void C4_ADownloadedVoicePlaysAndReportsItsEndAfterItsSecondsPlusOne()
+    {
+        List<string> asked = new List<string>();
+        using (VoiceService(Wav(new short[8000], 8000), asked, out string url))
         {
-            VoicePhpManager.url_voice_download = "http://127.0.0.1:" + port + "/sy_voice/downVoice.php";
+            VoicePhpManager.url_voice_download = url + "downVoice.php";
             float ended = -1f;
             UnityVoiceManager.instance.SetPlayComplete(() => ended = Time.time);
 
@@ -57,7 +65,7 @@ public class VoiceTests
                 }
                 return ended >= 0f;
             }, 20f));
-            Assert.Equal("/sy_voice/downVoice.php?" + UnityVoiceManager.instance.CreateDownUrlParam("abc"), requested);
+            Assert.Equal(new[] { "/sy_voice/downVoice.php?" + UnityVoiceManager.instance.CreateDownUrlParam("abc") }, asked);
             Assert.Equal("voiceId=abc&sign=" + MD5Utility.StringMd5("voiceId=abcYOUR_SIGN_KEY"), UnityVoiceManager.instance.CreateDownUrlParam("abc"));
             Assert.Equal(8000, source.clip.samples);
             Assert.InRange(ended - started, 3.95f, 4.05f);
@@ -67,16 +75,10 @@ public class VoiceTests
     [Fact]
     public void C4_ASecondRecordedFromTheMicrophoneIsUploadedAndReportedWithItsLength()
     {
-        Run.DataFolder("{}");
-        int port = Run.FreePort();
-        string requested = null;
-        using (Run.Serve(port, pathAndQuery =>
+        List<string> asked = new List<string>();
+        using (VoiceService(System.Text.Encoding.UTF8.GetBytes("{\"code\":1,\"voiceId\":\"v7\"}"), asked, out string url))
         {
-            requested = pathAndQuery;
-            return System.Text.Encoding.UTF8.GetBytes("{\"code\":1,\"voiceId\":\"v7\"}");
-        }))
-        {
-            VoicePhpManager.url_voice = "http://127.0.0.1:" + port + "/sy_voice/upVoice.php";
+            VoicePhpManager.url_voice = url + "upVoice.php";
             UnityVoiceManager.VoiceItem uploaded = null;
             UnityVoiceManager.instance.SetHold(item => uploaded = item);
 
@@ -85,7 +87,7 @@ public class VoiceTests
             Assert.True(UnityVoiceManager.instance.StopRecord(true));
 
             Assert.True(EngineLoop.RunUntil(() => uploaded != null));
-            Assert.StartsWith("/sy_voice/upVoice.php?osCode=0&", requested);
+            Assert.StartsWith("/sy_voice/upVoice.php?osCode=0&", Assert.Single(asked));
             Assert.Equal("v7", uploaded.fid);
             Assert.Equal(1f, uploaded.second, 2);
         }
