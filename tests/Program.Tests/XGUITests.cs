@@ -37,6 +37,24 @@ public class XGUITests
         Assert.Equal(new List<int> { 1, 2 }, counts);
     }
 
+    // The countdown button counts with a stopwatch: under the host, whose frames keep up with the clock, three seconds
+    // end at "0s" with one finish.
+    [Fact]
+    public void U1_TheCountdownButtonRunByTheHostEndsAtZeroSecondsAndFinishesOnce()
+    {
+        string data = Run.LuaData("game/main.lua", @"return { main = function()
+            local button = CS.UnityEngine.GameObject('countdown'):AddComponent(typeof(CS.XGUI.XButtonTime))
+            button.labelText = CS.UnityEngine.GameObject('label'):AddComponent(typeof(CS.XGUI.XTextMeshProUGUI))
+            button.onTimeFinish = function() print('countdown finished at ' .. button.label) end
+            button:SetTime('{0}s', 3)
+        end }");
+        List<string> log = Run.CaptureLog();
+
+        Program.Main(new[] { "--data", data, "--persistent", Application.persistentDataPath, "--frames", "260" });
+
+        Assert.Equal(new[] { "LUA: countdown finished at 0s" }, log.FindAll(line => line.Contains("countdown")));
+    }
+
     [Fact]
     public void U1_SwitchSlidesItsKnobOnlyWhenSelectableAndVoiceTogglesStayExclusive()
     {
@@ -459,6 +477,33 @@ public class XGUITests
         Assert.Equal("Main", main.name);
         Assert.Equal(50, main.sortingOrder);
         Assert.Same(main, Run.Global<Canvas>("MAIN_LAYER"));
+    }
+
+    // WeChat's system info as the platform answers it: a safe area inset on the left under a 24-pixel status bar is a
+    // notch, and the UI is offset by the bar's height.
+    [Fact]
+    public void U7_TheWeChatScreenAdaptationReportsTheNotchAndOffsetsTheUiByTheStatusBar()
+    {
+        WeChatWASM.SystemInfo shipped = WeChatWASM.WX.systemInfo;
+        WeChatWASM.WX.systemInfo = new WeChatWASM.SystemInfo
+        {
+            statusBarHeight = 24,
+            safeArea = new WeChatWASM.SafeArea { left = 44, right = 1236, top = 0, width = 1192, height = 696 }
+        };
+        try
+        {
+            Run.Lua("game/main.lua", @"return { main = function()
+                CS.WebGLSdkUtiltity.GetWebGLScreenAdapt(function(notch, bar) ADAPT = tostring(notch) .. ' ' .. bar end)
+            end }");
+
+            Assert.Equal("true 24", Run.Global<string>("ADAPT"));
+            Assert.Equal(new Vector2(24, 0), UIAdpat.offsetMin);
+            Assert.Equal(new Vector2(24, 0), UIAdpat.offsetMax);
+        }
+        finally
+        {
+            WeChatWASM.WX.systemInfo = shipped;
+        }
     }
 
     [Fact]
