@@ -144,7 +144,7 @@ public class XAudioRandomCycleGroup : XAudioGroup
             if (!base.GetPlaying(m_AssetNames[m_CurrPlayIndex], out xAudioObject))
             {
                 m_CurrPlayIndex = -1;
-                PlayNext(0);
+                PlayNext(0f);
             }
         }
     }

@@ -244,11 +244,11 @@ public class AudioManager : MonoBehaviour
         float cur = _GetVolume(name);
         tweenInt = 1;
         DOTween.To(() => {
-            return volume;
+            return cur;
         }, (x => {
             m_AudioMixer.SetFloat(name, x);
-            volume = x;
-        }), cur, duration).OnComplete(delegate
+            cur = x;
+        }), volume, duration).OnComplete(delegate
         {
             tweenInt = 0;
         });

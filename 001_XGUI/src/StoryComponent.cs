@@ -129,7 +129,7 @@ public class StoryComponent : MonoBehaviour
     {
         // The instance stays inactive until ActiveStoryGameObject is called.
         go.SetActive(false);
-        AudioSource[] list = go.GetComponentsInChildren<AudioSource>();
+        AudioSource[] list = go.GetComponentsInChildren<AudioSource>(true);
         foreach (AudioSource audioSource in list)
         {
             // Only sources with no group set are routed. The group comes from the name before the
@@ -156,7 +156,7 @@ public class StoryComponent : MonoBehaviour
         }
 
         //假设第一个摄像机
-        XStoryAvatarSimpleControl m_SimpleControl = go.GetComponentInChildren<XStoryAvatarSimpleControl>();
+        XStoryAvatarSimpleControl m_SimpleControl = go.GetComponentInChildren<XStoryAvatarSimpleControl>(true);
         if (m_SimpleControl && m_SimpleControl.m_camera != null && m_SimpleControl.m_camera.Length > 0)
         {  
             foreach (Camera m_camera in m_SimpleControl.m_camera)            

@@ -1041,8 +1041,6 @@ public class XStreamingLoader : MonoBehaviour
 
                 if (!GroupIdList.Contains(id))
                     GroupIdList.Add(id);
-                // Counts every reference, including repeats of the same group, while the id list
-                // keeps only one entry per group.
                 MeshLoadingCount++;
             }
 
@@ -1059,8 +1057,10 @@ public class XStreamingLoader : MonoBehaviour
                     AddGroupDependences(GROUP_TYPE.material, item_group_name);
 
                     if (!GroupIdList.Contains(id))
+                    {
                         GroupIdList.Add(id);
-                    MaterialLoadingCount++;
+                        MaterialLoadingCount++;
+                    }
                 }
             }
         }

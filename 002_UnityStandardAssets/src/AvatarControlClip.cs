@@ -138,7 +138,7 @@ public class AvatarControlClip : PlayableAsset, ITimelineClipAsset
 
             if (!partParent.ContainsKey((int)XStoryAvatarPartType.AP_WING))
             {
-                Wing = new_avatar.transform.Find("Wing");
+                Wing = new_avatar.transform.Find("Wing") ?? new_avatar.transform.Find("Wings");
                 partParent.Add((int)XStoryAvatarPartType.AP_WING, Wing);
             }
             else

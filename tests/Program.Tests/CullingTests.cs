@@ -1,8 +1,10 @@
 using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// C9: culling groups: objects in view and their distance bands, reported as the camera renders each frame.
+// C9: culling groups: objects in view and their distance bands, reported as the camera renders each frame; shadows.
 public class CullingTests
 {
     private class Culled : XCullingGroup.ICulling
@@ -45,5 +47,30 @@ public class CullingTests
         group.UpdateBoundingSphere(front, new Vector3(0, 0, 15), 1);
         EngineLoop.Step();
         Assert.Equal("band 1/2", front.events[front.events.Count - 1]);
+    }
+
+    [Fact]
+    public void C9_ALevelOneCasterGetsTheShippedBlobShadowUnderItsOwnerWhichFollowsIt()
+    {
+        EngineLoop.Reset();
+        Application.dataPath = Path.Combine(Run.RepoRoot, "001_XGUI");
+        // XProjShadow keeps its objects in statics and gives up on the blob view for the run once it failed to load (an
+        // earlier test's data folder lacks it): a fresh one.
+        typeof(XProjShadow).GetField("m_Root", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        typeof(XProjShadow).GetField("s_notLoadObject", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        Transform owner = new GameObject("hero").transform;
+        owner.position = new Vector3(3f, 0f, 4f);
+        MeshRenderer body = new GameObject("body").AddComponent<MeshRenderer>();
+        body.transform.SetParent(owner, false);
+
+        XProjShadow.scene.AddCast(1, body, 1, owner);
+        EngineLoop.Step();
+        Transform blob = XProjShadow.scene.transform.parent.Find("SimpleShaodw_Active").GetChild(0);
+        Assert.NotNull(blob.GetComponent<MeshFilter>());
+        Assert.NotNull(blob.GetComponent<MeshRenderer>());
+        Assert.Equal(owner.position, blob.position);
+        owner.position = new Vector3(-6f, 1f, 2f);
+        EngineLoop.Step();
+        Assert.Equal(owner.position, blob.position);
     }
 }

@@ -923,6 +923,64 @@ bar/progress_tween_img: UnityEngine.RectTransform, XGUI.XImage
     }
 
     [Fact]
+    public void E7_AHiddenPlateOfACappedTypeDoesNotKeepTheNextEntitysPlateFromLoading()
+    {
+        Start();
+        Assets("ui/hp.prefab", HpBar);
+        GMEntityManager.headHudContainer = new GameObject("3D").transform;
+        GMEntityManager.HUD_SetCamera(Camera.main, 0);
+        GMEntityDefine.SetEntityHUDTypeVisibleNum(7, 1);
+        try
+        {
+            // Two plates of type 7, shown one at a time, sort ahead of the other entity's plate by their priority.
+            GMEntityManager.localEntity = Entity(1, 0, 0, 0);
+            List<EntityHUDObject> capped = new List<EntityHUDObject>();
+            for (int i = 0; i < 2; i++)
+            {
+                GMEntity entity = Entity(7, i, 0, 10);
+                entity.visibleHUDPriority = 5;
+                capped.Add(GMEntityManager.HUD_CreateHeadHUDObject(3, entity.entityId, "ui/hp.prefab"));
+            }
+            EntityHUDObject plate = GMEntityManager.HUD_CreateHeadHUDObject(3, Entity(2, 2, 0, 10).entityId, "ui/hp.prefab");
+            Assert.True(EngineLoop.RunUntil(() => plate.viewGameObject != null));
+            Assert.Single(capped.FindAll(p => p.viewGameObject != null));
+        }
+        finally
+        {
+            GMEntityDefine.ResetEntityHUDTypeVisible();
+        }
+    }
+
+    [Fact]
+    public void E2_APolygonZoneHoldsTheEntitiesWithinItsPoints()
+    {
+        Run.Lua("game/main.lua", "return { main = function() end }");
+        FreshRuntime();
+        MainCamera(Vector3.zero);
+        GMEntityManager.Initialize();
+        LuaEnvironment.Instance.LuaEnv.DoString(@"
+            local M = CS.PelviZa.GMEntityManager
+            ZONE = ''
+            local function report(enter, id, name) ZONE = ZONE .. id .. (enter and ' in ' or ' out ') .. name .. ';' end
+            local Z = CS.PelviZa.GMEntityZoneComponet
+            Z.AddPolyArea('square', 4, { 0, 0, 4, 0, 4, 4, 0, 4 }, report)
+            -- An L whose notch holds (2, 2): inside its bounds, outside the L.
+            Z.AddPolyArea('L', 6, { 0, 0, 4, 0, 4, 1, 1, 1, 1, 4, 0, 4 }, report)
+            NEAR = M.CreateEntity(2)
+            NEAR:SetPosition(2, 0, 2)
+            NEAR:Zone_SetAreaActived(true)
+            FAR = M.CreateEntity(2)
+            FAR:SetPosition(50, 0, 50)
+            FAR:Zone_SetAreaActived(true)");
+        GMEntity near = Run.Global<GMEntity>("NEAR");
+        EngineLoop.RunFrames(5);
+        Assert.Equal(near.entityId + " in square;", Run.Global<string>("ZONE"));
+        near.SetPosition(5, 0, 2);
+        EngineLoop.RunFrames(5);
+        Assert.Equal(near.entityId + " in square;" + near.entityId + " out square;", Run.Global<string>("ZONE"));
+    }
+
+    [Fact]
     public void E8_EffectsPlayWhereTheyAreToldEndAndComeBackFromThePool()
     {
         Start();

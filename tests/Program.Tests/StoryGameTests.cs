@@ -371,10 +371,15 @@ public class StoryGameTests
     {
         RecordingGame game = Start();
         Stage stage = AvatarStage(game);
+        // This skeleton names its wing slot "Wings".
+        Transform wings = new GameObject("Wings").transform;
+        wings.SetParent(stage.avatar.transform);
+        stage.clip.parts.Add(new AvatarControlBehaviour.AvatarPartInfo { ptype = AvatarControlBehaviour.AvatarPartType.Wing, sklPrefab = new GameObject("wing") });
         XStoryAvatarControl control = StoryControl(stage);
         stage.director.gameObject.SetActive(true);
         EngineLoop.RunFrames(2);
 
+        Assert.Same(wings, control.GetAvatarPart("player", 6).assetPrefab.transform.parent);
         XStoryAvatarPartNew bodyPart = control.GetAvatarPart("player", 0);
         Transform skeleton = bodyPart.transform;
         Assert.Same(stage.avatar.transform, skeleton.parent);

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.Playables;
 using Xunit;
 
 // Story and scene jobs whose 001 files wait on other areas: A5, the story scene holder that Lua asks to load a story
@@ -15,7 +17,12 @@ public class StoryMergeTests
         string data = Run.TempFolder();
         Directory.CreateDirectory(Path.Combine(data, "story"));
         Application.dataPath = data;
-        File.WriteAllText(Path.Combine(data, "story", "story_01.prefab"), "story_01\nActor\n");
+        File.WriteAllText(Path.Combine(data, "story", "story_01.prefab"),
+            "story_01\nActor\nActor/Voice_01: UnityEngine.AudioSource\nMusic: UnityEngine.AudioSource\nRain: UnityEngine.AudioSource\n");
+        // The mixer as its load leaves it in the asset cache.
+        Run.Cached("SelneRoAudioMixer.mixer", new AudioMixer("SelneRoAudioMixer", "Master", "Master/Voice", "Master/Music", "Master/CGEffect"));
+        TimerManager.AddCoroutine(AudioManager.Init());
+        Assert.True(EngineLoop.RunUntil(() => AudioManager.GetMixerGroup("Voice") != null));
 
         StoryComponent holder = new GameObject("StoryComponent").AddComponent<StoryComponent>();
         List<float> progress = new List<float>();
@@ -33,6 +40,10 @@ public class StoryMergeTests
         Assert.Equal("story_01", story.name);
         Assert.Same(holder.transform, story.transform.parent);
         Assert.False(story.activeSelf);
+        // Each audio source of the inactive instance goes to the mixer group its name starts with, else to CGEffect.
+        Assert.Equal("Voice", story.transform.Find("Actor/Voice_01").GetComponent<AudioSource>().outputAudioMixerGroup.name);
+        Assert.Equal("Music", story.transform.Find("Music").GetComponent<AudioSource>().outputAudioMixerGroup.name);
+        Assert.Equal("CGEffect", story.transform.Find("Rain").GetComponent<AudioSource>().outputAudioMixerGroup.name);
         holder.ActiveStoryGameObject();
         Assert.True(story.activeSelf);
 
@@ -48,6 +59,20 @@ public class StoryMergeTests
         Assert.True(EngineLoop.RunUntil(() => completed > 1));
         Assert.NotNull(holder.error);
         Assert.Null(holder.curObj);
+
+        // A story loaded ahead (in the asset cache): its simple control's camera is set up for the story. A view file
+        // cannot name the control's cameras: the view format takes no arrays.
+        GameObject preloaded = new GameObject("story_02");
+        GameObject stage = new GameObject("Stage", typeof(PlayableDirector));
+        stage.transform.SetParent(preloaded.transform);
+        Camera camera = new GameObject("StoryCamera").AddComponent<Camera>();
+        camera.transform.SetParent(stage.transform);
+        stage.AddComponent<XStoryAvatarSimpleControl>().m_camera = new[] { camera };
+        Run.Cached("story/story_02.prefab", preloaded);
+        holder.LoadAsset("story/story_02.prefab");
+        Camera storyCamera = holder.curObj.transform.Find("Stage/StoryCamera").GetComponent<Camera>();
+        Assert.Equal(0, storyCamera.cullingMask & (1 << LayerMask.NameToLayer("GUI3DX")));
+        Assert.NotNull(storyCamera.GetComponent<StoryCameraEnv>());
     }
 
     [Fact]

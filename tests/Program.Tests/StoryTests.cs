@@ -526,20 +526,22 @@ public class StoryTests
         Mesh m1 = new Mesh();
         Material old = new Material((Shader)null);
         Material fresh = new Material((Shader)null);
+        Material fresh2 = new Material((Shader)null);
         XStreamingMeshRefGroup meshes = ScriptableObject.CreateInstance<XStreamingMeshRefGroup>();
         meshes.meshes = new[] { m0, m1 };
         XStreamingMaterialRefGroup materials = ScriptableObject.CreateInstance<XStreamingMaterialRefGroup>();
-        materials.materials = new[] { fresh };
+        materials.materials = new[] { fresh, fresh2 };
         Run.Cached("Town_Mesh_0.asset", meshes);
         Run.Cached("Town_Material_0.asset", materials);
 
         GameObject rock = new GameObject("rock", typeof(MeshFilter), typeof(MeshRenderer));
         MeshRenderer renderer = rock.GetComponent<MeshRenderer>();
-        renderer.sharedMaterials = new[] { old };
+        renderer.sharedMaterials = new[] { old, old };
         renderer.enabled = false;
         XStreamingRendererHandle handle = rock.AddComponent<XStreamingRendererHandle>();
         handle.meshId = new XStreamingRendererHandle.ReferenceInfo(0, 1);
-        handle.materialIds = new[] { new XStreamingRendererHandle.ReferenceInfo(0, 0) };
+        // Two slots in one material group: the group counts once for the renderer.
+        handle.materialIds = new[] { new XStreamingRendererHandle.ReferenceInfo(0, 0), new XStreamingRendererHandle.ReferenceInfo(0, 1) };
         GameObject tree = new GameObject("Tree01");
         GameObject scene = new GameObject("XScene");
         scene.SetActive(false);
@@ -554,7 +556,8 @@ public class StoryTests
         Assert.True(XStreamingLoader.instance.loading);
         Assert.True(EngineLoop.RunUntil(() => !XStreamingLoader.instance.loading));
         Assert.Same(m1, rock.GetComponent<MeshFilter>().sharedMesh);
-        Assert.Equal(new[] { fresh }, renderer.sharedMaterials);
+        Assert.Equal(new[] { fresh, fresh2 }, renderer.sharedMaterials);
+        Assert.Empty(loader.rendererHandleLoaders);
         Assert.True(renderer.enabled);
         Assert.Equal(1, prefabsDone);
         Assert.Equal(1, tree.transform.childCount);

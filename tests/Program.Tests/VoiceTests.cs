@@ -82,3 +82,38 @@ public class VoiceTests
         Assert.Equal(new byte[] { 0x00, 0x00, 0xFF, 0x3F, 0x01, 0xC0, 0xFF, 0x7F }, wav[44..]);
     }
 }
+
+// C3: the mixer volumes and the group playback, as Lua drives them.
+public class AudioTests
+{
+    [Fact]
+    public void C3_ATweenedVolumeEndsAtTheNewValueAndARandomCycleGroupPlaysOneOfItsNames()
+    {
+        Run.Lua("game/main.lua", "return { main = function() end }");
+        File.WriteAllBytes(Path.Combine(Application.dataPath, "wind.wav"), new byte[0]);
+        File.WriteAllBytes(Path.Combine(Application.dataPath, "rain.wav"), new byte[0]);
+        // The mixer as its load leaves it in the asset cache.
+        Run.Cached("SelneRoAudioMixer.mixer", new UnityEngine.Audio.AudioMixer("SelneRoAudioMixer", "Master", "Master/Music"));
+        LuaEnvironment.Instance.LuaEnv.DoString(@"
+            CS.TimerManager.AddCoroutine(CS.AudioManager.Init())
+            CS.TimerManager.AddTimer(function()
+                CS.AudioManager.SetVolume('Music', -10)
+                CS.AudioManager.SetTweenVolume('Music', -20, 1)
+            end, 0.1, 1)
+            local group = CS.UnityEngine.GameObject('ambient'):AddComponent(typeof(CS.XAudioRandomCycleGroup))
+            local names = CS.System.Array.CreateInstance(typeof(CS.System.String), 2)
+            names:SetValue('wind.wav', 0)
+            names:SetValue('rain.wav', 1)
+            group:PlayAudio(names)
+            COUNT = group.AudioCount
+            PLAYING = group.transform:GetChild(0).name");
+
+        Assert.Equal(1, Run.Global<int>("COUNT"));
+        Assert.Contains(Run.Global<string>("PLAYING"), new[] { "wind.wav", "rain.wav" });
+        EngineLoop.RunFrames(40);
+        Assert.InRange(AudioManager.GetVolume("Music"), -19f, -11f);
+        EngineLoop.RunFrames(60);
+        Assert.Equal(-20f, AudioManager.GetVolume("Music"));
+        Assert.Equal(-20f, AudioManager.GetSaveVolume("Music"));
+    }
+}

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using XGUI;
 using Xunit;
 
-// Jobs U1-U5, U7 and U10: the UI widgets of namespace XGUI and the GUI around them, driven by the engine loop with
+// Jobs U1-U7 and U10: the UI widgets of namespace XGUI and the GUI around them, driven by the engine loop with
 // real pointer input through the EventSystem (the mouse set on Input, frames stepped).
 public class XGUITests
 {
@@ -487,6 +487,95 @@ public class XGUITests
             rows.Add(row.transform.Find("Text").GetComponent<Text>().text);
         }
         Assert.Contains("<color=#FFFFFF>profiler line</color>", rows);
+    }
+
+    private static string Row(Transform row)
+    {
+        List<string> cells = new List<string>();
+        foreach (string cell in new[] { "Text_name", "Text_num", "Text_bytes" })
+        {
+            cells.Add(row.Find("Horizontal Layout/" + cell).GetComponent<Text>().text);
+        }
+        return string.Join(" | ", cells);
+    }
+
+    [Fact]
+    public void U10_TheNetworkTabListsTheRpcsAndPushesWithTheirSizesAndTheDownloadOverlayCountsTheDownloads()
+    {
+        using (GameServer.StandInServer server = new GameServer.StandInServer())
+        {
+            Run.Lua("game/main.lua", @"return { main = function()
+                local nm, ls = CS.Network.NetworkManager.Instance, CS.Network.LuaSerialization
+                nm.onConnectEvent = function() ls.WriteString('hello') ls.Send('IPlayer', 'echo') end
+                nm.onMessageInvoke = function() REPLY = ls.ReadString() end
+                nm.onMessage = function() PUSH = ls.ReadSize() .. ' ' .. ls.ReadShort() .. ' ' .. ls.ReadString() end
+                CS.XProfiler.ActivedProfiler(true)
+            end }");
+            Network.NetworkProfiler.allInvokeInfo.Clear();
+            Network.NetworkProfiler.allCallInfo.Clear();
+            new GameObject("EventSystem", typeof(StandaloneInputModule));
+            Input.SetKey(KeyCode.Escape, true);
+            EngineLoop.RunFrames(2);
+            Input.SetKey(KeyCode.Escape, false);
+            // The fourth tab, Network: its page turns the network profiler on.
+            Ui.Click(new Vector2(100, 465), new Vector2(100, 465));
+            EngineLoop.RunFrames(2);
+            Assert.True(Network.NetworkProfiler.Enabled);
+
+            LuaEnvironment.Instance.LuaEnv.DoString("CS.Network.NetworkManager.Instance:ConnectLogin('127.0.0.1', " + server.Port + ")");
+            Assert.True(EngineLoop.RunUntil(() => Run.Global<string>("REPLY") == "hello"));
+            server.Push(new byte[] { 42, 0, 0, 3, (byte)'e', (byte)'v', (byte)'t' });
+            Assert.True(EngineLoop.RunUntil(() => Run.Global<string>("PUSH") == "42 0 evt"));
+            // Sorting by count refreshes the lists.
+            Ui.Click(new Vector2(430, 605), new Vector2(430, 605));
+            EngineLoop.RunFrames(2);
+
+            Transform page = GameObject.Find("XProfiler(Clone)").transform.Find("Canvas/Root/Viewport/NetworkPage");
+            GameServer.StandInRequest echo = Array.Find(server.Requests, r => r.operation == "echo");
+            XListView sent = page.Find("Horizontal Layout/ListView").GetComponent<XListView>();
+            List<string> rows = new List<string>();
+            foreach (XListView.ListItemRenderer row in sent.listItems.Values)
+            {
+                rows.Add(Row(row.transform));
+            }
+            // The reply: its header (11 bytes), the echoed arguments (6) and the frame around it (6).
+            Assert.Contains("IPlayer.echo | 1 | " + XUtility.FormatBytes(echo.frame.Length) + " / 23 B", rows);
+            XListView received = page.Find("Horizontal Layout/ListView_call").GetComponent<XListView>();
+            Assert.Single(received.listItems);
+            Assert.StartsWith("42 | 1 | ", Row(received.GetItemRenderer(0).transform));
+            Assert.Equal("Total Sender/Receiver：" + XUtility.FormatBytes(Network.NetworkProfiler.totalSenderBytes) + " / "
+                + XUtility.FormatBytes(Network.NetworkProfiler.totalReceiverBytes), page.Find("TotalText").GetComponent<Text>().text);
+            Assert.True(Network.NetworkProfiler.totalSenderBytes >= echo.frame.Length);
+            Network.NetworkProfiler.Enabled = false;
+
+            // The download overlay opened with the panel: each second its button counts the downloads and their limit.
+            EngineLoop.RunFrames(70);
+            Assert.StartsWith("0/" + AssetManagement.AssetDownloadManager.Instance.MaxDownLoaderCount + "  ",
+                GameObject.Find("DownloadDetails(Clone)").transform.Find("Canvas/Root/Button/Label").GetComponent<Text>().text);
+        }
+    }
+
+    // ---- U6 camera pan ----
+
+    [Fact]
+    public void U6_ScrollToPositionPansTheCameraRootToTheTargetClampedToTheBounds()
+    {
+        EngineLoop.Reset();
+        Transform root = new GameObject("camera root").transform;
+        root.localPosition = new Vector3(5f, 0f, 0f);
+        XCameraScroll scroll = new GameObject("scroll").AddComponent<XCameraScroll>();
+        scroll.cameraRoot = root;
+        scroll.camera = new GameObject("cam").AddComponent<Camera>();
+        scroll.dragBound = new Vector4(10f, -10f, 5f, -5f);
+
+        // The pan ends once a frame's step is under 0.1, a little short of the target.
+        scroll.ScrollToPosition(new Vector2(8f, 0f));
+        EngineLoop.RunFrames(60);
+        Assert.InRange(root.localPosition.x, 7.7f, 8f);
+        scroll.ScrollToPosition(new Vector2(30f, -20f));
+        EngineLoop.RunFrames(60);
+        Assert.InRange(root.localPosition.x, 9.7f, 10f);
+        Assert.InRange(root.localPosition.z, -5f, -4.7f);
     }
 }
 

@@ -288,9 +288,9 @@ namespace PelviZa
             int loadCount = 0;
             for (int i = 0; i < count; i++)
             {
-                // Only the first label waiting to load starts loading each frame, and none while
-                // creation is paused.
-                if (m_AllHUDObject[i].isNeedLoad && loadCount == 0 && !pauseCreate)
+                // Only the first label waiting to load that can load (a hidden one cannot) starts
+                // loading each frame, and none while creation is paused.
+                if (m_AllHUDObject[i].isNeedLoad && m_AllHUDObject[i].IsVisible() && loadCount == 0 && !pauseCreate)
                 {
                     m_AllHUDObject[i].LoadAsset();
                     loadCount++;

@@ -359,7 +359,7 @@ namespace PelviZa
 
             if (area.areaType == (int)ZoneAreaType.PolygonArea)
             {
-                return true;
+                return IsInPolygon(area.polygonLength, area.vertX, area.vertZ, entity.transform.position.x, entity.transform.position.z);
             }
 
             return IsInRect2(area.x1, area.z1, area.x2, area.z2, area.x3, area.z3, area.x4, area.z4, entity.transform.position.x, entity.transform.position.z)
@@ -468,7 +468,7 @@ namespace PelviZa
         }
 
         /// <summary>
-        /// 添加一个碰撞多边形区域
+        /// 添加一个碰撞多边形区域 (tab holds the points in order as x1, z1, x2, z2, ...)
         /// </summary>
         public static int AddPolyArea(string name,
                                int PolygonLength,
@@ -493,8 +493,17 @@ namespace PelviZa
                 maxy = 0,
                 onChange = onChange,
                 areaType = (int)ZoneAreaType.PolygonArea,
+                polygonLength = PolygonLength,
+                vertX = new List<float>(),
+                vertZ = new List<float>(),
             };
-
+            for (int i = 0; i < PolygonLength; i++)
+            {
+                tab.Get(i * 2 + 1, out float x);
+                tab.Get(i * 2 + 2, out float z);
+                area.vertX.Add(x);
+                area.vertZ.Add(z);
+            }
 
             m_AllZone.Add(area);
             return area.guid;
@@ -815,10 +824,18 @@ namespace PelviZa
             return Math.Sqrt((x - cx) * (x - cx) + (y - cy) * (y - cy)) < radius;
         }
 
-        // 判断点在多边形内
-        private static bool IsInPolygon()
+        // 判断点在多边形内: even-odd crossing of a ray from (x,z) towards +x
+        private static bool IsInPolygon(int nvert, List<float> vertX, List<float> vertZ, float x, float z)
         {
-            return true;
+            bool inside = false;
+            for (int i = 0, j = nvert - 1; i < nvert; j = i++)
+            {
+                if ((vertZ[i] > z) != (vertZ[j] > z) && x < (vertX[j] - vertX[i]) * (z - vertZ[i]) / (vertZ[j] - vertZ[i]) + vertX[i])
+                {
+                    inside = !inside;
+                }
+            }
+            return inside;
         }
     }
 

@@ -159,7 +159,7 @@ namespace XGUI
             {
                 _smoothTime = smoothTime;
                 _scrollToing = true;
-                _scrollTo = CalculateOffset(value);
+                _scrollTo = GetClosestPoint(dragBound.x, dragBound.y, dragBound.z, dragBound.w, value.x, value.y);
             }
         }
         /// <summary>
