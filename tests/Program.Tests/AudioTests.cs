@@ -4,14 +4,14 @@ using UnityEngine.UI;
 using XGUI;
 using Xunit;
 
-// C3: the mixer, its groups and volumes, and clips that play for the length of their files.
+// C3: the mixer, its groups and volumes (set and tweened), and clips that play for the length of their files.
 public class AudioTests
 {
     [Fact]
     public void C3_TheMixerFileGivesGroupsAndVolumesAndClipsPlayForTheirFilesLength()
     {
         Run.Lua("game/main.lua", "return { main = function() end }");
-        Run.WriteFiles(Application.dataPath, "SelneRoAudioMixer.mixer", "Master\nMaster/Music\nMaster/Effect\nMaster/Effect/Effect_GUIOther\n");
+        Run.WriteFiles(Application.dataPath, "SelneRoAudioMixer.mixer", Run.Mixer);
         File.WriteAllBytes(Path.Combine(Application.dataPath, "long.wav"), VoiceTests.Wav(new short[4000], 8000));
         File.WriteAllBytes(Path.Combine(Application.dataPath, "click.wav"), VoiceTests.Wav(new short[2400], 8000));
         LuaEnvironment.Instance.LuaEnv.DoString(@"
@@ -41,5 +41,35 @@ public class AudioTests
         Assert.Equal("click", click.clip.name);
         Assert.Equal(0.3f, click.clip.length, 3);
         Assert.Same(AudioManager.GetMixerGroup("Effect_GUIOther"), click.outputAudioMixerGroup);
+    }
+
+    [Fact]
+    public void C3_ATweenedVolumeEndsAtTheNewValueAndARandomCycleGroupPlaysOneOfItsNames()
+    {
+        Run.Lua("game/main.lua", "return { main = function() end }");
+        Run.WriteFiles(Application.dataPath, "SelneRoAudioMixer.mixer", Run.Mixer);
+        File.WriteAllBytes(Path.Combine(Application.dataPath, "wind.wav"), VoiceTests.Wav(new short[8000], 8000));
+        File.WriteAllBytes(Path.Combine(Application.dataPath, "rain.wav"), VoiceTests.Wav(new short[8000], 8000));
+        LuaEnvironment.Instance.LuaEnv.DoString(@"
+            CS.TimerManager.AddCoroutine(CS.AudioManager.Init())
+            CS.TimerManager.AddTimer(function()
+                CS.AudioManager.SetVolume('Music', -10)
+                CS.AudioManager.SetTweenVolume('Music', -20, 1)
+            end, 0.1, 1)
+            local group = CS.UnityEngine.GameObject('ambient'):AddComponent(typeof(CS.XAudioRandomCycleGroup))
+            local names = CS.System.Array.CreateInstance(typeof(CS.System.String), 2)
+            names:SetValue('wind.wav', 0)
+            names:SetValue('rain.wav', 1)
+            group:PlayAudio(names)
+            COUNT = group.AudioCount
+            PLAYING = group.transform:GetChild(0).name");
+
+        Assert.Equal(1, Run.Global<int>("COUNT"));
+        Assert.Contains(Run.Global<string>("PLAYING"), new[] { "wind.wav", "rain.wav" });
+        EngineLoop.RunFrames(40);
+        Assert.InRange(AudioManager.GetVolume("Music"), -19f, -11f);
+        EngineLoop.RunFrames(60);
+        Assert.Equal(-20f, AudioManager.GetVolume("Music"));
+        Assert.Equal(-20f, AudioManager.GetSaveVolume("Music"));
     }
 }

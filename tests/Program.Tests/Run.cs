@@ -17,6 +17,9 @@ public static class Run
 {
     public static readonly string RepoRoot = FindRepoRoot();
 
+    // The audio mixer file with the groups the code names; the asset cache keeps the first one loaded for later tests.
+    public const string Mixer = "Master\nMaster/Music\nMaster/Voice\nMaster/CGEffect\nMaster/Effect\nMaster/Effect/Effect_GUIOther\n";
+
     private static string FindRepoRoot()
     {
         string dir = AppContext.BaseDirectory;
@@ -158,19 +161,18 @@ public static class Run
         {
             while (listener.IsListening)
             {
-                HttpListenerContext context;
+                // A client that went away, or the listener closed under a reply, ends that reply only.
                 try
                 {
-                    context = listener.GetContext();
+                    HttpListenerContext context = listener.GetContext();
+                    byte[] bytes = body(context.Request.Url.PathAndQuery);
+                    context.Response.StatusCode = bytes == null ? 404 : 200;
+                    context.Response.OutputStream.Write(bytes ?? new byte[0], 0, bytes == null ? 0 : bytes.Length);
+                    context.Response.Close();
                 }
                 catch (Exception)
                 {
-                    return;
                 }
-                byte[] bytes = body(context.Request.Url.PathAndQuery);
-                context.Response.StatusCode = bytes == null ? 404 : 200;
-                context.Response.OutputStream.Write(bytes ?? new byte[0], 0, bytes == null ? 0 : bytes.Length);
-                context.Response.Close();
             }
         });
         thread.IsBackground = true;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
+using UnityEngine.Playables;
 using Xunit;
 
 // Story and scene jobs whose 001 files wait on other areas: A5, the story scene holder that Lua asks to load a story
@@ -15,7 +16,13 @@ public class StoryMergeTests
         string data = Run.TempFolder();
         Directory.CreateDirectory(Path.Combine(data, "story"));
         Application.dataPath = data;
-        File.WriteAllText(Path.Combine(data, "story", "story_01.prefab"), "story_01\nActor\n");
+        Run.WriteFiles(data, "story/story_01.prefab",
+            "story_01\nActor\nActor/Voice_01: UnityEngine.AudioSource\nMusic: UnityEngine.AudioSource\nRain: UnityEngine.AudioSource\n",
+            "story/story_02.prefab", "story_02\nStage: UnityEngine.Playables.PlayableDirector, XStoryAvatarSimpleControl\n"
+            + "Stage/StoryCamera: UnityEngine.Camera\nStage#m_camera = [@Stage/StoryCamera]\n",
+            "SelneRoAudioMixer.mixer", Run.Mixer);
+        TimerManager.AddCoroutine(AudioManager.Init());
+        Assert.True(EngineLoop.RunUntil(() => AudioManager.GetMixerGroup("Voice") != null));
 
         StoryComponent holder = new GameObject("StoryComponent").AddComponent<StoryComponent>();
         List<float> progress = new List<float>();
@@ -33,6 +40,10 @@ public class StoryMergeTests
         Assert.Equal("story_01", story.name);
         Assert.Same(holder.transform, story.transform.parent);
         Assert.False(story.activeSelf);
+        // Each audio source of the inactive instance goes to the mixer group its name starts with, else to CGEffect.
+        Assert.Equal("Voice", story.transform.Find("Actor/Voice_01").GetComponent<AudioSource>().outputAudioMixerGroup.name);
+        Assert.Equal("Music", story.transform.Find("Music").GetComponent<AudioSource>().outputAudioMixerGroup.name);
+        Assert.Equal("CGEffect", story.transform.Find("Rain").GetComponent<AudioSource>().outputAudioMixerGroup.name);
         holder.ActiveStoryGameObject();
         Assert.True(story.activeSelf);
 
@@ -48,6 +59,14 @@ public class StoryMergeTests
         Assert.True(EngineLoop.RunUntil(() => completed > 1));
         Assert.NotNull(holder.error);
         Assert.Null(holder.curObj);
+
+        // A story whose simple control names its camera: the camera is set up for the story.
+        completed = 0;
+        holder.LoadAsset("story/story_02.prefab");
+        Assert.True(EngineLoop.RunUntil(() => completed > 0));
+        Camera storyCamera = holder.curObj.transform.Find("Stage/StoryCamera").GetComponent<Camera>();
+        Assert.Equal(0, storyCamera.cullingMask & (1 << LayerMask.NameToLayer("GUI3DX")));
+        Assert.NotNull(storyCamera.GetComponent<StoryCameraEnv>());
     }
 
     [Fact]

@@ -531,7 +531,7 @@ public class StoryTests
         Directory.CreateDirectory(data);
         Application.dataPath = data;
         Run.WriteFiles(data, "Tree01.prefab", "Tree01\nLeaves: UnityEngine.MeshRenderer\n", "Town_Mesh_0.asset", "{\"id\": 0, \"meshes\": [{}, {}]}",
-            "Town_Material_0.asset", "{\"id\": 0, \"materials\": [{\"name\": \"rock\", \"shader\": \"Standard\"}]}");
+            "Town_Material_0.asset", "{\"id\": 0, \"materials\": [{\"name\": \"rock\", \"shader\": \"Standard\"}, {\"name\": \"moss\", \"shader\": \"Standard\"}]}");
         UnityEngine.SceneManagement.SceneManager.LoadScene("Town_streaming");
         EngineLoop.Step();
         XStreamingLoader loader = XStreamingLoader.instance;
@@ -540,11 +540,12 @@ public class StoryTests
 
         GameObject rock = new GameObject("rock", typeof(MeshFilter), typeof(MeshRenderer));
         MeshRenderer renderer = rock.GetComponent<MeshRenderer>();
-        renderer.sharedMaterials = new[] { old };
+        renderer.sharedMaterials = new[] { old, old };
         renderer.enabled = false;
         XStreamingRendererHandle handle = rock.AddComponent<XStreamingRendererHandle>();
         handle.meshId = new XStreamingRendererHandle.ReferenceInfo(0, 1);
-        handle.materialIds = new[] { new XStreamingRendererHandle.ReferenceInfo(0, 0) };
+        // Two slots in one material group: the group counts once for the renderer.
+        handle.materialIds = new[] { new XStreamingRendererHandle.ReferenceInfo(0, 0), new XStreamingRendererHandle.ReferenceInfo(0, 1) };
         GameObject tree = new GameObject("Tree01");
         GameObject scene = new GameObject("XScene");
         scene.SetActive(false);
@@ -559,9 +560,9 @@ public class StoryTests
         Assert.True(XStreamingLoader.instance.loading);
         Assert.True(EngineLoop.RunUntil(() => !XStreamingLoader.instance.loading));
         Assert.Same(AssetManagement.AssetCache.GetRawObject<XStreamingMeshRefGroup>("Town_Mesh_0.asset").meshes[1], rock.GetComponent<MeshFilter>().sharedMesh);
-        Material fresh = Assert.Single(renderer.sharedMaterials);
-        Assert.Equal("rock", fresh.name);
-        Assert.Same(Shader.Find("Standard"), fresh.shader);
+        Assert.Equal(new[] { "rock", "moss" }, Array.ConvertAll(renderer.sharedMaterials, m => m.name));
+        Assert.Same(Shader.Find("Standard"), renderer.sharedMaterials[1].shader);
+        Assert.Empty(loader.rendererHandleLoaders);
         Assert.True(renderer.enabled);
         Assert.Equal(1, prefabsDone);
         Assert.Equal(1, tree.transform.childCount);
