@@ -585,7 +585,7 @@ public class XGUITests
     }
 
     [Fact]
-    public void U10_TheNetworkTabListsTheRpcsAndPushesWithTheirSizesAndTheDownloadOverlayCountsTheDownloads()
+    public void U10_TheNetworkTabListsTheRpcsAndPushesWithTheirSizesAndTheDownloadOverlayListsTheDownloads()
     {
         using (GameServer.StandInServer server = new GameServer.StandInServer())
         {
@@ -635,8 +635,30 @@ public class XGUITests
 
             // The download overlay opened with the panel: each second its button counts the downloads and their limit.
             EngineLoop.RunFrames(70);
+            Transform overlay = GameObject.Find("DownloadDetails(Clone)").transform;
             Assert.StartsWith("0/" + AssetManagement.AssetDownloadManager.Instance.MaxDownLoaderCount + "  ",
-                GameObject.Find("DownloadDetails(Clone)").transform.Find("Canvas/Root/Button/Label").GetComponent<Text>().text);
+                overlay.Find("Canvas/Root/Button/Label").GetComponent<Text>().text);
+
+            // Its drag button shows the tabs; the Groups tab lists the background queue's groups with the file in progress.
+            int port = Run.FreePort();
+            AssetManagement.AssetDefine.RemoteDownloadUrl = "http://127.0.0.1:" + port + "/res/";
+            using (Run.Serve(port, path => { System.Threading.Thread.Sleep(300); return new string('x', 2000); }))
+            {
+                Ui.Click(new Vector2(80, 40), new Vector2(80, 40));
+                EngineLoop.RunFrames(2);
+                Ui.Click(new Vector2(720, 575), new Vector2(720, 575));
+                AssetManagement.BackgroundDownloadMultiQueue.Instance.AddFiles(new List<XAssetsFiles.FileStruct> {
+                    new XAssetsFiles.FileStruct { path = "maps/a.bin", tag = 1, priority = 2, size = 2000 },
+                    new XAssetsFiles.FileStruct { path = "voice/c.bin", tag = 2, priority = 1, size = 2000 } });
+                AssetManagement.BackgroundDownloadMultiQueue.Instance.StartDownload();
+                XListView groups = overlay.Find("Canvas/Root/List/Groups").GetComponent<XListView>();
+                Func<int, string> group = i => groups.listItems == null || groups.GetItemRenderer(i) == null ? null : string.Join(" | ", Array.ConvertAll(new[] { "Text", "Textsize", "Textcurr" },
+                    cell => groups.GetItemRenderer(i).transform.Find(cell).GetComponent<Text>().text));
+                // Both files are under way; the one started last is the queue's current file.
+                Assert.True(EngineLoop.RunUntil(() => group(1) == "分组:2 0/1 | 0 B / 1.95 KB | voice/c.bin"));
+                Assert.Equal("分组:1 0/1 | 0 B / 1.95 KB | --", group(0));
+                Assert.True(EngineLoop.RunUntil(() => group(0) == "分组:1 1/1 | 1.95 KB / 1.95 KB | --" && group(1) == "分组:2 1/1 | 1.95 KB / 1.95 KB | --"));
+            }
         }
     }
 
