@@ -61,6 +61,18 @@ public class SelneroTests
         type.GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
     }
 
+    // A new fight root whose entity and fight parts Lua main wakes before the rest of its body.
+    private static void FightMain(string body)
+    {
+        NewFightRoot();
+        Main(@"
+            function Fight_Update() end
+            local pro = CS.SelneRo.Mapfting.MapFtingPro.instance
+            pro:AwakeEntity()
+            pro:AwakeFight()
+" + body);
+    }
+
     private static float Number(string name)
     {
         return Run.Global<float>(name);
@@ -624,12 +636,7 @@ public class SelneroTests
     [Fact]
     public void F2_GameEntityJoinsTheEntityRootAndTheFrameDriverMovesIt()
     {
-        NewFightRoot();
-        Main(@"
-            function Fight_Update() end
-            local pro = CS.SelneRo.Mapfting.MapFtingPro.instance
-            pro:AwakeEntity()
-            pro:AwakeFight()
+        FightMain(@"
             HERO = CS.SelneRo.Scene.GameEntity('x')
             HERO:InitByLua('hero', 1, 'c1')
             HERO:Live(true)
@@ -674,12 +681,7 @@ public class SelneroTests
     [Fact]
     public void F4_AloneEffectsLoadBehindAPlaceholderCallLuaTheNextFrameAndGoBackToThePools()
     {
-        NewFightRoot();
-        Main(@"
-            function Fight_Update() end
-            local pro = CS.SelneRo.Mapfting.MapFtingPro.instance
-            pro:AwakeEntity()
-            pro:AwakeFight()
+        FightMain(@"
             PARENT = CS.UnityEngine.GameObject('caster').transform");
         AssetFile("fx/f4_hit.prefab", "fx_hit\nglow_high: UnityEngine.ParticleSystem\nspark_low: UnityEngine.ParticleSystem");
         Lua(@"
@@ -727,12 +729,7 @@ public class SelneroTests
     [Fact]
     public void F4_EffectManagerStretchesLinksReleasesOnTimeAndMovesAlongItsCurve()
     {
-        NewFightRoot();
-        Main(@"
-            function Fight_Update() end
-            local pro = CS.SelneRo.Mapfting.MapFtingPro.instance
-            pro:AwakeEntity()
-            pro:AwakeFight()
+        FightMain(@"
             START = CS.UnityEngine.GameObject('start').transform
             END = CS.UnityEngine.GameObject('end').transform
             END.position = CS.UnityEngine.Vector3(0, 0, 10)");
@@ -782,12 +779,7 @@ public class SelneroTests
     [Fact]
     public void F4_TrackedBezierFlightFollowsItsTargetAndArrives()
     {
-        NewFightRoot();
-        Main(@"
-            function Fight_Update() end
-            local pro = CS.SelneRo.Mapfting.MapFtingPro.instance
-            pro:AwakeEntity()
-            pro:AwakeFight()
+        FightMain(@"
             TARGET = CS.UnityEngine.GameObject('target').transform
             TARGET.position = CS.UnityEngine.Vector3(10, 0, 0)");
         GameObjectPool pool = GopManager.Instance.TryGet(GopManager.Effect);
