@@ -645,16 +645,16 @@ public class CurveObjs
 		return CurveObjs.instance;
 	}
 	/// <summary>
-	/// Both the key and the stored entry use value; id is never used. Each call appends one number
+	/// The key is id and the stored entry is value. Each call appends one number
 	/// to the list for that key.
 	/// </summary>
 	public void InitCurvesValue(int id, int value)
 	{
-		if (!this.curveInfos.ContainsKey(value))
+		if (!this.curveInfos.ContainsKey(id))
 		{
-			this.curveInfos[value] = new System.Collections.Generic.List<int>();
+			this.curveInfos[id] = new System.Collections.Generic.List<int>();
 		}
-		this.curveInfos[value].Add(value);
+		this.curveInfos[id].Add(value);
 	}
 	public void CreateCurves()
 	{
@@ -697,8 +697,8 @@ public class CurveObjs
 	{
 		if (this.curveDic.ContainsKey(id))
 		{
-			// The evaluated result is discarded, so this method always returns 0.
-			this.curveDic[id].Evaluate(time);
+			// The evaluated result is truncated to an int.
+			return (int)this.curveDic[id].Evaluate(time);
 		}
 		return 0;
 	}
