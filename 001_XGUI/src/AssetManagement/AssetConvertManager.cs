@@ -192,7 +192,7 @@ namespace AssetManagement
                 {
                     foreach (var line in recordList)
                     {
-                        if (string.IsNullOrEmpty(line))
+                        if (string.IsNullOrEmpty(line.Replace("\r", "")))
                         {
                             break;
                         }
