@@ -19,13 +19,13 @@ namespace AssetManagement
             // A key not found in Downloading compares as equal to any other key.
             if (m_AssetDownloader != null && m_NextAssetDownloader != null)
             {
-                if (m_AssetDownloader.Priority <= m_NextAssetDownloader.Priority)
+                if (m_AssetDownloader.Priority < m_NextAssetDownloader.Priority)
                 {
                     return 1;
                 }
                 else
                 {
-                    return -1;
+                    return m_AssetDownloader.Priority > m_NextAssetDownloader.Priority ? -1 : 0;
                 }
             }
             else
