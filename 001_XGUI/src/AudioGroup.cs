@@ -42,6 +42,8 @@ public class XAudioQueueGroup : XAudioGroup
     {
         if (a == null)
             return b;
+        if (b == null)
+            return a;
 
         System.Array.Resize<string>(ref m_middle, a.Length + b.Length);
         System.Array.Copy(a, 0, m_middle, 0, a.Length);
@@ -254,7 +256,7 @@ public class XAudioRandomCycleGroup : XAudioGroup
 
     private void PlayNext(float delay = 0f)
     {
-        if (m_AssetNames != null && m_AssetNames.Length != 0)
+        if (m_AssetNames != null && m_AssetNames.Any(s => !string.IsNullOrEmpty(s)))
         {
             m_CurrPlayIndex = Random.Range(0, m_AssetNames.Length);
             PlayIndex(m_CurrPlayIndex,delay);
@@ -334,7 +336,8 @@ public class XAudioRepCycleGroup : XAudioGroup
         {
             if (string.IsNullOrEmpty(m_AssetNames[m_CurrPlayIndex]))
             {
-                PlayNext();
+                if (m_AssetNames.Any(s => !string.IsNullOrEmpty(s)))
+                    PlayNext();
                 return;
             }
             PlayAudio(m_AssetNames[m_CurrPlayIndex], 1f,0);
