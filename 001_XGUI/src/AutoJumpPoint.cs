@@ -71,9 +71,9 @@ using UnityEngine.AI;
         private Dictionary<int, bool> isPlayerEnterDic = new Dictionary<int, bool>();
         void Awake()
         {
-            // Keyed by the config code at Awake; a second point with the same code makes Add
-            // throw, and changing configCode later makes OnDestroy remove the wrong key.
-            JumpPoints.Add(configCode,this);
+            // Keyed by the config code at Awake; a second point with the same code replaces the
+            // first, and changing configCode later makes OnDestroy remove the wrong key.
+            JumpPoints[configCode] = this;
             nvOffLink = gameObject.GetComponent<OffMeshLink>();
             if (nvOffLink != null)
             {
