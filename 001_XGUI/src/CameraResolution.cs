@@ -378,6 +378,7 @@ public class CameraResolution : MonoBehaviour
 		RenderTexture renderTexture = RenderTexture.GetTemporary(Screen.width, Screen.height, 24, current.renderTextureFormat);
 		Graphics.Blit(captureScreenShot, renderTexture);
 		current.RenderBlurByTexture(renderTexture);
+		RenderTexture.ReleaseTemporary(renderTexture);
 		// CaptureScreen is cleared before the texture is destroyed, so a repeated call returns
 		// early.
 		current.CaptureScreen = null;
