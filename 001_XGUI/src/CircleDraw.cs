@@ -240,6 +240,7 @@ public class CircleDraw : MonoBehaviour
         {
             circleValue = 0.0f;
             // Resetting the id to 0 lets the next drag step start a new timer.
+            TimerManager.DelTimer(m_TimeId);
             m_TimeId = 0;
         }
     }
@@ -360,7 +361,7 @@ public class CircleDraw : MonoBehaviour
     public void ClearTimer()
     {
         TimerManager.DelTimer(m_TimeId);
-        m_TimeId = -1;
+        m_TimeId = 0;
     }
 
     /// <summary>
