@@ -57,8 +57,9 @@ public class ClickRayCaster : MonoBehaviour
         Vector3 pos = Input.mousePosition;
         ray = camera.ScreenPointToRay(pos);
 
-        // Uses the default raycast layers and unlimited distance.
-        if (Physics.Raycast(ray, out hit))
+        // Uses the configured layer mask (default raycast layers when none is set) and unlimited distance.
+        int mask = rayCastLayer != 0 ? rayCastLayer : Physics.DefaultRaycastLayers;
+        if (Physics.Raycast(ray, out hit, Mathf.Infinity, mask))
         {
             // RaycastHit.transform belongs to the hit rigidbody if there is one, so the name may
             // be a parent's.
