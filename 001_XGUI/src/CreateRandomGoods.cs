@@ -27,7 +27,7 @@ public class CreateRandomGoods : MonoBehaviour
 	// Update is called once per frame
 	void Update()
     {
-		if (!isStart || functionList.Count == 0)
+		if (!isStart)
         {
 			return;
 		}
@@ -35,7 +35,7 @@ public class CreateRandomGoods : MonoBehaviour
 		if (time <= 0)
 		{
 			CreateRandom();
-			for (int i = 0; i < 5; i++)
+			for (int i = 0; i < 5 && functionList.Count > 0; i++)
 			{
 				methodIndex = Random.Range(0, functionList.Count - 1);
 				functionList[methodIndex]();
