@@ -33,6 +33,7 @@ public static class DOTweenXExtension
             // The value is truncated toward zero, not rounded: 9.7 shows as "9", -0.5 as "0".
             tweenText.text = ((long)x).ToString();
         });
+        seq.SetTarget(tweenText);
         if (action != null)
         {
             seq.OnComplete(action);
