@@ -108,6 +108,10 @@ public class Ft_Text : MonoBehaviour
                 bVisible = value;
                 if (value)
                 {
+                    if (!base.gameObject.activeSelf)
+                    {
+                        base.gameObject.SetActive(true);
+                    }
                     // Equals(null) skips a clip that was destroyed.
                     if (anim.clip != null && !anim.clip.Equals(null))
                     {
