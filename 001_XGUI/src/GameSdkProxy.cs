@@ -1069,10 +1069,9 @@ public class GameSdkProxy : MonoBehaviour
         }
         else
         {
-            // Because of the "||" between the two "!=" tests, this condition is true whenever the
-            // resource code is not both values at once. A failed SDK login therefore re-requests
-            // login for every resource code.
-            if (int.Parse(resouceCode) != RESOURCE_DALAN_CODE || int.Parse(resouceCode) != RESOURCE_FEIQU_CODE
+            // A failed SDK login re-requests login unless the resource code is DALAN or FEIQU,
+            // and always when the Android login type is not in use.
+            if ((int.Parse(resouceCode) != RESOURCE_DALAN_CODE && int.Parse(resouceCode) != RESOURCE_FEIQU_CODE)
                 || !GameSdkData.IsAndoridLoginType())
             {
                 ReqLogin();
