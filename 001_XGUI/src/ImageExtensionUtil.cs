@@ -291,15 +291,17 @@ public class ImageExtensionUtil : MonoBehaviour
         return -1;
     }
 
+    private Coroutine m_SaveImageCoroutine;
     /// <summary>
     /// IOS机型 提供给C#调用
     /// </summary>
     public void OnLoadSaveImage(Texture2D image, string fileName)
     {
-        // This stops every running coroutine on this component, including pending captures, writes
-        // and queued image loads.
-        StopAllCoroutines();
-        StartCoroutine(SaveImage(image, fileName));
+        // This stops only a previous save that is still running; captures, writes and queued image
+        // loads continue.
+        if (m_SaveImageCoroutine != null)
+            StopCoroutine(m_SaveImageCoroutine);
+        m_SaveImageCoroutine = StartCoroutine(SaveImage(image, fileName));
     }
     IEnumerator iOSSaveImage(Texture2D texture2D, string fileName)
     {
@@ -349,7 +351,7 @@ public class ImageExtensionUtil : MonoBehaviour
     public void StartLoadQuaueImage(string name , Action<string, Sprite> action = null)
     {
         // Names act as cache keys. A repeat request only gets a callback once its texture has
-        // loaded; a request made while loading is dropped.
+        // loaded; a request made while loading is queued to load again with its own callback.
         if (m_CacheLoadQuaue2Dict.ContainsKey(name))
         {
             LoadQuaueImage cacheQuaueImage = m_CacheLoadQuaue2Dict[name];
@@ -359,10 +361,16 @@ public class ImageExtensionUtil : MonoBehaviour
                 Sprite sprite = Sprite.Create(cacheQuaueImage.texture2D, rtr, new Vector2(0.5f, 0.5f));
                 action(name, sprite);
             }
+            else if (null == cacheQuaueImage.texture2D && action != null)
+            {
+                m_LoadImgQueue.Enqueue(new LoadQuaueImage(cacheQuaueImage.url, name, action, cacheQuaueImage.onComplete));
+                StartCoroutine(QueueLoadImage());
+            }
             return;
         }
         // 本地拿性能个更好
         string loadImgUrl = instance.GetExsitImagePath(name);
+        bool isExsit = !string.IsNullOrEmpty(loadImgUrl);
 
         loadImgUrl = string.Format("file://{0}", loadImgUrl);//本地情况下要 +=
 
@@ -373,7 +381,8 @@ public class ImageExtensionUtil : MonoBehaviour
             Debug.Log("加载完成+=" + loadImgUrl);
         }
         ) ;
-        if (!m_CacheLoadQuaue2Dict.ContainsKey(name))
+        // A missing file is not cached, so a request made once it exists loads it.
+        if (isExsit && !m_CacheLoadQuaue2Dict.ContainsKey(name))
         {
             m_CacheLoadQuaue2Dict.Add(name, loadQuaueImage);
         }
