@@ -55,20 +55,20 @@ public class InputAuxiliary : MonoBehaviour {
     void Update() {
         // 检查按键是否对应ctrl
         if (Input.GetKey(KeyCode.LeftControl)) {
-            foreach (var keyAction in m_CtrlEventMap) {
+            foreach (var keyAction in new List<KeyValuePair<KeyCode, UnityAction>>(m_CtrlEventMap)) {
                 if (Input.GetKeyUp(keyAction.Key)) {
                     keyAction.Value.Invoke();
                 }
             }
         } else {
-            foreach (var keyAction in m_EventMap) {
+            foreach (var keyAction in new List<KeyValuePair<KeyCode, UnityAction>>(m_EventMap)) {
                 if (Input.GetKeyUp(keyAction.Key)) {
                     keyAction.Value.Invoke();
                 }
             }
             // A key pressed and released in the same frame reports only true, since the press
             // branch is checked first.
-            foreach (var keyAction in m_EventDoubleMap) {
+            foreach (var keyAction in new List<KeyValuePair<KeyCode, UnityAction<bool>>>(m_EventDoubleMap)) {
                 if (Input.GetKeyDown(keyAction.Key)) {
                     keyAction.Value.Invoke(true);
                 } else if (Input.GetKeyUp(keyAction.Key)) {
