@@ -164,6 +164,8 @@ public class LoadTakePhotosImages : MonoBehaviour
 
     private Dictionary<string, Texture2D> m_CacheTextDict2Type = new Dictionary<string, Texture2D>();
 
+    private Coroutine m_TakePhotosCoroutine;
+
     /// <summary>
     /// 加载本地相册 
     /// </summary>
@@ -173,10 +175,10 @@ public class LoadTakePhotosImages : MonoBehaviour
         {
             if (!m_CacheUri2KeyTypeDict.ContainsKey(imgPath))
             {
-                // Stopping all coroutines halts the queued download loop too. Jobs not yet
-                // dequeued stay in the queue.
-                StopAllCoroutines();
-                StartCoroutine(OnLoadTakePhotosCode(imgPath));
+                // Only a previous gallery load is stopped; the queued download loop keeps running.
+                if (m_TakePhotosCoroutine != null)
+                    StopCoroutine(m_TakePhotosCoroutine);
+                m_TakePhotosCoroutine = StartCoroutine(OnLoadTakePhotosCode(imgPath));
             }
             else
             {
