@@ -14,7 +14,7 @@ public  class MD5Utility
         try
         {
             // On an exception the stream is never closed, since Close is not in a finally block.
-            FileStream fileStream = new FileStream(file, FileMode.Open);
+            FileStream fileStream = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
             System.Security.Cryptography.HashAlgorithm hashAlgorithm = new System.Security.Cryptography.MD5CryptoServiceProvider();
             byte[] retVal = hashAlgorithm.ComputeHash(fileStream);
             fileStream.Close();
