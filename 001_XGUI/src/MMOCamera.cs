@@ -331,6 +331,8 @@ public class MMOCamera : MonoBehaviour
         m_RotateAngles.z = m_OriginalDist;
         // Places the camera and applies both rotations now, without waiting for smoothing in later
         // updates.
+        m_CurrentDist = m_TargetDist;
+        currentVelocity = 0f;
         m_CamTransform.localPosition = -Vector3.forward * m_TargetDist;
         m_Transform.localRotation = Quaternion.Euler(new Vector3(0, m_RotateAngles.y, 0));
         m_Pivot.localRotation = Quaternion.Euler(new Vector3(m_RotateAngles.x, 0, 0));
