@@ -183,10 +183,10 @@ public class MeshRendererOutline : MonoBehaviour
         Vector3 meshWorldScale = meshRenderer.transform.lossyScale;
 
         Vector4 meshWorldPosPoint = new Vector4(meshWorldPos.x, meshWorldPos.y, meshWorldPos.z, 1);
-        Vector4 meshWorldScaleVec = new Vector4(meshWorldScale.x, meshWorldScale.y, meshWorldScale.z, 0);
-        // w = 0 treats scale as a direction, so translation is ignored. With no rotation, this
-        // object at scale 2 and the mesh at lossyScale 2 give a local scale of 1.
-        Vector4 outlineObjWorldScale = worldToLocal * meshWorldScaleVec;
+        Vector3 selfWorldScale = gameObject.transform.lossyScale;
+        // Scale is divided per axis, so rotation does not swap or negate axes. This object at
+        // scale 2 and the mesh at lossyScale 2 give a local scale of 1.
+        Vector3 outlineObjWorldScale = new Vector3(meshWorldScale.x / selfWorldScale.x, meshWorldScale.y / selfWorldScale.y, meshWorldScale.z / selfWorldScale.z);
 
         Vector3 selfNewPos = worldToLocal * meshWorldPosPoint;
         Quaternion selfNewRot = invertRotForward * meshWorldRot;
