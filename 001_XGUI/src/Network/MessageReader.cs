@@ -152,7 +152,7 @@ namespace Network
 
         public void ProcessNotThread()
         {
-            while (m_NetworkInterface.socket != null && m_NetworkInterface.socket.Available > PACKAGE_LEN)
+            while (m_NetworkInterface.socket != null && (m_NetworkInterface.socket.Available >= PACKAGE_LEN || (m_MsgLen > 0 && m_NetworkInterface.socket.Available > 0)))
             {
                 try
                 {
@@ -205,6 +205,11 @@ namespace Network
                             if (m_ByteStream.buffer.Length < m_MsgLen + PACKAGE_LEN)
                             {
                                 m_ByteStream.adjustSize(m_MsgLen);
+                            }
+                            if (m_NetworkInterface.socket.Available == 0)
+                            {
+                                m_ExpectSize = 0;
+                                continue;
                             }
                             try
                             {
