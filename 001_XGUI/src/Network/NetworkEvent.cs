@@ -80,11 +80,19 @@ namespace Network
             // they stay queued for the next Update.
             if (m_ExecuteEvent.Count > 0)
             {
-                foreach (var info in m_ExecuteEvent)
+                int done = 0;
+                try
                 {
-                    info.action(info.data);
+                    foreach (var info in m_ExecuteEvent)
+                    {
+                        done++;
+                        info.action(info.data);
+                    }
                 }
-                m_ExecuteEvent.Clear();
+                finally
+                {
+                    m_ExecuteEvent.RemoveRange(0, done);
+                }
             }
         }
 
