@@ -126,9 +126,11 @@ namespace Network
             // The pattern is unanchored, so any string containing a dotted quad skips DNS.
             if (!new Regex(@"((?:(?:25[0-5]|2[0-4]\d|((1\d{2})|([1-9]?\d)))\.){3}(?:25[0-5]|2[0-4]\d|((1\d{2})|([1-9]?\d))))").IsMatch(ip))
             {
-                // Takes the first resolved address; the socket is IPv4-only, so an IPv6 first
-                // entry makes the connect fail.
-                ip = Dns.GetHostEntry(ip).AddressList[0].ToString();
+                // Takes the first resolved IPv4 address, since the socket is IPv4-only; falls
+                // back to the first entry when none is IPv4.
+                var addresses = Dns.GetHostEntry(ip).AddressList;
+                var ipv4 = Array.Find(addresses, a => a.AddressFamily == AddressFamily.InterNetwork);
+                ip = (ipv4 ?? addresses[0]).ToString();
             }
             
             m_RemoteAddress = ip;
