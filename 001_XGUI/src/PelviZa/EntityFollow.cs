@@ -40,7 +40,7 @@ namespace PelviZa
         public void PosUpdate()
         {
             //目标临时点
-            Vector3 temp = targetBone.position + Vector3.one * normalY;
+            Vector3 temp = targetBone.position + Vector3.up * normalY;
             // A mounted entity overrides the body bone, and mountPosY replaces normalY as the
             // offset.
             XAvatarPart ap = m_Entity.Utility_GetPartByType(XAvatarPartType.MOUNT, true);
@@ -49,7 +49,7 @@ namespace PelviZa
                 Transform tar = ap.GetBone("fabao");
                 if (tar != null)
                 {
-                    temp = tar.position + Vector3.one * mountPosY;
+                    temp = tar.position + Vector3.up * mountPosY;
                 }
             }
             //动作中心点
