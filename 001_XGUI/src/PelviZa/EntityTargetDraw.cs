@@ -390,7 +390,7 @@ namespace PelviZa
                 fanRadius = PelviZaAreaUtility.fanRadius;
                 fanOffsetAngle = PelviZaAreaUtility.fanOffsetAngle;
             }
-            // Below 1 degree, pieceNum would be 0 and SetPosition(pieceNum - 1) would index -1, so
+            // Below 1 degree, pieceNum would be 0 and diffAngle would divide by zero, so
             // the fan is skipped.
             if (fanAngle < 1f)
             {
@@ -413,14 +413,14 @@ namespace PelviZa
             //扇形方向向量
             Vector3 vec = Quaternion.AngleAxis(pcenterAngle + fanOffsetAngle, Vector3.up) * Vector3.forward;
             //设置LineRenderer线渲染器数量
-            lineRenderer.positionCount = pieceNum;
+            lineRenderer.positionCount = pieceNum + 3;
             //设置线段的第一个点和最后一个点
             lineRenderer.SetPosition(0, centor);
-            // The first and last points are both the centre. pieceNum - 2 arc points sit in
+            // The first and last points are both the centre. pieceNum + 1 arc points sit in
             // between, starting at -fanAngle/2 and spaced fanAngle/pieceNum apart. For example, a
-            // 90 degree fan has 90 points, 88 of them on the arc, spanning -45 to +42 degrees.
-            lineRenderer.SetPosition(pieceNum - 1, centor);
-            for (int i = 1; i < pieceNum - 1; i++)
+            // 90 degree fan has 93 points, 91 of them on the arc, spanning -45 to +45 degrees.
+            lineRenderer.SetPosition(pieceNum + 2, centor);
+            for (int i = 1; i <= pieceNum + 1; i++)
             {
                 //设置圆弧上点的坐标
                 Vector3 point = Quaternion.Euler(0, -fanAngle / 2.0f + diffAngle * (i - 1), 0) * vec * fanRadius + centor;
