@@ -188,6 +188,10 @@ namespace PelviZa
         /// </summary>
         void Anim_CheckAnimationClipIsNullEx(Animator animator, Action action = null, string lastName = null, float lastTime = 0, bool isUninstall = false)
         {
+            if (animator != Anim_GetAnimator(0))
+            {
+                return;
+            }
             if (updateCheckClipIsNullCoroutine != null)
             {
                 mainAvatar.StopCoroutine(updateCheckClipIsNullCoroutine);
