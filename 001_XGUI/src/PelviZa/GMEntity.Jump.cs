@@ -161,7 +161,7 @@ namespace PelviZa
                 return true;
             }
 
-            if (waterHeight > 0 && nextPos.y - waterHeight > m_Follow_wallJumMinDistance)
+            if (height > 0 && nextPos.y - height > m_Follow_wallJumMinDistance)
             {
                 return true;
             }
@@ -1034,7 +1034,7 @@ namespace PelviZa
                 {
                     var y = end.y;
                     end += m_vo.dir * m_vo.speedH * Time.deltaTime * time;
-                    end.Set(end.x, y + y * m_vo.speedV * time * Time.deltaTime, end.z);
+                    end.Set(end.x, y + m_vo.speedV * time * Time.deltaTime, end.z);
                 }
             }
 
