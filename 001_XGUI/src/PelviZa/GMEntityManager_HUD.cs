@@ -238,6 +238,14 @@ namespace PelviZa
                 }
                 item.transform.SetSiblingIndex(i);
             }
+            for (int i = 0; i < count; i++)
+            {
+                item = m_AllHUDObject[i];
+                if (item.entityId == localEntity.entityId)
+                {
+                    item.transform.SetAsLastSibling();
+                }
+            }
         }
 
         private static void HUD_SortTopLocalPlyer()
@@ -328,9 +336,9 @@ namespace PelviZa
 
         public static void HUDFloat_Create(int idx, string text, int entityId, float fontRatio = 1f, int dirction = 1, int cameraIdx = 0)
         {
-            // An index outside the groups is ignored; this also needs HUDFloat_Initialize to have
-            // finished, or hudFloatgroups is null.
-            if (idx < 0 || idx >= hudFloatgroups.Length)
+            // An index outside the groups is ignored, as is any call before HUDFloat_Initialize
+            // has finished loading the groups.
+            if (hudFloatgroups == null || idx < 0 || idx >= hudFloatgroups.Length)
                 return;
             // Floating text is shown only for the camera index last chosen by
             // HUDFloat_ChangeLayer, which starts at 0.
