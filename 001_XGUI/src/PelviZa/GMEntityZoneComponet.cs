@@ -117,9 +117,8 @@ namespace PelviZa
                 return;
             }
 
-            // An empty main entity map returns before the arena pass as well, so arena entities
-            // are not checked while it is empty.
-            if (m_EntityMap.Count < 1)
+            // Returns only when both the main and the arena entity maps are empty.
+            if (m_EntityMap.Count < 1 && m_EntityArenaMap.Count < 1)
             {
                 return;
             }
