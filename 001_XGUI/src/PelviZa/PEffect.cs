@@ -152,7 +152,7 @@ namespace PelviZa
                 isNeedInteger = false;
             }
             
-            if (Time.time - stime >= integerTime)
+            else if (Time.time - stime >= integerTime)
             {
                 ParticleAnimation_SetInteger("stateInt", 1);
                 isNeedInteger = false;
@@ -261,6 +261,7 @@ namespace PelviZa
 			effectId = -1;
 			entityId = -1;
 			isBoneEffect = false;
+			isFollowEffect = false;
 			isLineEffect = false;
 			isEnd = false;
 			this.stime = 0;
@@ -1329,7 +1330,7 @@ namespace PelviZa
 				}
 				if (render)
 				{
-					m_Property_RenderMap.Add(relative, render);
+					m_Property_RenderMap[relative] = render;
 				}
 			}
 			return render;
