@@ -313,12 +313,14 @@ namespace PelviZa {
             m_Offeset.Set (0, 0, 0);
             delayShowTime = 0;
             // onRelease runs only once the 0.3 second fade has finished; with no canvasGroup,
-            // which means the view never loaded, it is never invoked.
+            // which means the view never loaded, it is invoked at once.
             if (canvasGroup) {
                 canvasGroup.DOKill ();
                 canvasGroup.DOFade (0f, 0.3f).OnComplete (() => {
                     onRelease?.Invoke ();
                 });
+            } else {
+                onRelease?.Invoke ();
             }
             // A load still in flight is detached so its callback cannot build a view on a pooled
             // object; if no view exists yet, the object is marked so that the next use loads it
