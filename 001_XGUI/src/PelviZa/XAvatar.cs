@@ -267,12 +267,15 @@ namespace PelviZa
 
         /// <summary>
         /// Drops the loaded models but keeps the part objects and marks each one dirty. Unlike
-        /// Clear, it does not stop running coroutines or touch shadow registrations.
+        /// Clear, it stops only the load coroutine and does not touch shadow registrations.
         /// </summary>
         public void FakeClear()
         {
-            // Only the handle is cleared here. A LoadCoroutine that is still running reads the now
-            // empty queue and ends by itself.
+            // A LoadCoroutine that is still running is stopped here, so the next pass starts clean.
+            if (loadCoroutine != null)
+            {
+                StopCoroutine(loadCoroutine);
+            }
             loadCoroutine = null;
             if (waitLoadParts != null)
             {
