@@ -1334,6 +1334,7 @@ namespace PelviZa
 			cpySkm.gameObject.SetActive(true);
 			Material_SetupModelFade(cpySkm, false);
 			Material_SetupModelFade(skRender, true);
+			lastBodySharedMesh = skRender.sharedMesh;
 			return cpySkm;
 		}
 		protected Mesh lastBodySharedMesh = null;
@@ -1377,10 +1378,10 @@ namespace PelviZa
 			// sends -4, so the sign tells the shader the direction.
 			baseF = baseF + 1;
 
-			// Fade-in writes into the part's body block, so the fade values stay with later body
-			// refreshes; fade-out uses the shared scratch block so the copy's values stay
-			// separate.
-			MaterialPropertyBlock mat = fadeIn ? (bodyMaterialPropertyBlock) : block;
+			// Fade-in on the body renderer writes into the part's body block, so the fade values
+			// stay with later body refreshes; other renderers and fade-out use the shared scratch
+			// block so their values stay separate.
+			MaterialPropertyBlock mat = (fadeIn && targetRenderer == skinnedMeshRenderer) ? (bodyMaterialPropertyBlock) : block;
 			// The block is first filled from the renderer so that properties already set on it
 			// survive the SetPropertyBlock at the end.
 			targetRenderer.GetPropertyBlock(mat);
