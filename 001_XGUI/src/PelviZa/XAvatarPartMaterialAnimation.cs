@@ -704,8 +704,11 @@ namespace PelviZa
             else if (m_AnimType == AnimType.Dissolve)
             {
                 // Puts back the first cached material, which is only correct while that entry
-                // belongs to the main renderer; with an empty list this index throws.
-                part.skinnedMeshRenderer.material = m_MaterialInfos[0].material;
+                // belongs to the main renderer; with an empty list or no main renderer nothing is put back.
+                if (part.skinnedMeshRenderer && m_MaterialInfos.Count > 0)
+                {
+                    part.skinnedMeshRenderer.material = m_MaterialInfos[0].material;
+                }
             }
             else if (m_AnimType == AnimType.Invisible)
             {
