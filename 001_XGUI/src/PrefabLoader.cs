@@ -383,6 +383,7 @@ public class PrefabLoader : MonoBehaviour, IModelStencilable {
             }
 
             m_InstanceGameObject = null;
+            m_animator = null;
         }
 
         if (onComplete != null)
