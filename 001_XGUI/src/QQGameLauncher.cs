@@ -45,13 +45,17 @@ public class QQGameLauncher : MonoBehaviour
             {
                 clientArgument = clientArgument + param + " ";
             }
-            // This is checked before "id=" and "key=", so any argument mentioning "port" is read
+            // This is checked before "id=" and "key=", so any argument containing "port=" is read
             // as the port. All non-digits are stripped, e.g. "port=8080" gives 8080.
-            if (param.Contains("port"))
+            if (param.Contains("port="))
             {
                 string port_string = System.Text.RegularExpressions.Regex.Replace(param, "[^0-9]+", "");
-                gameParams.Add("port", port_string);
-                port = int.Parse(port_string);
+                int parsedPort;
+                if (int.TryParse(port_string, out parsedPort))
+                {
+                    gameParams["port"] = port_string;
+                    port = parsedPort;
+                }
             }
             else if (param.Contains("id="))
             {
