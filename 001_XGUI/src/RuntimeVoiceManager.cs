@@ -213,7 +213,7 @@ public class UnityVoiceManager
     }
     IEnumerator VoiceCoroutines()
     {
-        yield return RequestPermissions();
+        yield return Application.RequestUserAuthorization(UserAuthorization.Microphone);
         Debug.Log("Microphone Authorization State " + Application.HasUserAuthorization(UserAuthorization.Microphone));
     }
 
@@ -284,6 +284,7 @@ public class UnityVoiceManager
         {
             Debug.LogError(e.Message);
             Debug.LogError(e.StackTrace);
+            return false;
         }
         var bytes = File.ReadAllBytes(m_LocalMp3Path);
         UnityAction<string> response = (string str) =>

@@ -86,6 +86,12 @@ namespace UnityEngine
             return true;
         }
 
+        // Authorization is always given here, so the request is done on the next frame.
+        public static AsyncOperation RequestUserAuthorization(UserAuthorization mode)
+        {
+            return new UserAuthorizationRequest();
+        }
+
         public static void OpenURL(string url)
         {
             Debug.Log("OpenURL: " + url);
@@ -104,5 +110,9 @@ namespace UnityEngine
                 handler(condition, stackTrace, type);
             }
         }
+    }
+
+    internal class UserAuthorizationRequest : AsyncOperation
+    {
     }
 }
