@@ -185,7 +185,7 @@ namespace SelneRo.Fight
 			luaOnDone = null;
 			// Stopping jumps to the destination and drops the callback, so a stopped throw never
 			// reports done.
-			mTransform.localPosition = destinationP;
+			mTransform.position = destinationP;
 		}
 	}
 }
