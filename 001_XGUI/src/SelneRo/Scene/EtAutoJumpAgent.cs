@@ -127,8 +127,9 @@ public class EtAutoJumpAgent
         // The landing point keeps the character's own height so LookAt turns only around the
         // vertical axis.
         m_transfrom.LookAt(forward);
-        // Throws if no handler is assigned, since Invoke is called without a null check.
-        LaunghJump2.Invoke(script.configCode);
+        // The jump event is raised only when a handler is assigned.
+        if (LaunghJump2 != null)
+            LaunghJump2.Invoke(script.configCode);
     }
     private void AutoJump1(SkipTriggerScript script)
     {
@@ -159,15 +160,15 @@ public class EtAutoJumpAgent
     private void StartJump(string jumpIdForward, string jumpIdBack)
     {
         string text = "";
-        Vector3 a = endPos;
+        Vector3 a = endPos - m_transfrom.position;
         a.y = 0f;
         a.Normalize();
-        Vector3 from = m_transfrom.position;
+        Vector3 from = m_transfrom.forward;
         from.y = 0f;
         from.Normalize();
         int a_dir = 0;
         // Both branches pick the forward jump id; only the facing differs, with angles of 120
-        // degrees or more turning toward the negated target.
+        // degrees or more turning away from the landing point.
         if (Vector3.Angle(a, from) < 120f)
         {
             text = jumpIdForward;
@@ -190,7 +191,7 @@ public class EtAutoJumpAgent
         }
         else if (a_dir == 2)
         {
-            m_transfrom.LookAt(-forward);
+            m_transfrom.LookAt(2f * m_transfrom.position - forward);
         }
         if (LaunghJump != null)
             LaunghJump(text);
