@@ -33,6 +33,7 @@ namespace SelneRo.Scene
         /// LoadPartAsyncLua and LoadAnimAndPartAsync clear it again.
         /// </summary>
         protected bool isResetEx = false;
+        protected int resetExCount = 0;
         #region 基础属性
         protected Transform parent;
         private List<XAvatar> avatars;
@@ -177,8 +178,9 @@ namespace SelneRo.Scene
         public void LoadPartAsyncLua(int type, string skeleton, string mesh, int attachPartType = -1, string attachBoneName = null, ActionX skeletoncomplete = null)
         {
             isResetEx = false;
+            int resetExAtStart = resetExCount;
             LoadPartAsync(type, skeleton, mesh, attachPartType, attachBoneName, delegate { 
-                if(!isResetEx)
+                if(!isResetEx && resetExAtStart == resetExCount)
                     skeletoncomplete?.Invoke(); 
             });
         }
@@ -218,14 +220,19 @@ namespace SelneRo.Scene
                     EtACall ec = null;
                     if (m_SkeletonChanged.TryGetValue(type, out ec))
                     {
-                        // A second request for the same path returns without queueing or loading
-                        // again, so its callback is dropped. A different path adds its callback to
-                        // the existing entry, but that entry still only fires for the path it
-                        // first stored.
+                        // A second request for the same path adds its callback and returns without
+                        // loading again. A different path adds its callback and moves the entry to
+                        // the new path.
                         if (ec.path != skeleton)
+                        {
+                            ec.path = skeleton;
                             ec.fun += skeletoncomplete;
+                        }
                         else
+                        {
+                            ec.fun += skeletoncomplete;
                             return;
+                        }
                     }
                     else
                     {
@@ -242,9 +249,15 @@ namespace SelneRo.Scene
                     if (m_meshChanged.TryGetValue(type, out ec))
                     {
                         if (ec.path != mesh)
+                        {
+                            ec.path = mesh;
                             ec.fun += skeletoncomplete;
+                        }
                         else
+                        {
+                            ec.fun += skeletoncomplete;
                             return;
+                        }
                     }
                     else
                     {
@@ -474,7 +487,8 @@ namespace SelneRo.Scene
         /// <returns></returns>
         public float GetPartScale(int tParty, out float y, out float z)
         {
-            Transform trn = GetPartTransform(tParty);
+            var part = curAvatar.GetPart(tParty);
+            Transform trn = part == null ? null : (part.transformSkeleton != null ? part.transformSkeleton : part.transformMesh);
             y = 0;
             z = 0;
             if (trn != null)
@@ -533,12 +547,13 @@ namespace SelneRo.Scene
         /// </summary>
         public virtual void ResetEx()
         {
+            resetExCount++;
            
             isResetEx = true;
         }
         /// <summary>
-        /// Returns every avatar to the pool but leaves them in the list and leaves curAvatar set,
-        /// so later calls still reach those pooled objects.
+        /// Returns every avatar to the pool and empties the list and curAvatar, so the next
+        /// ShowModel builds a fresh avatar.
         /// </summary>
         public virtual void Reset()
         {
@@ -547,6 +562,7 @@ namespace SelneRo.Scene
             onPreSkeletonChange = null;
             onMeshChanged = null;
             isResetEx = true;
+            resetExCount++;
             var pool = GopManager.Instance.TryGet(GopManager.Empty);
             for (var kk = 0; kk < avatars.Count; kk++)
             {
@@ -559,6 +575,8 @@ namespace SelneRo.Scene
                     pool.Release(avatars[kk].gameObject, "avatarO");
                 }
             }
+            avatars.Clear();
+            curAvatar = null;
             // Lets the next ShowModel run even for the same type.
             model_type = -1;
         }
