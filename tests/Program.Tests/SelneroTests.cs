@@ -321,7 +321,7 @@ public class SelneroTests
     }
 
     [Fact]
-    public void F2_ConstraintAgentFollowsEverySourceItIsGiven()
+    public void F2_ConstraintAgentFollowsTheLastSourceItIsGiven()
     {
         Main(@"
             local agent = CS.UnityEngine.GameObject('rider'):AddComponent(typeof(CS.SelneRo.Scene.EtConstraintAgent))
@@ -330,9 +330,9 @@ public class SelneroTests
             AGENT = agent");
         UnityEngine.Animations.ParentConstraint constraint = Run.Global<EtConstraintAgent>("AGENT").GetComponent<UnityEngine.Animations.ParentConstraint>();
 
-        Assert.Equal(2, constraint.sourceCount);
+        Assert.Equal(1, constraint.sourceCount);
         Assert.True(constraint.constraintActive);
-        Assert.Equal("seat", constraint.GetSource(1).sourceTransform.name);
+        Assert.Equal("seat", constraint.GetSource(0).sourceTransform.name);
         Run.Global<EtConstraintAgent>("AGENT").Resetx();
         Assert.False(constraint.constraintActive);
     }

@@ -15,7 +15,7 @@ namespace SelneRo.Scene
                 constraint = gameObject.AddComponent<ParentConstraint>();
         }
         /// <summary>
-        /// AddSource always appends, so each call adds one more source next to the older ones; the
+        /// Replaces the first source, or adds one when there is none; the
         /// first source is only copied as a starting point.
         /// </summary>
         public void OnSetSource(Transform target)
@@ -23,7 +23,10 @@ namespace SelneRo.Scene
             var source = constraint.sourceCount > 0 ? constraint.GetSource(0) : new ConstraintSource();
             source.sourceTransform = target.transform;
             source.weight = 1;
-            constraint.AddSource(source);
+            if (constraint.sourceCount > 0)
+                constraint.SetSource(0, source);
+            else
+                constraint.AddSource(source);
             constraint.constraintActive = true;
         }
 
