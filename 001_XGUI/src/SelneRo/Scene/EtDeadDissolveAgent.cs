@@ -106,11 +106,18 @@ namespace SelneRo.Scene
             if (color_Material == null)
                 return;
             renderer.sharedMaterial = color_Material;
+            renderer.sharedMaterial.SetTexture("_MainTex", old_Material.GetTexture("_MainTex"));
+            renderer.sharedMaterial.SetColor("_DissolveEdgeColor", pColor);
             breflective = true;
         }
         public void CanelReflective()
         {
             breflective = false;
+            if (loader != null)
+            {
+                loader.onComplete -= LoadDone;
+                loader = null;
+            }
             if (old_Material != null && renderer != null)
             {
                 renderer.sharedMaterial = old_Material;
