@@ -21,9 +21,10 @@ namespace SelneRo.Scene
         private SkinnedMeshRenderer m_renderer= null;
         //标记
         Color oColor = Color.black;
+        bool bColorCaptured = false;
         /// <summary>
-        /// Captured shader values are kept so the tint can be restored. Black in oColor means
-        /// nothing has been captured.
+        /// Captured shader values are kept so the tint can be restored. bColorCaptured tells
+        /// whether oColor holds a captured value.
         /// </summary>
         Albedo oAlbedo = null;
         public class Albedo {
@@ -99,8 +100,9 @@ namespace SelneRo.Scene
             {
                 oAlbedo = null;
                 // The flash colour is captured only once, so repeated tints keep the first value.
-                if (oColor == Color.black) {
+                if (!bColorCaptured) {
                     oColor = material.GetColor("_FlashColor");
+                    bColorCaptured = true;
                 }
                 material.SetColor("_FlashColor", colora);
                 material.SetFloat("_ColorRange", range);
@@ -112,6 +114,7 @@ namespace SelneRo.Scene
             }
             else if (material.HasProperty("_DiffuseScatteringColor")) {
                 oColor = Color.black;
+                bColorCaptured = false;
                 // Captured once per tint cycle, so a second tint does not record the first tint's
                 // values as the originals.
                 if (oAlbedo == null) { 
@@ -141,7 +144,7 @@ namespace SelneRo.Scene
             var material = m_renderer.sharedMaterial;
             // For the flash shader, only the range is reset to 0. The flash colour itself is left
             // as set.
-            if(oColor != Color.black)
+            if(bColorCaptured)
             {
                 material.SetFloat("_ColorRange", 0);              
             }
@@ -153,6 +156,7 @@ namespace SelneRo.Scene
                 material.SetVector("_DiffuseScatteringDir", oAlbedo.dirction);
             }
             oColor = Color.black;
+            bColorCaptured = false;
             oAlbedo = null;
         }
 
