@@ -57,7 +57,7 @@ namespace SelneRo.Scene
                     // Past 0.2, Multiple stays just above 1: at _Progress 0.6 it is 1 + 0.4 / 20 =
                     // 1.02.
                     Multiple = 1 + (_Progress - 0.2f) / 20;
-                    _Progress += 0.1f * _HitWitherTimer / dt;
+                    _Progress += 0.1f * dt / _HitWitherTimer;
                     _Progress = Mathf.Clamp01(_Progress);
                 }
 
