@@ -56,6 +56,10 @@ namespace SelneRo.Scene
             {
                 LoadAsync(name);
             }
+            else
+            {
+                renderer.sharedMaterial = color_Material;
+            }
         }
 
         /// <summary>
