@@ -770,11 +770,11 @@ namespace SelneRo.Scene
             if (bc != null)
             {
                 var bv = bc.size;
-                // For a box source the box size is copied unscaled, while boxRadius, boxHeight and
-                // the center height are scaled by bodySize.
+                // For a box source the box size, boxRadius, boxHeight and the center height are
+                // scaled by bodySize.
                 boxRadius = bv.x * bodySize;
                 boxHeight = bv.y * bodySize;
-                box.size = bv;
+                box.size = bv * bodySize;
                 var bc0 = bc.center;
                 bc0.y = bc0.y * bodySize;
                 box.center = bc0;
