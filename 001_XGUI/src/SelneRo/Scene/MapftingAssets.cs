@@ -233,9 +233,8 @@ namespace SelneRo.Scene
 					if (string.IsNullOrEmpty(load2.Error))
 					{
 						GameObject go = load2.GetRawObject<GameObject>();
-						// Keyed by the prefab name plus ".prefab", so lookups hit only when the
-						// path equals that form.
-						ft_text_obj.Add(go.name + ".prefab", go);
+						// Keyed by the requested path, so lookups with the same path hit.
+						ft_text_obj[path] = go;
 					}
 				};
 		}
