@@ -35,22 +35,29 @@ public class TGPlayerActionMixer : PlayableBehaviour
 {
 	/// <summary>
 	/// Blends every clip's factors by weight. A 0.5/0.5 crossfade between runningFactor 1 and 2
-	/// gives 1.5. Where every weight is 0, both factors come out as 0 and are still written.
+	/// gives 1.5. Where every weight is 0, both factors fall back to 1 and are still written.
 	/// </summary>
 	public override void ProcessFrame (Playable playable, FrameData info, object playerData)
 	{
 		float runningFactor=0;
 		float speedFactor = 0;
+		float totalWeight = 0;
 		int inputCount = playable.GetInputCount ();
 		for (int i = 0; i < inputCount; i++)
 		{
 			ScriptPlayable<TGPlayerActionBehaviour> inputPlayable = (ScriptPlayable<TGPlayerActionBehaviour>)playable.GetInput (i);
 			TGPlayerActionBehaviour input = inputPlayable.GetBehaviour ();
 			float inputWeight = playable.GetInputWeight (i);
+			totalWeight += inputWeight;
 			
 			runningFactor += input.runningFactor * inputWeight;
 			speedFactor += input.animatorSpeedFactor * inputWeight;
 
+		}
+
+		if (totalWeight <= 0f) {
+			runningFactor = 1.0f;
+			speedFactor = 1.0f;
 		}
 
 		// Unity's bool check treats destroyed objects as missing. The sums above are computed
