@@ -51,7 +51,7 @@ public class TGPlayerBindingBehaviour : PlayableBehaviour
     {
         // These are set only in OnBehaviourPlay. Until a play has found both a parent and a
         // player, pause restores nothing.
-        if (playerTransParent == null)
+        if (parent == null)
         {
             return;
         }
