@@ -146,17 +146,18 @@ public class UploadPhoto : MonoBehaviour
         if (string.IsNullOrEmpty(www.error))
         {
 
+            Texture2D tex = www.texture;
             if (loadComplete != null)
             {
-                loadComplete(www.texture);
+                loadComplete(tex);
             }
             if (img != null)
             {
-                Sprite sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f));
+                Sprite sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
                 img.sprite = sprite;
             }
             // Compressing changes the texture that the callback and sprite already hold.
-            www.texture.Compress(true);
+            tex.Compress(true);
 
 
         }
