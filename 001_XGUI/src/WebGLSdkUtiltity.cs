@@ -70,8 +70,8 @@ public class WebGLSdkUtiltity  {
         var systemMsg = WXBase.GetFileSystemManager();
         var access = new AccessParam();
         access.path = dataPath;
-        // The callback is assigned, but nothing shown passes access to an access call. Once run,
-        // it deletes any existing file and then writes a new one.
+        // The access call below runs this callback, which deletes any existing file and then
+        // writes a new one.
         access.complete = (response) =>
         {
             if (response.errCode <= 0)
@@ -80,9 +80,10 @@ public class WebGLSdkUtiltity  {
             }
 
             {
-                // The json argument is never put on the parameters, so no content is set.
+                // The json argument is written as the file content.
                 var paramRead = new WriteFileStringParam();
                 paramRead.filePath = dataPath;
+                paramRead.data = json;
                 paramRead.success = (success) =>
                 {
                     Debug.Log("viewLoadTime.text +=写入成功");
@@ -94,5 +95,6 @@ public class WebGLSdkUtiltity  {
                 systemMsg.WriteFile(paramRead);
             }
         };
+        systemMsg.Access(access);
     }
 }

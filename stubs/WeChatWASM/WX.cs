@@ -43,6 +43,10 @@ namespace WeChatWASM
         public void WriteFile(WriteFileStringParam param)
         {
         }
+
+        public void Access(AccessParam param)
+        {
+        }
     }
 
     public class GeneralCallbackResult
@@ -86,6 +90,7 @@ namespace WeChatWASM
     public class WriteFileStringParam
     {
         public string filePath;
+        public string data;
         public Action<GeneralCallbackResult> success;
         public Action<FileError> fail;
     }
