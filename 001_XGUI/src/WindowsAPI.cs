@@ -178,7 +178,8 @@ public class WindowsAPI
         }
         else
         {
-            _SetWindowLong(hWin, -16, (int)(1));
+            // 0x00CF0000 is WS_OVERLAPPEDWINDOW, 0x10000000 is WS_VISIBLE.
+            _SetWindowLong(hWin, -16, 0x00CF0000 | 0x10000000);
         }
     }
 
