@@ -46,7 +46,7 @@ public class WindowsLauncher : MonoBehaviour
             {
                 if (!string.IsNullOrEmpty(arg) && !string.IsNullOrEmpty(tKey))
                 {
-                    cmdArgs.Add(tKey, arg.Trim());
+                    cmdArgs[tKey] = arg.Trim();
                 }
             }
         }
