@@ -71,6 +71,7 @@ public class XAvatarAnimationExSplit : MonoBehaviour
             return;
 
         var asset = obj.GetRawObject<AnimatorOverrideController>();
+        m_AnimatorOverrideController = asset;
         AnimationClipOverrides overrides = new AnimationClipOverrides(asset.overridesCount);
         asset.GetOverrides(overrides);
 
