@@ -275,7 +275,7 @@ public class XAvatarPart
     private void OnLoadFinishInitMesh(GameObject go, string assetName)
     {
         ClearMesh();
-        m_CurMeshAsset = meshAsset;
+        m_CurMeshAsset = assetName;
         m_MeshGameObject = go;
         m_XAvatarSkinned = m_MeshGameObject.GetComponent<XAvatarSkinned>();
         InitXMaterialComponent(m_MeshGameObject);
@@ -878,7 +878,7 @@ public class XAvatarPart
         if (m_AnimatorController != null)
         {
             // One override controller is created per part and reused on later loads.
-            if (m_AnimatorOverrideController == null)
+            if (m_AnimatorOverrideController == null || m_AnimatorOverrideController.runtimeAnimatorController != m_AnimatorController)
             {
                 m_AnimatorOverrideController = new AnimatorOverrideController(m_AnimatorController);
             }
@@ -896,6 +896,10 @@ public class XAvatarPart
     private IEnumerator LoadAnimCoroutine(string[] actionNames)
     {
         int step = 0;
+        if (m_AnimNameEffectDic != null)
+        {
+            m_AnimNameEffectDic.Clear();
+        }
         for (int i = 0; i < actionNames.Length; i++)
         {
             // The loop never handles more actions than the controller has clips, because each
@@ -951,17 +955,14 @@ public class XAvatarPart
             {
                 m_AnimNameEffectDic = new Dictionary<string, string>();
             }
-            // The map is emptied on every action that gets this far, so only entries added after
-            // the last clear survive the loop.
-            m_AnimNameEffectDic.Clear();
+            // The key uses the step count after this action's clip was counted. If the second
+            // action found has a clip, its effects register under "motion_2", which matches the
+            // override slot name.
+            m_AnimNameEffectDic["motion_" + step] = effAssetName;
             if (m_AnimBoneEffect.ContainsKey(effAssetName))
             {
                 continue;
             }
-            // The key uses the step count after this action's clip was counted. If the second
-            // action found has a clip, its effects register under "motion_2", which matches the
-            // override slot name.
-            m_AnimNameEffectDic.Add("motion_" + step, effAssetName);
             if (!AssetUtility.Contains(effAssetName))
             {
                 continue;
