@@ -31,6 +31,7 @@ public class XAvatarPartMaterial
         if (string.IsNullOrEmpty(assetName))
         {
             ClearMaterial();
+            return;
         }
         // Repeating the current name does not reload.
         if (assetName == m_MatAssetName)
@@ -58,6 +59,8 @@ public class XAvatarPartMaterial
         var mat = loader.Instantiate<Material>();
         if (mat)
         {
+            if (m_MaterialNew)
+                AssetUtility.DestroyAsset(m_MaterialNew);
             m_MaterialNew = mat;
             if (m_Renderer)
             m_Renderer.sharedMaterial = m_MaterialNew;
@@ -75,9 +78,12 @@ public class XAvatarPartMaterial
 
     public void ClearMaterial()
     {
+        this.ClearLoader();
         m_MatAssetName = string.Empty;
         if (m_MaterialNew)
         {
+            if (m_Renderer && m_MaterialOriginal)
+                m_Renderer.sharedMaterial = m_MaterialOriginal;
             AssetUtility.DestroyAsset(m_MaterialNew);
             m_MaterialNew = null;
         }
