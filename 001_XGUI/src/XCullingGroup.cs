@@ -343,7 +343,7 @@ public class XCullingGroup : MonoBehaviour, System.IDisposable
 	{
 		int index = -1;
 		// cullingObject must not be null, because Dictionary throws on a null key.
-		m_ObjectToIndexDic.TryGetValue(cullingObject, out index);
+		if (!m_ObjectToIndexDic.TryGetValue(cullingObject, out index)) index = -1;
 		return index;
 	}
 
