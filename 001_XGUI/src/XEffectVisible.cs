@@ -75,12 +75,13 @@ public class XEffectVisible : MonoBehaviour
             if (node.transform == null)
                 continue;
 
+            bool show = bvisible;
             if (entityType == -1)
-                bvisible = true;
+                show = true;
             else if (node.hideScene)
-                bvisible = false;
+                show = false;
 
-            if (!bvisible)
+            if (!show)
             {
                 //没有启动，如果有父节点，断开父节点
                 if (node.parent == null)
