@@ -38,12 +38,12 @@ public class XFakeManager : MonoBehaviour
     public void CreateFakeScene(string scene)
     {
         m_LoadScene = AssetManager.Instance.LoadBundleAsset(scene, typeof(GameObject));
-        // The callback ignores results that arrive when an instance already exists or when
-        // isGuanbi is set; in those cases it stays attached.
+        // The callback ignores results that arrive from a superseded load, when an instance
+        // already exists or when isGuanbi is set; in those cases it stays attached.
         m_LoadScene.onComplete = (AssetInternalLoader loader) =>
         {
-            if (m_Prefab != null || isGuanbi) return;
-            m_LoadScene.onComplete = null;
+            if (loader != m_LoadScene || m_Prefab != null || isGuanbi) return;
+            loader.onComplete = null;
             if (string.IsNullOrEmpty(loader.Error))
             {
                 // The instance is parented under the manager and left inactive; the one-shot
