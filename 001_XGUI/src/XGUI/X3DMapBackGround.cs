@@ -494,6 +494,11 @@ namespace XGUI
         {
             // Cleared here so a pending camera tween cannot call back after closing.
             onCameraMoveFinish = null; //只释放一次
+            if (this.loader != null)
+            {
+                this.loader.onComplete -= LoadDone;
+                this.loader = null;
+            }
             if (this.mmo_camera != null)
             {
                 this.mmo_camera.transform.DOKill();
