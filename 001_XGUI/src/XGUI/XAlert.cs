@@ -468,6 +468,7 @@ namespace XGUI
 			{
 				render.BackBoder.visible = false;
 				render.Icon.visible = false;
+				render.IconSequence.visible = false;
 			}
 		}
 
