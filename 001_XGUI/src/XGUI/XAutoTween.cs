@@ -90,7 +90,7 @@ namespace XGUI
 				}
 				if (callTween != null)
 				{
-					callTween.Kill(true);
+					callTween.Kill();
 					callTween = null;
 				}
 			}
