@@ -355,13 +355,16 @@ namespace XGUI
             {
                 // Starts at most one load per template; later inserts for the same template only
                 // join the queue. Returns false when queued.
-                if(!ContainOrder(templateIndex))
+                if(templateObj == null && !ContainOrder(templateIndex))
                 {
                     LoadTemplateAsset(templateIndex);
                 }
                 
-                insertData = new XChatInsertData(templateIndex, insertIndex);
-                insertOrder.Add(insertData);
+                if (!ContainInsert(insertIndex))
+                {
+                    insertData = new XChatInsertData(templateIndex, insertIndex);
+                    insertOrder.Add(insertData);
+                }
             }
             return false;
         }
@@ -376,6 +379,25 @@ namespace XGUI
                 }
             }
             return false;
+        }
+
+        private bool ContainInsert(int insertIndex)
+        {
+            for (int i = 0; i < insertOrder.Count; i++)
+            {
+                if (insertOrder[i].insertIndex == insertIndex)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        private void OnTemplateLoadFailed(int templateIndex)
+        {
+            loadingCount--;
+            insertOrder.RemoveAll(d => d.templateIndex == templateIndex);
+            CheckInsertOrder(templateIndex);
         }
 
         XChatNode currentNode;
@@ -432,8 +454,12 @@ namespace XGUI
             }
 
             // Stacks the cell directly below the previous message: y = previous y - previous
-            // height. When the previous message has no live cell, the new cell goes to y 0.
-            currentNode.CalculatePos(preNode != null ? preNode.rectTransform.localPosition : Vector3.zero, preNode != null ? preNode.rectTransform.sizeDelta : Vector2.zero);
+            // height. When the previous message has no live cell, its stored record is used.
+            XChatRecycleData preRecord;
+            if (preNode == null && chatRecycleList.TryGetValue(insertIndex - 1, out preRecord) && preRecord.isCalculatePos)
+                currentNode.CalculatePos(preRecord.pos, preRecord.size);
+            else
+                currentNode.CalculatePos(preNode != null ? preNode.rectTransform.localPosition : Vector3.zero, preNode != null ? preNode.rectTransform.sizeDelta : Vector2.zero);
 
             contentSizeY += currentNode.rectTransform.sizeDelta.y;
             float height = contentSizeY;
@@ -483,7 +509,11 @@ namespace XGUI
         {
             string url = string.Format("{0}{1}.prefab", m_fontName,templateIndex);
             var loader = AssetManagement.AssetUtility.LoadAsset<GameObject>(url);
-            if(loader == null) yield break;
+            if(loader == null)
+            {
+                OnTemplateLoadFailed(templateIndex);
+                yield break;
+            }
             yield return loader;
 
             if (string.IsNullOrEmpty(loader.Error))
@@ -501,6 +531,7 @@ namespace XGUI
             else
             {
                 Debug.Log(loader.Error);
+                OnTemplateLoadFailed(templateIndex);
             }
         }
 
