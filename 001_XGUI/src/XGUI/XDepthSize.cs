@@ -144,6 +144,12 @@ namespace XGUI
                 m_ScrollRect.onValueChanged.AddListener(ChangeSize);
         }
 
+        private void OnDestroy()
+        {
+            if (m_ScrollRect != null)
+                m_ScrollRect.onValueChanged.RemoveListener(ChangeSize);
+        }
+
 
 
         /// <summary>
@@ -167,8 +173,8 @@ namespace XGUI
                 offsetX_Ratio = offsetX / Screen.height;
             }
 
-            // The argument is ignored. ChangeSize reads xScrollRect itself, so xScrollRect must be
-            // assigned before Awake runs.
+            // The argument is ignored. ChangeSize reads xScrollRect itself, so xScrollRect should be
+            // assigned before Awake runs for the item to follow it.
             ChangeSize(new Vector2(0, 0));
         }
 
@@ -185,7 +191,7 @@ namespace XGUI
         /// </summary>
         public void ChangeSize(Vector2 normalizedPosition)
         {
-            float scrollValue = xScrollRect.verticalNormalizedPosition;
+            float scrollValue = xScrollRect != null ? xScrollRect.verticalNormalizedPosition : 0;
 
             // Scrolling across the whole range moves the item by square_Ratio. With 100, the item
             // drops 100 units from normalized 0 to 1.

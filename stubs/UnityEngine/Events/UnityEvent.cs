@@ -23,6 +23,11 @@ namespace UnityEngine.Events
             m_Listeners.Add(call);
         }
 
+        protected void RemoveCall(Delegate call)
+        {
+            m_Listeners.Remove(call);
+        }
+
         public void RemoveAllListeners()
         {
             m_Listeners.Clear();
@@ -65,6 +70,11 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call)
         {
             AddCall(call);
+        }
+
+        public void RemoveListener(UnityAction<T0> call)
+        {
+            RemoveCall(call);
         }
 
         public void Invoke(T0 arg0)
