@@ -86,7 +86,7 @@ namespace XGUI
 
         void LoadDone(AssetManagement.AssetInternalLoader load)
         {
-            // On a load error sceneObj stays null, yet init_scene still runs.
+            // On a load error sceneObj stays null and init_scene is skipped.
             if (string.IsNullOrEmpty(load.Error))
             {
                 sceneObj = load.Instantiate<GameObject>();
@@ -94,6 +94,8 @@ namespace XGUI
 
             // Unsubscribes before init_scene so a loader reused later does not call back twice.
             loader.onComplete -= LoadDone;
+            if (sceneObj == null)
+                return;
             init_scene();
 
         }
@@ -194,6 +196,8 @@ namespace XGUI
         void OnDrag(PointerEventData pointerEventData)
         {
             
+            if (mmo_camera == null)
+                return;
             Vector2 cc = pointerEventData.delta;
             // Delta is clamped to ±80 pixels per event before scaling; for example a delta x of
             // 200 gives 80 / 5 = 16.
@@ -207,6 +211,8 @@ namespace XGUI
         void RayCast(PointerEventData point)
         {
             RaycastHit hit;
+            if (mmo_camera == null)
+                return;
             Ray ray = ScreenPointToScene(point.position);
 
             if (mmo_camera != null && Physics.Raycast(ray, out hit))
@@ -234,6 +240,11 @@ namespace XGUI
         /// </summary>
         public void close()
         {
+            if (loader != null)
+            {
+                loader.onComplete -= LoadDone;
+                loader = null;
+            }
             if (mmo_camera != null)
             {
                 mmo_camera.transform.DOKill();
