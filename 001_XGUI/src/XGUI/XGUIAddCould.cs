@@ -56,6 +56,13 @@ namespace XGUI
 			AssetManagement.AssetInternalLoader loader = AssetManagement.AssetUtility.LoadAsset<GameObject>(this.effName);
 			if (loader == null)
 			{
+				m_isPlaying = false;
+				m_currentTime = 0f;
+				m_statusType = EStatusType.NORMAM_TYPE;
+				if (onProgressDone != null)
+				{
+					onProgressDone();
+				}
 				yield break;
 			}
 			yield return loader;
