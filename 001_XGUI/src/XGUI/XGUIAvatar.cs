@@ -1084,6 +1084,7 @@ namespace XGUI
         {
             if (m_XAvatar == null)
                 return;
+            Vector3 prevScale = m_AvatarTs.localScale;
             m_AvatarTs.localScale = Vector3.one;
 
             XAvatarPart part = m_XAvatar.GetPart(partType);
@@ -1098,8 +1099,11 @@ namespace XGUI
                 }
             }
 
-            // If the UI scale was never set, this writes the -999 sentinel as the scale.
-            m_AvatarTs.localScale = m_UIScale;
+            // If the UI scale was never set, the scale held before the call is kept.
+            if (m_UIScale.x == -999 && m_UIScale.y == -999 && m_UIScale.z == -999)
+                m_AvatarTs.localScale = prevScale;
+            else
+                m_AvatarTs.localScale = m_UIScale;
         }
 
         public void SetAnimations(params string[] anims)
