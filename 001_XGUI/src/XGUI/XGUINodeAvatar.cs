@@ -158,13 +158,13 @@ public string uiCfgName = string.Empty;
 
 	/// <summary>
 	/// Only successful loads that have a bone effect transform get a new order. The order is
-	/// applied to the part's own transform.
+	/// applied to the bone effect, which is not under the part's own transform.
 	/// </summary>
 	private void OnPartEffectLoadComplete(XAvatarPart part, bool value)
 	{
 		if (value && part.boneEffecTransform != null)
 		{
-			UpdateOrder(part.transform);
+			UpdateOrder(part.boneEffecTransform);
 		}
 	}
 
