@@ -384,7 +384,6 @@ namespace XGUI
             {
                 m_ListItemPositions.Add(index, pos);
             }
-            m_OnUpdateRendererLua.Invoke(render.instanceID);
         }
 
         //创建 item
