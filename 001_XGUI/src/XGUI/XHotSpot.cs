@@ -45,8 +45,9 @@ namespace XGUI
                     return;
                 }
 
-                // With no name the badge image is hidden and the cached state cleared.
+                // With no name the badge image and count text are hidden and the cached state cleared.
                 if (m_TargetImage) m_TargetImage.visible = false;
+                if (m_TargetText) m_TargetText.enabled = false;
                 m_HotActive = false;
             }
         }
@@ -191,7 +192,7 @@ namespace XGUI
                     node.targets.Remove(hotSpot);
                 }
 
-                node.target = null;
+                if (node.target == hotSpot) node.target = null;
             }
         }
 
