@@ -14,6 +14,8 @@ namespace XGUI
         /// </summary>
         [SerializeField] public bool async = true;
         private bool m_Visible = true;
+        private Texture2D m_LoadedTexture;
+        private Sprite m_LoadedSprite;
 
         /// <summary>
         /// Hides the image at start, overriding any earlier visible value, so nothing is drawn
@@ -90,11 +92,15 @@ namespace XGUI
 
         IEnumerator LoadAsyncCoroutine(string path)
         {
-            // Desktop players need a file URL for WWW to read a local path; other platforms pass
-            // the path unchanged.
+            // WWW needs a file URL to read a local path; a path that already has a scheme, such as
+            // a jar or web streaming path, is passed unchanged.
             if (Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.OSXPlayer)
             {
                 path = "file:///" + path;
+            }
+            else if (!path.Contains("://"))
+            {
+                path = (path.StartsWith("/") ? "file://" : "file:///") + path;
             }
 
             WWW www = new WWW(path);
@@ -156,6 +162,16 @@ namespace XGUI
             texture2D.Compress(true);
             //把Sprite赋值给当前组件的sprite
             this.sprite = Sprite.Create(texture2D, new Rect(0, 0, texture2D.width, texture2D.height), new Vector2(0.5f, 0.5f));
+            if (m_LoadedSprite != null)
+            {
+                Destroy(m_LoadedSprite);
+            }
+            if (m_LoadedTexture != null)
+            {
+                Destroy(m_LoadedTexture);
+            }
+            m_LoadedSprite = this.sprite;
+            m_LoadedTexture = texture2D;
             // Shows the image and triggers the redraw for the new sprite.
             visible = true;
         }
