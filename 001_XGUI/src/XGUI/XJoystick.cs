@@ -198,12 +198,12 @@ namespace XGUI
         {
             var delta = value;
             // Divides the offset by MovementRange. When isNormalized is set, the result is scaled
-            // back to length MovementRange: an offset of (50, 0) with range 100 gives (100, 0). A
+            // to length 1: an offset of (50, 0) with range 100 gives (1, 0). A
             // zero vector stays zero.
             delta /= MovementRange;
 
             if (isNormalized)
-                delta = delta.normalized * MovementRange;
+                delta = delta.normalized;
 
             m_HorizontalVirtualAxis.Update(delta.x);
             m_VerticalVirtualAxis.Update(delta.y);
