@@ -58,6 +58,7 @@ namespace XGUI
                 // Reused items are taken in the order they were returned.
                 item = loops[0];
                 loops.RemoveAt(0);
+                item.gameObject.transform.SetAsLastSibling();
             }
             else
             {
