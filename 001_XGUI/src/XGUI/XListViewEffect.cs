@@ -324,6 +324,11 @@ namespace XGUI
 			if (!m_EffectListItems.ContainsKey(EffectName))
 				m_EffectListItems[EffectName] = new List<EffectItem>();
 
+			XListView.ListItemRenderer itemRenderer = ListView.GetItemRenderer(index);
+			// When the list has no renderer for the index, no item is taken, played or tracked.
+			if (itemRenderer == null)
+				return;
+
 			// Reuses a recycled item for the same effect name when one is queued, otherwise clones
 			// the loaded template.
 			if (m_RecyclePool != null && m_RecyclePool.ContainsKey(EffectName) && m_RecyclePool[EffectName] != null && m_RecyclePool[EffectName].Count > 0)
@@ -333,8 +338,6 @@ namespace XGUI
 				m_EffectItem = new EffectItem();
 				m_EffectItem.Init(GameObject.Instantiate(m_DicEffect[EffectName], EffectRoot));
 			}
-			XListView.ListItemRenderer itemRenderer = ListView.GetItemRenderer(index);
-			// When the list has no renderer for the index, the item is neither played nor tracked.
 			if (itemRenderer != null)
 			{
 				m_EffectItem.PlayAnim(lifeStep, itemRenderer.transform, EffectRoot, new UnityAction<EffectItem>((EffectItem effectItem) => 
