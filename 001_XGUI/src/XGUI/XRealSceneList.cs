@@ -326,7 +326,7 @@ namespace XGUI
         {
             // Without a camera there are no frustum planes to test against, so nothing is shown or
             // recycled.
-            if(!_cameraScroll || !_cameraScroll.camera)
+            if(!_cameraScroll || !_cameraScroll.camera || _itemBounds == null)
             {
                 return;
             }
@@ -351,7 +351,7 @@ namespace XGUI
         public void CheckVisiableInCameraSector()
         {
             //只有当是hud图层渲染时候才显示
-            if(!_isHud || !_cameraScroll || !_cameraScroll.camera)
+            if(!_isHud || !_cameraScroll || !_cameraScroll.camera || m_ListItems == null)
             {
                 return;
             }
@@ -467,8 +467,12 @@ namespace XGUI
             // flight.
             if (!_loadTemplateContine.ContainsKey(index))
             {
+                _loadTemplateContine.Add(index, null);
                 var loadTemplateContine = StartCoroutine(LoadTemplateAsset(index, render));
-                _loadTemplateContine.Add(index, loadTemplateContine);
+                if (_loadTemplateContine.ContainsKey(index))
+                {
+                    _loadTemplateContine[index] = loadTemplateContine;
+                }
             }
         }
 
@@ -500,8 +504,8 @@ namespace XGUI
                     yield break;
                 }
                 asset = async.GetRawObject<GameObject>();
-                _loadTemplateContine.Remove(index);
             }
+            _loadTemplateContine.Remove(index);
             
             if (asset)
             {
@@ -513,6 +517,10 @@ namespace XGUI
                 {
                     // The renderer becomes a live item only once its instance exists, so
                     // m_ListItems never holds a renderer without a GameObject.
+                    if (m_ListItems.ContainsKey(index))
+                    {
+                        Recycle(index);
+                    }
                     m_ListItems[index] = render;
                     render.SetInstance(instance);
                     instance.name = "ItemRenderer_" + index;
