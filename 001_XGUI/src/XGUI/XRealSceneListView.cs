@@ -73,6 +73,8 @@ namespace XGUI
 
         public override void OnDestroy()
         {
+            if (_loader != null)
+                _loader.onComplete -= onSceneLoadDone;
             ClearEvent();
             Destroy(_rootObj);
         }
@@ -177,8 +179,8 @@ namespace XGUI
         }
 
         /// <summary>
-        /// The handler is removed even on load error. InitScene then still runs with _sceneObj
-        /// possibly null.
+        /// The handler is removed even on load error. Scene setup is then skipped, but the finish
+        /// callback still fires.
         /// </summary>
         private void onSceneLoadDone(AssetInternalLoader load)
         {
@@ -188,8 +190,11 @@ namespace XGUI
             }
             // Unsubscribing keeps this loader from calling back into the view a second time.
             _loader.onComplete -= onSceneLoadDone;
-            InitScene();
-            InitCamera();
+            if (_sceneObj != null)
+            {
+                InitScene();
+                InitCamera();
+            }
             if (onSceneLoadFinish != null)
             {
                 onSceneLoadFinish();
