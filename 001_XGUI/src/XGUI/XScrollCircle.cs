@@ -13,8 +13,8 @@ namespace XGUI
         [SerializeField]
         protected float m_HorizontalAxisLength = 720;
         /// <summary>
-        /// These halves are kept in sync only by the property setters. Changing the serialized
-        /// lengths directly leaves them stale.
+        /// These halves are kept in sync by the property setters, and are refreshed from the
+        /// serialized lengths on Awake and on inspector validation.
         /// </summary>
         protected float m_SemiHorizontalAxisLength = 360;
 
@@ -103,6 +103,22 @@ namespace XGUI
         }
 
         public ScrollEventLua onRadianChanged => m_OnRadianChanged;
+
+        protected override void Awake()
+        {
+            base.Awake();
+            m_SemiHorizontalAxisLength = m_HorizontalAxisLength / 2f;
+            m_SemiVerticalAxisLength = m_VerticalAxisLength / 2f;
+        }
+
+#if UNITY_EDITOR
+        protected override void OnValidate()
+        {
+            base.OnValidate();
+            m_SemiHorizontalAxisLength = m_HorizontalAxisLength / 2f;
+            m_SemiVerticalAxisLength = m_VerticalAxisLength / 2f;
+        }
+#endif
 
         protected override void OnDisable()
         {
