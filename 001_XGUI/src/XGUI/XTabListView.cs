@@ -108,11 +108,11 @@ namespace XGUI
             // Once the items exist they are only updated again, not rebuilt.
             if (itemList.Count > 0)
             {
-                for (int i = 0; i < totalCount; i++)
+                for (int i = 0; i < totalCount && i < itemList.Count; i++)
                 {
                     m_OnUpdateRendererLua.Invoke(itemList[i].instanceID);
                 }
-                return;
+                if (itemList.Count >= totalCount) return;
             }
 
             if (totalCount == 0) return;
@@ -121,7 +121,7 @@ namespace XGUI
             Vector2 viewrect = rect.sizeDelta;
 
             itemHeight = m_templateItem.GetComponent<RectTransform>().sizeDelta.y;
-            for (int i = 0; i < totalCount; i++)
+            for (int i = itemList.Count; i < totalCount; i++)
             {
                 // Items stack downward one itemHeight apart. Example: with itemHeight 60, item 2
                 // sits at (0, -120).
