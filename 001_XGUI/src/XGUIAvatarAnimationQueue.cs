@@ -53,7 +53,7 @@ public class XGUIAvatarAnimationQueue:MonoBehaviour
                                 if (clip.name.Equals(queue[0] + "_" + queue[i]))
                                 {
                                         waitingTime = clip.length;
-                                        clip.legacy = true;
+                                        clip.legacy = false;
                                         animation.Play(queue[i]);
                                 }
                         }
