@@ -37,7 +37,7 @@ public class XGUIModelStencil : UIBehaviour ,IModelStencil
             // it.
             UpdateGraphicMaterial(value);
             m_Graphic = value;
-            if (m_Graphic)
+            if (m_Graphic && graphicMaterialBackUp == null)
             {
                 graphicMaterialBackUp = m_Graphic.material;
             }
@@ -84,9 +84,9 @@ public class XGUIModelStencil : UIBehaviour ,IModelStencil
                 matTemp = XShader.GetMaterial("ModelStencilMat");
                 newGraphic.material = matTemp ? matTemp : newGraphic.material;
             }
-            // matTemp stays null when the shader was already present, so those properties are left
-            // untouched and the warning is logged.
-            if (matTemp != null)
+            // The properties are set whenever the Graphic ends up with the mask shader; otherwise
+            // the warning is logged.
+            if (newGraphic.material && newGraphic.material.shader.name == "X_Shader/G_GUI/ModelStenil")
             {
                 newGraphic.material.SetInt("_Stencil", stencilRef);
                 newGraphic.material.SetInt("_StencilComp", (int)CompareFunction.Equal);
