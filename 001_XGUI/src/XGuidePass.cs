@@ -91,8 +91,9 @@ public class XGuidePass : MonoBehaviour,IPointerClickHandler,IPointerDownHandler
     //按下事件
     public void OnPointerDown(PointerEventData eventData)
     {
-        // Targets are found once per press and reused for up and click. They are cleared only
-        // after click, so a press that never becomes a click keeps the old targets.
+        // Targets are found once per press and reused for up and click. They are cleared at the
+        // start of each press, so a press that never became a click does not leave old targets.
+        hitObjs = null;
         if (hitObjs == null)
         {
             hitObjs = GetHitObjet(eventData);
