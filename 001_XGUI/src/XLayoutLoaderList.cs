@@ -90,6 +90,8 @@ public class XLayoutLoaderList : XLayoutLoader
 
 	protected void UpdateHorizontalAndVertical()
 	{
+		float maxWidth = 0f;
+		float maxHeight = 0f;
 		for (int i = 0; i < this.m_ListItems.Count; i++)
 		{
 			LayoutItemRenderer item = this.m_ListItems[i];
@@ -111,12 +113,13 @@ public class XLayoutLoaderList : XLayoutLoader
 				float posX = (size.x + this.m_Spacing.x) * col;
 				pos = new Vector2(posX, -posY );
 			}
-			// The last item sets the content size. This is only complete when the final row or
-			// column is full or the items are uniform.
+			maxWidth = Mathf.Max(maxWidth, pos.x + size.x);
+			maxHeight = Mathf.Max(maxHeight, Mathf.Abs(pos.y) + size.y);
+			// The last item sets the content size from the largest extent over all items.
 			if (i == this.m_ListItems.Count - 1)
 			{
-				float contentWidth = pos.x + size.x;
-				float contentHeight = Mathf.Abs(pos.y) + size.y;
+				float contentWidth = maxWidth;
+				float contentHeight = maxHeight;
 				this.content.sizeDelta = new Vector2(contentWidth, contentHeight);
 				if (UpdateContentSize != null)
 					UpdateContentSize(contentWidth, contentHeight);
