@@ -36,14 +36,15 @@ public class XLoadExImage : MonoBehaviour
         yield return www;
         if (string.IsNullOrEmpty(www.error))
         {
-            if (loadComplete != null) loadComplete(www.texture);
+            Texture2D tex = www.texture;
+            if (loadComplete != null) loadComplete(tex);
             if (loadImage != null)
             {
-                Sprite sp= Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(.5f, .5f));
+                Sprite sp= Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(.5f, .5f));
                 loadImage.sprite = sp;
             }
             // Compression is done after the sprite is built and only affects later rendering.
-            www.texture.Compress(true);//适用于网络下载到本地的图片 加载后压缩图片
+            tex.Compress(true);//适用于网络下载到本地的图片 加载后压缩图片
         }
         else
         {
