@@ -624,6 +624,14 @@ public class XMaterialComponent : MonoBehaviour
             ListPool<Renderer>.Release(renderers);
         }
         skinReanders = null;
+        DestroyMaterialInfo(m_OptimizeMaterialInfo);
+        if (m_MaterialInfos != null)
+        {
+            foreach (MaterialInfo info in m_MaterialInfos)
+            {
+                DestroyMaterialInfo(info);
+            }
+        }
         m_OptimizeMaterialInfo = null;
         m_MaterialInfos = null;
 
@@ -633,6 +641,19 @@ public class XMaterialComponent : MonoBehaviour
 		}
 	}				
 	
+	private void DestroyMaterialInfo(MaterialInfo info)
+	{
+        if (info == null) return;
+        if (info.material) Destroy(info.material);
+        if (info.materials != null)
+        {
+            foreach (Material mat in info.materials)
+            {
+                if (mat) Destroy(mat);
+            }
+        }
+	}
+
 	AssetInternalLoader loader;
 
     private List<Renderer> renderers;
