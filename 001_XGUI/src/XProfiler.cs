@@ -26,7 +26,7 @@ public class XProfiler : MonoBehaviour
 
     private void Update()
     {
-        if (Input.GetKeyDown(KeyCode.Escape))
+        if (m_IsEnabled && Input.GetKeyDown(KeyCode.Escape))
         {
             ShowView();
         }
@@ -91,6 +91,7 @@ public class XProfiler : MonoBehaviour
 
     void EnabledProfiler(bool value)
     {
+        bool wasEnabled = m_IsEnabled;
         m_IsEnabled = value;
         // The touch button is created only once, and only when the profiler is being enabled.
         if (m_TouchGameObject == null && value)
@@ -123,6 +124,10 @@ public class XProfiler : MonoBehaviour
         if (!value)
         {
             XProfilerLoggerPage.DisabledLogger();
+        }
+        else if (!wasEnabled)
+        {
+            XProfilerLoggerPage.EnableLogger();
         }
     }
 
