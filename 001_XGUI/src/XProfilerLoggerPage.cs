@@ -295,6 +295,7 @@ public class XProfilerLoggerPage : MonoBehaviour
     /// </summary>
     void OnDestroy()
     {
+        s_ShowRecordLogs.Clear();
         s_RecordLogs.Clear();
         s_Pool.ClearAll();
 
