@@ -153,6 +153,8 @@ public class XProjBornEntity : MonoBehaviour
     yield return (object) new WaitForSeconds(time);
     foreach (XAvatarPartMaterialAnimation.MaterialInfo materialInfo in materials)
     {
+      materialInfo.renderer.SetPropertyBlock((MaterialPropertyBlock) null);
+      materialInfo.material.DisableKeyword("_ALPHABLEND_ON");
       if (materialInfo.isAlphaTest)
         materialInfo.material.EnableKeyword("_ALPHATEST_ON");
       if (materialInfo.material.HasProperty(XProjBornEntity._SrcBlend_ID))
