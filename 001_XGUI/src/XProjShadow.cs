@@ -56,7 +56,7 @@ public class XProjShadow : MonoBehaviour
 
 	public static float simpleShadowSize = 2.3f;
 
-	private static List<XProjShadow.ShadowObjectInfo> s_TempList = new List<XProjShadow.ShadowObjectInfo>();
+	private List<XProjShadow.ShadowObjectInfo> s_TempList = new List<XProjShadow.ShadowObjectInfo>();
 
 	private static bool s_notLoadObject = false;
 
@@ -561,11 +561,11 @@ public class XProjShadow : MonoBehaviour
 							{
 								GameObject gameObject = current2.Value.gameObject;
 								Transform transform2 = current2.Value.transform;
-								// Only renderers within m_ShadowDistance of the center transform
-								// are switched to the cast layer, added to the bounds and queued
-								// for layer restore. The bounds use the renderer's size but the
-								// transform's position.
-								if (Vector3.Distance(transform2.position, transform.position) <= this.m_ShadowDistance)
+								// Only renderers within m_ShadowDistance of the center transform,
+								// or all of them when none is set, are switched to the cast layer,
+								// added to the bounds and queued for layer restore. The bounds use
+								// the renderer's size but the transform's position.
+								if (!this.centerTransform || Vector3.Distance(transform2.position, transform.position) <= this.m_ShadowDistance)
 								{
 									// Records the renderer's current layer before switching it, so
 									// OnPostRender can restore it. It is read every frame, so a
@@ -579,7 +579,7 @@ public class XProjShadow : MonoBehaviour
 									bounds.center = transform2.position;
 									bounds.size = key.bounds.size;
 									this.m_Bounds.Encapsulate(bounds);
-									XProjShadow.s_TempList.Add(current2.Value);
+									this.s_TempList.Add(current2.Value);
 									flag = true;
 								}
 							}
@@ -631,16 +631,16 @@ public class XProjShadow : MonoBehaviour
 	/// </summary>
 	private void OnPostRender()
 	{
-		if (XProjShadow.s_TempList.Count > 0)
+		if (this.s_TempList.Count > 0)
 		{
-			foreach (XProjShadow.ShadowObjectInfo current in XProjShadow.s_TempList)
+			foreach (XProjShadow.ShadowObjectInfo current in this.s_TempList)
 			{
 				if (current.gameObject && current.gameObject.layer != current.layer)
 				{
 					current.gameObject.layer = current.layer;
 				}
 			}
-			XProjShadow.s_TempList.Clear();
+			this.s_TempList.Clear();
 		}
 	}
 
@@ -660,8 +660,8 @@ public class XProjShadow : MonoBehaviour
 	private Vector3 CalcCenter()
 	{
 		float num = 0f;
-		// Seeds x and z with large values so the first position sets the minimum. y and w start at
-		// 0, so the maxima are only right when positions have a positive coordinate.
+		// Seeds x and z with large values so the first position sets the minimum. The first
+		// position also sets the maxima, so they hold for negative coordinates too.
 		this.temp_v4.Set(999999f, 0f, 99999f, 0f);
 		int num2 = 0;
 		Transform transform = null;
@@ -675,7 +675,7 @@ public class XProjShadow : MonoBehaviour
 		}
 		foreach (KeyValuePair<int, XProjShadow.ShadowObject> current in this.m_CastShadowRenderers)
 		{
-			if (current.Value.level >= 2 && current.Value.target && Vector3.Distance(current.Value.target.position, transform.position) <= this.m_ShadowDistance)
+			if (current.Value.level >= 2 && current.Value.target && (!this.centerTransform || Vector3.Distance(current.Value.target.position, transform.position) <= this.m_ShadowDistance))
 			{
 				num2++;
 				Vector3 position = current.Value.target.position;
@@ -683,7 +683,7 @@ public class XProjShadow : MonoBehaviour
 				{
 					this.temp_v4.x = position.x;
 				}
-				if (position.x >= this.temp_v4.y)
+				if (num2 == 1 || position.x >= this.temp_v4.y)
 				{
 					this.temp_v4.y = position.x;
 				}
@@ -691,11 +691,11 @@ public class XProjShadow : MonoBehaviour
 				{
 					this.temp_v4.z = position.z;
 				}
-				if (position.z >= this.temp_v4.w)
+				if (num2 == 1 || position.z >= this.temp_v4.w)
 				{
 					this.temp_v4.w = position.z;
 				}
-				if (position.y >= num)
+				if (num2 == 1 || position.y >= num)
 				{
 					num = position.y;
 				}
