@@ -58,10 +58,18 @@ public class AutoJumpLinks : MonoBehaviour
 			this.group.m_jumps.Add(instanceID, this);
 		}
 		this.nvOffLink = base.gameObject.GetComponent<OffMeshLink>();
-		// An existing link is only reused if it already joins start to end. Otherwise a new link
-		// is added and wired up below.
+		// An existing link is only reused if it already joins start to end. Otherwise it is removed
+		// and a new link is added and wired up below.
 		if (this.nvOffLink != null && (this.nvOffLink.startTransform != this.start || this.nvOffLink.endTransform != this.end))
 		{
+			if (Application.isPlaying)
+			{
+				UnityEngine.Object.Destroy(this.nvOffLink);
+			}
+			else
+			{
+				UnityEngine.Object.DestroyImmediate(this.nvOffLink);
+			}
 			this.nvOffLink = null;
 		}
 		if (this.nvOffLink == null)
