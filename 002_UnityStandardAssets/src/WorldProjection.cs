@@ -57,7 +57,7 @@ public class WorldProjection : MonoBehaviour
         tarrot = camTs.eulerAngles;
         // A position or rotation change of more than 0.01 forces one render even if the main
         // camera is far away, so the texture never shows a stale viewpoint.
-        if ((Vector3.Distance(m_CameraTs.position, eyepos) > 0.01) || (Vector3.Distance(m_CameraTs.eulerAngles, tarrot) > 0.01))
+        if ((Vector3.Distance(m_CameraTs.position, eyepos) > 0.01) || (Quaternion.Angle(m_CameraTs.rotation, Quaternion.Euler(m_CameraTs.eulerAngles.x, tarrot.y, tarrot.z)) > 0.01))
         {
             m_FirstRenderer = true;
         }
