@@ -85,7 +85,7 @@ public class XSCreatePrefab : MonoBehaviour
         // Time.timeScale is slowed or zero.
         if (m_EffectIgnoreTimeScale && m_ParticleSystem)
         {
-            m_ParticleSystem.Simulate(Time.unscaledTime);
+            m_ParticleSystem.Simulate(Time.unscaledDeltaTime, true, false);
         }
     }
 
