@@ -110,7 +110,7 @@ public class XSQteStory : MonoBehaviour
 
         if (m_QteUIEffectParticle)
         {
-            m_QteUIEffectParticle.Simulate(Time.unscaledTime);
+            m_QteUIEffectParticle.Simulate(Time.unscaledTime - m_LastTime);
         }
 
         // This can also fire in the same frame as a click, but isCallback stops a second report.
