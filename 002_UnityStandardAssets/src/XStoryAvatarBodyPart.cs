@@ -127,7 +127,7 @@ public class XStoryAvatarBodyPart : XStoryAvatarPartNew
 		else
 			SetLayer(rendererTs, xavatar.mTransform.gameObject.layer, true);
 
-		// With a "bones" child the bone list follows its child order; without it the current bones
+		// With a "bones" child the bone list follows its child order; without it the source bones
 		// are remapped by name. Missing bones are dropped, which shifts later indices.
 		var skeletonBones = rawGameObject.transform.Find("bones");
 		var boneTs = new List<Transform>();
@@ -151,7 +151,7 @@ public class XStoryAvatarBodyPart : XStoryAvatarPartNew
 		}
 		else
 		{
-			foreach (var bone in meshRenderer.bones)
+			foreach (var bone in rawRenderer.bones)
 			{
 				var bTs = GetBone(bone.name);
 				if (bTs)
