@@ -121,14 +121,14 @@ public class XStoryAvatarChangeControl : MonoBehaviour
             }
         }
         // Looks for the same "player2" name as avatar2timeline. GetControl uses Dictionary.Add,
-        // which throws if the name is already registered.
+        // so the name is registered here only if it is not registered already.
         if (avatar2timeline2 != null)
         {
             playableDirector3 = avatar2timeline2.GetComponent<PlayableDirector>();
             var outputs3 = playableDirector3.playableAsset.outputs;
             foreach (var item in outputs3)
             {
-                if (item.streamName == "player2")
+                if (item.streamName == "player2" && !controlClips.ContainsKey("player2"))
                     GetControl(item, "player2");
             }
         }
@@ -469,6 +469,8 @@ public class XStoryAvatarChangeControl : MonoBehaviour
         var part = controlClip.m_control.Avatar.GetPart(0);
         // The head look controller is created on demand by AddHeadLock, and the same part's field
         // is then returned.
+        if (part == null)
+            return null;
         if (part.headLookController == null)
             AddHeadLock(pName);
         return part.headLookController;
