@@ -183,6 +183,7 @@ public class XStoryAvatarPart : MonoBehaviour
             m_SkeletonGameObjectDic.TryGetValue(m_SkeletonAsset, out go);
             if (go == null)
             {
+                string skeletonKey = m_SkeletonAsset;
                 XSInterface.gameInterface.LoadAsset(m_SkeletonAsset, (obj) =>
                 {
                     GameObject asset = obj as GameObject;
@@ -191,7 +192,7 @@ public class XStoryAvatarPart : MonoBehaviour
                         var go1 = GameObject.Instantiate(asset, transform);
                         // The instance is cached under the asset name. The loaded source asset is
                         // then released right away, because only the instantiated copy is used.
-                        m_SkeletonGameObjectDic.Add(m_SkeletonAsset, go1);
+                        m_SkeletonGameObjectDic.Add(skeletonKey, go1);
                         XSInterface.gameInterface.DestroyAsset(asset, 0f);
                         InitSkeleton(go1);
                     }
@@ -206,6 +207,8 @@ public class XStoryAvatarPart : MonoBehaviour
 
     public void InitSkeleton(GameObject go)
     {
+        m_TransformSkeleton = null;
+        m_AllBones = null;
         skeletonGameObject = go;
         skeletonGameObject.SetActive(true);
 
@@ -257,15 +260,16 @@ public class XStoryAvatarPart : MonoBehaviour
             m_MeshGameObjectDic.TryGetValue(m_CurMeshAsset, out asset);
             if (asset == null)
             {
+                string meshKey = m_CurMeshAsset;
                 XSInterface.gameInterface.LoadAsset(m_CurMeshAsset, (obj) =>
                 {
                     GameObject asset2 = obj as GameObject;
                     if (asset2 != null)
                     {
                         var go1 = GameObject.Instantiate(asset2, transform);
-                        // The callback reads m_CurMeshAsset when it runs, not when the load was
+                        // The callback uses the asset name captured when the load was
                         // requested.
-                        m_MeshGameObjectDic.Add(m_CurMeshAsset, go1);
+                        m_MeshGameObjectDic.Add(meshKey, go1);
                         XSInterface.gameInterface.DestroyAsset(asset2, 0f);
                         InitMesh(go1);
                     }
@@ -281,6 +285,7 @@ public class XStoryAvatarPart : MonoBehaviour
 
     public void InitMesh(GameObject go)
     {
+        m_TransformMesh = null;
         m_MeshGameObject = go;
         m_MeshGameObject.SetActive(true);
         if (gameObject.layer != LayerMask.GetMask("Default"))
