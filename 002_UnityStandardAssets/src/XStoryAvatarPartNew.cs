@@ -139,6 +139,8 @@ public class XStoryAvatarPartNew
 
         if (allBone == null)
             allBone = new Dictionary<string, Transform>();
+        else
+            allBone.Clear();
         foreach (Transform trans in joints)
         {
             string boneName = trans.name;
