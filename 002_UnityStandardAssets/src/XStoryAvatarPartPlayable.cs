@@ -168,6 +168,8 @@ public class XStoryAvatarPartPlayable
     public void InitSkeleton(GameObject go)
     {
         skeletonGameObject = go;
+        m_TransformSkeleton = null;
+        m_AllBones = null;
         skeletonGameObject.SetActive(true);
         // LayerMask.GetMask returns a bit mask, not a layer index, so the two values compared here
         // are on different scales.
@@ -212,6 +214,7 @@ public class XStoryAvatarPartPlayable
         m_MeshGameObject = go;
         m_MeshGameObject.SetActive(true);
         m_SkinnedMeshRenderer = null;
+        m_TransformMesh = null;
         if (xStoryAvatar.parent.layer != LayerMask.GetMask("Default") && go)
         {
             SetLayer(go.transform, xStoryAvatar.parent.layer, true);
@@ -419,8 +422,7 @@ public class XStoryAvatarPartPlayable
     {
         get
         {
-            // Rebuilt when empty. After a skeleton swap, the old map is still returned until it is
-            // cleared.
+            // Rebuilt when empty. InitSkeleton clears it when the skeleton changes.
             if (m_AllBones == null || m_AllBones.Count < 1)
             {
                 if (skeletonGameObject != null)
