@@ -391,10 +391,9 @@ public class XStoryAvatarSimpleControl : MonoBehaviour
             s_temp_color = XSInterface.gameInterface.GetUintToColor(color1);
             s_temp_color2 = XSInterface.gameInterface.GetUintToColor(color2);
             s_temp_color3 = XSInterface.gameInterface.GetUintToColor(color3);
-            if (controlClip != null)
+            if (controlClip != null && controlClip.m_control != null && controlClip.m_control.Avatar != null)
             {
-                // Unlike the hair and disable methods, this does not check m_control or Avatar for
-                // null.
+                // Like the hair and disable methods, this checks m_control and Avatar for null.
                 controlClip.m_control.Avatar.Material_SetMulityColors(s_temp_color, s_temp_color2, s_temp_color3);
             }
         }
