@@ -268,9 +268,8 @@ public class XTimelineAvatarSimpleControl : MonoBehaviour
             s_temp_color = XSInterface.gameInterface.GetUintToColor(color1);
             s_temp_color2 = XSInterface.gameInterface.GetUintToColor(color2);
             s_temp_color3 = XSInterface.gameInterface.GetUintToColor(color3);
-            if (controlClip != null)
+            if (controlClip != null && controlClip.m_control != null && controlClip.m_control.Avatar != null)
             {
-                // Does not check m_control or Avatar for null, unlike the other skin methods.
                 controlClip.m_control.Avatar.Material_SetMulityColors(s_temp_color, s_temp_color2, s_temp_color3);
             }
         }
