@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -53,5 +54,25 @@ public class PhotoTests
         ImageExtensionUtil.instance.StartLoadQuaueImage("no such photo.png", (name, sprite) => loaded = true);
         Assert.True(EngineLoop.RunUntil(() => log.Exists(m => m.StartsWith("DownLoadError"))));
         Assert.False(loaded);
+
+        // Once the photo is saved, asking for it again loads it.
+        string path = ImageExtensionUtil.instance.GetImagePath("no such photo.png");
+        string folder = Path.GetDirectoryName(path);
+        bool made = !Directory.Exists(folder);
+        Directory.CreateDirectory(folder);
+        File.WriteAllBytes(path, cut.EncodeToPNG());
+        try
+        {
+            ImageExtensionUtil.instance.StartLoadQuaueImage("no such photo.png", (name, sprite) => loaded = true);
+            Assert.True(EngineLoop.RunUntil(() => loaded));
+        }
+        finally
+        {
+            File.Delete(path);
+            if (made)
+            {
+                Directory.Delete(folder);
+            }
+        }
     }
 }
