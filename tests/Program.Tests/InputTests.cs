@@ -24,6 +24,18 @@ public class InputTests
 
         Assert.Equal(1, pressed);
         Assert.Equal(new[] { true, false }, edges);
+
+        // A handler that binds another key as it runs leaves the later handlers to run that frame.
+        int later = 0;
+        InputAuxiliary.RegisterKey(KeyCode.C, () => InputAuxiliary.RegisterKey(KeyCode.E, () => { }));
+        InputAuxiliary.RegisterKey(KeyCode.D, () => later++);
+        Input.SetKey(KeyCode.C, true);
+        Input.SetKey(KeyCode.D, true);
+        EngineLoop.Step();
+        Input.SetKey(KeyCode.C, false);
+        Input.SetKey(KeyCode.D, false);
+        EngineLoop.Step();
+        Assert.Equal(1, later);
     }
 
     [Fact]
