@@ -20,6 +20,21 @@ public class StartTests
         Assert.Equal(new[] { "http://127.0.0.1:1/a/Android/", "http://127.0.0.1:1/a/Android/" }, XConfig.defaultConfig.testDownloadUrls);
         Assert.Equal("http://127.0.0.1:1/a/Android/", AssetDefine.RemoteDownloadUrl);
         Assert.False(XConfig.defaultConfig.isEditorModel);
+
+        // A flag given twice on the command line still starts the game.
+        System.Reflection.FieldInfo commandLine = typeof(System.Environment).GetField("s_commandLineArgs", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+        string[] saved = (string[])commandLine.GetValue(null);
+        try
+        {
+            data = Run.DataFolder("{\"noPcStrup\":true,\"testDownloadUrls\":[\"http://127.0.0.1:1/a/Android/\"]}");
+            boot = Program.Boot(data, Application.persistentDataPath, "WindowsLauncher", new[] { "-logFile", "a.log", "-logFile", "b.log" });
+            EngineLoop.RunFrames(2);
+            Assert.NotNull(boot.GetComponent<Launcher>());
+        }
+        finally
+        {
+            commandLine.SetValue(null, saved);
+        }
     }
 
     [Fact]
