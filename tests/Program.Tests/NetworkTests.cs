@@ -554,6 +554,12 @@ public class PortalTests
             byte[] buffer = new byte[256];
             System.Net.WebSockets.WebSocketReceiveResult result = socket.ReceiveAsync(new ArraySegment<byte>(buffer), default).Result;
             Assert.Equal("{\"cmd\":\"ready\"}", Encoding.UTF8.GetString(buffer, 0, result.Count));
+
+            // "port" in a folder name of the program's path is not read as the port.
+            Data("{\"luaPath\":\"Lua\"}");
+            boot = Launch(launcher, "C:\\Passport\\qq.exe", "port=" + port, "id=ABC", "key=K", "pfkey=P");
+            Assert.Equal(port.ToString(), GameSdkData.qqgameArgs["port"]);
+            Assert.NotNull(boot.GetComponent<Launcher>());
         }
         finally
         {
