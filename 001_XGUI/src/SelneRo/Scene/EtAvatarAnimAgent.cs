@@ -79,6 +79,9 @@ namespace SelneRo.Scene
 
             var animpthes = aniPstr.Split('+');
             isResetEx = false;
+            int resetExAtStart = resetExCount;
+            ActionX animcomplete = complete;
+            complete = delegate { if (resetExAtStart == resetExCount) animcomplete?.Invoke(); };
             AnimatorOverrideController overrideController = new AnimatorOverrideController();
             var wait = new MapftLoadWait(controPath, typeof(RuntimeAnimatorController));
             wait.type = type;
