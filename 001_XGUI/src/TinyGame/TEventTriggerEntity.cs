@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using Random = UnityEngine.Random;
 using TinyGame;
+#if UNITY_EDITOR
 using UnityEditor;
+#endif
 using UnityEngine;
 using UnityEngine.Events;
 
