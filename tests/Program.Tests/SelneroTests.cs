@@ -410,6 +410,16 @@ public class SelneroTests
             Tick(drop, 10)
             DROP20, DROP_DONE_20 = dropT.position, DROP_DONE
 
+            -- A drop held under a moved parent and stopped midway lands at its world destination.
+            local held, heldT = Agent('held')
+            local holder = CS.UnityEngine.GameObject('holder').transform
+            holder.position = CS.UnityEngine.Vector3(0, 0, 5)
+            heldT:SetParent(holder, false)
+            held:GetScript(6):ThrowBezier(CS.UnityEngine.Vector3(5, 5, 5), CS.UnityEngine.Vector3(10, 0, 5), 2, 10, 0, nil)
+            Tick(held, 5)
+            held:Reset()
+            HELD = heldT.position
+
             local bury, buryT = Agent('bury')
             local sink = bury:GetScript(3)
             sink:Bury()
@@ -431,6 +441,7 @@ public class SelneroTests
         Assert.Equal(2.5f, drop10.y, 3);
         Assert.Equal(new Vector3(10, 0, 0), Run.Global<Vector3>("DROP20"));
         Assert.Equal(1, Run.Global<int>("DROP_DONE_20"));
+        Assert.Equal(new Vector3(10, 0, 5), Run.Global<Vector3>("HELD"));
         Assert.True(Run.Global<bool>("BURY_ON"));
         Assert.True(Run.Global<bool>("BURY_OFF"));
         Assert.InRange(Number("BURY_Y"), -1f, -0.8f);
