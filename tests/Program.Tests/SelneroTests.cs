@@ -574,6 +574,13 @@ public class SelneroTests
         Assert.Same(assets, MapftingAssets.instance);
         Assert.Equal(new Vector3(1, 2, 3), assets.GetTargetPos(7));
         Assert.Equal(Vector3.zero, assets.GetTargetPos(8));
+
+        // Fight text preloaded twice is kept under the path it was asked for.
+        AssetFile("fight/f4_text.prefab", "ft_text");
+        assets.PreLoadFightText("fight/f4_text.prefab");
+        assets.PreLoadFightText("fight/f4_text.prefab");
+        EngineLoop.RunFrames(3);
+        Assert.NotNull(assets.GetFtTextObj("fight/f4_text.prefab"));
     }
 
     [Fact]
