@@ -153,11 +153,12 @@ namespace XGUI
 
         private void LoadDone(AssetInternalLoader load)
         {
-            // On a load error sceneObj keeps its earlier value, so InitScene then works on a null
-            // or stale object.
+            // On a load error sceneObj stays null and InitScene is skipped.
             if (string.IsNullOrEmpty(load.Error))
                 this.sceneObj = load.Instantiate<GameObject>();
             this.loader.onComplete -= LoadDone;
+            if (this.sceneObj == null)
+                return;
 
             InitScene();
         }
@@ -377,13 +378,15 @@ namespace XGUI
 
         private void OnDragBegin(PointerEventData pointerEventData)
         {
+            if (mmo_camera == null)
+                return;
             m_Dragging = true;
             m_startDragX = mmo_camera.Pivot.localPosition.x;
         }
         
         private void OnDrag(PointerEventData pointerEventData)
         {
-            if (!m_Dragging)
+            if (!m_Dragging || mmo_camera == null)
                 return;
             var delta = pointerEventData.delta;
 
@@ -428,6 +431,8 @@ namespace XGUI
 
         private void OnDragEnd(PointerEventData pointerEventData)
         {
+            if (mmo_camera == null)
+                return;
             var x = mmo_camera.Pivot.localPosition.x;
             var z = mmo_camera.Pivot.localPosition.z;
 
@@ -457,8 +462,7 @@ namespace XGUI
         private void OnPointerUp(PointerEventData point)
         {
             RaycastHit hit;
-            Ray ray = ScreenPointToScene(point.position);
-            if (mmo_camera != null && Physics.Raycast(ray, out hit))
+            if (mmo_camera != null && Physics.Raycast(ScreenPointToScene(point.position), out hit))
             {
                 if (hit.transform != null && onPointerUp != null)
                 {
@@ -470,8 +474,7 @@ namespace XGUI
         private void OnPointerDown(PointerEventData point)
         {
             RaycastHit hit;
-            Ray ray = ScreenPointToScene(point.position);
-            if (mmo_camera != null && Physics.Raycast(ray, out hit))
+            if (mmo_camera != null && Physics.Raycast(ScreenPointToScene(point.position), out hit))
             {
                 if (onPointerDown != null)
                     onPointerDown(hit.transform);
