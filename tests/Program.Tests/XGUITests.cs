@@ -132,6 +132,10 @@ public class XGUITests
         Ui.Release(new Vector2(640, 560));
         Assert.Equal(Vector3.zero, pivot.localPosition);
         Assert.Equal(0f, CrossPlatformInputManager.GetAxisVertical());
+        joystick.isNormalized = true;
+        Ui.Press(new Vector2(690, 360));
+        Assert.Equal(1f, CrossPlatformInputManager.GetAxisHorizontal(), 3);
+        Ui.Release(new Vector2(690, 360));
 
         Ui.Press(new Vector2(1040, 360));
         Assert.Equal(-1f, CrossPlatformInputManager.GetAxisVectorZ());
