@@ -322,6 +322,11 @@ public class XGUITests
         Assert.True(dot.visible);
         Assert.True(count.enabled);
         Assert.Equal("2", count.text);
+        badge.gameObject.SetActive(false);
+        badge.gameObject.SetActive(true);
+        Assert.False(dot.visible);
+        Assert.False(count.enabled);
+        spot.hotName = root;
 
         XHotSpot.SetHotSpotActive(root + "/weapon", false);
         Assert.Equal("1", count.text);
