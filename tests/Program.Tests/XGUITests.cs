@@ -246,6 +246,27 @@ public class XGUITests
     }
 
     [Fact]
+    public void U3_GridLoaderSizesItsContentToTheFullGridWhenTheLastRowIsPartlyFilled()
+    {
+        RectTransform canvas = Ui.Canvas();
+        RectTransform grid = Ui.Child(canvas, "Grid", new Vector2(500, 300));
+        RectTransform template = Ui.Child(grid, "Cell", new Vector2(100, 50), typeof(Image));
+        grid.gameObject.SetActive(false);
+        XLayoutLoaderList loader = grid.gameObject.AddComponent<XLayoutLoaderList>();
+        Ui.SetField(loader, "m_Template", template.gameObject);
+        Ui.SetField(loader, "m_ListLayout", XLayoutLoaderList.ListLayout.Grid);
+        grid.gameObject.SetActive(true);
+        Vector2 reported = Vector2.zero;
+        loader.UpdateContentSize = (w, h) => reported = new Vector2(w, h);
+
+        loader.dataCount = 3;
+        EngineLoop.RunFrames(2);
+        Assert.Equal(new Vector2(0, -50), loader.listItems[2].transform.anchoredPosition);
+        Assert.Equal(new Vector2(200, 100), ((RectTransform)grid.Find("Content")).sizeDelta);
+        Assert.Equal(new Vector2(200, 100), reported);
+    }
+
+    [Fact]
     public void U3_SlotMachineListStepsTheHighlightAndStopsOnTheChosenRow()
     {
         RectTransform canvas = Ui.Canvas();
