@@ -559,6 +559,24 @@ public class XGUITests
         Assert.Equal(1, lowerClicks);
         Ui.Click(new Vector2(100, 100), new Vector2(100, 100));
         Assert.Equal(1, lowerClicks);
+
+        // A press released off a smaller overlay is no click; the next press passes to what lies under it.
+        RectTransform panel = Ui.Child(canvas, "Panel", new Vector2(600, 200));
+        RectTransform left = Ui.Child(panel, "Left", new Vector2(200, 100), typeof(Image), typeof(XButton));
+        left.anchoredPosition = new Vector2(-150, 0);
+        RectTransform right = Ui.Child(panel, "Right", new Vector2(200, 100), typeof(Image), typeof(XButton));
+        right.anchoredPosition = new Vector2(150, 0);
+        Ui.Child(panel, "Guide", new Vector2(600, 200), typeof(Image), typeof(XGuidePass));
+        overlay.gameObject.SetActive(false);
+        int leftClicks = 0;
+        int rightClicks = 0;
+        left.GetComponent<XButton>().onClick.AddListener(() => leftClicks++);
+        right.GetComponent<XButton>().onClick.AddListener(() => rightClicks++);
+        EngineLoop.Step();
+        Ui.Click(new Vector2(490, 360), new Vector2(640, 650));
+        Ui.Click(new Vector2(790, 360), new Vector2(790, 360));
+        Assert.Equal(0, leftClicks);
+        Assert.Equal(1, rightClicks);
     }
 
     // ---- U10 in-game profiler panel ----
