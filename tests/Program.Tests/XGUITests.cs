@@ -586,6 +586,12 @@ public class XGUITests
     {
         Ui.Canvas();
         Application.dataPath = System.IO.Path.Combine(Run.RepoRoot, "001_XGUI");
+        // Escape opens nothing while the profiler is off, and turning it on again logs again.
+        XProfiler.ActivedProfiler(false);
+        Input.SetKey(KeyCode.Escape, true);
+        EngineLoop.Step();
+        Input.SetKey(KeyCode.Escape, false);
+        Assert.Null(GameObject.Find("XProfiler(Clone)"));
         XProfiler.ActivedProfiler(true);
         EngineLoop.Step();
         Debug.Log("profiler line");
