@@ -54,10 +54,18 @@ public class QualityTests
         visible.entityType = 0;
         visible.Shigh_nodes = new[] { new VSTransform { transform = a.transform } };
         visible.Middle_nodes = new[] { new VSTransform { transform = b.transform } };
+        // A node kept out of scenes hides alone; the node after it in the same tier still shows.
+        GameObject c = new GameObject("C");
+        c.transform.SetParent(effect.transform, false);
+        GameObject d = new GameObject("D");
+        d.transform.SetParent(effect.transform, false);
+        visible.Low_nodes = new[] { new VSTransform { transform = c.transform, hideScene = true }, new VSTransform { transform = d.transform } };
 
         visible.UpdateQaulity(3);
         Assert.False(a.activeInHierarchy);
         Assert.True(b.activeInHierarchy);
+        Assert.False(c.activeInHierarchy);
+        Assert.True(d.activeInHierarchy);
 
         visible.UpdateQaulity(5);
         Assert.True(a.activeInHierarchy);
