@@ -73,4 +73,27 @@ public class CullingTests
         EngineLoop.Step();
         Assert.Equal(owner.position, blob.position);
     }
+
+    [Fact]
+    public void C9_LevelTwoCastersWithoutACentreKeepTheShadowCameraOnAndCentredOnThem()
+    {
+        EngineLoop.Reset();
+        typeof(XProjShadow).GetField("m_Root", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        XProjShadow shadow = XProjShadow.scene;
+        Vector3[] places = { new Vector3(-4f, 0f, -2f), new Vector3(-2f, 1f, -6f) };
+        for (int i = 0; i < places.Length; i++)
+        {
+            Transform owner = new GameObject("hero" + i).transform;
+            owner.position = places[i];
+            MeshRenderer body = new GameObject("body").AddComponent<MeshRenderer>();
+            body.transform.SetParent(owner, false);
+            shadow.AddCast(i + 1, body, 2, owner);
+        }
+
+        EngineLoop.RunFrames(3);
+        Assert.True(shadow.GetComponent<Camera>().enabled);
+        Assert.True(shadow.GetComponent<Projector>().enabled);
+        Assert.Equal(-3f, shadow.transform.position.x, 3);
+        Assert.Equal(-4f, shadow.transform.position.z, 3);
+    }
 }
