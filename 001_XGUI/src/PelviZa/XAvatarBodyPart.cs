@@ -434,8 +434,8 @@ namespace PelviZa
 
             List<Transform> bones = ListPool<Transform>.Get();
 
-            // A "bones" child defines the bone order for the mesh. Without it, the renderer's
-            // existing bones are remapped by name instead, and missing bones are skipped silently.
+            // A "bones" child defines the bone order for the mesh. Without it, the raw renderer's
+            // bones are remapped by name instead, and missing bones are skipped silently.
             var bonesTs = rawGameObject.transform.Find("bones") as Transform;
             if (bonesTs)
             {
@@ -455,7 +455,7 @@ namespace PelviZa
             }
             else
             {
-                foreach (var one in renderer.bones)
+                foreach (var one in rawRenderer.bones)
                 {
                     var boneTs = GetBone(one.name);
                     if (boneTs)
