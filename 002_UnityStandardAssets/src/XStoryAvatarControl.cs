@@ -434,6 +434,8 @@ public class XStoryAvatarControl : MonoBehaviour
                     // If the clip's AddHeadLock does not set the head look controller on this
                     // part, null is still returned.
                     XStoryAvatarPartNew partNew = controls.m_control.Avatar.GetPart(0);
+                    if (partNew == null)
+                        return null;
                     if (partNew.headLookController == null)
                     {
                         controls.AddHeadLock();
