@@ -374,6 +374,7 @@ public class StoryGameTests
         // This skeleton names its wing slot "Wings".
         Transform wings = new GameObject("Wings").transform;
         wings.SetParent(stage.avatar.transform);
+        new GameObject("Bip001 Neck").transform.SetParent(stage.skeleton.transform);
         stage.clip.parts.Add(new AvatarControlBehaviour.AvatarPartInfo { ptype = AvatarControlBehaviour.AvatarPartType.Wing, sklPrefab = new GameObject("wing") });
         XStoryAvatarControl control = StoryControl(stage);
         stage.director.gameObject.SetActive(true);
@@ -422,6 +423,22 @@ public class StoryGameTests
         Assert.True(oldSword.activeSelf);
         Assert.False(newWeapon.activeSelf);
         Assert.Equal(3, stage.avatar.transform.Find("RWeapon").childCount);
+
+        // A robe without a "bones" child is skinned to the skeleton's bones named by its own renderer's bones.
+        GameObject robe = new GameObject("robe");
+        Transform robeNeck = new GameObject("Bip001 Neck").transform;
+        robeNeck.SetParent(robe.transform);
+        new GameObject("Bip001 Head").transform.SetParent(robeNeck);
+        SkinnedMeshRenderer robeSkin = new GameObject("mesh").AddComponent<SkinnedMeshRenderer>();
+        robeSkin.transform.SetParent(robe.transform);
+        robeSkin.sharedMesh = new Mesh();
+        robeSkin.bones = new[] { robeNeck, robeNeck.GetChild(0) };
+        game.assets["robe.prefab"] = robe;
+        control.ChangePart(0, "hero_skl.prefab", "robe.prefab", callback: () => done++);
+        EngineLoop.RunFrames(2);
+        Assert.Equal(3, done);
+        Assert.Same(robeSkin.sharedMesh, skin.sharedMesh);
+        Assert.Equal(new[] { control.GetSklPart("player", "Bip001 Neck"), head }, skin.bones);
     }
 
     [Fact]
