@@ -564,6 +564,10 @@ public class TinyGameTests
         Assert.Equal(level.root.transform, level.player.transform.parent);
         Assert.Equal(new Vector3(2f, 3f, 0f), level.player.transform.position);
 
+        // Before the action track's first clip the player keeps its normal speed.
+        Assert.Equal(1f, level.player.runningFactor);
+        Assert.Equal(1f, level.player.mainAnimator.speed);
+
         // The anchored clip moves the timeline root so that the anchor sits on the player; its end drops the constraint.
         Assert.Equal(new Vector3(0f, 3f, 0f), timelineRoot.position);
         Assert.Equal(level.player.transform.position, anchor.position);
