@@ -584,6 +584,28 @@ public class TinyGameTests
     }
 
     [Fact]
+    public void T1_ABindingClipGivesAPlayerAtTheSceneRootBackToIt()
+    {
+        using Level level = new Level();
+        Level.Floor(level.root.transform, -10f, 200f);
+        level.Start();
+        level.player.transform.SetParent(null, true);
+        Transform seat = Level.Child(level.root.transform, "Seat", new Vector3(2f, 3f, 0f)).transform;
+        TimelineAsset cutscene = ScriptableObject.CreateInstance<TimelineAsset>();
+        TGPlayerBindingTrack binding = cutscene.CreateTrack<TGPlayerBindingTrack>("Binding");
+        Clip<TGPlayerBindingClip>(binding, 0.0, 0.5).parent = new ExposedReference<Transform> { exposedName = "Seat" };
+        Clip<TGPlayerBindingClip>(binding, 0.8, 0.2);
+        PlayableDirector director = new GameObject("Cutscene").AddComponent<PlayableDirector>();
+        director.playableAsset = cutscene;
+        director.SetReferenceValue("Seat", seat);
+
+        Assert.True(EngineLoop.RunUntil(() => director.time >= 0.3));
+        Assert.Equal(seat, level.player.transform.parent);
+        Assert.True(EngineLoop.RunUntil(() => director.time >= 0.7));
+        Assert.Null(level.player.transform.parent);
+    }
+
+    [Fact]
     public void T1_ViewportTestsAndFallingOutOfSightTellLuaOnce()
     {
         using Level level = new Level(2f);
