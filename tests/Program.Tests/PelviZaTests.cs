@@ -717,6 +717,14 @@ skin_body: UnityEngine.SkinnedMeshRenderer
             Assert.Empty(clipEvents);
             EngineLoop.RunFrames(20);
             Assert.Equal(new[] { entity.entityId + " 0 hit" }, clipEvents);
+
+            // Played on every part (tag -1) of a fresh rider, the mount animator's check does not cancel the body's: its
+            // missing clip loads.
+            Start();
+            GMEntity rider = RiderWithMount(new List<string>());
+            Assert.False(rider.Anim_IsAnimationClipExist(0, "atk"));
+            rider.Anim_PlayAnim("atk", -1);
+            Assert.True(EngineLoop.RunUntil(() => rider.Anim_IsAnimationClipExist(0, "atk"), 2f));
         }
         finally
         {
