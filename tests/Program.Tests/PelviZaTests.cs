@@ -197,6 +197,16 @@ public class PelviZaTests
         EngineLoop.RunFrames(5);
         Assert.Equal(2, changes);
         Assert.Equal(0, group.leaveIds.Count);
+
+        // An arena entity is checked against the arena zones while no entity is in the main zone list.
+        a.Zone_SetAreaActived(false);
+        b.Zone_SetAreaActived(false);
+        a.Zone_SetAreaActived2(true);
+        a.SetPosition(0, 0, 2);
+        int seen = zone.Count;
+        EngineLoop.RunFrames(5);
+        Assert.Equal(new[] { a.entityId + " in a" }, zone.GetRange(seen, zone.Count - seen));
+        a.Zone_SetAreaActived2(false);
         GMEntity.onZoneAreaEvent = null;
     }
 
