@@ -1109,6 +1109,21 @@ bar/progress_tween_img: UnityEngine.RectTransform, XGUI.XImage
             Assert.True(fx.gameObject == null);
             Assert.Contains(kept, PEffectManager.cacheEffectList);
             Assert.True(kept.gameObject != null);
+
+            // A follow effect put back in the pool comes out as a plain one, which keeps to the entity it is constrained to.
+            PEffect follow = PEffectManager.PlayEffect("fx/a.prefab");
+            Assert.Same(kept, follow);
+            follow.SetIsFollowEffectSign(true);
+            Assert.True(PEffectManager.DeleteEffect(follow.effectId));
+            GMEntity owner = Entity(2, 0, 0, 10);
+            EngineLoop.RunFrames(2);
+            PEffect plain = PEffectManager.PlayEffect("fx/a.prefab", owner.entityId);
+            Assert.Same(kept, plain);
+            plain.Location_SetConstraint(true, false, false);
+            owner.SetPosition(1, 0, 10);
+            EngineLoop.Step();
+            Near(new Vector3(1, 0, 10), plain.transform.position);
+            Assert.True(PEffectManager.DeleteEffect(plain.effectId));
             Assert.Empty(s_Exceptions);
         }
         finally
