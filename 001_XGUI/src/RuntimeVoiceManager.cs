@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.Events;
 using NAudio.Lame;
-using NAudio.Wave.WZT;
+using NAudio.Wave;
 using System.IO;
 using System.Collections;
 using System;
