@@ -1,4 +1,4 @@
-// Stand-in for the generated callbacks that the first commit's PelviZaGMEntityWrap pieces lack (xLua's generator
+// Stand-in for the generated callbacks that the other PelviZaGMEntityWrap pieces lack (xLua's generator
 // writes them in the editor): each calls its GMEntity member through the translator's reflection binding.
 using RealStatePtr = System.IntPtr;
 

@@ -1,4 +1,4 @@
-// Stand-in for the generated wraps that the first commit lacks (xLua's generator writes them in the editor):
+// Stand-in for the generated wraps that these files lack (xLua's generator writes them in the editor):
 // each registers no member, so the translator binds its type by reflection, as xLua does for a type without a wrap.
 using RealStatePtr = System.IntPtr;
 
