@@ -5,9 +5,9 @@ using UnityEngine;
 using UnityEngine.Playables;
 using Xunit;
 
-// Story and scene jobs whose 001 files wait on other areas: A5, the story scene holder that Lua asks to load a story
-// prefab through the asset system, and C8, the weather and skylight of the scene.
-public class StoryMergeTests
+// A5, the story scene holder that Lua asks to load a story prefab through the asset system, and C8, the weather and
+// skylight of the scene.
+public class StorySceneTests
 {
     [Fact]
     public void A5_StoryHolderLoadsTheStorySceneInactiveReportsProgressAndReleasesItOnDisable()
