@@ -83,7 +83,7 @@ namespace XLua
                 KLua lua = luaEnv.MainLua;
                 int oldTop = lua.GetTop();
                 push(lua.Handle);
-                int length = (int)lua.RawLen(-1);
+                int length = lua.RawLen(-1);
                 lua.SetTop(oldTop);
                 return length;
             }

@@ -383,7 +383,7 @@ namespace XLua
             if (type.IsArray)
             {
                 Type element = type.GetElementType();
-                int length = (int)lua.RawLen(idx);
+                int length = lua.RawLen(idx);
                 Array array = Array.CreateInstance(element, length);
                 for (int i = 0; i < length; i++)
                 {
@@ -400,7 +400,7 @@ namespace XLua
                 if (definition == typeof(List<>) || ((definition == typeof(IList<>) || definition == typeof(ICollection<>) || definition == typeof(IEnumerable<>)) && type.IsInterface))
                 {
                     IList list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(args));
-                    int length = (int)lua.RawLen(idx);
+                    int length = lua.RawLen(idx);
                     for (int i = 1; i <= length; i++)
                     {
                         lua.RawGetInteger(idx, i);

@@ -494,11 +494,11 @@ public class PortalTests
     {
         int port = Run.FreePort();
         string requested = null;
-        using (Run.Serve(port, (Func<string, byte[]>)(pathAndQuery =>
+        using (Run.Serve(port, pathAndQuery =>
         {
             requested = pathAndQuery;
             return Zlib("{\"code\":1000,\"data\":{\"user_id\":\"9\",\"user_name\":\"n\"}}");
-        })))
+        }))
         {
             Data("{\"luaPath\":\"Lua\",\"centerUrl\":\"http://127.0.0.1:" + port + "\",\"channelId\":\"c7\",\"xxgameId\":\"5\"}",
                 @"return { main = function()
@@ -586,11 +586,11 @@ public class PortalTests
         Type launcher = typeof(IosLauncher);
         int port = Run.FreePort();
         string requested = null;
-        using (Run.Serve(port, (Func<string, byte[]>)(pathAndQuery =>
+        using (Run.Serve(port, pathAndQuery =>
         {
             requested = pathAndQuery;
             return Zlib("{\"code\":1000,\"data\":{\"platform\":\"p1\",\"login_api\":\"api\"}}");
-        })))
+        }))
         {
             Data("{\"luaPath\":\"Lua\",\"centerUrl\":\"http://127.0.0.1:" + port + "\",\"codeVer\":\"3\",\"resourceCode\":\"77\"}");
             GameObject boot = Launch(launcher);

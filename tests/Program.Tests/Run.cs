@@ -144,11 +144,11 @@ public static class Run
     // Serves every GET with the body the function returns for its path (null: 404) until disposed.
     public static IDisposable Serve(int port, Func<string, string> body)
     {
-        return Serve(port, (Func<string, byte[]>)(pathAndQuery =>
+        return Serve(port, pathAndQuery =>
         {
             string text = body(pathAndQuery.Split('?')[0]);
             return text == null ? null : Encoding.UTF8.GetBytes(text);
-        }));
+        });
     }
 
     // Serves every request with the bytes the function returns for its path and query (null: 404) until disposed.

@@ -5,9 +5,9 @@ namespace TinyGame
     /// </summary>
     public enum EntityEvent
     {
-        OnHurt = (int)TEntityPhase.OnAnyBlockGetHurt,
-        OnGetBonus = (int)TEntityPhase.OnAnyBlockGetBonus,
-        OnPlayerGetHostage = (int)TEntityPhase.OnAnyBlockGetHostage,
-        OnPlayerEffectEvent = (int)TEntityPhase.OnPlayEntityEvent
+        OnHurt = TEntityPhase.OnAnyBlockGetHurt,
+        OnGetBonus = TEntityPhase.OnAnyBlockGetBonus,
+        OnPlayerGetHostage = TEntityPhase.OnAnyBlockGetHostage,
+        OnPlayerEffectEvent = TEntityPhase.OnPlayEntityEvent
     }
 }

@@ -5,6 +5,6 @@ namespace TinyGame
     /// </summary>
     public enum EntityEventEnum
     {
-        OnHit = (int)TEntityPhase.OnAnyBlockGetHurt
+        OnHit = TEntityPhase.OnAnyBlockGetHurt
     }
 }

@@ -5,6 +5,6 @@ namespace TinyGame
     /// </summary>
     public enum TEntityEvent
     {
-        ATTACKED = (int)TEntityPhase.EVENT_DASH + 1
+        ATTACKED = TEntityPhase.EVENT_DASH + 1
     }
 }
