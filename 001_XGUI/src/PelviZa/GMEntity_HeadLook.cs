@@ -18,7 +18,7 @@ namespace PelviZa
             {
                 return false;
             }
-            XAvatarPart part = entity.mainAvatar.GetPart(3);
+            XAvatarPart part = entity.mainAvatar.GetPart(XAvatarPartType.MOUNT);
             Transform bone = null;
             if (!string.IsNullOrEmpty(doubleMountBoneName))
             {

@@ -33,7 +33,7 @@ namespace PelviZa {
         public void Skin_SetOutLine(bool enabled, float colorR = 0f, float colorG = 0f, float colorB = 0f) {
             if (mainAvatar) {
                 //目前主要是身体部位使用了描边，所以这里获取身体部位
-                XAvatarPart body = mainAvatar.GetPart(0);
+                XAvatarPart body = mainAvatar.GetPart(XAvatarPartType.BODY);
                 if (body != null && body.transform != null)
                 {
                     // The outline component is cached after the first lookup and released in
