@@ -56,7 +56,7 @@ public class XProjShadow : MonoBehaviour
 
 	public static float simpleShadowSize = 2.3f;
 
-	private List<XProjShadow.ShadowObjectInfo> s_TempList = new List<XProjShadow.ShadowObjectInfo>();
+	private List<XProjShadow.ShadowObjectInfo> m_TempList = new List<XProjShadow.ShadowObjectInfo>();
 
 	private static bool s_notLoadObject = false;
 
@@ -579,7 +579,7 @@ public class XProjShadow : MonoBehaviour
 									bounds.center = transform2.position;
 									bounds.size = key.bounds.size;
 									this.m_Bounds.Encapsulate(bounds);
-									this.s_TempList.Add(current2.Value);
+									this.m_TempList.Add(current2.Value);
 									flag = true;
 								}
 							}
@@ -626,21 +626,21 @@ public class XProjShadow : MonoBehaviour
 
 	/// <summary>
 	/// Runs after this object's camera renders. Every renderer moved onto the cast layer in Update
-	/// was queued in s_TempList with its prior layer, so it is put back here; without this,
+	/// was queued in m_TempList with its prior layer, so it is put back here; without this,
 	/// characters would stay on the cast layer and drop out of the main camera's culling mask.
 	/// </summary>
 	private void OnPostRender()
 	{
-		if (this.s_TempList.Count > 0)
+		if (this.m_TempList.Count > 0)
 		{
-			foreach (XProjShadow.ShadowObjectInfo current in this.s_TempList)
+			foreach (XProjShadow.ShadowObjectInfo current in this.m_TempList)
 			{
 				if (current.gameObject && current.gameObject.layer != current.layer)
 				{
 					current.gameObject.layer = current.layer;
 				}
 			}
-			this.s_TempList.Clear();
+			this.m_TempList.Clear();
 		}
 	}
 
