@@ -6,12 +6,12 @@
 // text AnimatorControllerFiles reads. A ScriptableObject is its JsonUtility text, any file reads as a TextAsset, and
 // other asset types load as blank placeholders. A view or a controller names other assets of the same place by name.
 using System;
-using System.Buffers.Binary;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using NAudio.Wave;
 using NVorbis;
+using SkiaSharp;
 using UnityEngine.Audio;
 
 namespace UnityEngine
@@ -131,22 +131,17 @@ namespace UnityEngine
             }
         }
 
-        // The size from the PNG header (IHDR) or the JPEG frame header (SOF); the pixels stay blank.
+        // The size from the PNG or JPEG header, read by SkiaSharp's codec as ImageConversion reads it; the pixels stay blank.
         private static Texture2D ReadTextureSize(byte[] data)
         {
-            if (data.Length >= 24 && Encoding.ASCII.GetString(data, 1, 3) == "PNG")
+            using (SKCodec codec = SKCodec.Create(new MemoryStream(data)))
             {
-                return new Texture2D(BinaryPrimitives.ReadInt32BigEndian(data.AsSpan(16)), BinaryPrimitives.ReadInt32BigEndian(data.AsSpan(20)));
-            }
-            for (int i = 2; data.Length > 3 && data[0] == 0xFF && data[1] == 0xD8 && i + 9 <= data.Length; i += 2 + BinaryPrimitives.ReadUInt16BigEndian(data.AsSpan(i + 2)))
-            {
-                byte marker = data[i + 1];
-                if (marker >= 0xC0 && marker <= 0xCF && marker != 0xC4 && marker != 0xC8 && marker != 0xCC)
+                if (codec == null || (codec.EncodedFormat != SKEncodedImageFormat.Png && codec.EncodedFormat != SKEncodedImageFormat.Jpeg))
                 {
-                    return new Texture2D(BinaryPrimitives.ReadUInt16BigEndian(data.AsSpan(i + 7)), BinaryPrimitives.ReadUInt16BigEndian(data.AsSpan(i + 5)));
+                    throw new InvalidDataException("Not a PNG or JPEG file.");
                 }
+                return new Texture2D(codec.Info.Width, codec.Info.Height);
             }
-            throw new InvalidDataException("Not a PNG or JPEG file.");
         }
     }
 }
