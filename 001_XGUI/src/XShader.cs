@@ -4,8 +4,9 @@ using UnityEngine;
 
 /// <summary>
 /// The shared shaders, materials and textures that rendering code asks for by name. They are engine data: a shader is
-/// found by its name, a material is made once over the shader of the same name, and a texture is a blank placeholder.
-/// Code that needs them waits for Init, which the boot runs.
+/// found by its name, a material is the one of its name in Resources/Shaders (a ".mat" naming its shader), else one
+/// made once over the shader of the same name, and a texture is a blank placeholder. Code that needs them waits for
+/// Init, which the boot runs.
 /// </summary>
 public static class XShader
 {
@@ -38,8 +39,12 @@ public static class XShader
         Material material;
         if (!s_Materials.TryGetValue(name, out material) || material == null)
         {
-            material = new Material(Shader.Find(name));
-            material.name = name;
+            material = Resources.Load<Material>("Shaders/" + name);
+            if (material == null)
+            {
+                material = new Material(Shader.Find(name));
+                material.name = name;
+            }
             s_Materials[name] = material;
         }
         return material;

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine (the Unity engine, not available here): Resources, loading the views (prefabs) shipped as text under
-// <Application.dataPath>/Resources. A view file "<path>.prefab" lists one object a line, by its path from the root, with its
-// components: "Canvas/Dropdown/Button: UnityEngine.UI.Button". The first line names the root; "#" starts a comment. A line
+// <Application.dataPath>/Resources, and the other assets there as AssetFiles reads them (a ".mat" a Material). A view
+// file "<path>.prefab" lists one object a line, by its path from the root, with its components:
+// "Canvas/Dropdown/Button: UnityEngine.UI.Button". The first line names the root; "#" starts a comment. A line
 // "path#member = value" sets a field or property of the first component of that object that has it, else of the object
 // itself (its layer or tag), as a prefab holds its serialized values: "@path" names an object of the view (or the
 // component of the member's type on it), and numbers, true/false, enum names, "(x, y)" or "(x, y, z)" and text are plain
@@ -82,13 +83,13 @@ namespace UnityEngine
             {
                 asset = ReadView(File.ReadAllLines(view), AssetFiles.FromDataFolder);
             }
-            else if (systemTypeInstance.IsAssignableFrom(typeof(TextAsset)))
+            else if (systemTypeInstance != typeof(GameObject))
             {
                 string dir = Path.GetDirectoryName(Path.Combine(root, path));
                 string[] files = Directory.Exists(dir) ? Directory.GetFiles(dir, Path.GetFileName(path) + ".*") : new string[0];
                 if (files.Length > 0)
                 {
-                    asset = new TextAsset(File.ReadAllBytes(files[0]));
+                    asset = AssetFiles.ToAsset(files[0], File.ReadAllBytes(files[0]), systemTypeInstance, AssetFiles.FromDataFolder);
                 }
             }
             if (asset != null)

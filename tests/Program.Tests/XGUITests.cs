@@ -716,6 +716,42 @@ public class XGUITests
         }
     }
 
+    // ---- U6 model in a UI mask ----
+
+    // The mask's image takes the shared mask material shipped in Resources (or keeps its own of the mask shader) and is
+    // stencilled Equal on the mask's reference; the model beneath is stamped with the same reference.
+    [Fact]
+    public void U6_AModelInAUiMaskStencilsTheMaskImageThroughTheSharedMaskMaterial()
+    {
+        List<string> log = Run.CaptureLog();
+        Run.Lua("game/main.lua", @"return { main = function()
+            local function mask(name, material)
+                local go = CS.UnityEngine.GameObject(name, typeof(CS.UnityEngine.RectTransform))
+                local image = go:AddComponent(typeof(CS.UnityEngine.UI.Image))
+                if material then image.material = material end
+                local model = CS.UnityEngine.GameObject('model', typeof(CS.UnityEngine.MeshRenderer))
+                model:GetComponent(typeof(CS.UnityEngine.MeshRenderer)).material = CS.UnityEngine.Material(CS.UnityEngine.Shader.Find('X/Char'))
+                model.transform:SetParent(go.transform)
+                go:AddComponent(typeof(CS.XGUIModelStencil)).stencilRef = 2
+            end
+            mask('mask')
+            mask('own mask', CS.UnityEngine.Material(CS.UnityEngine.Shader.Find('X_Shader/G_GUI/ModelStenil')))
+        end }");
+
+        foreach (string name in new[] { "mask", "own mask" })
+        {
+            Material image = GameObject.Find(name).GetComponent<Image>().material;
+            Assert.Equal("X_Shader/G_GUI/ModelStenil", image.shader.name);
+            Assert.Equal(2, image.GetInt("_Stencil"));
+            Assert.Equal((int)UnityEngine.Rendering.CompareFunction.Equal, image.GetInt("_StencilComp"));
+            Assert.Equal(2450, image.renderQueue);
+            Assert.Equal(2, GameObject.Find(name).GetComponentInChildren<MeshRenderer>().material.GetInt("_Stencil"));
+        }
+        Assert.Equal("ModelStencilMat", GameObject.Find("mask").GetComponent<Image>().material.name);
+        Assert.Equal("", GameObject.Find("own mask").GetComponent<Image>().material.name);
+        Assert.DoesNotContain(log, line => line.Contains("ModelStenil"));
+    }
+
     // ---- U6 camera pan ----
 
     [Fact]
