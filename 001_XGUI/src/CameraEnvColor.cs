@@ -60,13 +60,6 @@ public class CameraEnvColor : MonoBehaviour
             // The tint is set just before this camera renders and restored in OnPostRender, so
             // other cameras see the untinted colour.
             Shader.SetGlobalColor(_XEnvColor, Color.Lerp(envSystemColor, toColor, lerp));
-
-            // Ends once elapsed time passes the last key. The default curve ends at 0.5 s.
-            if (stime >= curve[curve.length - 1].time)
-            {
-                enabled = false;
-                stime = -1;
-            }
         }
     }
 
@@ -75,6 +68,13 @@ public class CameraEnvColor : MonoBehaviour
         if (stime != -1 && curve != null)
         {
             Shader.SetGlobalColor(_XEnvColor, envSystemColor);
+
+            // Ends once elapsed time passes the last key, after the restore. The default curve ends at 0.5 s.
+            if (stime >= curve[curve.length - 1].time)
+            {
+                enabled = false;
+                stime = -1;
+            }
         }
     }
 }

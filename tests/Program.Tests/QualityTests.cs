@@ -19,6 +19,20 @@ public class QualityTests
     }
 
     [Fact]
+    public void C1_AColourTransitionOnACameraGivesTheEnvironmentColourBackWhenItEnds()
+    {
+        EngineLoop.Reset();
+        Shader.SetGlobalColor("_XEnvColor", Color.gray);
+        CameraEnvColor envColor = new GameObject("camera", typeof(Camera)).AddComponent<CameraEnvColor>();
+
+        envColor.ToColor(0xff0000ffu);
+        EngineLoop.RunFrames(60);
+
+        Assert.False(envColor.enabled);
+        Assert.Equal(Color.gray, Shader.GetGlobalColor("_XEnvColor"));
+    }
+
+    [Fact]
     public void C2_LuaSetsTheTierWhichIsSavedAnnouncedOnceAndPicksTheTierValue()
     {
         Run.Lua("game/main.lua", @"return { main = function()
