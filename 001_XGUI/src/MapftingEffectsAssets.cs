@@ -232,11 +232,15 @@ public class MapftingEffectsAssets{
 
 
     private Dictionary<string, EffecstNode> totaoEfts = new Dictionary<string, EffecstNode>();
+    List<KeyValuePair<string, EffecstNode>> drawItems = new List<KeyValuePair<string, EffecstNode>>();
     void UpdateDraw(float deltaTime, float time){
         if(totaoEfts.Count == 0){
             return;
         }
-        foreach(var item in totaoEfts){
+        // Drawn from a copy: an arrival callback may play or delete effects, which changes the dictionary.
+        drawItems.Clear();
+        drawItems.AddRange(totaoEfts);
+        foreach(var item in drawItems){
             // Nodes whose load is pending or produced no object have no transform and are skipped.
             if(item.Value.transform != null){
                 if(item.Value.type == 1 || item.Value.type == 2){

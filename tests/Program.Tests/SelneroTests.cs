@@ -795,6 +795,23 @@ public class SelneroTests
     }
 
     [Fact]
+    public void F4_AnArrivalCallbackPlaysTheNextEffectWithoutBreakingTheFrame()
+    {
+        FightMain(@"
+            START = CS.UnityEngine.GameObject('start').transform
+            END = CS.UnityEngine.GameObject('end').transform");
+        AssetFile("fx/f4_trail.prefab", "fx_trail");
+        GopManager.Instance.TryGet(GopManager.Effect).Release(new GameObject("hit"), "fx/f4_hit.prefab");
+        List<string> log = Run.CaptureLog();
+        Lua(@"CS.MapftingEffectsAssets.instance:PlayBezierMove('fx/f4_trail.prefab', START, END, 0, 0.5, function()
+            HIT = CS.MapftingEffectsAssets.instance:PlayEffct('fx/f4_hit.prefab', CS.UnityEngine.Vector3.zero, nil, 5, 0) end)");
+
+        Assert.True(EngineLoop.RunUntil(() => Run.Global<string>("HIT") != null));
+        Assert.DoesNotContain(log, line => line.Contains("InvalidOperationException"));
+        Lua("CS.MapftingEffectsAssets.instance:DeleteAll()");
+    }
+
+    [Fact]
     public void F4_TrackedBezierFlightFollowsItsTargetAndArrives()
     {
         FightMain(@"
