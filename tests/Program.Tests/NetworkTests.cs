@@ -79,6 +79,25 @@ public class NetworkTests
     }
 
     [Fact]
+    public void N1_AnAnsweredRequestLetsGoOfItsErrorCallbackSoLuaCanShutDown()
+    {
+        using (StandInServer login = new StandInServer())
+        {
+            login.Answer("ILogin", "login", 0, new byte[0]);
+            GameObject boot = Run.Lua("game/main.lua", "LOG = '' function log(s) LOG = LOG .. s .. ';' end\n"
+                + "return { main = function()\nlocal nm = CS.Network.NetworkManager.Instance\n"
+                + "nm.onConnectEvent = function(t, e) CS.Network.NetworkManager.Instance.onConnectEvent = nil\n"
+                + "CS.Network.NetworkManager.Instance:NetworkInvoke('ILogin', 'login', function() log('ok') end, function() log('error') end) end\n"
+                + "nm:ConnectLogin('127.0.0.1', " + login.Port + ")\nend }");
+
+            Assert.True(EngineLoop.RunUntil(() => Log() == "ok;"));
+            UnityEngine.Object.Destroy(boot);
+            EngineLoop.Step();
+            Assert.Null(LuaEnvironment.Instance.LuaEnv);
+        }
+    }
+
+    [Fact]
     public void N1_AFailedConnectReportsTheSocketErrorAndResetDropsAConnectionSilently()
     {
         EngineLoop.Reset();

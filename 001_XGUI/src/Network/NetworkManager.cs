@@ -349,6 +349,9 @@ namespace Network
                 m_ErrorActions.Remove(sendId);
             }
             else m_OnMessageInvoke(state, sendId);
+            // A success or an error answers the request, so the callback for the other outcome goes too.
+            if (state == 0) m_ErrorActions.Remove(sendId);
+            else if (state == 2) m_NormalActions.Remove(sendId);
         }
         public void OnMessage()
         {
