@@ -167,6 +167,12 @@ public class ShieldWordTrie
                         {
                             word.Append(c);
                             now = now.son[c];
+                            // A one-character word counts as soon as it arrives here too.
+                            if (now.isEnd)
+                            {
+                                value = true;
+                                break;
+                            }
                         }
                     }
                 }
@@ -279,6 +285,17 @@ public class ShieldWordTrie
                     {
                         temp.Append(c);
                         now = now.son[c];
+                        // A one-character word is masked here like one matched straight on.
+                        if (now.isEnd)
+                        {
+                            temp.Length = 0;
+                            now = root;
+                            if (sb.Length <= 0 || sb[sb.Length - 1] != '*')
+                            {
+                                sb.Append("*");
+                            }
+                            value = true;
+                        }
                     }
                     else
                     {

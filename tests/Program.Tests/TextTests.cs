@@ -23,6 +23,18 @@ public class TextTests
     }
 
     [Fact]
+    public void C5_AOneCharacterWordRightAfterAPartialMatchIsFoundAndMasked()
+    {
+        ShieldWordTrie trie = new ShieldWordTrie();
+        trie.CreateTree(new[] { "ab", "x" });
+
+        string match;
+        Assert.True(trie.GetShieldWord("ax", out match));
+        Assert.Equal("x", match);
+        Assert.Equal("a*", trie.FilterShieldWord("ax"));
+    }
+
+    [Fact]
     public void AFailedLongMatchRetriesFromTheLastMatchedCharacterOnlyAndAWordEndingThereCounts()
     {
         ShieldWordTrie trie = new ShieldWordTrie();
