@@ -523,6 +523,34 @@ public class PelviZaTests
         }
     }
 
+    // A curve jump whose last step ends as the curve ends stays on that step and lands.
+    [Fact]
+    public void E4_ACurveJumpWhoseLastStepEndsWithTheCurveLands()
+    {
+        Start();
+        List<string> events = JumpEvents();
+        try
+        {
+            AutoJumpPoint point = JumpPoint(9, new Vector3(0, 1, 0), new Vector3(10, 1, 0), AutoJumpPoint.CurveType.Normal);
+            point.curveForward = Linear(0, 1);
+            GMEntity other = Entity(2, 0, 1, 0);
+            GMEntity.CurveJumpVo vo = CurveJump(2);
+            vo.isSync = true;
+            vo.configId = 9;
+            vo.animStepTime = new[] { 1f, 2f };
+            other.Move_CurveJump(vo);
+            Assert.True(EngineLoop.RunUntil(() => !other.jumping, 3f));
+            Near(new Vector3(10, 1, 0), other.transform.localPosition);
+            Assert.Contains("step 2", events);
+            Assert.DoesNotContain("step 3", events);
+            Assert.Empty(s_Exceptions);
+        }
+        finally
+        {
+            ClearJumpEvents();
+        }
+    }
+
     [Fact]
     public void E4_MotionsFollowSportCurvesAndTweensOnTheFloorAndStopWhereTheyAre()
     {

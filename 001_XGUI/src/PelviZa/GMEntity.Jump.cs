@@ -1183,9 +1183,9 @@ namespace PelviZa
 
         private void CurveTimeCheck(float unscaledTime)
         {
-            // The step advances once elapsed curve time passes the current step's end, and each
-            // new step restarts at StartJump.
-            if (m_curveVo.animStep - 1 < m_curveVo.animStepTime.Length)
+            // The step advances once elapsed curve time passes the current step's end, while a
+            // next step exists, and each new step restarts at StartJump.
+            if (m_curveVo.animStep < m_curveVo.animStepTime.Length)
             {
                 if (currerntCurveMoveTime > m_curveVo.animStepTime[m_curveVo.animStep - 1])
                 {
