@@ -1162,6 +1162,19 @@ bar/progress_tween_img: UnityEngine.RectTransform, XGUI.XImage
         }
     }
 
+    // An effect given a layer before its asset loads puts the asset's children on that layer.
+    [Fact]
+    public void E8_AnEffectGivenALayerPutsItsChildrenOnIt()
+    {
+        Start();
+        StartEffects();
+        Assets("fx/layered.prefab", "layered\nspark: UnityEngine.ParticleSystem\n");
+        PEffect fx = PEffectManager.PlayEffect("fx/layered.prefab");
+        fx.layer = LayerMask.NameToLayer("UIModel");
+        Assert.True(EngineLoop.RunUntil(() => fx.transform.Find("layered(Clone)/spark") != null, 2f));
+        Assert.Equal(LayerMask.NameToLayer("UIModel"), fx.transform.Find("layered(Clone)/spark").gameObject.layer);
+    }
+
     [Fact]
     public void E8_OnlySoManyEntitiesShowTheirEffects()
     {

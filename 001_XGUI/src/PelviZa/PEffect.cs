@@ -1531,7 +1531,7 @@ namespace PelviZa
 		private void Quality_OnIterChild(Transform ts)
 		{
 			int gameObjectLayer = ts.gameObject.layer;
-			ts.gameObject.layer = (this.layer == 0 ? GMEntityDefine.FightParticleLayer : gameObjectLayer);
+			ts.gameObject.layer = (this.layer == 0 ? GMEntityDefine.FightParticleLayer : this.layer);
 			if (gameObjectLayer >= GMEntityDefine.ParticleHighLayer && gameObjectLayer <= GMEntityDefine.ParticleLowLayer)
 			{
 				PEffectObjectLayerInfo info = Pool<PEffectObjectLayerInfo>.Get();
