@@ -752,6 +752,34 @@ public class XGUITests
         Assert.DoesNotContain(log, line => line.Contains("ModelStenil"));
     }
 
+    // ---- U6 avatars on UI stages and nodes ----
+
+    private static void AvatarAssets()
+    {
+        string data = Run.TempFolder();
+        Run.WriteFiles(data, "role/ui_tpose.prefab", "ui_tpose\nBip001\n");
+        Application.dataPath = data;
+        Application.persistentDataPath = System.IO.Path.Combine(data, "persistent");
+    }
+
+    [Fact]
+    public void U6_ANodeAvatarPartTakesAPositionOffsetAndKeepsItsScale()
+    {
+        RectTransform canvas = Ui.Canvas();
+        AvatarAssets();
+        GameObject node = Ui.Child(canvas, "node", new Vector2(100, 100), typeof(XGUINodeAvatar)).gameObject;
+        XGUINodeAvatar avatar = XGUINodeAvatar.Get(node);
+        List<int> loaded = new List<int>();
+        avatar.onPartLoadDone = partType => loaded.Add(partType);
+        avatar.SetAvatarInfo(new XGUIAvatar.AvatarPartInfo { partType = 0, sklAssetName = "role/ui_tpose.prefab" });
+        Assert.True(EngineLoop.RunUntil(() => loaded.Count > 0, 2f));
+
+        avatar.SetPartPositionOffset(0, 0.5f);
+        Transform part = avatar.xAvatar.GetPart(0).transform;
+        Assert.Equal(new Vector3(0.5f, 0.5f, 0.5f), part.localPosition);
+        Assert.Equal(Vector3.one, part.localScale);
+    }
+
     // ---- U6 camera pan ----
 
     [Fact]

@@ -326,14 +326,14 @@ public string uiCfgName = string.Empty;
 			part.transform.localScale = new Vector3(scale, scale, scale);
 		}
 	}
-	public void SetPartPositionOffset(int partType,float scale)
+	public void SetPartPositionOffset(int partType,float offset)
     {
 		if (m_XAvatar == null)
 			return;
 		XAvatarPart part = m_XAvatar.GetPart(partType);
 		if (part != null && part.transform != null)
 		{
-			part.transform.localScale = new Vector3(scale, scale, scale);
+			part.transform.localPosition = new Vector3(offset, offset, offset);
 		}
 	}
 
