@@ -780,6 +780,30 @@ public class XGUITests
         Assert.Equal(Vector3.one, part.localScale);
     }
 
+    // A pure avatar back from the pool works for the stage that takes it: its loads report the new index, and with no
+    // position set it stays where it stands under the new stage.
+    [Fact]
+    public void U6_APooledPureAvatarReportsItsNewIndexAndStaysPutOnItsNewStage()
+    {
+        EngineLoop.Reset();
+        AvatarAssets();
+        XGUIMultiAvatar first = XGUIMultiAvatar.Get();
+        XGUIMultiAvatar second = XGUIMultiAvatar.Get();
+        second.transform.position = new Vector3(100f, 0f, 0f);
+        List<string> loads = new List<string>();
+        second.onAvatarPartLoadDone = (index, partType) => loads.Add(index + " " + partType);
+        XGUIPureAvatar pooled = first.GetPureAvatar(0);
+        XGUIMultiAvatar.Release(first);
+
+        XGUIPureAvatar pure = second.GetPureAvatar(1);
+        Assert.Same(pooled, pure);
+        Vector3 at = pure.transform.position;
+        second.SetPureAvatarInfo(new XGUIAvatar.AvatarPartInfo { partType = 0, sklAssetName = "role/ui_tpose.prefab" }, 1);
+        Assert.True(EngineLoop.RunUntil(() => loads.Count > 0, 2f));
+        Assert.Equal("1 0", loads[0]);
+        Assert.True(Vector3.Distance(at, pure.transform.position) < 1e-3f, "moved to " + pure.transform.position);
+    }
+
     // ---- U6 camera pan ----
 
     [Fact]

@@ -35,8 +35,8 @@ namespace XGUI
                     // reference frame for position fallbacks.
                     pPureRoot.transform.SetParent(parent);
                     XGUIPureAvatar avatar = pPureRoot.GetComponent<XGUIPureAvatar>();
-                    // mAwake runs its setup only once per component, so a pooled avatar keeps its
-                    // first index and Pivot; a new index is ignored on reuse.
+                    // mAwake builds the Pivot only once per component; a pooled avatar keeps it and
+                    // takes the new index and parent.
                     avatar.mAwake(index);
 
                     s_XGUIPureAvatars.Add(avatar);
@@ -283,16 +283,17 @@ namespace XGUI
         //重写唤醒函数
         private bool mbAwake = false;
         /// <summary>
-        /// Runs setup once. Builds root → Pivot → XAvatar, so bone offsets, effects and touch
-        /// rotation all act on the Pivot while UI transforms act on the root.
+        /// Takes the index and parent on every call and runs setup once. Builds root → Pivot →
+        /// XAvatar, so bone offsets, effects and touch rotation all act on the Pivot while UI
+        /// transforms act on the root.
         /// </summary>
         public void mAwake(int index)
         {
+            m_index = index;
+            m_Transform = transform.parent;
             if (!mbAwake)
             {
                 mbAwake = true;
-                m_index = index;
-                m_Transform = transform.parent;
 
                 m_AvatarTs = transform;
                 m_PivotTs = new GameObject("Pivot").transform;
