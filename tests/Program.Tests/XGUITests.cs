@@ -815,7 +815,7 @@ public class XGUITests
         XCameraScroll scroll = new GameObject("scroll").AddComponent<XCameraScroll>();
         scroll.cameraRoot = root;
         scroll.camera = new GameObject("cam").AddComponent<Camera>();
-        scroll.dragBound = new Vector4(10f, -10f, 5f, -5f);
+        scroll.dragBound = new Vector4(-10f, 10f, -5f, 5f);
 
         // The pan ends once a frame's step is under 0.1, a little short of the target.
         scroll.ScrollToPosition(new Vector2(8f, 0f));
@@ -825,6 +825,25 @@ public class XGUITests
         EngineLoop.RunFrames(60);
         Assert.InRange(root.localPosition.x, 9.7f, 10f);
         Assert.InRange(root.localPosition.z, -5f, -4.7f);
+    }
+
+    // Bounds are left, right, down, up: a drag past the right edge stops the root on that edge, not in a corner.
+    [Fact]
+    public void U6_DraggingTheCameraPastAnEdgeStopsTheRootOnThatEdge()
+    {
+        RectTransform canvas = Ui.Canvas();
+        XCameraScroll scroll = Ui.Child(canvas, "Pan", new Vector2(1280, 720), typeof(Image)).gameObject.AddComponent<XCameraScroll>();
+        scroll.cameraRoot = new GameObject("camera root").transform;
+        scroll.camera = new GameObject("cam").AddComponent<Camera>();
+        scroll.dragBound = new Vector4(-10f, 10f, -5f, 5f);
+
+        Ui.Press(new Vector2(640, 360));
+        Ui.Move(new Vector2(700, 360));
+        Assert.Equal(new Vector3(6f, 0f, 0f), scroll.cameraRoot.localPosition);
+        Ui.Move(new Vector2(790, 360));
+        Ui.Release(new Vector2(790, 360));
+        EngineLoop.RunFrames(30);
+        Assert.Equal(new Vector3(10f, 0f, 0f), scroll.cameraRoot.localPosition);
     }
 }
 

@@ -338,19 +338,19 @@ namespace XGUI
         /// <returns></returns>
         private Vector2 GetClosestPoint(float minX, float maxX, float minY, float maxY, float x, float y)
         {
-            if (x > minX)
+            if (x < minX)
             {
                 x = minX;
             }
-            if (x < maxX)
+            if (x > maxX)
             {
                 x = maxX;
             }
-            if (y > minY)
+            if (y < minY)
             {
                 y = minY;
             }
-            if (y < maxY)
+            if (y > maxY)
             {
                 y = maxY;
             }
