@@ -845,6 +845,26 @@ public class XGUITests
         EngineLoop.RunFrames(30);
         Assert.Equal(new Vector3(10f, 0f, 0f), scroll.cameraRoot.localPosition);
     }
+
+    // A camera-move listener tests boxes against the frustum of the camera where the drag has just moved it.
+    [Fact]
+    public void U6_CameraMoveListenersSeeTheFrustumAfterTheMove()
+    {
+        RectTransform canvas = Ui.Canvas();
+        XCameraScroll scroll = Ui.Child(canvas, "Pan", new Vector2(1280, 720), typeof(Image)).gameObject.AddComponent<XCameraScroll>();
+        scroll.cameraRoot = new GameObject("camera root").transform;
+        Camera cam = new GameObject("cam").AddComponent<Camera>();
+        cam.transform.SetParent(scroll.cameraRoot, false);
+        scroll.camera = cam;
+        scroll.dragBound = new Vector4(-10f, 10f, -5f, 5f);
+        Bounds box = new Bounds(new Vector3(9f, 0f, 5f), Vector3.one);
+        List<bool> seen = new List<bool>();
+        scroll.onCameraMove.AddListener(() => seen.Add(GeometryUtility.TestPlanesAABB(scroll.cameraPlane, box)));
+
+        Ui.Press(new Vector2(640, 360));
+        Ui.Move(new Vector2(700, 360));
+        Assert.Equal(new[] { true }, seen);
+    }
 }
 
 // A screen-space canvas with an EventSystem, and clicks through the stand-in Input.

@@ -168,10 +168,9 @@ namespace XGUI
         /// </summary>
         private void MoveCamera(Vector2 offSet)
         {
-            _cameraplane = GeometryUtility.CalculateFrustumPlanes(_camera);
-
             Vector3 offv3 = new Vector3(offSet.x, 0, offSet.y);
             cameraRoot.localPosition += offv3;
+            _cameraplane = GeometryUtility.CalculateFrustumPlanes(_camera);
             if (_onCameraMove != null)
             {
                 _onCameraMove.Invoke();
