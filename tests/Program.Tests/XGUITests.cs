@@ -207,6 +207,41 @@ public class XGUITests
         }
     }
 
+    // The flex view measures each row by filling its template; here every row is 100 high in a 300 high view.
+    private static XFlexView FlexView(int rows, List<FlexItemRenderer> created, out XScrollRect scroll)
+    {
+        RectTransform root = Ui.ScrollView(Ui.Canvas(), new Vector2(300, 300), new Vector2(300, 100), out scroll, out RectTransform item);
+        scroll.content.anchorMin = scroll.content.anchorMax = scroll.content.pivot = new Vector2(0, 1);
+        XFlexView flex = root.gameObject.AddComponent<XFlexView>();
+        flex.m_Template = item.gameObject;
+        root.gameObject.SetActive(true);
+        flex.onCreateRenderer.AddListener(created.Add);
+        flex.Init();
+        flex.totalCount = rows;
+        flex.ForceRefresh();
+        EngineLoop.Step();
+        return flex;
+    }
+
+    private static int[] ShownRows(List<FlexItemRenderer> created)
+    {
+        return Ui.Sorted(created.FindAll(r => r.index >= 0 && r.gameObject.activeSelf).ConvertAll(r => r.index));
+    }
+
+    [Fact]
+    public void U3_FlexViewEmptiedByARefreshHidesItsRowsAndShrinksItsContent()
+    {
+        List<FlexItemRenderer> created = new List<FlexItemRenderer>();
+        XFlexView flex = FlexView(5, created, out XScrollRect scroll);
+        Assert.Equal(new[] { 0, 1, 2, 3 }, ShownRows(created));
+
+        flex.totalCount = 0;
+        flex.ForceRefresh();
+        EngineLoop.Step();
+        Assert.Empty(ShownRows(created));
+        Assert.Equal(0f, scroll.content.sizeDelta.y);
+    }
+
     [Fact]
     public void U3_CentredLoaderClonesItsTemplateOncePerItemCentresTheLastRowAndParksSpareItems()
     {

@@ -159,8 +159,9 @@ namespace XGUI
         /// </summary> 
         public void ForceRefresh()
         {
-            // With zero rows the previous layout and visible rows are kept unchanged.
-            if (totalCount <= 0)
+            // With a negative count the previous layout and visible rows are kept unchanged; zero
+            // rows hide them all and empty the content.
+            if (totalCount < 0)
                 return;
             CalcContentSize();
             m_Recalculate = true;
