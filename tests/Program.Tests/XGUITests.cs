@@ -243,6 +243,18 @@ public class XGUITests
     }
 
     [Fact]
+    public void U3_FlexViewShowsTheLastRowsWhenAScrollEndsAtTheBottom()
+    {
+        List<FlexItemRenderer> created = new List<FlexItemRenderer>();
+        XFlexView flex = FlexView(20, created, out XScrollRect scroll);
+
+        flex.ScrollToIndex(19, 0f);
+        EngineLoop.Step();
+        Assert.Equal(1700f, scroll.content.anchoredPosition.y);
+        Assert.Equal(new[] { 16, 17, 18, 19 }, ShownRows(created));
+    }
+
+    [Fact]
     public void U3_CentredLoaderClonesItsTemplateOncePerItemCentresTheLastRowAndParksSpareItems()
     {
         RectTransform canvas = Ui.Canvas();

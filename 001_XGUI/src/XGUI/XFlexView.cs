@@ -218,9 +218,6 @@ namespace XGUI
         {
             if (totalCount <= 0)
                 return;
-            // Scrolling at either end does not trigger a relayout.
-            if (data.y == 0 || data.y == 1)
-                return;
             m_Recalculate = true;
         }
 
