@@ -207,6 +207,24 @@ public class XGUITests
         }
     }
 
+    // Without a scroll rect the arc list lays its rows out in its own rect's Content child.
+    [Fact]
+    public void U3_ArcListWithoutAScrollRectLaysOutItsRowsInItsContent()
+    {
+        RectTransform root = Ui.Child(Ui.Canvas(), "List", new Vector2(300, 300));
+        root.gameObject.SetActive(false);
+        RectTransform item = Ui.Child(Ui.Child(root, "Content", new Vector2(300, 300)), "Item", new Vector2(300, 100), typeof(Image));
+        XAnnulusListView list = root.gameObject.AddComponent<XAnnulusListView>();
+        list.template = item.gameObject;
+        root.gameObject.SetActive(true);
+        EngineLoop.Step();
+
+        list.dataCount = 2;
+        EngineLoop.Step();
+        Assert.Equal(new[] { 0, 1 }, Ui.Sorted(list.listItems.Keys));
+        Assert.Equal(root.Find("Content"), list.listItems[1].transform.parent);
+    }
+
     // The flex view measures each row by filling its template; here every row is 100 high in a 300 high view.
     private static XFlexView FlexView(int rows, List<FlexItemRenderer> created, out XScrollRect scroll)
     {

@@ -562,7 +562,7 @@ namespace XGUI
         /// </summary>
         private bool LockContentPos()
         {
-            if (xScrollRect.movementType != ScrollRect.MovementType.Unrestricted)
+            if (!xScrollRect || xScrollRect.movementType != ScrollRect.MovementType.Unrestricted)
             {
                 return false;
             }
