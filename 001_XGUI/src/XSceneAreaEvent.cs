@@ -97,7 +97,7 @@ public class XSceneAreaEvent : MonoBehaviour
                     bool canEnter = true;
                     if (area.rateTime > 0)
                     {
-                        if (area.counter > area.rateTime)
+                        if (area.counter >= area.rateTime)
                         {
                             area.counter = 0;
                         }

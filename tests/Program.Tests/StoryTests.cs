@@ -702,4 +702,16 @@ public class StoryTests
         EngineLoop.RunUntil(() => Time.frameCount == 25);
         Assert.Equal(4, calls.Count);
     }
+
+    [Fact]
+    public void C8_AnAreaWithARateReportsATargetThatStandsInsideItWhenAdded()
+    {
+        EngineLoop.Reset();
+        XSceneAreaEvent areas = XSceneAreaEvent.instance;
+        areas.target = new GameObject("player").transform;
+        List<bool> calls = new List<bool>();
+        areas.Add("a", 0f, 0f, 0f, 2f, 2f, 2f, calls.Add, 1f);
+        EngineLoop.RunUntil(() => Time.frameCount == 5);
+        Assert.Equal(new[] { true }, calls);
+    }
 }
