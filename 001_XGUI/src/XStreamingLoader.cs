@@ -900,8 +900,8 @@ public class XStreamingLoader : MonoBehaviour
 
             item_org_loader.ExtractReference(groupType);
 
-            // Finished renderers leave the working list. In delayed mode the ones still off-screen
-            // move to the invisible list.
+            // Finished renderers leave the working list. In delayed mode the ones with a group held
+            // back while off-screen move to the invisible list.
             if (item_org_loader.isDone)
             {
                 rendererHandleLoaders.RemoveAt(i--);
@@ -1176,14 +1176,14 @@ public class XStreamingLoader : MonoBehaviour
                 return;
 
             // In delayed mode, an off-screen renderer is marked as waiting and left untouched,
-            // unless it is exempt or forced.
+            // unless it is exempt or forced. The mark stays when a later group is extracted, so the
+            // held-back group is restored from the invisible list.
             if (DelayExtractInVisiables && needCheckVisiable && !renderer.isVisible && !force)
             {
                 //延迟提取的情况下，只提取原始对象列表中可见的引用
                 waitingVisiable = true;
                 return;
             }
-            waitingVisiable = false;
 
 
             var meshRefGroups = XStreamingLoader.s_instance.meshRefGroups;

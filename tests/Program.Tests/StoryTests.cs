@@ -670,6 +670,42 @@ public class StoryTests
         }
     }
 
+    [Fact]
+    public void A4_DelayedStreamingShowsTheMeshOfARendererThatCameIntoViewBetweenItsGroups()
+    {
+        EngineLoop.Reset();
+        string data = Run.TempFolder();
+        Directory.CreateDirectory(data);
+        Application.dataPath = data;
+        Run.WriteFiles(data, "Hill_Mesh_0.asset", "{\"id\": 0, \"meshes\": [{}]}", "Hill_Material_0.asset", "{\"id\": 0, \"materials\": [{\"shader\": \"Standard\"}]}");
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Hill_streaming");
+        EngineLoop.Step();
+        XStreamingLoader.instance.autoExtractInVisiableInterial = 1000f;
+        XStreamingLoader.DelayExtractInVisiables = true;
+        AssetManagement.GameLoaderOptions.MAX_ABLOADER_NUM = 1;
+        try
+        {
+            Camera cam = Camera("cam", Vector3.zero).GetComponent<Camera>();
+            cam.transform.rotation = Quaternion.Euler(0f, -90f, 0f);
+            XStreamingRendererHandle rock = Handle("rock", new Vector3(10f, 0f, 0f), 0, 0);
+            GameObject scene = new GameObject("XScene");
+            scene.SetActive(false);
+            scene.AddComponent<XStreamingScene>().streamingRendererHandles = new[] { rock };
+            scene.SetActive(true);
+            Assert.True(EngineLoop.RunUntil(() => XStreamingLoader.instance.meshRefGroups.Count == 1));
+            Assert.Empty(XStreamingLoader.instance.materialRefGroups);
+            cam.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+            Assert.True(EngineLoop.RunUntil(() => !XStreamingLoader.instance.loading));
+            EngineLoop.RunFrames(2);
+            Assert.NotNull(rock.GetComponent<MeshFilter>().sharedMesh);
+        }
+        finally
+        {
+            XStreamingLoader.DelayExtractInVisiables = false;
+            AssetManagement.GameLoaderOptions.MAX_ABLOADER_NUM = -1;
+        }
+    }
+
     private static List<string> Sorted(IEnumerable<string> items)
     {
         List<string> list = new List<string>(items);
