@@ -66,8 +66,9 @@ public class EntityNodeGraph : NodeGraph
 		 NodeDataFormat.StringAppend(mydata, "{",0);
 		 NodeDataFormat.StringAppend(mydata, "nodes = ", 1);
 		 NodeDataFormat.StringAppend(mydata, "{",1);
-		 // If there is no RootNode, rootport stays null here.
-		 NodePort2String(rootport,mydata);//从此节点向下索引
+		 // Without a RootNode the nodes table is written empty.
+		 if(rootport != null)
+		 	NodePort2String(rootport,mydata);//从此节点向下索引
 		 NodeDataFormat.StringAppend(mydata, "}",1);
 		 NodeDataFormat.StringAppend(mydata, "}",0);
 		 NodeDataFormat.StringAppend(mydata, "return tab", 0);
