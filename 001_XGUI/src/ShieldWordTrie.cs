@@ -153,11 +153,6 @@ public class ShieldWordTrie
                         word.Append(now.value);
                         word.Append(c);    //当子节点匹配失败，但符合其根节点拥有的子节点时
                         now = root.son[now.value].son[c];
-                        if (now.isEnd)
-                        {
-                            value = true;
-                            break;
-                        }
                     }
                     else
                     {
@@ -167,13 +162,14 @@ public class ShieldWordTrie
                         {
                             word.Append(c);
                             now = now.son[c];
-                            // A one-character word counts as soon as it arrives here too.
-                            if (now.isEnd)
-                            {
-                                value = true;
-                                break;
-                            }
                         }
+                    }
+                    // A word that ends on the node reached, by the retry or by the restart at the
+                    // root, counts at once.
+                    if (now.isEnd)
+                    {
+                        value = true;
+                        break;
                     }
                 }
             }
@@ -263,17 +259,6 @@ public class ShieldWordTrie
                     temp.Append(substr.Substring(index));
                     temp.Append(c);
                     now = root.son[now.value].son[c];
-                    // A word that ends on the node jumped to is masked like one matched straight on.
-                    if (now.isEnd)
-                    {
-                        temp.Length = 0;
-                        now = root;
-                        if (sb.Length <= 0 || sb[sb.Length - 1] != '*')
-                        {
-                            sb.Append("*");
-                        }
-                        value = true;
-                    }
                 }
                 else
                 {
@@ -285,22 +270,23 @@ public class ShieldWordTrie
                     {
                         temp.Append(c);
                         now = now.son[c];
-                        // A one-character word is masked here like one matched straight on.
-                        if (now.isEnd)
-                        {
-                            temp.Length = 0;
-                            now = root;
-                            if (sb.Length <= 0 || sb[sb.Length - 1] != '*')
-                            {
-                                sb.Append("*");
-                            }
-                            value = true;
-                        }
                     }
                     else
                     {
                         sb.Append(c); //不匹配也不属于根节点存储起来
                     }
+                }
+                // A word that ends on the node reached, by the jump or by the restart at the root,
+                // is masked like one matched straight on.
+                if (now.isEnd)
+                {
+                    temp.Length = 0;
+                    now = root;
+                    if (sb.Length <= 0 || sb[sb.Length - 1] != '*')
+                    {
+                        sb.Append("*");
+                    }
+                    value = true;
                 }
             }
         }
