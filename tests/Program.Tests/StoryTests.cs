@@ -511,21 +511,12 @@ public class StoryTests
         graph.AddNode<RootNode>();
         graph.ExportLua();
         Assert.False(File.Exists(Path.Combine(folder, "npc_patrol.lua")));
-    }
 
-    [Fact]
-    public void P4_BehaviourGraphWithoutARootExportsAnEmptyNodesTable()
-    {
-        EngineLoop.Reset();
-        string data = Path.Combine(Run.TempFolder(), "Assets");
-        Application.dataPath = data;
-        string folder = Path.Combine(data, "..", "A_Scripts", "Lua", "game", "modules", "pelviza", "config", "bt");
-        EntityNodeGraph graph = ScriptableObject.CreateInstance<EntityNodeGraph>();
-        graph.name = "npc_idle";
-        graph.AddNode<SleepNode>();
-
-        graph.ExportLua();
-
+        // A graph without a root exports an empty nodes table.
+        EntityNodeGraph idle = ScriptableObject.CreateInstance<EntityNodeGraph>();
+        idle.name = "npc_idle";
+        idle.AddNode<SleepNode>();
+        idle.ExportLua();
         Assert.Equal("local tab = \n{\n\tnodes = \n\t{\n\t}\n}\nreturn tab\n", File.ReadAllText(Path.Combine(folder, "npc_idle.lua")));
     }
 

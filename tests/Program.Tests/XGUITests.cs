@@ -892,28 +892,10 @@ public class XGUITests
         Assert.InRange(root.localPosition.z, -5f, -4.7f);
     }
 
-    // Bounds are left, right, down, up: a drag past the right edge stops the root on that edge, not in a corner.
+    // Bounds are left, right, down, up: a drag past the right edge stops the root on that edge, not in a corner. A
+    // camera-move listener tests boxes against the frustum of the camera where the drag has just moved it.
     [Fact]
-    public void U6_DraggingTheCameraPastAnEdgeStopsTheRootOnThatEdge()
-    {
-        RectTransform canvas = Ui.Canvas();
-        XCameraScroll scroll = Ui.Child(canvas, "Pan", new Vector2(1280, 720), typeof(Image)).gameObject.AddComponent<XCameraScroll>();
-        scroll.cameraRoot = new GameObject("camera root").transform;
-        scroll.camera = new GameObject("cam").AddComponent<Camera>();
-        scroll.dragBound = new Vector4(-10f, 10f, -5f, 5f);
-
-        Ui.Press(new Vector2(640, 360));
-        Ui.Move(new Vector2(700, 360));
-        Assert.Equal(new Vector3(6f, 0f, 0f), scroll.cameraRoot.localPosition);
-        Ui.Move(new Vector2(790, 360));
-        Ui.Release(new Vector2(790, 360));
-        EngineLoop.RunFrames(30);
-        Assert.Equal(new Vector3(10f, 0f, 0f), scroll.cameraRoot.localPosition);
-    }
-
-    // A camera-move listener tests boxes against the frustum of the camera where the drag has just moved it.
-    [Fact]
-    public void U6_CameraMoveListenersSeeTheFrustumAfterTheMove()
+    public void U6_DraggingTheCameraStopsOnTheEdgeItPassesAndListenersSeeTheMovedView()
     {
         RectTransform canvas = Ui.Canvas();
         XCameraScroll scroll = Ui.Child(canvas, "Pan", new Vector2(1280, 720), typeof(Image)).gameObject.AddComponent<XCameraScroll>();
@@ -928,7 +910,12 @@ public class XGUITests
 
         Ui.Press(new Vector2(640, 360));
         Ui.Move(new Vector2(700, 360));
+        Assert.Equal(new Vector3(6f, 0f, 0f), scroll.cameraRoot.localPosition);
         Assert.Equal(new[] { true }, seen);
+        Ui.Move(new Vector2(790, 360));
+        Ui.Release(new Vector2(790, 360));
+        EngineLoop.RunFrames(30);
+        Assert.Equal(new Vector3(10f, 0f, 0f), scroll.cameraRoot.localPosition);
     }
 }
 
