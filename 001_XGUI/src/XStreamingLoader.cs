@@ -342,7 +342,7 @@ public class XStreamingLoader : MonoBehaviour
 
         // In delayed mode the bundles must stay loaded until the invisible renderers are drained.
         // Here they are only re-sorted nearest-first.
-        if (DelayExtractInVisiables && inVisiableRendererHandleLoaders.Count > 0)
+        if (DelayExtractInVisiables && inVisiableRendererHandleLoaders != null && inVisiableRendererHandleLoaders.Count > 0)
         {
             //剩余的不可见物体按距离升序排序
             inVisiableRendererHandleLoaders.Sort(new DistanceComparer(rendererLoadGroupParams.referencePoint));

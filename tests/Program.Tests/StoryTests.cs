@@ -669,6 +669,16 @@ public class StoryTests
             Assert.NotNull(west.GetComponent<MeshFilter>().sharedMesh);
             Assert.Empty(bundles);
             Assert.Null(XStreamingLoader.instance.inVisiableRendererHandleLoaders);
+
+            // A later load in a scene without renderer handles ends too.
+            UnityEngine.SceneManagement.SceneManager.LoadScene("Pass_streaming");
+            EngineLoop.Step();
+            GameObject pass = new GameObject("XScene");
+            pass.SetActive(false);
+            pass.AddComponent<XStreamingScene>().streamingRendererHandles = new XStreamingRendererHandle[0];
+            pass.SetActive(true);
+            EngineLoop.Step();
+            Assert.True(EngineLoop.RunUntil(() => !XStreamingLoader.instance.loading));
         }
         finally
         {
