@@ -14,8 +14,8 @@ using UnityEngine.Events;
 public class XStreamingLoader : MonoBehaviour
 {
     /// <summary>
-    /// Incremented on every Load. Completion callbacks capture the value current when they were
-    /// queued and ignore themselves if a newer Load has started since.
+    /// Incremented on every Load and Stop. Completion callbacks capture the value current when they
+    /// were queued and ignore themselves if a newer Load has started or Stop has run since.
     /// </summary>
     public static int m_loadUID = -1;
     public static int LoadUID
@@ -1419,6 +1419,7 @@ public class XStreamingLoader : MonoBehaviour
             s_instance.StopCoroutine(loadCoroutine);
             loadCoroutine = null;
         }
+        LoadUID++;
         loading = false;
         rendererHandleLoaders = null;
         inVisiableRendererHandleLoaders = null;

@@ -578,6 +578,36 @@ public class StoryTests
     }
 
     [Fact]
+    public void A4_StopWhileGroupsLoadIgnoresTheirLateCompletions()
+    {
+        EngineLoop.Reset();
+        string data = Run.TempFolder();
+        Directory.CreateDirectory(data);
+        Application.dataPath = data;
+        Run.WriteFiles(data, "Fen_Mesh_0.asset", "{\"id\": 0, \"meshes\": [{}]}", "Fen_Mesh_1.asset", "{\"id\": 1, \"meshes\": [{}]}");
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Fen_streaming");
+        EngineLoop.Step();
+        AssetManagement.GameLoaderOptions.MAX_ABLOADER_NUM = 1;
+        try
+        {
+            List<string> log = Run.CaptureLog();
+            GameObject scene = new GameObject("XScene");
+            scene.SetActive(false);
+            scene.AddComponent<XStreamingScene>().streamingRendererHandles = new[] { Handle("rock", Vector3.zero, 1, -1) };
+            scene.SetActive(true);
+            Assert.True(EngineLoop.RunUntil(() => XStreamingLoader.instance.meshRefGroups.Count == 1));
+            XStreamingLoader.instance.Stop();
+            EngineLoop.RunFrames(3);
+            Assert.DoesNotContain(log, line => line.Contains("Exception"));
+            Assert.Empty(XStreamingLoader.instance.meshRefGroups);
+        }
+        finally
+        {
+            AssetManagement.GameLoaderOptions.MAX_ABLOADER_NUM = -1;
+        }
+    }
+
+    [Fact]
     public void A4_AFailedLoadEndsWithItsErrorAndTheLoadAskedAfterItCompletes()
     {
         EngineLoop.Reset();
