@@ -1212,7 +1212,7 @@ public class XStreamingLoader : MonoBehaviour
                 {
                     meshRenderer.enabled = true;
                 }
-                if (skinnedMeshRenderer && handle.materialIds != null)
+                if (!XStreamingRendererHandle.ReferenceInfo.IsNullOrEmpty(meshId) && skinnedMeshRenderer && handle.materialIds != null)
                 {
                     XStreamingMeshRefGroup group = meshRefGroups[meshId.referenceGroupId];
                     try

@@ -753,6 +753,49 @@ public class StoryTests
         }
     }
 
+    [Fact]
+    public void A4_DelayedStreamingDressesASkinnedRendererWithoutAMeshReferenceOnceShown()
+    {
+        EngineLoop.Reset();
+        string data = Run.TempFolder();
+        Directory.CreateDirectory(data);
+        Application.dataPath = data;
+        Run.WriteFiles(data, "Dale_Material_0.asset", "{\"id\": 0, \"materials\": [{\"name\": \"cloth\", \"shader\": \"Standard\"}]}");
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Dale_streaming");
+        EngineLoop.Step();
+        XStreamingLoader.instance.autoExtractInVisiableInterial = 1000f;
+        XStreamingLoader.DelayExtractInVisiables = true;
+        try
+        {
+            Camera cam = Camera("cam", Vector3.zero).GetComponent<Camera>();
+            cam.transform.rotation = Quaternion.Euler(0f, -90f, 0f);
+            GameObject cloth = new GameObject("cloth", typeof(SkinnedMeshRenderer));
+            cloth.transform.position = new Vector3(10f, 0f, 0f);
+            SkinnedMeshRenderer skin = cloth.GetComponent<SkinnedMeshRenderer>();
+            skin.sharedMaterials = new Material[1];
+            XStreamingRendererHandle handle = cloth.AddComponent<XStreamingRendererHandle>();
+            handle.meshId = XStreamingRendererHandle.ReferenceInfo.Empty;
+            handle.materialIds = new[] { new XStreamingRendererHandle.ReferenceInfo(0, 0) };
+            GameObject scene = new GameObject("XScene");
+            scene.SetActive(false);
+            scene.AddComponent<XStreamingScene>().streamingRendererHandles = new[] { handle };
+            scene.SetActive(true);
+            EngineLoop.Step();
+            Assert.True(EngineLoop.RunUntil(() => !XStreamingLoader.instance.loading));
+            EngineLoop.RunFrames(2);
+            Assert.Null(skin.sharedMaterial);
+
+            cam.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+            EngineLoop.RunFrames(2);
+            Assert.Equal("cloth", skin.sharedMaterial?.name);
+            Assert.Null(XStreamingLoader.instance.inVisiableRendererHandleLoaders);
+        }
+        finally
+        {
+            XStreamingLoader.DelayExtractInVisiables = false;
+        }
+    }
+
     private static List<string> Sorted(IEnumerable<string> items)
     {
         List<string> list = new List<string>(items);
