@@ -773,7 +773,8 @@ public class XStreamingLoader : MonoBehaviour
 
 
     /// <summary>
-    /// Drops all per-load state. After this, rendererLoadGroupParams is null until the next Load.
+    /// Drops all per-load state but the prefab instances, which stay listed for
+    /// DestroyPrefabInstantiates. After this, rendererLoadGroupParams is null until the next Load.
     /// </summary>
     public void ClearLoadReferenceGroupCache()
     {
@@ -784,7 +785,6 @@ public class XStreamingLoader : MonoBehaviour
         meshRefGroups.Clear();
         materialRefGroups.Clear();
         dependenceMap.Clear();
-        prefabInstantiateCache.Clear();
     }
 
     /// <summary>

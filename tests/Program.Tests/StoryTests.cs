@@ -575,6 +575,9 @@ public class StoryTests
         Assert.Equal(1, tree.transform.childCount);
         Assert.NotNull(tree.transform.GetChild(0).Find("Leaves"));
         Assert.Equal(new Vector4(774.87f, 301.65f, 615f, 750f), Shader.GetGlobalVector("_FadeinCenter"));
+
+        loader.Stop();
+        Assert.Equal(0, tree.transform.childCount);
     }
 
     [Fact]
