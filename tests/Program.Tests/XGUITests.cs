@@ -180,6 +180,12 @@ public class XGUITests
         EngineLoop.RunFrames(60);
         Assert.Equal(1890f, list.content.anchoredPosition.y, 1);
         Assert.Equal(new[] { 17, 18, 19 }, Ui.Sorted(list.listItems.Keys));
+
+        // Showing a row above the view puts it at the top; one below the view puts it at the bottom.
+        list.ScrollToVisible(5);
+        Assert.Equal(new Vector2(0, 550), list.content.anchoredPosition);
+        list.ScrollToVisible(9);
+        Assert.Equal(new Vector2(0, 790), list.content.anchoredPosition);
     }
 
     [Fact]
@@ -223,6 +229,33 @@ public class XGUITests
         EngineLoop.Step();
         Assert.Equal(new[] { 0, 1 }, Ui.Sorted(list.listItems.Keys));
         Assert.Equal(root.Find("Content"), list.listItems[1].transform.parent);
+    }
+
+    // Rows 100 high with 10 between them in a 300 high view: row 5 spans 550-650, so showing it brings the view to
+    // 350-650; showing row 0 again brings the view back to the top. Across, the content moves left to show row 5.
+    [Fact]
+    public void U3_ArcListScrollToVisibleBringsARowPastEitherEndFullyIntoView()
+    {
+        RectTransform canvas = Ui.Canvas();
+        foreach (bool across in new[] { false, true })
+        {
+            RectTransform root = Ui.ScrollView(canvas, new Vector2(300, 300), new Vector2(100, 100), out XScrollRect scroll, out RectTransform item);
+            scroll.horizontal = across;
+            scroll.vertical = !across;
+            XAnnulusListView list = root.gameObject.AddComponent<XAnnulusListView>();
+            list.template = item.gameObject;
+            list.layout = across ? XAnnulusListView.ListLayout.Horizontal : XAnnulusListView.ListLayout.Vertical;
+            list.horizontalSpacing = list.verticalSpacing = 10f;
+            root.gameObject.SetActive(true);
+            list.dataCount = 20;
+            EngineLoop.Step();
+
+            list.ScrollToVisible(5);
+            Assert.Equal(across ? new Vector2(-350, 0) : new Vector2(0, 350), scroll.content.anchoredPosition);
+            list.ScrollToVisible(0);
+            Assert.Equal(Vector2.zero, scroll.content.anchoredPosition);
+            UnityEngine.Object.Destroy(root.gameObject);
+        }
     }
 
     // The flex view measures each row by filling its template; here every row is 100 high in a 300 high view.

@@ -1280,16 +1280,16 @@ namespace XGUI
             float scorllChange = 0.0f;
             if (dis < 0 || (dis > 0 && dis < itemSize))
             {
-                scorllChange = -dis;
+                scorllChange = dis;
             }
-            if (scrollTreeValue > scrollValue + viewLength)
+            if (scrollTreeValue + itemSize > scrollValue + viewLength)
             {
-                scorllChange = scrollTreeValue - (scrollValue + viewLength);
+                scorllChange = scrollTreeValue + itemSize - (scrollValue + viewLength);
             }
             if (scorllChange != 0)
             {
                 Vector2 pos = Vector2.zero;
-                pos.x = m_ListLayout == ListLayout.Horizontal ? anchoredPos.x + scorllChange : anchoredPos.x;
+                pos.x = m_ListLayout == ListLayout.Horizontal ? anchoredPos.x - scorllChange : anchoredPos.x;
                 pos.y = m_ListLayout == ListLayout.Horizontal ? anchoredPos.y : anchoredPos.y + scorllChange;
                 m_ScrollRect.ScrollToPosition(pos, smoothTime);
             }
