@@ -186,6 +186,13 @@ public class XGUITests
         Assert.Equal(new Vector2(0, 550), list.content.anchoredPosition);
         list.ScrollToVisible(9);
         Assert.Equal(new Vector2(0, 790), list.content.anchoredPosition);
+
+        // A new, lower template shows the rows again at its own height.
+        RectTransform low = Ui.Child(list.content, "Low", new Vector2(300, 50), typeof(Image));
+        low.gameObject.SetActive(false);
+        list.template = low.gameObject;
+        EngineLoop.Step();
+        Assert.Equal(new Vector2(0, -840), list.GetItemRenderer(14).transform.anchoredPosition);
     }
 
     [Fact]
@@ -209,6 +216,14 @@ public class XGUITests
             EngineLoop.RunFrames(5);
             Assert.Equal(new[] { 0, 1, 2, 3 }, Ui.Sorted(list.listItems.Keys));
             Assert.Equal(perFrame == 0 ? 0 : 1, completes);
+
+            // A new, lower template shows the rows again at its own height.
+            RectTransform low = Ui.Child(item.parent, "Low", new Vector2(300, 50), typeof(Image));
+            low.gameObject.SetActive(false);
+            list.template = low.gameObject;
+            EngineLoop.RunFrames(5);
+            Assert.Equal(new[] { 0, 1, 2, 3, 4 }, Ui.Sorted(list.listItems.Keys));
+            Assert.Equal(new Vector2(0, -50), list.listItems[1].transform.anchoredPosition);
             UnityEngine.Object.Destroy(root.gameObject);
         }
     }

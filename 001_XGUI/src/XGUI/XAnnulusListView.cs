@@ -180,6 +180,7 @@ namespace XGUI
                 }
                 ClearAll();
                 m_Template = value;
+                ForceRefresh();
             }
         }
 

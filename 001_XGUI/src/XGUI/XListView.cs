@@ -177,6 +177,7 @@ namespace XGUI
                 }
                 ClearAll();
                 m_Template = value;
+                ForceRefresh();
             }
         }
 
