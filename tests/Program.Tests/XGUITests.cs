@@ -930,7 +930,7 @@ public class XGUITests
         scroll.camera = new GameObject("cam").AddComponent<Camera>();
         scroll.dragBound = new Vector4(-10f, 10f, -5f, 5f);
 
-        // The pan ends once a frame's step is under 0.1, a little short of the target.
+        // The pan ends once the root is within 0.1 of the target, even on a short pan whose first steps are small.
         scroll.ScrollToPosition(new Vector2(8f, 0f));
         EngineLoop.RunFrames(60);
         Assert.InRange(root.localPosition.x, 7.7f, 8f);
@@ -938,6 +938,9 @@ public class XGUITests
         EngineLoop.RunFrames(60);
         Assert.InRange(root.localPosition.x, 9.7f, 10f);
         Assert.InRange(root.localPosition.z, -5f, -4.7f);
+        scroll.ScrollToPosition(new Vector2(8f, -5f));
+        EngineLoop.RunFrames(60);
+        Assert.InRange(root.localPosition.x, 8f, 8.1f);
     }
 
     // Bounds are left, right, down, up: a drag past the right edge stops the root on that edge, not in a corner. A

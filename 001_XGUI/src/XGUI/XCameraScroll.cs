@@ -208,9 +208,9 @@ namespace XGUI
 
                 MoveCamera(nextValue - currvAntVector);
 
-                // The scroll ends once a frame's step is under 0.1 units. Velocity is then zeroed
-                // so inertia does not carry on past the target.
-                if((nextValue - currvAntVector).magnitude < 0.1f)
+                // The scroll ends once the root is within 0.1 units of the target. Velocity is then
+                // zeroed so inertia does not carry on past the target.
+                if((_scrollTo - nextValue).magnitude < 0.1f)
                 {
                     velocity = Vector2.zero;
                     _prevPosition = cameraRoot.localPosition;
