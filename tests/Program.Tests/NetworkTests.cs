@@ -334,6 +334,35 @@ public class DownloadTests
     }
 
     [Fact]
+    public void A1_AOneAtATimeQueuePausedAndResumedDownloadsEachFileOnce()
+    {
+        Run.DataFolder("{}");
+        string persistent = AssetDefine.ExternalSDCardsPath;
+        int port = Run.FreePort();
+        AssetDefine.RemoteDownloadUrl = "http://127.0.0.1:" + port + "/res/";
+        XConfig.defaultConfig.testDownloadUrls = new[] { AssetDefine.RemoteDownloadUrl };
+        // a.txt answers once the test lets it, so the pause finds it in flight.
+        using (ManualResetEventSlim held = new ManualResetEventSlim())
+        using (Run.Serve(port, path => path == "/res/a.txt" && held.Wait(10000) ? "hello" : path == "/res/b.txt" ? "bye" : null))
+        {
+            AssetFileDownloadQueue queue = new GameObject("queue").AddComponent<AssetFileDownloadQueue>();
+            queue.SetFiles(new List<FileStruct> {
+                new FileStruct { path = "a.txt", size = 5, priority = 2 },
+                new FileStruct { path = "b.txt", size = 3, priority = 1 } });
+            queue.StartDownload();
+            Assert.True(EngineLoop.RunUntil(() => queue.curDownloaderMap.TryGetValue("a.txt", out AssetBundleDownloader a) && a.IsLoading));
+            queue.Pause();
+            EngineLoop.RunFrames(20);
+            held.Set();
+            queue.StartDownload();
+            Assert.True(EngineLoop.RunUntil(() => queue.isDone));
+
+            Assert.Equal("hello", File.ReadAllText(persistent + "a.txt"));
+            Assert.Equal("bye", File.ReadAllText(persistent + "b.txt"));
+        }
+    }
+
+    [Fact]
     public void A1_FilesAddedToARunningBackgroundQueueJoinItWithoutRepeatingTheFinishedOnes()
     {
         using (Files(out string persistent))

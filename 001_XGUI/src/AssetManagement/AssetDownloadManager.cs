@@ -89,7 +89,8 @@ namespace AssetManagement
             return loader;
         }
 
-        // Takes an aborted downloader of the path back into Downloading, to be started again; null when there is none.
+        // Takes an aborted downloader of the path back into Downloading and starts it again, as Update would set it aside
+        // again while it is marked aborted; null when there is none.
         public AssetDownloader RecoverAbort(string path)
         {
             AssetDownloader loader;
@@ -99,6 +100,7 @@ namespace AssetManagement
             }
             Aborting.Remove(path);
             Add(path, loader);
+            loader.Start();
             return loader;
         }
 
