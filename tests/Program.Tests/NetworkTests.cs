@@ -346,6 +346,10 @@ public class DownloadTests
         using (Run.Serve(port, path => path == "/res/a.txt" && held.Wait(10000) ? "hello" : path == "/res/b.txt" ? "bye" : null))
         {
             AssetFileDownloadQueue queue = new GameObject("queue").AddComponent<AssetFileDownloadQueue>();
+            string log = "";
+            queue.onBeginStep = d => log += d.AssetBundleName + ";";
+            // Paused again between the files, as a.txt ends.
+            queue.onEndStep = d => { if (!queue.isPause) queue.Pause(); };
             queue.SetFiles(new List<FileStruct> {
                 new FileStruct { path = "a.txt", size = 5, priority = 2 },
                 new FileStruct { path = "b.txt", size = 3, priority = 1 } });
@@ -355,8 +359,13 @@ public class DownloadTests
             EngineLoop.RunFrames(20);
             held.Set();
             queue.StartDownload();
+            Assert.True(EngineLoop.RunUntil(() => queue.isPause));
+            queue.onEndStep = null;
+            queue.StartDownload();
             Assert.True(EngineLoop.RunUntil(() => queue.isDone));
 
+            Assert.Equal("a.txt;b.txt;", log);
+            Assert.Equal(1f, queue.progress);
             Assert.Equal("hello", File.ReadAllText(persistent + "a.txt"));
             Assert.Equal("bye", File.ReadAllText(persistent + "b.txt"));
         }

@@ -245,8 +245,13 @@ namespace AssetManagement
             isRuning = false;
             isPause = true;
 
-            // Steps the index back one within -1..Count, e.g. 0 becomes -1.
-            currentFileIdx = Mathf.Clamp(currentFileIdx - 1, -1, currentFiles.Count);
+            // Steps the index back one within -1..Count, e.g. 0 becomes -1, while the last handed-out file is still
+            // tracked: one that failed with errorPause is handed out again on resume, one in flight is passed over as
+            // it is recovered. A finished one is not downloaded again.
+            if (currentFileIdx >= 0 && curFSMap.ContainsKey(currentFiles[currentFileIdx].path))
+            {
+                currentFileIdx = Mathf.Clamp(currentFileIdx - 1, -1, currentFiles.Count);
+            }
             PauseCurDownload();
         }
 
@@ -359,8 +364,9 @@ namespace AssetManagement
 
                 currentFileIdx = idx; //指针移动
 
-                // Extras are passed over but still use up one addLimitCount slot.
-                if (!CheckContainsExtra(fs))
+                // Extras, and files still tracked (in flight when paused), are passed over but still use up one
+                // addLimitCount slot.
+                if (!CheckContainsExtra(fs) && !curFSMap.ContainsKey(fs.path))
                 {
                     OperateCurFSMap(fs, true); //当前记录下载信息                    
                     AssetBundleDownloader downLoader = AssetBundleDownloader.GetAssetBundle(fs.path, null, fs.md5, fs.md5, 0, -2);//创建下载器,低优先级
