@@ -334,6 +334,24 @@ public class DownloadTests
     }
 
     [Fact]
+    public void A1_FilesSetAgainReplaceTheListAndEachEndIsReportedOnce()
+    {
+        using (Files(out string persistent))
+        {
+            AssetFileDownloadMultiQueue queue = new GameObject("queue").AddComponent<AssetFileDownloadMultiQueue>();
+            string log = "";
+            queue.onEndStep = d => log += d.AssetBundleName + ";";
+            queue.SetFiles(new List<FileStruct> { new FileStruct { path = "a.txt", size = 5 } });
+            queue.SetFiles(new List<FileStruct> { new FileStruct { path = "b.txt", size = 3 } });
+            queue.StartDownload();
+            Assert.True(EngineLoop.RunUntil(() => queue.isDone));
+
+            Assert.Equal("b.txt;", log);
+            Assert.Equal(1f, queue.progress);
+        }
+    }
+
+    [Fact]
     public void A1_AOneAtATimeQueuePausedAndResumedDownloadsEachFileOnce()
     {
         Run.DataFolder("{}");

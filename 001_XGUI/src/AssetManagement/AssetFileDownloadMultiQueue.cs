@@ -152,7 +152,9 @@ namespace AssetManagement
         {
             AssetDownloadManager dm = AssetDownloadManager.Instance;       
             {
-                // Unsubscribed in OnDestroy.
+                // Unsubscribed in OnDestroy; a later SetFiles takes the earlier subscription off first.
+                dm.onProgress -= this.OnLoaderProgress;
+                dm.onComplete -= this.OnLoaderComplete;
                 dm.onProgress += this.OnLoaderProgress;
                 dm.onComplete += this.OnLoaderComplete;       
             }
