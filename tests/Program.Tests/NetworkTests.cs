@@ -342,11 +342,12 @@ public class DownloadTests
             string log = "";
             queue.onEndStep = d => log += d.AssetBundleName + ";";
             queue.SetFiles(new List<FileStruct> { new FileStruct { path = "a.txt", size = 5 } });
-            queue.SetFiles(new List<FileStruct> { new FileStruct { path = "b.txt", size = 3 } });
+            // a.txt is in the earlier list too.
+            queue.SetFiles(new List<FileStruct> { new FileStruct { path = "b.txt", size = 3 }, new FileStruct { path = "a.txt", size = 5 } });
             queue.StartDownload();
             Assert.True(EngineLoop.RunUntil(() => queue.isDone));
 
-            Assert.Equal("b.txt;", log);
+            Assert.Equal(new[] { "a.txt", "b.txt" }, log.Split(';', StringSplitOptions.RemoveEmptyEntries).Order());
             Assert.Equal(1f, queue.progress);
         }
     }

@@ -161,9 +161,8 @@ namespace AssetManagement
 
             foreach (var v in currentFiles)
             {
-                // Dictionary.Add throws on a duplicate path, including one added by an earlier
-                // SetFiles.
-                totalFilesMap.Add(v.path, v);
+                // A path added by an earlier SetFiles takes this list's entry.
+                totalFilesMap[v.path] = v;
             }
         }
         
