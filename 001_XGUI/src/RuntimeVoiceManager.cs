@@ -289,6 +289,13 @@ public class UnityVoiceManager
         var bytes = File.ReadAllBytes(m_LocalMp3Path);
         UnityAction<string> response = (string str) =>
         {
+            if (str == null)
+            {
+                // The upload request failed.
+                if (m_OnUploadFailed != null)
+                    m_OnUploadFailed("100");
+                return;
+            }
             try
             {
                 Hashtable jsonData = MiniJsonExtensions.hashtableFromJson(str);
@@ -491,6 +498,8 @@ public class VoicePhpManager
         if (webRequest.error != null)
         {
             UnityEngine.Debug.Log("error" + webRequest.error);
+            if (response != null)
+                response(null);
         }
         else if (webRequest.responseCode == 404)
         {
@@ -524,6 +533,8 @@ public class VoicePhpManager
         if (downVoice.error != null)
         {
             UnityEngine.Debug.Log("error" + downVoice.error);
+            if (response != null)
+                response(null);
         }
         else if (downVoice.responseCode == 404)
         {

@@ -94,6 +94,29 @@ public class VoiceTests
     }
 
     [Fact]
+    public void C4_AnUploadOrDownloadTheServiceAnswersWithAnErrorIsReportedAsFailed()
+    {
+        List<string> asked = new List<string>();
+        using (VoiceService(null, asked, out string url))
+        {
+            VoicePhpManager.url_voice = url + "upVoice.php";
+            VoicePhpManager.url_voice_download = url + "downVoice.php";
+            string failed = "";
+            UnityVoiceManager.instance.SetErrHold(code => failed += code + ";");
+
+            UnityVoiceManager.instance.StartRecord();
+            EngineLoop.RunFrames(10);
+            Assert.True(UnityVoiceManager.instance.StopRecord(true));
+            Assert.True(EngineLoop.RunUntil(() => failed != "", 5f));
+            UnityVoiceManager.instance.DownVoice("abc", 1f);
+            Assert.True(EngineLoop.RunUntil(() => failed.Length > 4, 5f));
+
+            Assert.Equal("100;102;", failed);
+            Assert.Equal(2, asked.Count);
+        }
+    }
+
+    [Fact]
     public void C4_TheWavWriterWritesSixteenBitPcmAfterTheRiffHeader()
     {
         Run.DataFolder("{}");
