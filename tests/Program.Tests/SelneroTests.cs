@@ -217,6 +217,45 @@ public class SelneroTests
     }
 
     [Fact]
+    public void F2_ReflectiveAgentClearsAHitFlashOnTimeButKeepsAStateTintThatFollowsIt()
+    {
+        Main(@"
+            local skin = CS.UnityEngine.GameObject('body'):AddComponent(typeof(CS.UnityEngine.SkinnedMeshRenderer))
+            skin.sharedMaterial = CS.UnityEngine.Material(CS.UnityEngine.Shader.Find('Standard'))
+            skin.sharedMaterial:SetColor('_FlashColor', CS.UnityEngine.Color.black)
+            skin.sharedMaterial:SetFloat('_ColorRange', 0)
+            MATERIAL = skin.sharedMaterial
+            AGENT = CS.SelneRo.Scene.EtReflectiveAgent()
+            AGENT.renderer = skin
+            AGENT:PlayHitWither(0.5, 0.3)");
+        EtReflectiveAgent agent = Run.Global<EtReflectiveAgent>("AGENT");
+        Material material = Run.Global<Material>("MATERIAL");
+        System.Action<float> frames = seconds =>
+        {
+            float begun = Time.time;
+            while (Time.time - begun < seconds)
+            {
+                EngineLoop.Step();
+                agent.Update(Time.deltaTime, Time.time);
+            }
+        };
+
+        Assert.Equal(0.5f, material.GetFloat("_ColorRange"));
+        frames(0.4f);
+        Assert.Equal(0f, material.GetFloat("_ColorRange"));
+
+        // A state tint that starts 0.1 s after a hit flash stays until it is cancelled.
+        Lua("AGENT:PlayHitWither(0.5, 0.3)");
+        frames(0.1f);
+        Lua("AGENT:OnReflective(1, 2)");
+        frames(0.4f);
+        Assert.Equal(2f, material.GetFloat("_ColorRange"));
+        Assert.Equal(Color.red, material.GetColor("_FlashColor"));
+        Lua("AGENT:CanelReflective()");
+        Assert.Equal(0f, material.GetFloat("_ColorRange"));
+    }
+
+    [Fact]
     public void F2_AnimAgentTakesTheCachedControllerAndPreloadsClipsIntoItsSlots()
     {
         Main("");

@@ -59,7 +59,6 @@ namespace SelneRo.Scene
                 return;
             }
             this.DoReflective(Color.white, power);
-            // This clear also removes a state tint that starts before it fires.
             this.autoClearTime = Time.time + time;
         }
         /// <summary>
@@ -70,6 +69,7 @@ namespace SelneRo.Scene
         public void OnReflective(int colorT,float range = 2)
         {
             this.breflective = true;
+            this.autoClearTime = 0;
             // Any colorT other than 1, 2 or 3 gives white.
             Color colora = Color.white;
             if (colorT == 1) {
