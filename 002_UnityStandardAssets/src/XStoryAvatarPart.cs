@@ -342,6 +342,8 @@ public class XStoryAvatarPart : MonoBehaviour
         }
         m_SkeletonGameObject = null;
         m_TransformSkeleton = null;
+        m_SkeletonAsset = null;
+        m_CurSkeletonAsset = null;
         if (m_AllBones != null && m_AllBones.Count > 0)
             m_AllBones.Clear();
     }
@@ -357,6 +359,8 @@ public class XStoryAvatarPart : MonoBehaviour
         }
         m_MeshGameObject = null;
         m_TransformMesh = null;
+        m_MeshAsset = null;
+        m_CurMeshAsset = null;
         UpdateShadow(true);
 
         m_MeshGameObjectDic = null;

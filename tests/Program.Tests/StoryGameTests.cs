@@ -837,6 +837,19 @@ public class StoryGameTests
         Assert.Equal(new[] { part.GetBone("b1") }, renderer.bones);
         Assert.Contains("SetAvatarPartMatQuality m(Clone)", game.calls);
         Assert.False(part.skeletonGameObject.GetComponentInChildren<DynamicBone>(true).enabled);
+
+        // A cleared part asked again for the skeleton and mesh it had loaded loads them again.
+        game.assets["skl"] = skl;
+        game.assets["m"] = mesh;
+        part.Clear();
+        for (int i = 0; i < 2; i++)
+        {
+            create.OnAddPart((int)XSCreateStoryAvatar.AvatarPartType.Body, "skl", "m");
+            Assert.True(EngineLoop.RunUntil(() => part.meshGameObject != null && part.meshGameObject.activeSelf));
+            Assert.Equal(new[] { part.GetBone("b1") }, part.skinnedMeshRenderer.bones);
+            part.Clear();
+            Assert.Null(part.meshGameObject);
+        }
     }
 
     [Fact]
