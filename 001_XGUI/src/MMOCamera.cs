@@ -411,6 +411,11 @@ public class MMOCamera : MonoBehaviour
         {
             UpdateCurveMove(deltaTime);
         }
+        else if (m_JoystickMoveMotion)
+        {
+            // Moves the joystick follow target by the input, then follows it.
+            UpdateJoystickMove(deltaTime);
+        }
         else
         {
             FollowToTarget(deltaTime);
@@ -507,8 +512,9 @@ public class MMOCamera : MonoBehaviour
         followPos += dircetion * m_JoystickMoveSpeed * deltaTime;
         Vector3 ret;
         // The follow target only moves where a floor height exists. Otherwise it stays where it
-        // is.
-        if (PelviZaUtility.GetFloorHeight(followPos.x, followPos.y, followPos.z, out ret))
+        // is. The box is cast as far as the other floor casts, so it reaches the floor the target
+        // stands on from its raised start.
+        if (PelviZaUtility.GetFloorHeight(followPos.x, followPos.y, followPos.z, out ret, 1, 1000f))
         {
             m_JoystickFollowTarget.localPosition = followPos;
         }

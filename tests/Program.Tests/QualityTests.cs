@@ -1,7 +1,9 @@
+using System.Reflection;
+using PelviZa;
 using UnityEngine;
 using Xunit;
 
-// C2: the quality tiers that Lua sets and reads, and the effect nodes shown by tier; C1's dynamic resolution.
+// C2: the quality tiers that Lua sets and reads, and the effect nodes shown by tier; C1's cameras.
 public class QualityTests
 {
     [Fact]
@@ -30,6 +32,29 @@ public class QualityTests
 
         Assert.False(envColor.enabled);
         Assert.Equal(Color.gray, Shader.GetGlobalColor("_XEnvColor"));
+    }
+
+    [Fact]
+    public void C1_InJoystickModeTheCameraMovesWithTheInputOverTheFloor()
+    {
+        EngineLoop.Reset();
+        typeof(GMEntityManager).GetField("s_IsInit", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        MMOCamera camera = MMOCamera.CreateCamera();
+        GMEntityManager.Initialize();
+        GameObject floor = new GameObject("floor");
+        floor.layer = LayerMask.NameToLayer("Floor");
+        floor.transform.position = new Vector3(0, 0.5f, 0);
+        floor.AddComponent<BoxCollider>().size = new Vector3(400, 1, 400);
+        GMEntityManager.localEntity = GMEntityManager.CreateEntity(1);
+        GMEntityManager.localEntity.SetPosition(0, 1, 0);
+
+        camera.StartJoystickMove(null);
+        camera.joystickMoveMotion = true;
+        Input.SetAxis("Horizontal", 1f);
+        EngineLoop.RunFrames(10);
+
+        Assert.True(camera.JoystickFollowTarget.position.x > 1f, "follow target at " + camera.JoystickFollowTarget.position);
+        Assert.Equal(camera.JoystickFollowTarget.position, camera.transform.position);
     }
 
     [Fact]
