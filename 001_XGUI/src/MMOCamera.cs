@@ -608,8 +608,8 @@ public class MMOCamera : MonoBehaviour
             {
                 
                     // Matching uses the hit transform's parent, so a registered object is found
-                    // only through its direct children's colliders.
-                    if (checkHideGos.Contains(hits[hi].transform.parent.gameObject) && !checkCacheHideGos.Contains(hits[hi].transform.parent.gameObject))
+                    // only through its direct children's colliders; a collider at the root has none.
+                    if (hits[hi].transform.parent && checkHideGos.Contains(hits[hi].transform.parent.gameObject) && !checkCacheHideGos.Contains(hits[hi].transform.parent.gameObject))
                     {
                         checkCacheHideGos.Add(hits[hi].transform.parent.gameObject);
                     }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Reflection;
 using PelviZa;
 using UnityEngine;
@@ -51,8 +52,11 @@ public class QualityTests
         camera.StartJoystickMove(null);
         camera.joystickMoveMotion = true;
         Input.SetAxis("Horizontal", 1f);
-        EngineLoop.RunFrames(10);
+        // Past the 0.5 s of the hide check, whose box cast meets the floor, a collider without a parent.
+        List<string> log = Run.CaptureLog();
+        EngineLoop.RunFrames(40);
 
+        Assert.Empty(log);
         Assert.True(camera.JoystickFollowTarget.position.x > 1f, "follow target at " + camera.JoystickFollowTarget.position);
         Assert.Equal(camera.JoystickFollowTarget.position, camera.transform.position);
     }
