@@ -533,14 +533,8 @@ public class StoryTests
     [Fact]
     public void A4_StreamedSceneRestoresMeshesMaterialsAndPrefabsFromItsGroups()
     {
-        EngineLoop.Reset();
-        string data = Run.TempFolder();
-        Directory.CreateDirectory(data);
-        Application.dataPath = data;
-        Run.WriteFiles(data, "Tree01.prefab", "Tree01\nLeaves: UnityEngine.MeshRenderer\n", "Town_Mesh_0.asset", "{\"id\": 0, \"meshes\": [{}, {}]}",
+        StreamedScene("Town", "Tree01.prefab", "Tree01\nLeaves: UnityEngine.MeshRenderer\n", "Town_Mesh_0.asset", "{\"id\": 0, \"meshes\": [{}, {}]}",
             "Town_Material_0.asset", "{\"id\": 0, \"materials\": [{\"name\": \"rock\", \"shader\": \"Standard\"}, {\"name\": \"moss\", \"shader\": \"Standard\"}]}");
-        UnityEngine.SceneManagement.SceneManager.LoadScene("Town_streaming");
-        EngineLoop.Step();
         XStreamingLoader loader = XStreamingLoader.instance;
 
         Material old = new Material((Shader)null);
@@ -583,13 +577,7 @@ public class StoryTests
     [Fact]
     public void A4_StopWhileGroupsLoadIgnoresTheirLateCompletions()
     {
-        EngineLoop.Reset();
-        string data = Run.TempFolder();
-        Directory.CreateDirectory(data);
-        Application.dataPath = data;
-        Run.WriteFiles(data, "Fen_Mesh_0.asset", "{\"id\": 0, \"meshes\": [{}]}", "Fen_Mesh_1.asset", "{\"id\": 1, \"meshes\": [{}]}");
-        UnityEngine.SceneManagement.SceneManager.LoadScene("Fen_streaming");
-        EngineLoop.Step();
+        StreamedScene("Fen", "Fen_Mesh_0.asset", "{\"id\": 0, \"meshes\": [{}]}", "Fen_Mesh_1.asset", "{\"id\": 1, \"meshes\": [{}]}");
         AssetManagement.GameLoaderOptions.MAX_ABLOADER_NUM = 1;
         try
         {
@@ -640,6 +628,18 @@ public class StoryTests
         Assert.Equal("Town", read.GetString("scene", null));
         Assert.Equal(2.5f, read.GetFloat("radius", 0f));
         Assert.False(read.isChanged);
+    }
+
+    // A new data folder holding the files, with the streamed scene of the name loaded.
+    private static void StreamedScene(string name, params string[] pathsAndTexts)
+    {
+        EngineLoop.Reset();
+        string data = Run.TempFolder();
+        Directory.CreateDirectory(data);
+        Application.dataPath = data;
+        Run.WriteFiles(data, pathsAndTexts);
+        UnityEngine.SceneManagement.SceneManager.LoadScene(name + "_streaming");
+        EngineLoop.Step();
     }
 
     private static XStreamingRendererHandle Handle(string name, Vector3 position, short meshGroup, short materialGroup)
@@ -723,13 +723,7 @@ public class StoryTests
     [Fact]
     public void A4_DelayedStreamingShowsTheMeshOfARendererThatCameIntoViewBetweenItsGroups()
     {
-        EngineLoop.Reset();
-        string data = Run.TempFolder();
-        Directory.CreateDirectory(data);
-        Application.dataPath = data;
-        Run.WriteFiles(data, "Hill_Mesh_0.asset", "{\"id\": 0, \"meshes\": [{}]}", "Hill_Material_0.asset", "{\"id\": 0, \"materials\": [{\"shader\": \"Standard\"}]}");
-        UnityEngine.SceneManagement.SceneManager.LoadScene("Hill_streaming");
-        EngineLoop.Step();
+        StreamedScene("Hill", "Hill_Mesh_0.asset", "{\"id\": 0, \"meshes\": [{}]}", "Hill_Material_0.asset", "{\"id\": 0, \"materials\": [{\"shader\": \"Standard\"}]}");
         XStreamingLoader.instance.autoExtractInVisiableInterial = 1000f;
         XStreamingLoader.DelayExtractInVisiables = true;
         AssetManagement.GameLoaderOptions.MAX_ABLOADER_NUM = 1;
@@ -759,13 +753,7 @@ public class StoryTests
     [Fact]
     public void A4_DelayedStreamingDressesASkinnedRendererWithoutAMeshReferenceOnceShown()
     {
-        EngineLoop.Reset();
-        string data = Run.TempFolder();
-        Directory.CreateDirectory(data);
-        Application.dataPath = data;
-        Run.WriteFiles(data, "Dale_Material_0.asset", "{\"id\": 0, \"materials\": [{\"name\": \"cloth\", \"shader\": \"Standard\"}]}");
-        UnityEngine.SceneManagement.SceneManager.LoadScene("Dale_streaming");
-        EngineLoop.Step();
+        StreamedScene("Dale", "Dale_Material_0.asset", "{\"id\": 0, \"materials\": [{\"name\": \"cloth\", \"shader\": \"Standard\"}]}");
         XStreamingLoader.instance.autoExtractInVisiableInterial = 1000f;
         XStreamingLoader.DelayExtractInVisiables = true;
         try
